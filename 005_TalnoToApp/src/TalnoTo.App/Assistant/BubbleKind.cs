@@ -1,0 +1,9 @@
+namespace TalnoTo.App.Assistant;
+
+/// <summary>Who a chat bubble belongs to.</summary>
+internal enum BubbleKind
+{
+    User,
+    Assistant,
+    Note,
+}

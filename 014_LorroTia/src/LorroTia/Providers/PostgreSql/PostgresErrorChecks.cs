@@ -1,0 +1,22 @@
+using System;
+using Npgsql;
+
+namespace PostgreSqlSchema
+{
+    // Walks an exception chain looking for a PostgreSQL server error with a given SQLSTATE.
+    internal static class PostgresErrorChecks
+    {
+        public static bool ContainsPostgresError(Exception exception)
+        {
+            for (Exception ex = exception; ex != null; ex = ex.InnerException)
+            {
+                PostgresException postgresException = ex as PostgresException;
+                if (postgresException != null && postgresException.SqlState == "3D000")
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.Data;
+using DevExpress.Utils;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraGrid.Views.Grid.ViewInfo;
+using DevExpress.XtraTab;
+using TalnoTo.Models;
+using TalnoTo.SchemaModel;
+
+namespace TalnoTo.Modules.TableDesigner;
+
+public partial class TableDesignerView : UserControl
+{
+    private bool IsColumnEditable(ColumnRow row, GridColumn column)
+    {
+        if (row is null || !row.Exists) return false;
+        if (column == collationColumn) return row.TakesSize;
+        if (column == nameColumn) return model.RenameBlockedReason(row.Id) is null;
+        if (column == identityColumn) return row.Identity && (model.Features.IdentitySeedAndIncrement || model.Features.IdentityStartOnly);
+        if (column == generationColumn) return row.Identity && model.Features.IdentityGenerationChoice;
+        if (column == unsignedColumn) return row.CanBeUnsigned;
+        if (column == generatedKindColumn) return row.IsComputed && model.Features.GeneratedColumnKindChoice;
+        if (column == primaryKeyColumn) return !row.IsComputed && !row.Identity;
+        if (column == autoIncrementColumn) return !row.Identity;
+        if (column == descriptionColumn) return model.DescriptionsSupported;
+        if (column == nullableColumn)
+        {
+            var type = EngineTypes.Find(model.Engine, row.TypeName);
+            if (!row.IsComputed && (type is null || type.CanBeIdentity)) return model.IdentityBlockedReason(row.Id) is null;
+            return false;
+        }
+        return column != lengthColumn || !row.PrimaryKey;
+    }
+
+    private void ValidateFocusedRow(object sender, CancelEventArgs e)
+    {
+        var view = (GridView)sender;
+        e.Cancel = !IsColumnEditable(view.GetFocusedRow() as ColumnRow, view.FocusedColumn);
+    }
+
+    private void ColorRowCell(object sender, RowCellStyleEventArgs e)
+    {
+        var view = (GridView)sender;
+        var row = view.GetRow(e.RowHandle) as ColumnRow;
+        if (row is not null && HasIssueOnColumn(row, e.Column))
+        {
+            e.Appearance.ForeColor = Color.FromArgb(192, 57, 43);
+            e.Appearance.Options.UseForeColor = true;
+            return;
+        }
+        if (row is not null && !IsColumnEditable(row, e.Column))
+        {
+            e.Appearance.ForeColor = SystemColors.GrayText;
+            e.Appearance.Options.UseForeColor = true;
+        }
+    }
+
+    private void ShowTypeText(object sender, CustomColumnDisplayTextEventArgs e)
+    {
+        if (e.Column != typeColumn || e.ListSourceRowIndex < 0 || e.ListSourceRowIndex >= columnRows.Count) return;
+        e.DisplayText = columnRows[e.ListSourceRowIndex].TypeText;
+    }
+
+    private void ShowToolTip(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e) => ProvideToolTip(e);
+
+    private void HighlightIssueCell(object sender, RowCellStyleEventArgs e)
+    {
+        var view = (GridView)sender;
+        var row = view.GetRow(e.RowHandle);
+        var id = row is ItemRow item ? item.Id : row is CheckRow check ? check.Id : Guid.Empty;
+        if (id != Guid.Empty && issuesByColumn.ContainsKey(id))
+        {
+            e.Appearance.ForeColor = Color.FromArgb(192, 57, 43);
+            e.Appearance.Options.UseForeColor = true;
+        }
+    }
+
+    public string? ItemIssueText(Guid id) => issuesByColumn.TryGetValue(id, out var list) ? string.Join(" ", list.Select(issue => issue.Message).Distinct()) : null;
+
+    public bool CellHasIssue(Guid columnId, string columnName)
+    {
+        if (!issuesByColumn.TryGetValue(columnId, out var list)) return false;
+        var column = columnsView.Columns.ColumnByFieldName(columnName);
+        return list.Any(issue => ColumnsForIssue(issue).Contains(column));
+    }
+
+    public string? CellIssueText(Guid columnId, GridColumn column)
+    {
+        if (!issuesByColumn.TryGetValue(columnId, out var list)) return null;
+        var text = string.Join(" ", list.Where(issue => ColumnsForIssue(issue).Contains(column)).Select(issue => issue.Message).Distinct());
+        return text.Length == 0 ? null : text;
+    }
+
+    private void RefreshIssueDisplay()
+    {
+        var combined = model.Issues.Concat(model.DatabaseIssues.Where(issue => IsDatabaseIssueCode(issue.Code))).ToList();
+        issuesByColumn = combined.Where(issue => issue.ColumnId is not null).GroupBy(issue => issue.ColumnId!.Value).ToDictionary(group => group.Key, group => group.ToList());
+        var first = combined.FirstOrDefault(issue => issue.ColumnId is null);
+        var text = first?.Message ?? string.Empty;
+        if (nameEdit.ErrorText != text) nameEdit.ErrorText = text;
+        generalTab.Appearance.Header.ForeColor = model.Edited.ForeignKeys.Any(HasForeignKeyIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+        columnsTab.Appearance.Header.ForeColor = model.Edited.Indexes.Any(HasIndexIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+        indexesTab.Appearance.Header.ForeColor = model.Edited.Uniques.Any(HasUniqueIssues) || model.Edited.Checks.Any(HasCheckIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+    }
+
+    private void WireGridEvents()
+    {
+        indexesGrid.DataSource = indexRows;
+        checksGrid.DataSource = foreignKeyRows;
+        foreignKeysGrid.DataSource = triggerRows;
+        triggersGrid.DataSource = checkRows;
+        addIndexButton.Click += OnAddForeignKeyClicked;
+        deleteIndexButton.Click += OnEditForeignKeyClicked;
+        editIndexButton.Click += OnDeleteForeignKeyClicked;
+        foreignKeysView.DoubleClick += OnForeignKeyDoubleClicked;
+        addCheckButton.Click += OnAddIndexClicked;
+        deleteCheckButton.Click += OnEditIndexClicked;
+        editCheckButton.Click += OnDeleteIndexClicked;
+        checksView.DoubleClick += OnIndexDoubleClicked;
+        addForeignKeyButton.Click += OnAddUniqueClicked;
+        deleteForeignKeyButton.Click += OnEditUniqueClicked;
+        editForeignKeyButton.Click += OnDeleteUniqueClicked;
+        foreignKeysView2.DoubleClick += OnUniqueDoubleClicked;
+        addTriggerButton.Click += OnAddCheckClicked;
+        deleteTriggerButton.Click += OnDeleteCheckClicked;
+        foreach (var view in new[] { foreignKeysView, checksView, foreignKeysView2, checksView2 })
+        {
+            view.RowCellStyle += HighlightIssueCell;
+            view.FocusedRowChanged += OnChecksFocusedRowChanged;
+        }
+        detailTabs.SelectedPageChanged += OnTabPageChanged;
+        checksView2.InvalidRowException += OnChecksInvalidRow;
+    }
+    private Guid? GetFocusedItemId(GridView view)
+    {
+        var row = view.GetFocusedRow();
+        if (row is ItemRow item) return item.Id;
+        if (row is CheckRow check) return check.Id;
+        return null;
+    }
+    private void RemoveFocusedItem(GridView view)
+    {
+        var id = GetFocusedItemId(view);
+        if (id is not null) { view.CloseEditor(); model.RemoveItem(id.Value); }
+    }
+    public System.Action<object>? ForeignKeyDialogHook { get => loadCallback; set => loadCallback = value; }
+    public ForeignKeyDesign? EditForeignKey(Guid? id)
+    {
+        var current = id is null ? null : model.Edited.ForeignKeys.FirstOrDefault(item => item.Id == id);
+        if (id is not null && current is null) return null;
+        using var dialog = new ForeignKeyDialog(model, current);
+        if (!ShowDialogWithHook(dialog, ForeignKeyDialogHook is null ? null : () => ForeignKeyDialogHook(dialog))) return null;
+        model.UpsertForeignKey(dialog.Result);
+        RequestReferenceCheck();
+        return dialog.Result;
+    }
+    public System.Action<object>? IndexDialogHook { get => saveCallback; set => saveCallback = value; }
+    public IndexDesign? EditIndex(Guid? id)
+    {
+        var current = id is null ? null : model.Edited.Indexes.FirstOrDefault(item => item.Id == id);
+        if (id is not null && current is null) return null;
+        using var dialog = new IndexDialog(model, current);
+        if (!ShowDialogWithHook(dialog, IndexDialogHook is null ? null : () => IndexDialogHook(dialog))) return null;
+        model.UpsertIndex(dialog.Result);
+        return dialog.Result;
+    }
+    public System.Action<object>? UniqueDialogHook { get => failCallback; set => failCallback = value; }
+    public UniqueDesign? EditUnique(Guid? id)
+    {
+        var current = id is null ? null : model.Edited.Uniques.FirstOrDefault(item => item.Id == id);
+        if (id is not null && current is null) return null;
+        using var dialog = new UniqueDialog(model, current);
+        if (!ShowDialogWithHook(dialog, UniqueDialogHook is null ? null : () => UniqueDialogHook(dialog))) return null;
+        model.UpsertUnique(dialog.Result);
+        return dialog.Result;
+    }
+    private bool ShowDialogWithHook(Form dialog, Action? hook)
+    {
+        if (hook is not null) dialog.Shown += (_, _) => hook();
+        return dialog.ShowDialog(FindForm()) == DialogResult.OK;
+    }
+    public void AddCheck()
+    {
+        var check = model.AddCheck();
+        detailTabs.SelectedTabPage = indexesTab;
+        RefreshAll();
+        for (var i = 0; i < checkRows.Count; i++) if (checkRows[i].Id == check.Id) { checksView2.FocusedRowHandle = checksView2.GetRowHandle(i); break; }
+        checksView2.FocusedColumn = triggerEventColumn;
+        checksView2.ShowEditor();
+    }
+    private void RequestReferenceCheck()
+    {
+        saveCancel?.Cancel();
+        saveCancel = new CancellationTokenSource();
+        model.EnsureReferencedAsync(saveCancel.Token);
+    }
+    private static string JoinWithSeparator(IEnumerable<string> values) => string.Join(", ", values);
+    private static string ReferentialActionText(ReferentialAction action)
+    {
+        switch (action)
+        {
+            case ReferentialAction.Cascade: return "CASCADE";
+            case ReferentialAction.SetNull: return "SET NULL";
+            case ReferentialAction.SetDefault: return "SET DEFAULT";
+            case ReferentialAction.Restrict: return "RESTRICT";
+            default: return "NO ACTION";
+        }
+    }
+    private string NameOrEngineDefault(string name)
+    {
+        if (!string.IsNullOrEmpty(name)) return name;
+        if (model.Engine != ConnectionType.SqlServer) return "(default)";
+        return "(auto-named)";
+    }
+    private void RebuildGridRows()
+    {
+        var foreigns = model.Edited.ForeignKeys.Select(item => new ItemRow(model, item.Id)).ToList();
+        var transient = model.Edited.Indexes.Select(item => new ItemRow(model, item.Id)).ToList();
+        var uniques = model.Edited.Uniques.Select(item => new ItemRow(model, item.Id)).ToList();
+        SyncItemRows(indexRows, foreigns, ref schemaFilter, foreignKeysView);
+        SyncItemRows(foreignKeyRows, transient, ref tableFilter, checksView);
+        SyncItemRows(triggerRows, uniques, ref lastSearchText, foreignKeysView2);
+        var checkSignature = string.Join("|", model.Edited.Checks.Select(check => check.Id));
+        if (checkSignature != pendingSchema)
+        {
+            pendingSchema = checkSignature;
+            checksView2.BeginUpdate();
+            try
+            {
+                checkRows.Clear();
+                foreach (var check in model.Edited.Checks) checkRows.Add(new CheckRow(model, check.Id));
+            }
+            finally { checksView2.EndUpdate(); }
+        }
+        else if (!checksView2.IsEditing) checksView2.RefreshData();
+        checkOrderColumn.Visible = model.Features.IncludedColumns;
+        generalTab.Text = "Foreign Keys" + FormatCountLabel(foreigns.Count);
+        columnsTab.Text = "Indexes" + FormatCountLabel(transient.Count);
+        indexesTab.Text = "Uniques and Checks" + FormatCountLabel(uniques.Count + model.Edited.Checks.Count);
+        UpdateButtonStates();
+        BindAllGrids();
+    }
+    private void BindAllGrids()
+    {
+        ReloadGrid(indexesGrid, foreignKeysView, indexRows, "design name");
+        ReloadGrid(checksGrid, checksView, foreignKeyRows, "design columns");
+        ReloadGrid(foreignKeysGrid, foreignKeysView2, triggerRows, "design unique keys");
+        ReloadGrid(triggersGrid, checksView2, checkRows, "design checks");
+    }
+    private void ReloadGrid<TOriginal>(GridControl control, GridView view, System.ComponentModel.BindingList<TOriginal> expected, string name)
+    { if (view.RowCount == expected.Count) return; if (hostServices is not null) { try { hostServices.Log.Warn("Table designer " + name + " lost " + view.RowCount + " of " + expected.Count + " bound rows."); } catch (Exception) { } }
+        control.DataSource = null; control.DataSource = expected; view.RefreshData(); }
+    public void LoseIndexGridForTest() => checksGrid.DataSource = null;
+    public void VerifyGridsNow() => BindAllGrids();
+    private static string FormatCountLabel(int count) => count == 0 ? string.Empty : " (" + count + ")";
+    private static void SyncItemRows(System.ComponentModel.BindingList<ItemRow> source, List<ItemRow> next, ref string signature, GridView view)
+    {
+        var value = string.Join("|", next.Select(item => item.Id));
+        if (value == signature) return;
+        signature = value;
+        view.BeginUpdate(); try { source.Clear(); foreach (var item in next) source.Add(item); } finally { view.EndUpdate(); }
+    }
+    private IEnumerable<GridColumn> ColumnsForIssue(ValidationIssue issue) => issue.Code switch
+    {
+        "N016" or "N017" => new[] { typeColumn, collationColumn },
+        "D007" => new[] { autoIncrementColumn },
+        "N018" or "N019" => new[] { nullableColumn },
+        "D009" => new[] { typeColumn },
+        "D003" => new[] { nullableColumn, primaryKeyColumn, autoIncrementColumn },
+        "D005" => new[] { lengthColumn, scaleColumn },
+        "N021" => new[] { typeColumn, collationColumn, primaryKeyColumn, autoIncrementColumn },
+        _ => new[] { nameColumn },
+    };
+    private void UpdateButtonStates()
+    {
+        var ready = model is not null && model.State == DesignerState.Ready;
+        addIndexButton.Enabled = addCheckButton.Enabled = addForeignKeyButton.Enabled = addTriggerButton.Enabled = ready;
+        deleteIndexButton.Enabled = editIndexButton.Enabled = ready && GetFocusedItemId(foreignKeysView) is not null;
+        deleteCheckButton.Enabled = editCheckButton.Enabled = ready && GetFocusedItemId(checksView) is not null;
+        deleteForeignKeyButton.Enabled = editForeignKeyButton.Enabled = ready && GetFocusedItemId(foreignKeysView2) is not null;
+        deleteTriggerButton.Enabled = ready && GetFocusedItemId(checksView2) is not null;
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Data;
+
+namespace TalnoTo.Modules.QueryExecutor
+{
+    /// <summary>Result set of a statement run, including metadata (spec §8.17).</summary>
+    public sealed class ResultSetData
+    {
+        /// <summary>1-based number of the result set in the run (spec §8.16d).</summary>
+        public int Index { get; set; }
+
+        /// <summary>The raw query result. Column types follow the DataReader schema.</summary>
+        public DataTable Table { get; set; }
+
+        /// <summary>Rows delivered (= Table.Rows.Count).</summary>
+        public int Rows { get; set; }
+
+        /// <summary>The statement text that produced this result set (metadata, spec §8.17).</summary>
+        public string Sql { get; set; }
+
+        /// <summary>Name (PROMPT IS) or "Result set n" (spec §8.17).</summary>
+        public string Name { get; set; }
+
+        /// <summary>Batch index (1-based) of this result set; since spec §8.10.</summary>
+        public int BatchIndex { get; set; }
+
+        /// <summary>Execution is row-capped (SET ROWLIMIT, spec §8.18).</summary>
+        public bool Capped { get; set; }
+
+        public ResultSetData() { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TalnoTo.Modules.QueryExecutor.Navigation
+{
+    internal enum DefinitionKind
+    {
+        None,
+        Object,
+        Position
+    }
+}

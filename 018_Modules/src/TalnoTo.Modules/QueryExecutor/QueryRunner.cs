@@ -1,0 +1,509 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using App.Strings;
+using TalnoTo.Contracts;
+using TalnoTo.Models;
+using BatchKind = TalnoTo.Contracts.ScriptBatchKind;
+
+namespace TalnoTo.Modules.QueryExecutor
+{
+    /// <summary>
+    /// Executa o SQL lote a lote numa thread própria. O andamento, o resultado de cada lote e o desfecho
+    /// chegam por eventos.
+    /// </summary>
+    public sealed class QueryRunner
+    {
+        private readonly IDatabaseService bkr;
+        private readonly IScriptAnalysisService bks;
+        private readonly ConnectionRef bkt;
+
+        private Thread bku;
+        private volatile IDbConnection bkv;
+        private volatile IDbCommand bkw;
+        private volatile bool bkx;       // cancelamento cooperativo
+        private volatile bool bky;       // parada forçada
+        private int bkz;                 // 0/1 — o desfecho sai uma única vez
+        private int bla;                 // 0/1 — execução em curso
+
+        private Action<RunMessage> blb;              // MessageAdded
+        private Action<DataTable> blc;               // FirstResultReady
+        private Action<ResultSetData> bld;           // ResultReady
+        private string blf;                          // RunDescription
+        private int ble = 50000;                     // MaxRows
+
+        public QueryRunner(IDatabaseService database, IScriptAnalysisService analysis, ConnectionRef connection)
+        {
+            bkr = database;
+            bks = analysis;
+            bkt = connection;
+        }
+
+        /// <summary>Uma linha ao relatório. Pode vir de qualquer thread.</summary>
+        public event Action<RunMessage> MessageAdded
+        {
+            add { var handler = blb; Action<RunMessage> observed; do { observed = handler; var updated = (Action<RunMessage>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref blb, updated, observed); } while (handler != observed); }
+            remove { var handler = blb; Action<RunMessage> observed; do { observed = handler; var updated = (Action<RunMessage>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref blb, updated, observed); } while (handler != observed); }
+        }
+
+        /// <summary>O primeiro resultado que veio com colunas — manda-se para a grade enquanto o resto segue.</summary>
+        public event Action<DataTable> FirstResultReady
+        {
+            add { var handler = blc; Action<DataTable> observed; do { observed = handler; var updated = (Action<DataTable>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref blc, updated, observed); } while (handler != observed); }
+            remove { var handler = blc; Action<DataTable> observed; do { observed = handler; var updated = (Action<DataTable>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref blc, updated, observed); } while (handler != observed); }
+        }
+
+        /// <summary>Todo resultado, na ordem em que o lote roda; o primeiro chega também por <see cref="FirstResultReady"/>.</summary>
+        public event Action<ResultSetData> ResultReady
+        {
+            add { var handler = bld; Action<ResultSetData> observed; do { observed = handler; var updated = (Action<ResultSetData>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref bld, updated, observed); } while (handler != observed); }
+            remove { var handler = bld; Action<ResultSetData> observed; do { observed = handler; var updated = (Action<ResultSetData>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref bld, updated, observed); } while (handler != observed); }
+        }
+
+        /// <summary>Quantas linhas no máximo guardar de cada resultado; 0 é sem limite.</summary>
+        public int MaxRows
+        {
+            get { return ble; }
+            set { ble = value; }
+        }
+
+        /// <summary>O que pôs a execução em marcha — vai à primeira linha do relatório.</summary>
+        public string RunDescription
+        {
+            get { return blf; }
+            set { blf = value; }
+        }
+
+        /// <summary>O desfecho da execução — sucesso, erro, cancelamento ou parada forçada. Sai uma única vez.</summary>
+        public event Action<RunOutcome> Finished
+        {
+            add { var handler = blg; Action<RunOutcome> observed; do { observed = handler; var updated = (Action<RunOutcome>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref blg, updated, observed); } while (handler != observed); }
+            remove { var handler = blg; Action<RunOutcome> observed; do { observed = handler; var updated = (Action<RunOutcome>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref blg, updated, observed); } while (handler != observed); }
+        }
+
+        private Action<RunOutcome> blg;              // Finished
+
+        /// <summary>
+        /// A conexão em que a execução andou, qualquer que seja o desfecho.
+        /// </summary>
+        public IDbConnection LastConnection
+        {
+            get { return blh; }
+            private set { blh = value; }
+        }
+
+        private IDbConnection blh;
+
+        /// <summary>
+        /// A sessão cuja conexão aberta a execução aproveita; sem ela, ou com ela fechada, a execução abre a própria
+        /// conexão.
+        /// </summary>
+        public QuerySession Session
+        {
+            get { return bli; }
+            set { bli = value; }
+        }
+
+        private QuerySession bli;
+
+        public bool IsRunning
+        {
+            get { return Volatile.Read(ref bla) == 1; }
+        }
+
+        /// <summary>Começa a executar o fragmento recebido; retorna na hora. O desfecho chega por <see cref="Finished"/>.</summary>
+        public void Start(string text, int baseLine)
+        {
+            if (Interlocked.Exchange(ref bla, 1) == 1)
+                throw new InvalidOperationException(StringTable.GetString856());
+
+            bku = new Thread(() => A(text, baseLine)) { IsBackground = true, Name = StringTable.GetString857() };
+            bku.Start();
+        }
+
+        /// <summary>
+        /// Quando não há sessão, a conexão que a própria execução abre é rebaixada para somente leitura antes de rodar.
+        /// </summary>
+        public bool ReadOnlySession
+        {
+            get { return blj; }
+            set { blj = value; }
+        }
+
+        private bool blj;
+
+        /// <summary>A declaração que rebaixa a sessão para somente leitura; null onde o tipo de conexão não tem uma.</summary>
+        public static string ReadOnlyStatement(ConnectionType type)
+        {
+            switch (type)
+            {
+                case ConnectionType.SqlServer: return StringTable.GetString858();
+                case ConnectionType.MariaDB:
+                case ConnectionType.MySQL:    return StringTable.GetString859();
+                case ConnectionType.Oracle:    return StringTable.GetString860();
+                default: return null;
+            }
+        }
+
+        private void A(IDbConnection c)
+        {
+            var sql = ReadOnlyStatement(bkt.Type);
+            if (sql == null) return;
+            try
+            {
+                using (var command = c.CreateCommand())
+                {
+                    command.CommandText = sql;
+                    command.ExecuteNonQuery();
+                }
+                A(RunMessageKind.Info, StringTable.GetString861());
+            }
+            catch (Exception ex)
+            {
+                // Sem o rebaixamento a execução segue.
+                A(RunMessageKind.Warning, StringTable.GetString862() + ex.Message + StringTable.GetString863());
+            }
+        }
+
+        /// <summary>
+        /// Cancelamento cooperativo — pede ao servidor que pare. A execução encerra com <see cref="RunStatus.Cancelled"/>
+        /// assim que o provedor devolver a exceção. Para quando a consulta não reage a isso é <see cref="ForceStop"/>.
+        /// </summary>
+        public void Stop()
+        {
+            if (!IsRunning) return;
+            bkx = true;
+            var command = bkw;
+            var c = bkv;
+            if (command != null && c != null)
+            {
+                try { bkr.CancelCommand(bkt, c, command); }
+                catch (Exception) { /* o cancelamento do provedor é melhor esforço; a thread encerra do mesmo jeito */ }
+            }
+        }
+
+        /// <summary>
+        /// Encerra a execução de qualquer jeito: emite o desfecho na hora, cancela o comando, fecha a conexão e aborta
+        /// a thread da execução.
+        /// </summary>
+        public void ForceStop()
+        {
+            if (!IsRunning) return;
+            bky = true;
+            bkx = true;
+
+            var runaway = bku;
+            var c = bkv;
+            var command = bkw;
+            A(new RunMessage { Time = DateTime.Now, Kind = RunMessageKind.Warning, Text = StringTable.GetString864() });
+
+            // O outcome sai antes de a conexão ser fechada: o desfecho — que libera o botão — não pode esperar o
+            // provedor terminar de fechar a conexão.
+            A(new RunOutcome { Status = RunStatus.Forced });
+
+            Task.Run(() =>
+            {
+                // A conexão pode estar bloqueada num recebimento de rede; por isso o cancelamento e o fechamento
+                // ficam fora do caminho que libera o botão.
+                try
+                {
+                    if (c != null && command != null)
+                        bkr.CancelCommand(bkt, c, command);
+                }
+                catch (Exception) { }
+                try { if (c != null) c.Close(); } catch (Exception) { }
+                try { if (runaway != null && runaway.IsAlive) runaway.Abort(); } catch (Exception) { }
+            });
+        }
+
+        private void A(RunMessage c)
+        {
+            var handler = blb;
+            if (handler != null && Volatile.Read(ref bkz) == 0)
+                handler(c);
+        }
+
+        private void A(RunMessageKind c, string d, int e = -1)
+        {
+            A(new RunMessage { Time = DateTime.Now, Kind = c, Text = d, Line = e });
+        }
+
+        private void A(RunOutcome c)
+        {
+            if (Interlocked.Exchange(ref bkz, 1) == 1) return;
+            Volatile.Write(ref bla, 0);
+            var handler = blg;
+            if (handler != null) handler(c);
+        }
+
+        /// <summary>O fluxo todo da execução; roda numa thread própria e conversa com a interface por eventos.</summary>
+        private void A(string c, int d)
+        {
+            var total = Stopwatch.StartNew();
+            var outcome = new RunOutcome();
+            var rowsPerSet = new List<int>();
+            var cappedPerSet = new List<bool>();
+            IDisposable subscription = null;
+
+            try
+            {
+                A(RunMessageKind.Info, StringTable.GetString865() + (bkt.DatabaseName ?? string.Empty) + StringTable.GetString866() + bkt.ConnectionName
+                    + (string.IsNullOrEmpty(RunDescription) ? string.Empty : StringTable.Text242() + RunDescription));
+
+                // Com erros de sintaxe a execução é recusada antes de ir ao servidor.
+                var analysis = bks.Create(bks.DialectIdOf(bkt.Type), c);
+                var syntax = analysis.GetDiagnostics(ScriptDiagnosticKinds.Syntax).ToArray();
+                if (syntax.Length > 0)
+                {
+                    foreach (var d2 in syntax)
+                        A(RunMessageKind.Error, StringTable.GetString819() + d2.Message, d2.Line + d);
+                    A(RunMessageKind.Info, StringTable.GetString867());
+                    outcome.Status = RunStatus.Refused;
+                    outcome.ErrorLine = syntax[0].Line + d;
+                    outcome.ErrorMessage = syntax[0].Message;
+                    return;
+                }
+
+                // Os lotes a executar, sem os vazios e os de objeto.
+                var batches = analysis.Batches.Where(b => !b.IsEmpty && b.Kind != BatchKind.Object).ToArray();
+                var planOf = analysis.GetResultPlan().ToDictionary(p => p.BatchIndex);
+                if (batches.Length == 0)
+                {
+                    A(RunMessageKind.Info, StringTable.GetString868());
+                    outcome.Status = RunStatus.Completed;
+                    return;
+                }
+
+                try
+                {
+                    var session = Session;
+                    if (session != null && session.IsOpen)
+                        bkv = session.Connection;
+                    else
+                    {
+                        var sessionLost = session != null && session.WasLost;
+                        if (session != null) session.B(session.Connection);
+                        bkv = bkr.OpenConnectionAsync(bkt, CancellationToken.None).GetAwaiter().GetResult();
+                        if (session != null)
+                            A(sessionLost ? RunMessageKind.Warning : RunMessageKind.Info, sessionLost ? StringTable.GetString870() : StringTable.GetString869());
+                    }
+                }
+                catch (Exception ex)
+                {
+                    A(RunMessageKind.Error, StringTable.GetString871() + ex.Message);
+                    outcome.Status = RunStatus.Failed;
+                    outcome.ErrorMessage = ex.Message;
+                    return;
+                }
+
+                if (ReadOnlySession && Session == null) A(bkv);
+
+                subscription = bkr.ListenForMessages(bkt, bkv, msg => A(msg));
+
+                var statementNumber = 0;
+                var stopAll = false;
+                foreach (var batch in batches)
+                {
+                    for (int repeat = 0; repeat < Math.Max(1, batch.RepeatCount) && !stopAll && !bkx; repeat++)
+                    {
+                        statementNumber++;
+                        stopAll = !A(c, batch, planOf.ContainsKey(batch.Index) ? planOf[batch.Index] : null, statementNumber, d, rowsPerSet, cappedPerSet, outcome);
+                    }
+                    if (stopAll || bkx) break;
+                }
+
+                outcome.Status = bkx ? RunStatus.Cancelled : stopAll ? RunStatus.Failed : RunStatus.Completed;
+                if (outcome.Status == RunStatus.Cancelled)
+                    A(RunMessageKind.Warning, StringTable.GetString872() + QueryStatus.FormatClock(total.Elapsed));
+                else if (outcome.Status == RunStatus.Completed)
+                    A(RunMessageKind.Success, StringTable.GetString873() + QueryStatus.FormatClock(total.Elapsed) + StringTable.Text242() + rowsPerSet.Count + (rowsPerSet.Count == 1 ? StringTable.GetString875() : StringTable.GetString874()));
+                else
+                    A(RunMessageKind.Info, StringTable.GetString876() + QueryStatus.FormatClock(total.Elapsed) + StringTable.GetString877());
+            }
+            catch (ThreadAbortException)
+            {
+                Thread.ResetAbort();
+            }
+            catch (Exception ex)
+            {
+                A(RunMessageKind.Error, StringTable.GetString819() + ex.Message);
+                outcome.Status = RunStatus.Failed;
+                outcome.ErrorMessage = ex.Message;
+            }
+            finally
+            {
+                try { if (subscription != null) subscription.Dispose(); } catch (Exception) { }
+
+                var c2 = bkv;
+                LastConnection = c2;
+                bkv = null;
+                bkw = null;
+
+                // A conexão volta para a sessão quando a execução terminou sem parada forçada e ela segue aberta;
+                // senão é solta da sessão e descartada.
+                var session2 = Session;
+                if (session2 != null && !bky && c2 != null && IsUsable(c2))
+                    session2.a(c2);
+                else
+                {
+                    if (session2 != null) session2.B(c2);
+                    if (c2 != null)
+                    {
+                        try { c2.Dispose(); } catch (Exception) { }
+                    }
+                }
+
+                outcome.Elapsed = total.Elapsed;
+                outcome.RowsPerSet = rowsPerSet.ToArray();
+                outcome.CappedPerSet = cappedPerSet.ToArray();
+                A(outcome);
+            }
+        }
+
+        private static bool IsUsable(IDbConnection c)
+        {
+            try { return c.State == ConnectionState.Open; }
+            catch (Exception) { return false; }
+        }
+
+        /// <summary>
+        /// Roda um lote. Devolve falso quando não dá para seguir com o próximo (a declaração
+        /// falhou); em cancelamento devolve verdadeiro e o laço da execução é que segura o resto.
+        /// </summary>
+        private bool A(string c, ScriptBatch d, BatchResultPlan e, int f, int g, List<int> h, List<bool> i, RunOutcome j)
+        {
+            var stopwatch = Stopwatch.StartNew();
+            var sql = c.Substring(d.Start, d.ContentEnd - d.Start);
+            try
+            {
+                using (var command = bkv.CreateCommand())
+                {
+                    command.CommandText = sql;
+                    command.CommandTimeout = 0; // sem limite: a duração fica no relatório e o cancelamento é pelo usuário
+                    bkw = command;
+
+                    var resultSets = 0;
+                    long rows = 0;
+                    int recordsAffected;
+
+                    using (var reader = command.ExecuteReader())
+                    {
+                        do
+                        {
+                            if (reader.FieldCount > 0)
+                            {
+                                resultSets++;
+                                var isFirst = h.Count == 0;
+                                int fetched;
+                                bool capped;
+                                var table = A(reader, MaxRows, out fetched, out capped);
+
+                                var index = h.Count;
+                                h.Add(fetched);
+                                i.Add(capped);
+                                rows += fetched;
+
+                                if (capped)
+                                {
+                                    j.Capped = true;
+                                    A(RunMessageKind.Warning, StringTable.GetString878() + MaxRows.ToString(StringTable.Text293()) + StringTable.GetString879() + (index + 1) + StringTable.GetString880());
+                                }
+
+                                if (isFirst) { var ev = blc; if (ev != null) ev(table); }
+                                var ready = bld;
+                                if (ready != null)
+                                    ready(new ResultSetData
+                                    {
+                                        Index = index, Table = table, Rows = fetched, Capped = capped,
+                                        Sql = ScriptTarget.SqlOfResult(c, d, e, resultSets - 1),
+                                        BatchIndex = d.Index, Name = e == null ? null : e.NameOf(resultSets - 1)
+                                    });
+                            }
+                        } while (reader.NextResult());
+
+                        recordsAffected = reader.RecordsAffected;
+                    }
+
+                    bkw = null;
+
+                    A(RunMessageKind.Success, MessageFormat.FormatStatement(d, f, g, MessageFormat.FormatResult(resultSets, rows, recordsAffected), stopwatch.Elapsed));
+                    j.Statements.Add(new RunStatement { Number = f, FirstLine = d.FirstLine + g, LineCount = d.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Rows = rows, Affected = recordsAffected < 0 ? -1 : recordsAffected });
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                // Cancelado: o provedor devolve a exceção da consulta abortada, e isso não conta como erro de SQL.
+                if (bkx || bky) return true;
+
+                var info = bkr.DescribeError(bkt.Type, ex);
+
+                var errLine = info != null ? (info.Line > 0 ? info.Line : info.Position > 0 ? MessageFormat.LineOfPosition(sql, info.Position) : 0) : 0;
+                var scriptErrLine = info != null ? MessageFormat.ScriptLineOf(d, errLine, g) : -1;
+                var errSql = errLine > 0 ? (sql ?? string.Empty).Split('\n') is var lines && errLine <= lines.Length ? lines[errLine - 1] : null : null;
+                var hint = MessageFormat.SemicolonHint(bkt.Type, info != null ? info.Message : ex.Message, errSql);
+                A(RunMessageKind.Error, MessageFormat.FormatError(info, scriptErrLine >= 0 ? scriptErrLine + 1 : 0, ex.Message) + hint, scriptErrLine);
+
+                j.ErrorLine = scriptErrLine;
+                j.ErrorMessage = info != null ? info.Message : ex.Message;
+                if (scriptErrLine >= 0) { j.ErrorLines.Add(scriptErrLine); j.ErrorTexts.Add(j.ErrorMessage); }
+                j.Statements.Add(new RunStatement { Number = f, FirstLine = d.FirstLine + g, LineCount = d.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Ok = false, Error = j.ErrorMessage, ErrorLine = scriptErrLine });
+
+                if (info != null)
+                    foreach (var add in info.Additional)
+                    {
+                        var addLine = MessageFormat.ScriptLineOf(d, add.Line > 0 ? add.Line : add.Position > 0 ? MessageFormat.LineOfPosition(sql, add.Position) : 0, g);
+                        A(RunMessageKind.Error, MessageFormat.FormatError(add, addLine >= 0 ? addLine + 1 : 0, add.Message), addLine);
+                        if (addLine >= 0) { j.ErrorLines.Add(addLine); j.ErrorTexts.Add(add.Message); }
+                    }
+
+                return false;
+            }
+        }
+
+        /// <summary>Monta a tabela a partir do reader; o reader já está pronto para o <c>Read</c> do primeiro registro.</summary>
+        private static DataTable A(IDataReader c, int d, out int e, out bool f)
+        {
+            DataTable table = null;
+            var fieldCount = c.FieldCount;
+            table = new DataTable();
+
+            var names = new System.Collections.Generic.HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < fieldCount; i++)
+            {
+                var raw = c.GetName(i);
+                if (string.IsNullOrEmpty(raw)) raw = StringTable.GetString881() + (i + 1);
+                var name = raw;
+                // Nomes repetidos recebem um sufixo numerado, a partir de 2.
+                for (int n = 2; !names.Add(name); n++) name = raw + StringTable.GetString882() + n;
+                table.Columns.Add(name, c.GetFieldType(i) ?? typeof(object));
+            }
+
+            // BeginLoadData suspende a validação, o índice e as notificações enquanto as linhas entram.
+            table.BeginLoadData();
+            e = 0;
+            f = false;
+            var values = new object[fieldCount];
+            while (c.Read())
+            {
+                if (d > 0 && e >= d) { f = true; break; }
+                c.GetValues(values);
+                for (int i = 0; i < fieldCount; i++)
+                    if (values[i] is DBNull) values[i] = DBNull.Value;
+                table.Rows.Add(values);
+                e++;
+            }
+            if (table != null) table.EndLoadData();
+            return table;
+        }
+
+        private void A(ProviderMessage c)
+        {
+            A(c.IsWarning ? RunMessageKind.Warning : RunMessageKind.ConnectionEvent, c.Text);
+        }
+    }
+}
