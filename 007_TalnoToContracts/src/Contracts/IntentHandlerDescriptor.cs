@@ -7,6 +7,9 @@ namespace TalnoTo.Contracts
 {
     public sealed class OpenRequest
     {
+        /// <summary>The argument that names the object a request opens.</summary>
+        public const string TargetArgument = "Table";
+
         public ConnectionRef Connection { get; set; }
         public OpenedBy OpenedBy { get; set; }
 

@@ -186,6 +186,10 @@ namespace TalnoTo.Contracts
     /// </summary>
     public sealed class ExecutionPlan
     {
+        public const string RawFormatOracleText = "text";
+        public const string RawFileExtensionOracle = ".txt";
+        public const string CostUnitOracle = "Oracle optimizer cost";
+
         public string Engine { get; set; }
         public string Sql { get; set; }
         public PlanNode Root { get; set; }

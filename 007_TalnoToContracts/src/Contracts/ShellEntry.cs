@@ -11,7 +11,7 @@ namespace TalnoTo.Contracts
         OpenDocument,
 
         /// <summary>Run a registered shell command by id.</summary>
-        Command,
+        Command, RunCommand = Command,
 
         /// <summary>Hand an intent to the dispatcher.</summary>
         Intent
@@ -89,7 +89,7 @@ namespace TalnoTo.Contracts
     }
 
     /// <summary>How a shell entry is drawn: a button, a button with a drop-down arrow, or a label.</summary>
-    public enum EntryPresentation { Button, DropDown, Label }
+    public enum EntryPresentation { LargeButton = Button, MenuItem = Button, MostRecentyUsedChild = Button, CollapsibleEntries = Button, Button = 0, Single = Button, DropDown, Menu = DropDown, Label }
 
     /// <summary>Whether an entry addresses the focused window or the application as a whole.</summary>
     public enum EntryVisibility
@@ -104,7 +104,7 @@ namespace TalnoTo.Contracts
     /// <summary>
     /// How much of an entry to draw: text, icon, or both.
     /// </summary>
-    public enum EntryDisplayMode { TextOnly, IconOnly, TextAndIcon }
+    public enum EntryDisplayMode { TextOnly, Text = TextOnly, IconOnly, Icon = IconOnly, TextAndIcon }
 
     /// <summary>
     /// How an entry packs into its group.

@@ -7,6 +7,9 @@ namespace TalnoTo.Contracts
     /// <summary>The editor's options.</summary>
     public sealed class EditorOptions
     {
+        /// <summary>The characters that brace matching pairs.</summary>
+        public const string BraceCharacters = "()[]{}";
+
         public event EventHandler Changed;
 
         public void NotifyChanged() => Changed?.Invoke(this, EventArgs.Empty);

@@ -39,6 +39,7 @@ namespace TalnoTo.CustomControls.Toast
         public bool ReferenceParentForPosition { get; set; } = true;
         public int MarginTop { get; set; } = 50;
         public int MarginBottom { get; set; } = 30;
+        public int MarginSide { get; set; } = 20;
         public ToastAnimation Animation { get; set; } = ToastAnimation.Default;
         public bool ShowProgressBar { get; set; } = true;
         public int ProgressValue { get; private set; } = 100;
@@ -386,13 +387,13 @@ namespace TalnoTo.CustomControls.Toast
             {
                 if (_questionNoButton.Contains(e.Location))
                 {
-                    Result = true;
+                    Result = false;
                     _questionButtonClicked = true;
                     CloseToast();
                 }
                 else if (_questionReplyButton.Contains(e.Location))
                 {
-                    Result = false;
+                    Result = true;
                     _questionButtonClicked = true;
                     CloseToast();
                 }
@@ -529,7 +530,8 @@ namespace TalnoTo.CustomControls.Toast
             else
             {
                 Location = _targetLocation;
-                ShowDialog(parent);
+                _activeToastsForStacking.Add(this);
+                Show(parent);
             }
         }
         #endregion
@@ -762,13 +764,13 @@ namespace TalnoTo.CustomControls.Toast
             switch (PosH)
             {
                 case HorizontalPosition.Left:
-                    refRect.X += MarginTop;
+                    refRect.X += MarginSide;
                     break;
                 case HorizontalPosition.Center:
                     refRect.X += (refWidth - Width) / 2;
                     break;
                 case HorizontalPosition.Right:
-                    refRect.X += refWidth - Width - MarginTop;
+                    refRect.X += refWidth - Width - MarginSide;
                     break;
             }
 
@@ -818,9 +820,9 @@ namespace TalnoTo.CustomControls.Toast
             {
                 string captured = match.Value;
                 string url;
-                if (match.Groups["url"].Success)
+                if (match.Groups["link"].Success)
                 {
-                    url = match.Groups["url"].Value;
+                    url = captured = match.Groups["link"].Value.TrimEnd(TRAILING_PUNCTUATION);
                 }
                 else
                 {

@@ -3,12 +3,17 @@ using TalnoTo.Models;
 
 namespace TalnoTo.Models
 {
+    // "Alias = Member" is another caller's name for Member. Where aliases stand before their member,
+    // the order is deliberate: Enum.ToString and StringEnumConverter binary-search the values in
+    // declaration order, and this order makes them land on the member's own name.
+
     /// <summary>Environment type: production, QA or development.</summary>
     public enum EnvironmentType
     {
-        Prod,
-        QA,
-        Dev
+        Production = Prod, Prod = 0, Global = Prod,
+        Qa = QA, QA = 1, Test = QA, UAT = QA,
+        Dev = 2, Development = Dev,
+        None
     }
 
     /// <summary>Kind of a note.</summary>
@@ -16,7 +21,7 @@ namespace TalnoTo.Models
     {
         Comment,
         ToDo,
-        Advice,
+        Advice, Sql = Advice,
         Warning
     }
 }
