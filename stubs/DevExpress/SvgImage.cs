@@ -5,7 +5,7 @@ using System.IO;
 
 namespace DevExpress.Utils.Svg
 {
-    public class SvgImage
+    public partial class SvgImage
     {
         public SvgImage() { }
 
@@ -17,6 +17,11 @@ namespace DevExpress.Utils.Svg
         public string Text { get; set; }
 
         public static SvgImage FromStream(Stream stream) => new SvgImage(stream);
+
+        public static SvgImage FromFile(string path)
+        {
+            using (var stream = File.OpenRead(path)) return new SvgImage(stream);
+        }
 
         public Image Render(Size size) => new Bitmap(System.Math.Max(1, size.Width), System.Math.Max(1, size.Height));
     }

@@ -10,9 +10,6 @@ namespace DevExpress.XtraEditors.Repository
         private string _nullValuePrompt;
         private bool _nullValuePromptShowForEmptyValue;
 
-        /// <summary>The editor these settings belong to; repainted when a shown setting changes.</summary>
-        internal Control Owner { get; set; }
-
         /// <summary>Grey hint text shown while the editor is empty.</summary>
         public string NullValuePrompt
         {

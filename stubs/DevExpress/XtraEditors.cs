@@ -15,7 +15,9 @@ namespace DevExpress.XtraEditors
 
         public TextEdit()
         {
-            Properties = new RepositoryItemTextEdit { Owner = this };
+            Properties = CreateProperties();
+            Properties.Owner = this;
+            Properties.PropertiesChanged += delegate { ApplyProperties(); };
         }
 
         public RepositoryItemTextEdit Properties { get; }
@@ -55,6 +57,7 @@ namespace DevExpress.XtraEditors
         {
             base.OnTextChanged(e);
             Invalidate();
+            RaiseEditValueChanged();
         }
 
         protected override void Dispose(bool disposing)
