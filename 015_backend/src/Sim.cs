@@ -45,6 +45,7 @@ namespace Batching
         }
     }
 
+#if false // ScriptCloner2 (ScriptSemantic.cs) is the copy in use
     internal sealed class ScriptCloner
     {
         readonly int offset;
@@ -187,4 +188,5 @@ namespace Batching
             };
         }
     }
+#endif
 }

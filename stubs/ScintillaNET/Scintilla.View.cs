@@ -202,6 +202,7 @@ namespace ScintillaNET
             viewUpdating++;
             try
             {
+                view.Select(0, 0); // Mono's RichTextBox fails to redraw a multi-line selection over new text
                 view.Text = s;
                 for (int i = 0; i < appliedFormats.Count; i++)
                 {

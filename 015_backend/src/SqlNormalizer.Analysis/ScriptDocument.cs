@@ -278,6 +278,7 @@ namespace TalnoTo.Analysis
         {
             LexResult lex;
             ScriptToken[] tokens = Tokenize(from, to - from, out lex);
+            Stats.LexPasses++;
             List<BatchSegment> built = BatchSplitter.Split(_text, from, to, tokens, tokens.Length, _lines, _rules, previousDelimiter);
             delimiter = built[built.Count - 1].Delimiter;
             if (isLast)
@@ -302,7 +303,6 @@ namespace TalnoTo.Analysis
             _tokenBuffer.Clear();
             result = _tokenizer.Scan(_utf8Buffer, byteCount, _utf8Overflow, 0, _tokenBuffer, null);
             Stats.TokenizedBytes += byteCount;
-            Stats.LexPasses++;
             // byte offsets map to char offsets when the range holds multi-byte text.
             int[] charAt = null;
             if (byteCount != length)
@@ -560,16 +560,16 @@ namespace TalnoTo.Analysis
             {
                 if (batch.Diagnostics != null)
                 {
-                    foreach (Diagnostic diagnostic in batch.Diagnostics)
+                    foreach (ScriptDiagnostic diagnostic in batch.Diagnostics)
                     {
                         result.Add(new ScriptDiagnostic
                         {
-                            Code = diagnostic.A,
-                            Severity = diagnostic.lh,
-                            Message = diagnostic.a,
-                            Start = batch.Start + diagnostic.li,
-                            Length = diagnostic.lj,
-                            Line = _lines.LineOf(batch.Start + diagnostic.li)
+                            Code = diagnostic.Code,
+                            Severity = diagnostic.Severity,
+                            Message = diagnostic.Message,
+                            Start = batch.Start + diagnostic.Start,
+                            Length = diagnostic.Length,
+                            Line = _lines.LineOf(batch.Start + diagnostic.Start)
                         });
                     }
                 }
@@ -589,12 +589,12 @@ namespace TalnoTo.Analysis
                     batch.Origin = new ScriptParser(_text, batch.Start, batch.Tokens, DialectId, window).b();
                     batch.Notes = null;
                     Stats.BatchesParsed++;
-                    Stats.StatementsParsed += batch.Origin.LineNumber;
-                    Stats.StatementsReused += batch.Origin.ColumnNumber;
-                    Stats.StatementsShifted += batch.Origin.Depth;
+                    Stats.StatementsParsed += batch.Origin.StatementsParsed;
+                    Stats.StatementsReused += batch.Origin.StatementsReused;
+                    Stats.StatementsShifted += batch.Origin.StatementsShifted;
                     if (window != null || FileTrace.IsVerbose)
                     {
-                        if (batch.Origin.ColumnNumber + batch.Origin.Depth == 0)
+                        if (batch.Origin.StatementsReused + batch.Origin.StatementsShifted == 0)
                         {
                             Stats.FullParses++;
                         }
@@ -604,11 +604,11 @@ namespace TalnoTo.Analysis
                         FileTrace.Log(string.Concat(new string[]
                         {
                             Resources.Keywords.aF(),
-                            batch.Origin.LineNumber.ToString(),
+                            batch.Origin.StatementsParsed.ToString(),
                             Resources.Keywords.af(),
-                            batch.Origin.ColumnNumber.ToString(),
+                            batch.Origin.StatementsReused.ToString(),
                             Resources.Keywords.aG(),
-                            batch.Origin.Depth.ToString(),
+                            batch.Origin.StatementsShifted.ToString(),
                             Resources.Keywords.ag(),
                             window == null ? Resources.Keywords.aH() : string.Empty,
                             FileTrace.IsVerbose ? Resources.Keywords.ah() : string.Empty,

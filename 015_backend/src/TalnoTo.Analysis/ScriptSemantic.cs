@@ -23,7 +23,7 @@ internal static class ScriptCloner2
         int offset,
         int version)
     {
-        var nodeCapacity = Math.Max(256, state.ErrorCount / 3);
+        var nodeCapacity = Math.Max(256, state.TokenCount / 3);
         var nodeMap = new Dictionary<ScriptNode, ScriptNode>(nodeCapacity);
         var scopeMap = new Dictionary<ScriptScope, ScriptScope>(nodeCapacity / 4);
         var cteMap = new Dictionary<ScriptCte, ScriptCte>();
@@ -68,8 +68,8 @@ internal static class ScriptCloner2
             scope.SelectItems = selectItems;
         }
 
-        var references = new List<ScriptReference>(state.PendingReferences.Count);
-        foreach (var reference in state.PendingReferences)
+        var references = new List<ScriptReference>(state.References.Count);
+        foreach (var reference in state.References)
         {
             var partStarts = new int[reference.PartStarts.Count];
             var partEnds = new int[reference.PartEnds.Count];

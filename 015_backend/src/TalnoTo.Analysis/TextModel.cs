@@ -53,7 +53,7 @@ namespace Batching
             var result = new List<DirectiveMarker>();
             foreach (var tok in batch.Tokens)
             {
-                if (tok.Kind != LexTokenKind.Comment) continue;
+                if (!tok.IsComment) continue;
                 int docStart = batch.Start + tok.Start;
                 int docEnd = batch.Start + tok.End;
                 string commentText = text.Substring(docStart, docEnd - docStart);

@@ -16,19 +16,19 @@ namespace TalnoTo.Editor
         public static readonly IReadOnlyDictionary<string, string> GroupToClass =
             new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
             {
-                {"highlighting", "default"},
-                {"highlighting-comment", "--"}, {"highlighting-comment-javadoc", "/*"},
-                {"highlighting-comment-javadoc-keyword", "/*"}, {"highlighting-constant", "#"},
-                {"highlighting-constant-atsign", "@"}, {"highlighting-constant-character", "'"},
-                {"highlighting-constant-ezsqloption", "~"}, {"highlighting-constant-narrative", "|"},
-                {"highlighting-constant-number", "#"}, {"highlighting-function", "?"},
-                {"highlighting-function-builtin", "?o"}, {"highlighting-keyword", "word"},
-                {"highlighting-keyword-operator", "operator"}, {"highlighting-label", "::"},
-                {"highlighting-label-formula", "::v"}, {"highlighting-label-formula-character", "::vt"},
-                {"highlighting-label-formula-number", "::vn"}, {"highlighting-label-formula-string", "::vs"},
-                {"highlighting-label-formula-string-escape-character", "::vse"},
+                {"highlighting", "Default"},
+                {"highlighting-comment", "Comment.Line"}, {"highlighting-comment-javadoc", "Comment.Block"},
+                {"highlighting-comment-javadoc-keyword", "Comment.Block"}, {"highlighting-constant", "Number"},
+                {"highlighting-constant-atsign", "Variable"}, {"highlighting-constant-character", "String"},
+                {"highlighting-constant-ezsqloption", "Option.Session"}, {"highlighting-constant-narrative", "Directive.Value"},
+                {"highlighting-constant-number", "Number"}, {"highlighting-function", "Object.Function"},
+                {"highlighting-function-builtin", "Function.Builtin"}, {"highlighting-keyword", "Keyword.General"},
+                {"highlighting-keyword-operator", "Operator"}, {"highlighting-label", "Directive.Name"},
+                {"highlighting-label-formula", "Directive.Value"}, {"highlighting-label-formula-character", "String"},
+                {"highlighting-label-formula-number", "Number"}, {"highlighting-label-formula-string", "String"},
+                {"highlighting-label-formula-string-escape-character", "String"},
                 {"/*docvar", "/*docvar"}, {"highlighting-separator-curly", "htmldecl"},
-                {"highlighting-separator-round", "("}, {"highlighting-separator-square", "["},
+                {"highlighting-separator-round", "Punctuation"}, {"highlighting-separator-square", "Identifier.Quoted"},
             };
 
         private static readonly Dictionary<string, string> OptionNameToClass =
@@ -121,7 +121,7 @@ namespace TalnoTo.Editor
             var base0 = fore;
             foreach (var rot in new[] { Cl.Admin, Cl.Error, Cl.Sarbanes, Cl.Hover, Cl.SelDefault, Cl.Ezexportclob, Cl.Html, Cl.Panels, Cl.Iframes, Cl.Functions, Cl.Predefined })
                 theme.Classes[rot] = new ClassStyle { Fore = Rotated(base0, rot == Cl.Predefined ? 200 : rot == Cl.Ezexportclob ? -25 : rot == Cl.SelDefault ? 25 : rot == Cl.Hover ? 60 : rot == Cl.Error ? 110 : rot == Cl.Iframes ? 270 : rot == Cl.Panels ? 350 : rot == Cl.Html ? 305 : rot == Cl.Functions ? 175 : rot == Cl.Admin ? 150 : 330, back), Derived = true };
-            Color noteBase = theme.Classes.TryGetValue("(", out ClassStyle noteCs) && noteCs != null && noteCs.Fore.HasValue ? noteCs.Fore.Value : fore;
+            Color noteBase = theme.Classes.TryGetValue("Punctuation", out ClassStyle noteCs) && noteCs != null && noteCs.Fore.HasValue ? noteCs.Fore.Value : fore;
             theme.Classes[Cl.NoteText] = new ClassStyle { Fore = noteBase, Italic = true, Derived = true };
 
             // Words whose keyword-database class is not among the classes that list them are reported as extra words.
@@ -129,7 +129,7 @@ namespace TalnoTo.Editor
             var registry = TokenClassRegistry.BuiltIn;
             var otherClassOf = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
             foreach (var entry in result.Words)
-                if (entry.Key != "(" && entry.Key != "[")
+                if (entry.Key != "Punctuation" && entry.Key != "Identifier.Quoted")
                     foreach (string word in entry.Value)
                     {
                         if (!otherClassOf.TryGetValue(word, out HashSet<string> classes)) otherClassOf[word] = classes = new HashSet<string>();

@@ -72,8 +72,8 @@ namespace TalnoTo.Analysis
         /// <summary>The active default schema.</summary>
         public string DefaultSchema { get; private set; }
 
-        private bool HasSchemas => _caps?.HasSchemas ?? _dialectId == DialectIds.Oracle || _dialectId == DialectIds.PostgreSql || _dialectId == DialectIds.MsSql;
-        private bool HasCatalogs => _caps?.HasCatalogs ?? _dialectId != DialectIds.MsSql;
+        private bool HasSchemas => _caps?.HasSchemas ?? _dialectId == DialectIds.Oracle || _dialectId == DialectIds.PostgreSql || _dialectId == DialectIds.SqlServer;
+        private bool HasCatalogs => _caps?.HasCatalogs ?? _dialectId != DialectIds.SqlServer;
 
         public bool SchemaExists(string name) =>
             name != null && (_schemaNames.Contains(name) || IsWellKnownSchema(name));
@@ -113,12 +113,12 @@ namespace TalnoTo.Analysis
             string last = parts[parts.Count - 1];
             switch (_dialectId)
             {
-                case DialectIds.Ansi:
+                case DialectIds.Generic:
                 {
                     if (SystemPathNames.Contains(last)) return true;
                     return last.StartsWith("sys", System.StringComparison.OrdinalIgnoreCase);
                 }
-                case DialectIds.MsSql:
+                case DialectIds.SqlServer:
                 {
                     // SQL Server system schemas and system databases.
                     if (string.Equals(last, "INFORMATION_SCHEMA", System.StringComparison.OrdinalIgnoreCase) ||
@@ -166,10 +166,10 @@ namespace TalnoTo.Analysis
                     if (parts.Count >= 2 && _currentDatabase != null && !string.Equals(parts[0], _currentDatabase, System.StringComparison.OrdinalIgnoreCase))
                         return !IsWellKnownSchema(parts[0]);
                     return false;
-                case DialectIds.MsSql:
+                case DialectIds.SqlServer:
                     // SQL Server's cross-database references use three- or four-part names.
                     return parts.Count >= 3;
-                case DialectIds.Ansi:
+                case DialectIds.Generic:
                     if (parts.Count >= 2 && !_catalogNames.Contains(parts[0]) &&
                         !string.Equals(parts[0], DialectDefaults.AnsiQuotedIdentityName, System.StringComparison.OrdinalIgnoreCase))
                         return !string.Equals(parts[0], DialectDefaults.AnsiExternalFallbackCatalog, System.StringComparison.OrdinalIgnoreCase);

@@ -11,15 +11,14 @@ namespace Batching
         public Exception Error;
         public string ErrorMessage;
         public int Offset;
-        public List<ScriptReference> References;
+        public List<ScriptReference> References = new List<ScriptReference>();
         public List<OffsetRecord> Blocks;
         public Dictionary<int, OffsetRecord> BlocksByIndex;
-        public int LineNumber;
-        public int ColumnNumber;
-        public int Depth;
+        public int StatementsParsed;
+        public int StatementsReused;
+        public int StatementsShifted;
+        public int TokenCount;
         public List<string> Messages;
-
-        public List<ScriptReference> PendingReferences = new List<ScriptReference>();
 
         public List<ScriptDeclaration> Declarations = new List<ScriptDeclaration>();
     }

@@ -149,7 +149,7 @@ namespace TalnoTo.Analysis
         private ScriptResolver Resolver()
         {
             INameCatalog cat = _catalog() ?? EmptyNameCatalog.Instance;
-            if (_resolver == null || _resolver.Version() != _document.Version || !ReferenceEquals(_resolver.NameCatalog(), cat))
+            if (_resolver == null || _resolver.Version != _document.Version || !ReferenceEquals(_resolver.NameCatalog, cat))
                 _resolver = new ScriptResolver(_document, cat);
             return _resolver;
         }
@@ -238,7 +238,8 @@ namespace TalnoTo.Analysis
                 case ConnectionType.PostgreSql: return DialectIds.PostgreSql;
                 case ConnectionType.MySql: return DialectIds.MySql;
                 case ConnectionType.SQLite: return DialectIds.SQLite;
-                case ConnectionType.Firestore: return DialectIds.Firestore;
+                case ConnectionType.MariaDb: return DialectIds.MariaDb;
+                case ConnectionType.Oracle: return DialectIds.Oracle;
                 default: return DialectIds.Generic;
             }
         }

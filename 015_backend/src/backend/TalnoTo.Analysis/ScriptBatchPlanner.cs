@@ -58,7 +58,7 @@ namespace Batching
         /// <summary>
         /// 구간에 붙은 진단.
         /// </summary>
-        public List<Diagnostic> Diagnostics;
+        public List<ScriptDiagnostic> Diagnostics;
         public ParseState Origin;
         public RangeWindow Notes;
         public ScriptBatch2 Output;

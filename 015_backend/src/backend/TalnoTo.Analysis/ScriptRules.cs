@@ -207,15 +207,15 @@ namespace Batching
                     segment.IsEmpty = AllComments(segment.Tokens, 0, segment.Tokens.Length);
                     if (count == 0)
                     {
-                        segment.Diagnostics = new List<Diagnostic>
+                        segment.Diagnostics = new List<ScriptDiagnostic>
                         {
-                            new Diagnostic
+                            new ScriptDiagnostic
                             {
-                                A = Localization.DialectIds.J(),
-                                lh = ScriptSeverity.Warning,
-                                a = Localization.DialectIds.j(),
-                                li = commandStart - segmentStart,
-                                lj = System.Math.Max(1, nextStart - commandStart)
+                                Code = Localization.DialectIds.J(),
+                                Severity = ScriptSeverity.Warning,
+                                Message = Localization.DialectIds.j(),
+                                Start = commandStart - segmentStart,
+                                Length = System.Math.Max(1, nextStart - commandStart)
                             }
                         };
                     }

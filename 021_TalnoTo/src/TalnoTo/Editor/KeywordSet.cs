@@ -42,6 +42,18 @@ namespace TalnoTo.Editor
 
         internal WordTable FlagTable => _flagTable;
 
+        /// <summary>Every colored word, by its class id.</summary>
+        public WordTable Keywords() => _classTable;
+
+        /// <summary>Directives: comment tags, with the class of their value as the extra byte.</summary>
+        public WordTable CommentTags() => _directiveTable;
+
+        /// <summary>Flags: words colored inside comments.</summary>
+        public WordTable CommentWords() => _flagTable;
+
+        /// <summary>The word → class lookup of the color classes.</summary>
+        public WordTable GetLookup() => _classTable;
+
         public KeywordSet(string dialectId,
                           IDictionary<string, List<string>> classes,
                           IEnumerable<string> directives,
@@ -92,7 +104,7 @@ namespace TalnoTo.Editor
 
         // The dialects that ship their own keywords file.
         private static readonly string[] _dialectFileIds =
-            { TSql, "mysql", KeywordsFile.MariadbDialect, KeywordsFile.PostgresDialect, "oracle" };
+            { TSql, "mysql", KeywordsFile.MariadbDialect, KeywordsFile.PostgresDialect, "oracle", "sqlite" };
 
         static KeywordRegistry()
         {

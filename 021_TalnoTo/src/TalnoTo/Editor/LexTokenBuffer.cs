@@ -36,6 +36,11 @@ namespace TalnoTo.Editor
             Array.Resize(ref _classes, size);
         }
 
+        internal void Append(int start, int end, LexTokenKind kind, byte classId)
+        {
+            Add(start, end, kind, classId);
+        }
+
         internal void Add(int start, int end, LexTokenKind kind, byte classId)
         {
             if (end <= start) return;

@@ -45,7 +45,7 @@ namespace TalnoTo.Editor
                         DialectId = (dialectId ?? string.Empty).ToLowerInvariant(),
                         BracketIdentifiers = true, BacktickIdentifiers = true,
                         StringPrefixes = "nN", AtVariables = true, ColonVariables = true,
-                        QuestionParameters = true,
+                        QuestionParameters = true, TempNames = true,
                     };
 
                 case "mysql": case KeywordsFile.MariadbDialect:

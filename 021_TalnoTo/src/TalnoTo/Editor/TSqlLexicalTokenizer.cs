@@ -265,7 +265,7 @@ namespace TalnoTo.Editor
                     continue;
                 }
                 // Substitution variables: &name / &&name.
-                if (c == '&' && R.AmpersandVariables && i + 1 < length && isIdentifierStart(text[i + 1]))
+                if (c == '&' && R.AmpersandVariables && i + 1 < length && (isIdentifierStart(text[i + 1]) || text[i + 1] == '&'))
                 {
                     int start = i;
                     i++;

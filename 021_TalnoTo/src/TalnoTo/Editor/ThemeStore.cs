@@ -96,25 +96,25 @@ namespace TalnoTo.Editor
             var doc = File.Exists(file)
                 ? Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file))
                 : new Newtonsoft.Json.Linq.JObject();
-            var words = doc["words"] as Newtonsoft.Json.Linq.JArray ?? new Newtonsoft.Json.Linq.JArray();
+            var words = doc["entries"] as Newtonsoft.Json.Linq.JArray ?? new Newtonsoft.Json.Linq.JArray();
 
             var added = 0;
             foreach (var cw in classWords)
             {
-                if (words.Any(w => string.Equals((string)w["wordName"], cw.Value, StringComparison.OrdinalIgnoreCase) &&
-                                   (string)w["tokenClass"] == cw.Key)) continue;   // already present
+                if (words.Any(w => string.Equals((string)w["text"], cw.Value, StringComparison.OrdinalIgnoreCase) &&
+                                   (string)w["class"] == cw.Key)) continue;   // already present
 
                 words.Add(new Newtonsoft.Json.Linq.JObject
                 {
-                    ["wordName"]   = cw.Value,
-                    ["comment"]    = "imported theme",
-                    ["tokenClass"] = cw.Key,
-                    ["dialects"]   = new Newtonsoft.Json.Linq.JArray("plsql"),
+                    ["text"]      = cw.Value,
+                    ["comment"]   = "imported theme",
+                    ["class"]     = cw.Key,
+                    ["languages"] = new Newtonsoft.Json.Linq.JArray("plsql"),
                 });
                 added++;
             }
 
-            doc["words"] = words;
+            doc["entries"] = words;
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, doc.ToString(Newtonsoft.Json.Formatting.Indented));
             return added;

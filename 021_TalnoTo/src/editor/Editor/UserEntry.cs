@@ -233,6 +233,15 @@ namespace TalnoTo.Editor
         /// <summary>Directives and the classes of their values.</summary>
         internal WordTable Directives { get { return _directives; } }
 
+        /// <summary>Words in code: identifiers that take a user class.</summary>
+        public WordTable Identifiers() { return _inCode; }
+
+        /// <summary>Directives: comment tags with the class of their value.</summary>
+        public WordTable CommentTags() { return _directives; }
+
+        /// <summary>Words colored inside comments.</summary>
+        public WordTable CommentWords() { return _inProperties; }
+
         internal UserTables(WordTable inCode, WordTable inProperties, WordTable directives)
         {
             _inCode = inCode;

@@ -72,6 +72,12 @@ namespace TalnoTo.Editor.Scintilla
         private string _appliedFont;
         private float _appliedSize;
 
+        // Mono's WinForms has no Control.DeviceDpi and no DpiChangedAfterParent (.NET 4.7): the DPI is
+        // read from the screen, and the editor's own DPI event is one that never fires there.
+        private new int DeviceDpi { get { using (Graphics g = _scintilla.CreateGraphics()) { return (int)Math.Round(g.DpiX); } } }
+
+        private new event EventHandler DpiChangedAfterParent;
+
         /// <summary>Create with a default service (used by tests).</summary>
         public ScintillaEditor()
             : this(ScintillaEditorService.Shared, null)

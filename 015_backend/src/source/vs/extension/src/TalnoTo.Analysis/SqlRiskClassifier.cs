@@ -113,10 +113,11 @@ namespace TalnoTo.Analysis
             int depth = 0;
             bool sawUnterminated = false;
 
-            bool metaSqlSingle = dialectId != EditorConfiguration.LanguagePostgreSql &&
-                                 dialectId != EditorConfiguration.LanguageMySql &&
-                                 dialectId != EditorConfiguration.LanguageOracle &&
-                                 dialectId != EditorConfiguration.LanguageGreenPlum;
+            bool metaSqlSingle = dialectId != DialectIds.PostgreSql &&
+                                 dialectId != DialectIds.MySql &&
+                                 dialectId != DialectIds.Oracle &&
+                                 dialectId != DialectIds.MariaDb;
+            bool mySql = dialectId == DialectIds.MySql || dialectId == DialectIds.MariaDb;
 
             void EmitStatement(int upTo)
             {
@@ -143,7 +144,7 @@ namespace TalnoTo.Analysis
                 if (lineStart)
                 {
                     if ((metaSqlSingle && StartsWithKeyword(text, i, "GO")) ||
-                        (dialectId == EditorConfiguration.LanguageOracle && c == '/' && IsRestOfLineBlank(text, i + 1)))
+                        (dialectId == DialectIds.Oracle && c == '/' && IsRestOfLineBlank(text, i + 1)))
                     {
                         int nl = text.IndexOf('\n', i);
                         int lineEnd = nl < 0 ? text.Length : nl;
@@ -158,14 +159,14 @@ namespace TalnoTo.Analysis
                 }
 
                 if (c == '-' && i + 1 < text.Length && text[i + 1] == '-') { i = LineEnd(text, i); }
-                else if (c == '#' && dialectId == EditorConfiguration.LanguageMySql) { i = LineEnd(text, i); }
+                else if (c == '#' && mySql) { i = LineEnd(text, i); }
                 else if (c == '/' && i + 1 < text.Length && text[i + 1] == '*')
                 {
                     int end = text.IndexOf("*/", i + 2, StringComparison.Ordinal);
                     if (end < 0) { sawUnterminated = true; i = text.Length; } else i = end + 2;
                 }
-                else if (c == '\'') { i = ReadString(text, i, '\'', ref sawUnterminated, dialectId == EditorConfiguration.LanguageMySql); }
-                else if (c == '"') { i = ReadString(text, i, '"', ref sawUnterminated, dialectId == EditorConfiguration.LanguageMySql); }
+                else if (c == '\'') { i = ReadString(text, i, '\'', ref sawUnterminated, mySql); }
+                else if (c == '"') { i = ReadString(text, i, '"', ref sawUnterminated, mySql); }
                 else if (c == '`') { i = ReadString(text, i, '`', ref sawUnterminated, false); }
                 else if (c == '[' && metaSqlSingle)
                 {
@@ -174,7 +175,7 @@ namespace TalnoTo.Analysis
                 }
                 else
                 {
-                    if (c == '$' && dialectId == EditorConfiguration.LanguagePostgreSql)
+                    if (c == '$' && dialectId == DialectIds.PostgreSql)
                     {
                         int j = i + 1;
                         while (j < text.Length && (char.IsLetterOrDigit(text[j]) || text[j] == '_')) j++;
@@ -444,10 +445,10 @@ namespace TalnoTo.Analysis
                 kind = null;
             }
 
-            bool sideEffectFreeFunctions = dialectId != EditorConfiguration.LanguagePostgreSql &&
-                                           dialectId != EditorConfiguration.LanguageMySql &&
-                                           dialectId != EditorConfiguration.LanguageOracle &&
-                                           dialectId != EditorConfiguration.LanguageGreenPlum;
+            bool sideEffectFreeFunctions = dialectId != DialectIds.PostgreSql &&
+                                           dialectId != DialectIds.MySql &&
+                                           dialectId != DialectIds.Oracle &&
+                                           dialectId != DialectIds.MariaDb;
             if (sideEffectFreeFunctions && kind == ObjectKind.Function)
                 return null;
             if (sideEffectFreeFunctions && kind == ObjectKind.TableFunction)
