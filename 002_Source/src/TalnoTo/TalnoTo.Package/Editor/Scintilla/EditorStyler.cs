@@ -10,25 +10,9 @@ namespace TalnoTo.Editor.Scintilla
     internal static class EditorStyler
     {
         // Markers 0-3 (ScintillaEditor: bookmark, search match, error line, current statement).
-        private const int MarkerBookmark = 0;
         private const int MarkerSearchMatch = 1;
         private const int MarkerError = 2;
         private const int MarkerCurrent = 3;
-
-        // Indicators and annotation styles as ScintillaEditor numbers them.
-        private const int IndicatorError = 8;
-        private const int IndicatorWarning = 9;
-        private const int IndicatorSuggestion = 10;
-        private const int IndicatorHint = 11;
-        private const int IndicatorAutoClose = 12;
-        private const int IndicatorSearchMatch = 13;
-        private const int IndicatorSnippetMandatory = 14;
-        private const int IndicatorSnippetOptional = 15;
-        private const int IndicatorSnippetChoice = 16;
-        private const int StyleAnnotationError = 240;
-        private const int StyleAnnotationWarning = 241;
-        private const int StyleAnnotationHint = 242;
-        private const int StyleAnnotationSuggestion = 243;
 
         public static void Apply(ScintillaNET.Scintilla scintilla, EditorTheme theme, TokenClassRegistry registry, string fontFamily, float fontSize)
         {
@@ -66,17 +50,17 @@ namespace TalnoTo.Editor.Scintilla
             braceBad.BackColor = theme.ChromeColor(EditorTheme.BraceBadBack);
             braceBad.Bold = true;
 
-            AnnotationStyle(scintilla.Styles[StyleAnnotationError], theme, EditorTheme.AnnotationError);
-            AnnotationStyle(scintilla.Styles[StyleAnnotationWarning], theme, EditorTheme.AnnotationWarning);
-            AnnotationStyle(scintilla.Styles[StyleAnnotationHint], theme, EditorTheme.AnnotationInfo);
-            AnnotationStyle(scintilla.Styles[StyleAnnotationSuggestion], theme, EditorTheme.AnnotationInfo);
+            AnnotationStyle(scintilla.Styles[ScintillaEditor.StyleAnnotationError], theme, EditorTheme.AnnotationError);
+            AnnotationStyle(scintilla.Styles[ScintillaEditor.StyleAnnotationWarning], theme, EditorTheme.AnnotationWarning);
+            AnnotationStyle(scintilla.Styles[ScintillaEditor.StyleAnnotationHint], theme, EditorTheme.AnnotationInfo);
+            AnnotationStyle(scintilla.Styles[ScintillaEditor.StyleAnnotationSuggestion], theme, EditorTheme.AnnotationInfo);
 
             Color foldMargin = theme.ChromeColor(EditorTheme.FoldMargin);
             scintilla.Margins[1].BackColor = theme.ChromeColor(EditorTheme.LineNumberBack);
             scintilla.Margins[2].BackColor = foldMargin;
             scintilla.SetFoldMarginColor(true, foldMargin);
 
-            MarkerStyle(scintilla.Markers[MarkerBookmark], MarkerSymbol.Bookmark, theme.ChromeColor(EditorTheme.Bookmark));
+            MarkerStyle(scintilla.Markers[ScintillaEditor.MarkerBookmark], MarkerSymbol.Bookmark, theme.ChromeColor(EditorTheme.Bookmark));
             MarkerStyle(scintilla.Markers[MarkerSearchMatch], MarkerSymbol.ShortArrow, theme.ChromeColor(EditorTheme.SearchHighlight));
             MarkerStyle(scintilla.Markers[MarkerError], MarkerSymbol.Circle, theme.ChromeColor(EditorTheme.MarkerError));
             MarkerStyle(scintilla.Markers[MarkerCurrent], MarkerSymbol.Arrow, theme.ChromeColor(EditorTheme.MarkerCurrent));
@@ -87,16 +71,16 @@ namespace TalnoTo.Editor.Scintilla
                 scintilla.Markers[marker].SetBackColor(foldMarker);
             }
 
-            IndicatorStyle(scintilla.Indicators[IndicatorError], ScintillaNET.IndicatorStyle.Squiggle, theme.ChromeColor(EditorTheme.SquiggleError));
-            IndicatorStyle(scintilla.Indicators[IndicatorWarning], ScintillaNET.IndicatorStyle.Squiggle, theme.ChromeColor(EditorTheme.SquiggleWarning));
-            IndicatorStyle(scintilla.Indicators[IndicatorSuggestion], ScintillaNET.IndicatorStyle.Dots, theme.ChromeColor(EditorTheme.SquiggleInfo));
-            IndicatorStyle(scintilla.Indicators[IndicatorHint], ScintillaNET.IndicatorStyle.Dots, theme.ChromeColor(EditorTheme.SquiggleUnresolved));
-            IndicatorStyle(scintilla.Indicators[IndicatorAutoClose], ScintillaNET.IndicatorStyle.Hidden, text);
-            IndicatorStyle(scintilla.Indicators[IndicatorSearchMatch], ScintillaNET.IndicatorStyle.FullBox, theme.ChromeColor(EditorTheme.SearchHighlight));
-            scintilla.Indicators[IndicatorSearchMatch].Alpha = 110;
-            IndicatorStyle(scintilla.Indicators[IndicatorSnippetMandatory], ScintillaNET.IndicatorStyle.Box, theme.ChromeColor(EditorTheme.SnippetField));
-            IndicatorStyle(scintilla.Indicators[IndicatorSnippetOptional], ScintillaNET.IndicatorStyle.Dots, theme.ChromeColor(EditorTheme.SnippetField));
-            IndicatorStyle(scintilla.Indicators[IndicatorSnippetChoice], ScintillaNET.IndicatorStyle.RoundBox, theme.ChromeColor(EditorTheme.SnippetField));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorError], ScintillaNET.IndicatorStyle.Squiggle, theme.ChromeColor(EditorTheme.SquiggleError));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorWarning], ScintillaNET.IndicatorStyle.Squiggle, theme.ChromeColor(EditorTheme.SquiggleWarning));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorSuggestion], ScintillaNET.IndicatorStyle.Dots, theme.ChromeColor(EditorTheme.SquiggleInfo));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorHint], ScintillaNET.IndicatorStyle.Dots, theme.ChromeColor(EditorTheme.SquiggleUnresolved));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorAutoClose], ScintillaNET.IndicatorStyle.Hidden, text);
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorSearchMatch], ScintillaNET.IndicatorStyle.FullBox, theme.ChromeColor(EditorTheme.SearchHighlight));
+            scintilla.Indicators[ScintillaEditor.IndicatorSearchMatch].Alpha = 110;
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorSnippetMandatory], ScintillaNET.IndicatorStyle.Box, theme.ChromeColor(EditorTheme.SnippetField));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorSnippetOptional], ScintillaNET.IndicatorStyle.Dots, theme.ChromeColor(EditorTheme.SnippetField));
+            IndicatorStyle(scintilla.Indicators[ScintillaEditor.IndicatorSnippetChoice], ScintillaNET.IndicatorStyle.RoundBox, theme.ChromeColor(EditorTheme.SnippetField));
         }
 
         private static void AnnotationStyle(Style style, EditorTheme theme, string backKey)
