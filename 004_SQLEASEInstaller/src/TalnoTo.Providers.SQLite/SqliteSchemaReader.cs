@@ -142,7 +142,7 @@ public sealed class SqliteSchemaReader : ISchemaReader
             if (match is { Success: true })
             {
                 string shape = Regex.Replace(match.Groups[Res.GetString227()].Value, Res.GetString228(), Res.GetString216()).ToUpperInvariant();
-                trigger.Timing = shape == Res.GetString14() ? TriggerTiming.Before : shape == Res.GetString229() ? TriggerTiming.InsteadOf : TriggerTiming.After;
+                trigger.Timing = shape == Res.GetString23() ? TriggerTiming.Before : shape == Res.GetString229() ? TriggerTiming.InsteadOf : TriggerTiming.After;
                 trigger.Events.Add(match.Groups[Res.GetString230()].Value.ToUpperInvariant());
             }
             snapshot.Triggers.Add(trigger);

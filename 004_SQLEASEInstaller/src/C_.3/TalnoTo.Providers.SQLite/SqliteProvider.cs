@@ -15,7 +15,7 @@ public sealed class SqliteProvider : IDatabaseProvider, IProviderLogo, IProvider
 {
     public byte[] LogoPng => ResourceBytes.Read(typeof(SqliteProvider).Assembly, StringTable.StringResources.GetString193());
     public Rectangle? SymbolCrop => null;
-    static readonly ProviderCapabilities capabilities = new ProviderCapabilities(ExecutesText: true, WritesBlobs: false, Items: Capability.Completion | Capability.Guard | Capability.Script);
+    static readonly ProviderCapabilities capabilities = new ProviderCapabilities(true, false, Capability.Completion | Capability.Guard | Capability.Script);
     readonly SqliteSchemaReader schemaReader = new SqliteSchemaReader();
     readonly SqliteDialect dialect = new SqliteDialect();
     public SqliteProvider() => SqliteRuntime.EnsureNativeLoaded();
@@ -117,7 +117,7 @@ public sealed class SqliteProvider : IDatabaseProvider, IProviderLogo, IProvider
     public Task<ExecutionPlan> GetEstimatedPlanAsync(IDbConnection connection, string sql, CancellationToken cancellation) => SqlitePlan.GetAsync(connection, sql, cancellation);
     public ProviderError? DescribeError(Exception exception) => exception is not SqliteException ex ? null : new ProviderError
     {
-        Code = string.Empty,
+        Code = ex.SqliteErrorCode.ToString(),
         Message = ex.Message,
         Severity = string.Empty
     };

@@ -23,6 +23,7 @@ namespace TalnoTo.Providers.SQLite
 			{
 				cancellation.ThrowIfCancellationRequested();
 				List<SqlitePlan.Step> list = new List<SqlitePlan.Step>();
+				using (cancellation.Register(() => { if (connection is Microsoft.Data.Sqlite.SqliteConnection { Handle: not null } sqlite) SQLitePCL.raw.sqlite3_interrupt(sqlite.Handle); }))
 				using (IDbCommand dbCommand = connection.CreateCommand())
 				{
 					dbCommand.CommandText = StringTable.StringResources.GetString10() + sql;
@@ -40,7 +41,7 @@ namespace TalnoTo.Providers.SQLite
 					}
 				}
 				return SqlitePlan.Build(list);
-			}, CancellationToken.None);
+			}, cancellation);
 			return task;
 		}
 
