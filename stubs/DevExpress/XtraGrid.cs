@@ -138,7 +138,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public class GridOptionsView
+    public partial class GridOptionsView
     {
         private readonly GridView _view;
         private bool _columnAutoWidth = true, _showIndicator = true;
@@ -287,6 +287,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (!Appearance.Row.ForeColor.IsEmpty) grid.DefaultCellStyle.ForeColor = Appearance.Row.ForeColor;
             if (!Appearance.Row.BackColor.IsEmpty) grid.DefaultCellStyle.BackColor = Appearance.Row.BackColor;
             if (Appearance.HeaderPanel.Font != null) grid.ColumnHeadersDefaultCellStyle.Font = Appearance.HeaderPanel.Font;
+            ApplyRowLayout();
         }
 
         /// <summary>Binds the grid to its data source, sorted by the view's sort column, and shows the view's columns.</summary>

@@ -87,7 +87,16 @@ namespace DevExpress.XtraTab
         public void Add(XtraTabPage page) => Pages.Add(page);
         public void AddRange(XtraTabPage[] pages) => Pages.AddRange(pages);
         public void Insert(int index, XtraTabPage page) => Pages.Insert(index, page);
-        public void Remove(XtraTabPage page) => Pages.Remove(page);
+        public void Remove(XtraTabPage page)
+        {
+            // Mono's TabControl fails when the page holding the container's active control is its
+            // last one: the container then re-selects into the emptied tab control. The tab
+            // control takes the active control first.
+            var container = _owner.GetContainerControl() as ContainerControl;
+            if (container != null && container.ActiveControl != null && (container.ActiveControl == page || page.Contains(container.ActiveControl)))
+                container.ActiveControl = _owner;
+            Pages.Remove(page);
+        }
         public bool Contains(XtraTabPage page) => Pages.Contains(page);
         public int IndexOf(XtraTabPage page) => Pages.IndexOf(page);
         public void Clear() => Pages.Clear();

@@ -240,7 +240,7 @@ public sealed class SettingsFieldBuilder
             AutoSizeMode = LabelAutoSizeMode.Vertical,
             Text = string.Empty
         };
-        label.Appearance.ForeColor = ColorPalette.EnsureContrast(Color.FromArgb(204, 51, 51), ColorPalette.ControlBackground(), 4.5);
+        label.Appearance.ForeColor = ColorPalette.EnsureContrast(Color.FromArgb(204, 51, 51), ColorPalette.ControlBackground, 4.5);
 
         return label;
     }

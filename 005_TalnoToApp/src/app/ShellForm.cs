@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using App.Strings;
 using App.Ui;
-using SolsaTor.LicenseClient;
+using CidToolbox.LicenseClient;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.Utils.Svg;
@@ -678,13 +678,13 @@ namespace TalnoTo.App
 			switch (type) {
 				case ConnectionType.SqlServer:
 					return StringTable.GetString2402();
-				case ConnectionType.PostgreSql:
+				case ConnectionType.Sqlite:
 					return StringTable.StringEntry490();
 				case ConnectionType.MySql:
 					return StringTable.StringEntry493();
 				case ConnectionType.Oracle:
-					return StringTable.StringEntry496();
-				case ConnectionType.Sqlite:
+					return StringTable.StringEntry502();
+				case ConnectionType.PostgreSql:
 					return StringTable.StringEntry499();
 				case ConnectionType.MariaDb:
 					return StringTable.GetString2403();

@@ -36,7 +36,7 @@ namespace TalnoTo.App.Assistant
         public ApprovalPreviewDialog()
         {
             InitializeComponent();
-            pnlWarning.BackColor = ThemeColors.ErrorAccent();
+            pnlWarning.BackColor = ThemeColors.ErrorAccent;
             Shown += OnShownFocusCancel;
             Disposed += OnDisposedReleaseEditor;
         }

@@ -24,6 +24,7 @@ public enum ApprovalState
     Pending,
     Approved,
     Rejected,
+    Denied = Rejected,
     NoAnswer,
     Cancelled,
 }

@@ -6,4 +6,5 @@ internal enum BubbleKind
     User,
     Assistant,
     Note,
+    Error = Note,
 }

@@ -33,7 +33,7 @@ namespace TalnoTo.App.Assistant
                 return fileExists(candidate) ? candidate : null;
             }
 
-            var directories = (environment(StringTable.un()) ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            var directories = (environment(StringTable.un()) ?? string.Empty).Split(new[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var directory in directories)
             {
                 foreach (var fileName in new[] { StringTable.uO(), StringTable.uo() })

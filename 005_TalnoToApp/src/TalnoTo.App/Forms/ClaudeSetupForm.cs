@@ -163,7 +163,7 @@ namespace App.Ui
         /// <param name="state">현재 Claude 상태입니다.</param>
         private void ApplyState(ClaudeState state)
         {
-            if (state == ClaudeState.Missing || state == ClaudeState.Ready)
+            if (state == ClaudeState.NotInstalled || state == ClaudeState.Ready)
             {
                 return;
             }

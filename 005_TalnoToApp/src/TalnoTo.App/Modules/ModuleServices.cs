@@ -38,6 +38,12 @@ namespace TalnoTo.App.Modules
             this.definition = definition;
         }
 
+        /// <summary>Scoped to a module; its settings definition is read when needed (it is collected after the services are made).</summary>
+        public ModuleSettingsService(HostServiceHub hub, ModuleInfo module)
+            : this(hub, module.Id, () => module.Settings)
+        {
+        }
+
         public event EventHandler<string> Changed
         {
             add

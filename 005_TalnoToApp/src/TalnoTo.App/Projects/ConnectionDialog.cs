@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using App.Ui;
 using DevExpress.XtraEditors;
@@ -47,7 +48,7 @@ namespace TalnoTo.App.Projects
             existingConnection = existing;
 
             // Lista do tipo com logo em cada item (posição = valor do enum).
-            foreach (ConnectionType t in Enum.GetValues(typeof(ConnectionType)))
+            foreach (ConnectionType t in Enum.GetValues(typeof(ConnectionType)).Cast<ConnectionType>().Distinct())
             {
                 typeImages.Images.Add(new System.Drawing.Bitmap(EngineLogos.Get(t, 16)));
                 typeCombo.Properties.Items.Add(
@@ -57,7 +58,7 @@ namespace TalnoTo.App.Projects
 
             // Os painéis: um por tipo, no mesmo lugar, só o do tipo escolhido é visível. Editor que
             // não carregou fica no lugar com um aviso; os demais seguem funcionando.
-            foreach (ConnectionType t in Enum.GetValues(typeof(ConnectionType)))
+            foreach (ConnectionType t in Enum.GetValues(typeof(ConnectionType)).Cast<ConnectionType>().Distinct())
             {
                 editors[t] = CreateEditor(t);
                 editors[t].FieldsEdited += CurrentEditor_FieldsEdited;

@@ -10,11 +10,11 @@ namespace TalnoTo.App.Projects
             switch (type)
             {
                 case TalnoTo.Models.ConnectionType.Oracle:     return StringTable.LK();
-                case TalnoTo.Models.ConnectionType.SqlServer:  return StringTable.StringEntry490();
-                case TalnoTo.Models.ConnectionType.Sqlite:     return StringTable.StringEntry493();
-                case TalnoTo.Models.ConnectionType.PostgreSql: return StringTable.StringEntry496();
-                case TalnoTo.Models.ConnectionType.MySql:      return StringTable.StringEntry499();
-                case TalnoTo.Models.ConnectionType.Bigtable:   return StringTable.StringEntry502();
+                case TalnoTo.Models.ConnectionType.Sqlite:     return StringTable.StringEntry490();
+                case TalnoTo.Models.ConnectionType.MySql:      return StringTable.StringEntry493();
+                case TalnoTo.Models.ConnectionType.MariaDb:    return StringTable.StringEntry496();
+                case TalnoTo.Models.ConnectionType.PostgreSql: return StringTable.StringEntry499();
+                case TalnoTo.Models.ConnectionType.SqlServer:  return StringTable.GetString2402();
                 default:                                            return type.ToString();
             }
         }

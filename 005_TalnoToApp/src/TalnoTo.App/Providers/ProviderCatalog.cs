@@ -30,13 +30,13 @@ namespace TalnoTo.App.Providers
 
             foreach (string folder in Directory.GetDirectories(modulesRoot))
             {
-                string manifestPath = Path.Combine(folder, "type.pack");
+                string manifestPath = Path.Combine(folder, ModuleCatalog.ManifestFileName);
                 if (!File.Exists(manifestPath)) continue;
                 var info = new ModuleInfo { Folder = folder, State = ModuleState.Discovered };
                 try
                 {
                     info.Manifest = JsonFile.Read<ModuleManifest>(manifestPath);
-                    if (info.Manifest == null || !info.Manifest.Has("connection-type")) continue;
+                    if (info.Manifest == null || !info.Manifest.Has(ModuleManifest.DatabaseProvider)) continue;
 
                     string bad = ModuleCatalog.Validate(info.Manifest, Path.GetFileName(folder));
                     if (bad != null) { info.State = ModuleState.Failed; info.Error = bad; _all.Add(info); continue; }
@@ -52,7 +52,7 @@ namespace TalnoTo.App.Providers
                 catch (Exception ex)
                 {
                     info.State = ModuleState.Failed;
-                    info.Error = "invalid type.pack: " + ex.Message;
+                    info.Error = "invalid " + ModuleCatalog.ManifestFileName + ": " + ex.Message;
                     _all.Add(info);
                     continue;
                 }
@@ -67,13 +67,7 @@ namespace TalnoTo.App.Providers
                                                      + "'): connection type " + provider.Type + " is already claimed.");
                             continue;
                         }
-                        _byType[provider.Type] = new ModuleInfo
-                        {
-                            Manifest = info.Manifest,
-                            Folder = info.Folder,
-                            State = ModuleState.Loaded,
-                            Provider = provider
-                        };
+                        Register(provider);
                     }
                 }
             }

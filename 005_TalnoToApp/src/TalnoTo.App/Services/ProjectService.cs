@@ -58,7 +58,7 @@ namespace TalnoTo.App.Projects
         public string ActiveFolder => data.ActiveFolder;
         public Guid? ActiveConnectionId => data.ActiveConnectionId;
 
-        private static bool SameFolder(string a, string b) => string.Equals(Path.GetFullPath(a).TrimEnd('\\'), Path.GetFullPath(b).TrimEnd('\\'), StringComparison.OrdinalIgnoreCase);
+        private static bool SameFolder(string a, string b) => string.Equals(Path.GetFullPath(a).TrimEnd('\\', '/'), Path.GetFullPath(b).TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase);
 
         /// <summary>Whether the folder is already in the Projects list.</summary>
         public bool IsKnown(string folder) => data.Projects.Any(p => SameFolder(p.Folder, folder));
@@ -216,18 +216,18 @@ namespace TalnoTo.App.Projects
             if (migrate)
             {
                 try { Store.Save(project); }
-                catch (Exception ex) { TalnoTo.CommonCode.AppLog.Warn("ProjectService", "could not write migrated project.json of '" + project.Name + "': " + ex.Message); }
+                catch (Exception ex) { TalnoTo.App.AppLog.Warn("ProjectService", "could not write migrated project.json of '" + project.Name + "': " + ex.Message); }
             }
             try
             {
                 var migrated = Notes.MigrateLegacyNotes(project);
-                if (migrated > 0) TalnoTo.CommonCode.AppLog.Info("ProjectService", migrated + " note(s) moved into per-connection subfolders of '" + project.Name + "'.");
+                if (migrated > 0) TalnoTo.App.AppLog.Info("ProjectService", migrated + " note(s) moved into per-connection subfolders of '" + project.Name + "'.");
             }
-            catch (Exception ex) { TalnoTo.CommonCode.AppLog.Warn("ProjectService", "note migration of '" + project.Name + "' failed: " + ex.Message); }
+            catch (Exception ex) { TalnoTo.App.AppLog.Warn("ProjectService", "note migration of '" + project.Name + "' failed: " + ex.Message); }
         }
 
         /// <summary>Loaded state for a folder, or null if it is not in the registry.</summary>
-        public LoadedProject Find(string folder) => projects.FirstOrDefault(p => string.Equals(Path.GetFullPath(p.Folder).TrimEnd('\\'), Path.GetFullPath(folder).TrimEnd('\\'), StringComparison.OrdinalIgnoreCase));
+        public LoadedProject Find(string folder) => projects.FirstOrDefault(p => string.Equals(Path.GetFullPath(p.Folder).TrimEnd('\\', '/'), Path.GetFullPath(folder).TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase));
 
         /// <summary>Resolve a recent pair to its project + connection, or null on any miss.</summary>
         public Tuple<ProjectInfo, ConnectionInfo> Resolve(ProjectRegistry.RecentEntry recent)

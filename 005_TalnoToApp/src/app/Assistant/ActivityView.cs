@@ -238,7 +238,7 @@ namespace App.Ui
             }
 
             if (row.NeedsAttention()) {
-                e.Appearance.ForeColor = ThemeColors.MakeErrorReadable(ThemeColors.BaseBackground());
+                e.Appearance.ForeColor = ThemeColors.MakeErrorReadable(ThemeColors.BaseBackground);
             }
 
             if (string.Equals(row.Kind, AssistantLocalization.ActivityAnalysisKind, StringComparison.OrdinalIgnoreCase)) {

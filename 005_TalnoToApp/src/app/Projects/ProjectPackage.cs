@@ -318,17 +318,17 @@ namespace TalnoTo.App.Projects
                     }
                     else if (entry.FullName.StartsWith(NotesPrefix) && entry.Name.Length > 0)
                     {
-                        String relative = entry.FullName.Substring(NotesPrefix.Length).Replace('/', '\\');
+                        String relative = entry.FullName.Substring(NotesPrefix.Length).Replace('/', Path.DirectorySeparatorChar);
                         String notesRoot = Path.GetFullPath(Path.Combine(destinationFolder, StringTable.Text198()));
                         String destination = Path.GetFullPath(Path.Combine(notesRoot, relative));
 
-                        if (destination.StartsWith(notesRoot + StringTable.CachedString1045(), StringComparison.OrdinalIgnoreCase))
+                        if (destination.StartsWith(notesRoot + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                         {
                             // Pliki, których nazwa jest Id, dostają nazwę z nowym Id.
-                            if (relative.IndexOf('\\') < 0 && entry.Name.EndsWith(ProjectService.ProjectDbExtension, StringComparison.OrdinalIgnoreCase)
+                            if (relative.IndexOf(Path.DirectorySeparatorChar) < 0 && entry.Name.EndsWith(Names.ProjectDbExtension, StringComparison.OrdinalIgnoreCase)
                                 && Guid.TryParse(Path.GetFileNameWithoutExtension(entry.Name), out Guid old))
                             {
-                                destination = Path.Combine(notesRoot, remap(old).ToString(StringTable.CachedString854()) + ProjectService.ProjectDbExtension);
+                                destination = Path.Combine(notesRoot, remap(old).ToString(StringTable.CachedString854()) + Names.ProjectDbExtension);
                             }
 
                             Extract(entry, destination);
@@ -336,7 +336,7 @@ namespace TalnoTo.App.Projects
                     }
                     else if (entry.FullName.StartsWith(FilesPrefix) && entry.Name.Length > 0)
                     {
-                        String relative = entry.FullName.Substring(FilesPrefix.Length).Replace('/', '\\');
+                        String relative = entry.FullName.Substring(FilesPrefix.Length).Replace('/', Path.DirectorySeparatorChar);
                         String destination = Path.GetFullPath(Path.Combine(destinationFolder, relative));
                         String filesRoot = Path.GetFullPath(destinationFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 

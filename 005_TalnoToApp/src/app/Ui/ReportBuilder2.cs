@@ -121,11 +121,11 @@ namespace App.Ui
             switch (type)
             {
                 case ConnectionType.Oracle: return StringTable.CachedString888();
-                case ConnectionType.Sybase: return StringTable.StringEntry490();
+                case ConnectionType.Sqlite: return StringTable.StringEntry490();
                 case ConnectionType.Postgre: return StringTable.CachedString889();
                 case ConnectionType.MySql: return StringTable.CachedString890();
                 case ConnectionType.MsSql: return StringTable.CachedString891();
-                case ConnectionType.Odbc: return StringTable.StringEntry502();
+                case ConnectionType.MariaDb: return StringTable.StringEntry496();
                 default: return null;
             }
         }

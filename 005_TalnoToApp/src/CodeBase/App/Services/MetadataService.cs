@@ -144,7 +144,7 @@ namespace TalnoTo.App.Providers
                 {
                     bool stripped = false;
                     if (ShowDefiner == null || !ShowDefiner())  // flag off ⇒ strip the definer clause
-                        ddl = DefinitionNotes.StripDefiner(ddl, ref stripped);
+                        ddl = DefinitionNotes.StripDefiner(ddl, out stripped);
                     if (ddl.Split('\n')[0].IndexOf(StringTable.GetString2544(), StringComparison.Ordinal) < 0)
                         ddl = DefinitionNotes.Annotate(ddl, StringTable.GetString2545());
                 }

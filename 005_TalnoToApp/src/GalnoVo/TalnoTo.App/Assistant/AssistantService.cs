@@ -66,7 +66,7 @@ namespace TalnoTo.App.Assistant
         public void Apply(bool enabled)
         {
             if (enabled) Start(); else Stop();
-            _hub.AssistantEntry.Refresh();
+            _hub.AssistantEntry.RaiseEnabledChanged();
         }
 
         public void Start()

@@ -34,7 +34,7 @@ namespace TalnoTo.App.Modules
         [JsonProperty(PropertyName = "version")] public string Version { get; set; }
         [JsonProperty(PropertyName = "author")] public string Author { get; set; }
         [JsonProperty(PropertyName = "category")] public string Category { get; set; }
-        [JsonProperty(PropertyName = "order")] public int Order { get; set; }
+        [JsonProperty(PropertyName = "order")] public int Order { get; set; } = int.MaxValue;
         [JsonProperty(PropertyName = "icon")] public string Icon { get; set; }
 
         [JsonProperty(PropertyName = "entry")] public string EntryAssembly { get; set; }

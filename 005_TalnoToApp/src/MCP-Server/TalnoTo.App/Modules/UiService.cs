@@ -5,22 +5,14 @@ using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Ribbon.Gallery;
 using System.IO.Compression;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTreeList;
-using TalnoTo.App.Dialogs;
-using TalnoTo.App.Docking;
 using TalnoTo.App.Assistant;
-using TalnoTo.App.Connections;
-using TalnoTo.App.Sessions;
 using TalnoTo.App.Settings;
-using TalnoTo.App.Templates;
-using TalnoTo.App.Templates.Ranking;
-using TalnoTo.App.Templates.Validation;
 using DevExpress.XtraLayout;
 using CidToolbox.LicenseClient;
 using TalnoTo.Contracts;
@@ -47,7 +39,7 @@ namespace TalnoTo.App.Modules
         public void ShowToast(string text) => _hub.Shell.ShowToast(text);
         public void AskToast(string title, string text, Action onYes) => _hub.Shell.AskToast(title, text, onYes);
         public Task RefreshObjectsAsync(ConnectionRef connection) => _hub.Shell.RefreshObjects(connection);
-        public string ShortcutOf(string commandId) => _hub.Shell.ShortcutOf(_moduleId + ".cmd." + commandId);
+        public string ShortcutOf(string commandId) => _hub.Shell.ShortcutOf(_moduleId + "." + commandId);
         /// <summary>접속 한 줄의 사용자 메모를 보여 줍니다.</summary>
         public void ShowConnectionNotes(ConnectionRef connection) => _hub.Shell.ShowConnectionNotes(connection);
     }

@@ -86,7 +86,7 @@ namespace TalnoTo.App.Assistant
             }
 
             var call2 = new McpCall { Name = actualName, Arguments = argsObject };
-            var invoked = ModuleToolSource.Decode(call2);
+            var invoked = ModuleToolSource.ToCall(call2);
             invoked.ToolName = tool.Tool.Name;
             var connection = _invoker.ResolveConnectionFor(invoked);
             var preparation = _invoker.PrepareTool(tool, invoked);

@@ -96,19 +96,19 @@ namespace TalnoTo.App.Modules
 
         public IEnumerable<HostCommand> GetCommands()
         {
-            return LoadedWithCapability(KnownCapabilities.Commands).SelectMany(m =>
-                m.Commands.Select(c => new HostCommand { FullId = m.Id + ":" + c.Id, Module = m, Command = c }));
+            return LoadedWithCapability(ModuleManifest.Commands).SelectMany(m =>
+                m.Commands.Select(c => new HostCommand { FullId = m.Id + "." + c.Id, Module = m, Command = c }));
         }
 
         public IEnumerable<HostTool> GetTools()
         {
-            return LoadedWithCapability(KnownCapabilities.Tools).SelectMany(m =>
+            return LoadedWithCapability(ModuleManifest.Tools).SelectMany(m =>
                 m.Tools.Select(t => new HostTool { FullName = ToolFullName(m.Id, t.Name), Module = m, Tool = t }));
         }
 
         public IEnumerable<HostIntentHandler> GetIntentHandlers()
         {
-            return LoadedWithCapability(KnownCapabilities.IntentHandling).SelectMany(m =>
+            return LoadedWithCapability(ModuleManifest.Intents).SelectMany(m =>
                 m.IntentHandlers.Select(h => new HostIntentHandler { Module = m, Descriptor = h }));
         }
 
@@ -120,7 +120,7 @@ namespace TalnoTo.App.Modules
         /// <summary>Shell entries loaded modules contributed for a location, ordered by entry order, module order and id.</summary>
         public IEnumerable<ShellEntryRef> GetShellEntries(ShellLocation location, EntryAlignment? alignment = null)
         {
-            return LoadedWithCapability(KnownCapabilities.ShellEntries)
+            return LoadedWithCapability(ModuleManifest.ShellEntries)
                 .SelectMany(m => m.ShellEntries.Select(e => new ShellEntryRef { Module = m, Entry = e }))
                 .Where(x => x.Entry.Location == location
                             && (!alignment.HasValue || x.Entry.Alignment == alignment.Value))
@@ -133,7 +133,7 @@ namespace TalnoTo.App.Modules
         /// otherwise one launcher button per module without capabilities or with the launcher capability.</summary>
         public IEnumerable<LauncherItem> GetLauncherItems()
         {
-            EnsureLoadedWithCapability(KnownCapabilities.ShellEntries);
+            EnsureLoadedWithCapability(ModuleManifest.ShellEntries);
             var items = new System.Collections.Generic.List<LauncherItem>();
             foreach (var m in catalog.Modules.Where(x => x.State == ModuleState.Loaded || x.State == ModuleState.Discovered))
             {
@@ -142,7 +142,7 @@ namespace TalnoTo.App.Modules
                     : new System.Collections.Generic.List<ShellEntryDescriptor>();
                 if (entries.Count == 0)
                 {
-                    if (m.Manifest.Capabilities.Count == 0 || m.Manifest.Has(KnownCapabilities.Launcher))
+                    if (m.Manifest.Capabilities.Count == 0 || m.Manifest.Has(ModuleManifest.Documents))
                     {
                         items.Add(new LauncherItem { Module = m, Text = m.DisplayName, Tooltip = m.Manifest.Description, Icon = m.Icon, Order = m.Manifest.Order });
                     }

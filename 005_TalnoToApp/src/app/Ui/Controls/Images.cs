@@ -21,7 +21,7 @@ internal static class SvgIcons
         return FromMarkup("<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"16\" height=\"16\" viewBox=\"0 0 16 16\">\r\n<rect x=\"2\" y=\"2\" width=\"12\" height=\"12\" rx=\"2\" fill=\"" + arg + "\" stroke=\"#3158A8\"/>\r\n</svg>");
     }
 
-    public static System.Drawing.Color AccentColor => ColorPalette.ControlForeground();
+    public static System.Drawing.Color AccentColor => ColorPalette.ControlForeground;
 
     private static string AccentHtml
     {

@@ -55,12 +55,12 @@ namespace TalnoTo.App.Modules
         {
             switch ((dialectId ?? string.Empty).ToLowerInvariant())
             {
-                case "access": return ConnectionType.MicrosoftAccess;
-                case "sqlserver": return ConnectionType.SqlServer;
-                case "db2": return ConnectionType.Db2;
+                case "sqlite": return ConnectionType.Sqlite;
+                case "tsql": return ConnectionType.SqlServer;
+                case "mariadb": return ConnectionType.MariaDb;
                 case "oracle": return ConnectionType.Oracle;
                 case "mysql": return ConnectionType.MySql;
-                case "postgres": return ConnectionType.Postgres;
+                case "postgresql": return ConnectionType.PostgreSql;
                 default: return null;
             }
         }

@@ -65,7 +65,7 @@ namespace TalnoTo.App.Reporting
                 excObj["inner"] = inner;
             }
 
-            string note = input.Kind == ReportKind.Feature && string.IsNullOrWhiteSpace(input.Note)
+            string note = input.Kind == ReportKind.Feedback && string.IsNullOrWhiteSpace(input.Note)
                 ? null : TextRedactor.ScrubShortText(input.Note, extra, scrub, 2000);
             string email = TextRedactor.ValidateIdentifier(input.Email);
             JArray logArr = input.LogLines == null ? null : BuildLogLines(input.LogLines, extra, scrub);
@@ -154,7 +154,7 @@ namespace TalnoTo.App.Reporting
         private static readonly string[] KnownEngineKinds = new[]
         {
             StringTable.CachedString888(), StringTable.StringEntry490(), StringTable.CachedString889(),
-            StringTable.CachedString890(), StringTable.CachedString891(), StringTable.StringEntry502()
+            StringTable.CachedString890(), StringTable.CachedString891(), StringTable.StringEntry496()
         };
         private static readonly Regex AppVersionRx = new Regex(@"^[0-9][0-9A-Za-z+.\-]{0,24}$", RegexOptions.CultureInvariant);
         private static readonly Regex ModuleIdRx = new Regex(@"^[a-z][0-9a-z.]{2,63}$", RegexOptions.CultureInvariant);

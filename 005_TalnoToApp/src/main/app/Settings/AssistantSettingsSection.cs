@@ -164,11 +164,11 @@ namespace TalnoTo.App.Settings
                 _chkReminder.Checked = ClaudeHelp.ReminderOn(_hub);
                 _txtClaudePath.Text = _settings.Get<string>(StringTable.Text344()) ?? string.Empty;
                 _cboReadGlobal.SelectedItem = ModeText(_policy.Select(EnvironmentType.Global) == StatementPolicy.Ask);
-                _cboReadProd.SelectedItem = ModeText(_policy.Select(EnvironmentType.Prod) == StatementPolicy.Ask);
-                _cboReadTest.SelectedItem = ModeText(_policy.Select(EnvironmentType.Test) == StatementPolicy.Ask);
+                _cboReadProd.SelectedItem = ModeText(_policy.Select(EnvironmentType.QA) == StatementPolicy.Ask);
+                _cboReadTest.SelectedItem = ModeText(_policy.Select(EnvironmentType.Dev) == StatementPolicy.Ask);
                 _cboDmlGlobal.SelectedItem = ModeText(_policy.Change(EnvironmentType.Global) == StatementPolicy.Ask);
-                _cboDmlProd.SelectedItem = ModeText(_policy.Change(EnvironmentType.Prod) == StatementPolicy.Ask);
-                _cboDmlTest.SelectedItem = ModeText(_policy.Change(EnvironmentType.Test) == StatementPolicy.Ask);
+                _cboDmlProd.SelectedItem = ModeText(_policy.Change(EnvironmentType.QA) == StatementPolicy.Ask);
+                _cboDmlTest.SelectedItem = ModeText(_policy.Change(EnvironmentType.Dev) == StatementPolicy.Ask);
                 _numRowReading.Value = Math.Max(1, Math.Min(36, _settings.Get<int>(StringTable.Text353())));
                 _numLogFont.Value = Math.Max(8, Math.Min(20, LogFontSize()));
                 LoadRows();
@@ -403,7 +403,7 @@ namespace TalnoTo.App.Settings
                 _policy.SetChange(env, StatementPolicy.Ask, false);
                 return;
             }
-            var place = env == EnvironmentType.Prod ? StringTable.StringEntry374() : env == EnvironmentType.Global ? StringTable.StringEntry375() : StringTable.StringEntry373();
+            var place = env == EnvironmentType.QA ? StringTable.StringEntry374() : env == EnvironmentType.Global ? StringTable.StringEntry375() : StringTable.StringEntry373();
             if (!Question(StringTable.StringEntry376(),
                 StringTable.StringEntry377() + place + StringTable.StringEntry378() + (env == EnvironmentType.Global ? StringTable.StringEntry379() : string.Empty)
                 + StringTable.StringEntry380())
@@ -430,9 +430,9 @@ namespace TalnoTo.App.Settings
             }
             if (control == _cboReadProd || control == _cboDmlProd)
             {
-                return EnvironmentType.Prod;
+                return EnvironmentType.QA;
             }
-            return EnvironmentType.Test;
+            return EnvironmentType.Dev;
         }
 
         private void OnRowChecking(object sender, ItemCheckingEventArgs e)

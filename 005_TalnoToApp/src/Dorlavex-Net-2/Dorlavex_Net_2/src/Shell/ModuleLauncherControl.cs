@@ -78,7 +78,7 @@ namespace TalnoTo.App.Shell
 
         private void ApplyTileColors()
         {
-            System.Drawing.Color accent = global::App.Ui.ColorPalette.ControlForeground();
+            System.Drawing.Color accent = global::App.Ui.ColorPalette.ControlForeground;
             this.tileControl.AppearanceItem.Normal.BackColor =
                 System.Drawing.Color.FromArgb(22, accent);
             this.tileControl.AppearanceItem.Normal.BorderColor =
@@ -95,7 +95,7 @@ namespace TalnoTo.App.Shell
             this.tileControl.AppearanceItem.Hovered.Options.UseBackColor = true;
             this.tileControl.AppearanceItem.Hovered.Options.UseBorderColor = true;
             this.tileControl.AppearanceItem.Hovered.Options.UseForeColor = true;
-            this.tileControl.AppearanceGroupText.ForeColor = global::App.Ui.ColorPalette.ControlForegroundAdjusted();
+            this.tileControl.AppearanceGroupText.ForeColor = global::App.Ui.ColorPalette.ControlForegroundAdjusted;
             this.tileControl.AppearanceGroupText.Font =
                 new System.Drawing.Font(UiFonts.Default,
                     8.5f, System.Drawing.FontStyle.Bold);

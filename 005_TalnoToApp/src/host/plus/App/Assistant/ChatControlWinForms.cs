@@ -36,8 +36,8 @@ namespace App.Ui
 
         public void ApplyColors()
         {
-            BackColor = ThemeColors.BaseBackground();
-            ForeColor = highlighted ? ThemeColors.ReadableError() : ThemeColors.AccentTint();
+            BackColor = ThemeColors.BaseBackground;
+            ForeColor = highlighted ? ThemeColors.ReadableError : ThemeColors.AccentTint;
         }
 
         public void RefreshText()

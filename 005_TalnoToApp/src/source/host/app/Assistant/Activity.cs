@@ -294,6 +294,20 @@ namespace App.Ui
     /// <summary>Writes and reads the audit notes kept for one tool call.</summary>
     internal static class ActivityNotes
     {
+        /// <summary>The note keys a tool call writes; the activity log reads them back.</summary>
+        public const string NoteOutcome = McpAuditKey.Outcome;
+        public const string NoteScript = McpAuditKey.Detail;
+        public const string NoteDecision = McpAuditKey.Approval;
+
+        /// <summary>The outcome of a call whose tool refused to prepare its change.</summary>
+        public const string DecisionPreparationRefused = "blocked";
+
+        /// <summary>The decision of a call an earlier approval in the conversation covered.</summary>
+        public const string DecisionSessionGrant = "approved earlier";
+
+        /// <summary>The outcome of a call the user did not approve.</summary>
+        public const string OutcomeDeclined = "declined";
+
         /// <summary>Stamps the connection's id and display name onto the notes; does nothing
         /// without notes or a connection.</summary>
         public static void WriteConnectionNotes(IDictionary<string, string> notes, ConnectionRef connection)

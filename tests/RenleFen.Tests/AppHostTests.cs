@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Reflection;
+using App.Ui;
+using TalnoTo.CommonCode;
+using Xunit;
+
+namespace RenleFen.Tests
+{
+    public class AppHostTests
+    {
+        private static int RunMain(params string[] args)
+        {
+            MethodInfo main = typeof(AppHost).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            return (int)main.Invoke(null, new object[] { args });
+        }
+
+        private static T WithProfile<T>(string value, Func<T> body)
+        {
+            string before = Environment.GetEnvironmentVariable(ProfilePaths.OverrideVariable);
+            Environment.SetEnvironmentVariable(ProfilePaths.OverrideVariable, value);
+            try
+            {
+                return body();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(ProfilePaths.OverrideVariable, before);
+            }
+        }
+
+        [Fact]
+        public void WriteRoot_WritesTheResolvedProfileRootAndEndsWithZero()
+        {
+            string profile = TestFolders.NewTemp("renlefen-profile");
+            string output = Path.Combine(TestFolders.NewTemp("renlefen-out"), "root.txt");
+
+            int code = WithProfile(profile, () => RunMain("--write-root", output));
+
+            Assert.Equal(0, code);
+            Assert.Equal(Path.GetFullPath(profile), File.ReadAllText(output));
+        }
+
+        [Fact]
+        public void WriteRoot_WritesTheErrorAndEndsWithOneWhenTheRootCannotBeResolved()
+        {
+            string output = Path.Combine(TestFolders.NewTemp("renlefen-out"), "root.txt");
+
+            int code = WithProfile("\"\"", () => RunMain("--write-root", output));
+
+            Assert.Equal(1, code);
+            Assert.StartsWith("ERROR: ", File.ReadAllText(output));
+        }
+    }
+}

@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using App.Ui;
+using DevExpress.XtraBars.Docking2010.Views;
+using DevExpress.XtraBars.Docking2010.Views.Tabbed;
+using Newtonsoft.Json.Linq;
+using TalnoTo.App;
+using TalnoTo.App.Modules;
+using TalnoTo.App.Settings;
+using TalnoTo.App.Workspace;
+using TalnoTo.CommonCode;
+using TalnoTo.Contracts;
+using Xunit;
+
+namespace RenleFen.Tests
+{
+    /// <summary>
+    /// Behind the licence check: a profile of its own and a plugins folder holding the plug-ins of
+    /// the app's build plus the tests' sample module, started once through AppHost.Startup.
+    /// </summary>
+    public sealed class StartedApp
+    {
+        public StartedApp()
+        {
+            Profile = TestFolders.NewTemp("renlefen-profile");
+            Environment.SetEnvironmentVariable(ProfilePaths.OverrideVariable, Profile);
+            Plugins = TestFolders.NewTemp("renlefen-plugins");
+            Built = Directory.Exists(TestFolders.BuiltPlugins()) ? Directory.GetDirectories(TestFolders.BuiltPlugins()).Select(Path.GetFileName).ToList() : new List<string>();
+            foreach (string id in Built)
+                TestFolders.CopyTree(Path.Combine(TestFolders.BuiltPlugins(), id), Path.Combine(Plugins, id));
+            JObject manifest = TestFolders.Manifest(SampleModule.ModuleId, "documents", "commands", "settings");
+            manifest["entry"] = "RenleFen.Tests.dll";
+            manifest["entryType"] = typeof(SampleModule).FullName;
+            string folder = TestFolders.WriteManifest(Plugins, SampleModule.ModuleId, manifest);
+            File.Copy(typeof(SampleModule).Assembly.Location, Path.Combine(folder, "RenleFen.Tests.dll"));
+            UiThread.Run(() =>
+            {
+                AppHost.InitializeSkins();
+                AppHost.Startup(Plugins, false);
+            });
+        }
+
+        public string Profile { get; }
+
+        public string Plugins { get; }
+
+        /// <summary>The plug-in folders of the app's build.</summary>
+        public List<string> Built { get; }
+    }
+
+    public class ShellTests : IClassFixture<StartedApp>
+    {
+        private readonly StartedApp app;
+
+        public ShellTests(StartedApp app)
+        {
+            this.app = app;
+        }
+
+        private static ShellForm Open()
+        {
+            ShellForm.SkipCloseChecks = false;
+            var shell = new ShellForm();
+            shell.Show();
+            UiThread.Pump(500);
+            return shell;
+        }
+
+        private static void Close(ShellForm shell)
+        {
+            shell.Close();
+            UiThread.Pump(200);
+        }
+
+        private static TabbedView Tabbed(ShellForm shell)
+        {
+            return (TabbedView)typeof(ShellForm).GetField("tabbed", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shell);
+        }
+
+        private static List<string> TabIds(ShellForm shell) => shell.ListTabs().Select(t => t.Id).ToList();
+
+        private static void CloseTab(ShellForm shell, string id)
+        {
+            TabbedView tabbed = Tabbed(shell);
+            ShellTabInfo tab = shell.ListTabs().Single(t => t.Id == id);
+            BaseDocument document = tabbed.Documents.Single(d => d.Caption == tab.Title);
+            tabbed.Controller.Close(document);
+            UiThread.Pump(100);
+        }
+
+        [Fact]
+        public void Startup_LoadsEveryPluginOfTheBuildAndTheShellOpens()
+        {
+            UiThread.Run(() =>
+            {
+                ShellForm shell = Open();
+                try
+                {
+                    Assert.True(shell.Visible);
+                    foreach (string id in app.Built.Concat(new[] { SampleModule.ModuleId }))
+                    {
+                        JObject manifest = JObject.Parse(File.ReadAllText(Path.Combine(app.Plugins, id, "module.json")));
+                        bool provider = manifest["capabilities"].Values<string>().Contains(ModuleManifest.DatabaseProvider);
+                        ModuleInfo info = provider ? AppHost.ProviderCatalog.Plugins.Single(p => p.Id == id) : AppHost.ModuleManager.EnsureLoaded(id);
+                        Assert.True(info.State == ModuleState.Loaded, id + ": " + info.State + " " + info.Error);
+                        if (provider)
+                            Assert.All(info.Providers, p => Assert.True(AppHost.ProviderCatalog.Has(p.Type), id + " claims " + p.Type));
+                    }
+                }
+                finally
+                {
+                    Close(shell);
+                }
+            });
+        }
+
+        [Fact]
+        public void BuiltInTabs_OpenOnceEachAndClose()
+        {
+            UiThread.Run(() =>
+            {
+                ShellForm shell = Open();
+                try
+                {
+                    foreach (string id in TabIds(shell).ToList())
+                        CloseTab(shell, id);
+
+                    shell.OpenProjectManager();
+                    shell.OpenSpeedDial();
+                    shell.OpenSettings();
+                    shell.OpenProjectManager();
+                    UiThread.Pump(200);
+
+                    Assert.Equal(new[] { "manage", "settings", "speeddial" }, TabIds(shell).OrderBy(i => i));
+                    Assert.Equal("manage", shell.ListTabs().Single(t => t.IsActive).Id);
+                    Assert.NotNull(shell.ProjectManagerControl);
+                    Assert.NotNull(shell.SettingsControl);
+
+                    foreach (string id in new[] { "manage", "speeddial", "settings" })
+                        CloseTab(shell, id);
+                    Assert.Empty(shell.ListTabs());
+
+                    shell.OpenSpeedDial();
+                    UiThread.Pump(100);
+                    Assert.Equal(new[] { "speeddial" }, TabIds(shell));
+                }
+                finally
+                {
+                    Close(shell);
+                }
+            });
+        }
+
+        [Fact]
+        public void Session_IsSavedAtClosingAndRestoredAtTheNextStart()
+        {
+            UiThread.Run(() =>
+            {
+                ShellForm shell = Open();
+                string documentTab;
+                try
+                {
+                    foreach (string id in TabIds(shell).ToList())
+                        CloseTab(shell, id);
+                    shell.OpenSettings();
+                    IModuleDocument document = shell.OpenDocument(AppHost.ModuleManager.EnsureLoaded(SampleModule.ModuleId), new OpenRequest());
+                    document.RestoreState(System.Text.Encoding.UTF8.GetBytes("kept across starts"));
+                    shell.OpenProjectManager();
+                    UiThread.Pump(200);
+                    documentTab = shell.ListTabs().Single(t => t.ModuleId == SampleModule.ModuleId).Id;
+                }
+                finally
+                {
+                    Close(shell);
+                }
+
+                shell = Open();
+                try
+                {
+                    IReadOnlyList<ShellTabInfo> tabs = shell.ListTabs();
+                    Assert.Contains(tabs, t => t.Id == "settings");
+                    Assert.Contains(tabs, t => t.Id == documentTab && t.ModuleId == SampleModule.ModuleId);
+                    Assert.Equal("manage", tabs.Single(t => t.IsActive).Id);
+                    Assert.Equal("Sample: kept across starts", shell.ModuleDocuments.Single().Title);
+                }
+                finally
+                {
+                    Close(shell);
+                }
+            });
+        }
+
+        [Fact]
+        public void ModuleCommands_AreFoundByTheSameFullIdEverywhere()
+        {
+            UiThread.Run(() =>
+            {
+                ShellForm shell = Open();
+                try
+                {
+                    ModuleInfo sample = AppHost.ModuleManager.EnsureLoaded(SampleModule.ModuleId);
+                    HostCommand command = AppHost.ModuleManager.GetCommands().Single(c => c.Module == sample);
+
+                    Assert.Equal(SampleModule.Shortcut, sample.Services.Ui.ShortcutOf(SampleModule.CommandId));
+                    Assert.Equal("hi", sample.Services.Settings.Get<string>(SampleModule.GreetingKey));
+                    Assert.True(AppHost.CommandRunner.Execute(command.FullId, new CommandContext { Services = sample.Services }));
+                    Assert.Equal("ran", sample.Services.Settings.Get<string>(SampleModule.GreetingKey));
+                }
+                finally
+                {
+                    Close(shell);
+                }
+            });
+        }
+
+        [Fact]
+        public void HostSettings_TakeEffectWhenTheyChange()
+        {
+            UiThread.Run(() =>
+            {
+                ModuleSettingsService general = HostSettings.ServiceFor(AppHost.Hub, StartWithModule.TabOnce, HostSettings.GeneralDefinition());
+                var speedDial = new SpeedDialSettings(AppHost.Hub);
+                try
+                {
+                    general.Set(HostSettings.General.ConnectionTimeout, 42);
+                    general.Set(HostSettings.General.CommandTimeout, 0);
+                    speedDial.Service.Set(HostSettings.SpeedDial.RecentsCap, 12);
+
+                    Assert.Equal(42, AppTimeouts.Connection);
+                    Assert.Equal(0, AppTimeouts.Command);
+                    Assert.Equal(12, AppHost.Projects.RecentsCap);
+                }
+                finally
+                {
+                    general.Reset(HostSettings.General.ConnectionTimeout);
+                    general.Reset(HostSettings.General.CommandTimeout);
+                    speedDial.Service.Reset(HostSettings.SpeedDial.RecentsCap);
+                }
+                Assert.Equal(15, AppTimeouts.Connection);
+                Assert.Equal(HostSettings.SpeedDial.DefaultRecents, AppHost.Projects.RecentsCap);
+            });
+        }
+    }
+}
