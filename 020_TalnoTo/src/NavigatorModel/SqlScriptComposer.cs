@@ -15,13 +15,13 @@ internal sealed class SqlWriter
 		atLineStart = true;
 	}
 
-	public bool HasContent => hasContent;
+	public bool HasContent() => hasContent;
 
-	public bool AtLineStart => atLineStart;
+	public bool AtLineStart() => atLineStart;
 
-	public int IndentLevel => indentLevel;
+	public int IndentLevel() => indentLevel;
 
-	public int PreviousIndent => previousIndent;
+	public int PreviousIndent() => previousIndent;
 
 	public void RequestNewLine(int indent, int blankLinesBefore = 0)
 	{

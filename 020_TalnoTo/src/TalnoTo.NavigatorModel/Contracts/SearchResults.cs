@@ -102,17 +102,17 @@ namespace TalnoTo.NavigatorModel
         public string Summary()
         {
             var parts = new System.Collections.Generic.List<string>();
-            if (ByName > 0) parts.Add("\u043d\u0430\u0437\u0432\u0430 " + ByName);
-            if (ByColumn > 0) parts.Add("\u043a\u043e\u043b\u0443\u043c\u043d " + ByColumn);
-            if (ByParameter > 0) parts.Add("\u043f\u0430\u0440\u0430\u043c. " + ByParameter);
-            if (ByCode > 0) parts.Add("\u043a\u043e\u0434 " + ByCode);
+            if (ByName > 0) parts.Add(Strings.StringTable.Text302() + ByName);
+            if (ByColumn > 0) parts.Add(Strings.StringTable.Text303() + ByColumn);
+            if (ByParameter > 0) parts.Add(Strings.StringTable.Text304() + ByParameter);
+            if (ByCode > 0) parts.Add(Strings.StringTable.Text305() + ByCode);
 
             string text = Strings.StringTable.Text306() + Count.ToString("N0", System.Globalization.CultureInfo.CurrentCulture);
             if (parts.Count > 0)
                 text += " (" + string.Join(", ", parts) + ")";
 
             if (Truncated)
-                text += " \u0432\u0438\u0437\u0430\u0435\u0430\u043e\u043b\u044d\u043d\u043e: " + MaxResults.ToString("N0", System.Globalization.CultureInfo.CurrentCulture) + Strings.StringTable.Text309();
+                text += Strings.StringTable.Text308() + MaxResults.ToString("N0", System.Globalization.CultureInfo.CurrentCulture) + Strings.StringTable.Text309();
 
             return text;
         }

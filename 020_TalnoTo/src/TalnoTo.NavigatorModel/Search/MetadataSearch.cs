@@ -46,11 +46,11 @@ namespace TalnoTo.NavigatorModel
             switch (kind)
             {
                 case SearchKind.Procedure:
-                    return "REM";
+                    return Strings.StringTable.Text310();
                 case SearchKind.Function:
-                    return "FUN";
+                    return Strings.StringTable.Text311();
                 case SearchKind.Type:
-                    return "TYP";
+                    return Strings.StringTable.Text312();
                 default:
                     return kind.ToString();
             }

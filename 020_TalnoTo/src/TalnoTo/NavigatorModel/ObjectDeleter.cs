@@ -132,7 +132,7 @@ namespace TalnoTo.NavigatorModel
                     {
                         deleteRow.Status = "Rolled back";
                         deleteRow.Message = "Not applied — the batch was rolled back"
-                                            + (current != null ? " because a later row failed." : exception.GetBaseException().Message);
+                                            + (current != null ? " because a later row failed." : ": " + exception.GetBaseException().Message);
                     }
                 }
                 return false;

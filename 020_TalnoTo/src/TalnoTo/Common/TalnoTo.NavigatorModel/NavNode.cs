@@ -40,7 +40,7 @@ namespace TalnoTo.NavigatorModel
             else if (o is DbTrigger) kind = NavKind.Trigger;
             else kind = NavKind.Table;
 
-            string escapedComponent = string.IsNullOrEmpty(o.Schema) ? o.Name : o.Schema + "%2F" + o.Name;
+            string escapedComponent = string.IsNullOrEmpty(o.Schema) ? o.Name : o.Schema + "/" + o.Name;
             string key = escapedComponent;
 
             return new NavNode(null, kind, key, key, null)
