@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using App.Strings;
 using App.Ui;
 using CidToolbox.LicenseClient;
 using DevExpress.XtraEditors;
@@ -20,7 +21,7 @@ namespace TalnoTo.App
         {
             var title = new LabelControl { Name = "titleLabel", Text = LicenseSetup.DisplayName, Location = new Point(16, 14), Font = new Font(Font.FontFamily, 14f, FontStyle.Bold), AutoSize = true };
             var version = new LabelControl { Name = "versionLabel", Text = "Version " + ReportBuilder2.GetAppVersion(), Location = new Point(18, 48), AutoSize = true };
-            var licence = new LabelControl { Name = "licenceLabel", Text = LicenseSetup.IsLicensed() ? LicenseGate.StatusText : "The licence has not been checked in this session.", Location = new Point(18, 70), AutoSize = false, Size = new Size(446, 34) };
+            var licence = new LabelControl { Name = "licenceLabel", Text = LicenseSetup.IsLicensed() ? LicenseGate.StatusText : StringTable.CachedString852(), Location = new Point(18, 70), AutoSize = false, Size = new Size(446, 34) };
             var profile = new LabelControl { Name = "profileLabel", Text = "Settings: " + (AppHost.ProfileRoot ?? "(not set up)"), Location = new Point(18, 106), AutoSize = false, Size = new Size(446, 18) };
             var plugins = new MemoEdit { Name = "pluginsMemo", Location = new Point(18, 130), Size = new Size(446, 150), TabStop = false, Properties = { ReadOnly = true }, Text = string.Join(Environment.NewLine, PluginLines()) };
             var ok = new SimpleButton { Name = "okButton", Text = "OK", Location = new Point(389, 292), Size = new Size(75, 26), DialogResult = DialogResult.OK };
