@@ -49,8 +49,8 @@ public sealed class MySqlProvider : IDatabaseProvider, IProviderLogo, IProviderM
     }
 
     /// <inheritdoc />
-    public ProviderCapabilities Capabilities => new ProviderCapabilities(takesSchemaAsDatabase: true, supportsSpool: false,
-        supports: Capability.TextGeneration | Capability.Validation | Capability.StatementAnalysis
+    public ProviderCapabilities Capabilities => new ProviderCapabilities(true, false,
+        Capability.TextGeneration | Capability.Validation | Capability.StatementAnalysis | Capability.StoredProcedures | Capability.ScalarFunctions
             | (_type == ConnectionType.MariaDB ? Capability.XE : Capability.None));
 
     /// <inheritdoc />
@@ -150,7 +150,12 @@ public sealed class MySqlProvider : IDatabaseProvider, IProviderLogo, IProviderM
 
     /// <summary>Reads the system objects of MySQL's <c>mysql</c> catalog.</summary>
     public Task<IReadOnlyList<DbObject>> ReadSystemObjectsAsync(IDbConnection connection, CancellationToken cancellation)
-        => SystemCatalog.ReadAsync(connection, "mysql", cancellation);
+        => SystemCatalog.ReadAsync(connection, SystemObjectsQuery, cancellation);
+
+    /// <summary>The <c>mysql</c> catalog's tables and views with their columns, as <see cref="SystemCatalog"/> reads them.</summary>
+    private const string SystemObjectsQuery = "SELECT c.TABLE_SCHEMA, c.TABLE_NAME, CASE WHEN t.TABLE_TYPE LIKE '%VIEW' THEN 'V' ELSE 'T' END,"
+        + " c.COLUMN_NAME, c.COLUMN_TYPE, c.ORDINAL_POSITION FROM information_schema.COLUMNS c JOIN information_schema.TABLES t"
+        + " ON t.TABLE_SCHEMA = c.TABLE_SCHEMA AND t.TABLE_NAME = c.TABLE_NAME WHERE c.TABLE_SCHEMA = 'mysql' ORDER BY c.TABLE_NAME, c.ORDINAL_POSITION";
 
     /// <inheritdoc />
     public Task<ExecutionPlan> GetEstimatedPlanAsync(IDbConnection connection, string sql, CancellationToken cancellation)
@@ -208,7 +213,7 @@ public sealed class MySqlProvider : IDatabaseProvider, IProviderLogo, IProviderM
             return null;
         }
 
-        Match position = Regex.Match(mySqlException.Message ?? string.Empty, @"Line (\d+)");
+        Match position = Regex.Match(mySqlException.Message ?? string.Empty, @"[Ll]ine (\d+)");
         return new ProviderError
         {
             Code = mySqlException.Number.ToString(CultureInfo.InvariantCulture),

@@ -78,13 +78,15 @@ public static class MySqlPlan
     {
         foreach (var property in o.Items)
         {
-            if (property.Key == "query_block" || property.Key == "cost_info" || property.Key == "nested_loop")
+            if (property.Key == "query_block")
                 yield return ParseBlock((JsonObject)property.Value!, total);
+            else if (property.Key == "table" && property.Value is JsonObject table)
+                yield return Table(table, total);
             else if (property.Value is JsonObject nested)
                 foreach (PlanNode child in Children(nested, total)) yield return child;
             else if (property.Value is List<object?> list)
                 foreach (JsonObject item in list.OfType<JsonObject>())
-                    if (ContainsBlockChild(item)) yield return ParseBlock(item, total);
+                    if (ContainsBlockChild(item)) foreach (PlanNode child in Children(item, total)) yield return child;
         }
     }
     private static bool ContainsBlockChild(JsonObject o)
