@@ -14,7 +14,7 @@ namespace TalnoTo.SchemaModel
     /// plain ALTER cannot change is dropped and created again, together with the incoming foreign keys
     /// and the computed columns that depend on it.
     /// </summary>
-    public sealed class PostgreSqlDdlGenerator : DdlGenerator
+    public sealed partial class PostgreSqlDdlGenerator : DdlGenerator
     {
         public override ConnectionType Engine => ConnectionType.PgAdoNet;
         public override bool ChecksForeignKeysOnTheDatabase => false;
@@ -110,7 +110,7 @@ namespace TalnoTo.SchemaModel
         /// <summary>ALWAYS or BY DEFAULT, from the column's identity option.</summary>
         private static string Mode(ColumnDesign column)
         {
-            return string.Equals(column.Options.Get("identity"), "identity_always", StringComparison.OrdinalIgnoreCase)
+            return string.Equals(column.Options.Get("identity_mode"), "ALWAYS", StringComparison.OrdinalIgnoreCase)
                 ? "ALWAYS" : "BY DEFAULT";
         }
         private static string IdentityOptions(ColumnDesign column)
@@ -120,7 +120,7 @@ namespace TalnoTo.SchemaModel
         }
         private static string ColumnTail(ColumnDesign column, DdlOptions options)
         {
-            var collation = column.Options.Get("is_boilerplate");
+            var collation = column.Options.Get("collation");
             return Blank(collation) ? string.Empty : " COLLATE " + CollationRef(collation, options);
         }
         /// <summary>A schema-qualified collation has each part quoted; one that is already quoted stays as it is.</summary>
@@ -144,7 +144,7 @@ namespace TalnoTo.SchemaModel
             if (column.IsComputed)
             {
                 builder.Append(" GENERATED ALWAYS AS (").Append(Collapsed(column.ComputedExpression))
-                    .Append(AtLeastVersion18(options) && !column.Options.GetBool("virtual_persisted", false) ? ") VALIDATE" : ") FALLBACK");
+                    .Append(AtLeastVersion18(options) && !column.Options.GetBool("computed_stored", false) ? ") VIRTUAL" : ") STORED");
             }
             else if (column.IsIdentity)
             {
@@ -200,7 +200,7 @@ namespace TalnoTo.SchemaModel
             var builder = new StringBuilder("CREATE ");
             if (index.IsUnique) builder.Append("UNIQUE ");
             builder.Append("INDEX ").Append(Quoted(IndexName(table, index), options)).Append(" ON ").Append(target ?? Qualified(table, options));
-            var method = index.Options.Get("method");
+            var method = index.Options.Get("index_method");
             if (!Blank(method) && !string.Equals(method, "btree", StringComparison.OrdinalIgnoreCase))
                 builder.Append(" USING ").Append(method);
             builder.Append(" (").Append(Joined(index.Columns.Select(column => Quoted(table.ColumnName(column.ColumnId), options) + (column.Descending ? " DESC" : string.Empty)))).Append(")");
@@ -294,7 +294,7 @@ namespace TalnoTo.SchemaModel
             var retyped = new HashSet<Guid>(diff.Of(ChangeKind.ColumnTypeChanged).Select(change => change.ItemId.Value));
             var recollated = new HashSet<Guid>(diff.Of(ChangeKind.ColumnOptionsChanged).Select(change => change.ItemId.Value)
                 .Where(id => removed(id) != null && edited.ColumnById(id) != null
-                    && !string.Equals(removed(id).Options.Get("is_boilerplate"), edited.ColumnById(id).Options.Get("is_boilerplate"), StringComparison.Ordinal)));
+                    && !string.Equals(removed(id).Options.Get("collation"), edited.ColumnById(id).Options.Get("collation"), StringComparison.Ordinal)));
             var flagged = new HashSet<Guid>(diff.Of(ChangeKind.ColumnNullabilityChanged).Select(change => change.ItemId.Value));
             var defaulted = new HashSet<Guid>(diff.Of(ChangeKind.ColumnDefaultChanged).Select(change => change.ItemId.Value));
             var serialized = new HashSet<Guid>(diff.Of(ChangeKind.ColumnIdentityChanged).Select(change => change.ItemId.Value));
@@ -408,7 +408,7 @@ namespace TalnoTo.SchemaModel
                 {
                     // A SERIAL column loses its sequence default, and the sequence when one is recorded.
                     statements.Add(new Statement { Kind = StatementKind.DropDefault, ItemId = after.Id, Text = prefix + "DROP DEFAULT" });
-                    var sequence = before.Options.Get("flags");
+                    var sequence = before.Options.Get("identity_sequence");
                     if (!Blank(sequence)) statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = after.Id, Note = RestoreText, Text = "DROP SEQUENCE " + sequence });
                 }
                 else

@@ -51,6 +51,8 @@ namespace TalnoTo.SchemaModel
                 Description = Get(table, ColumnPropertyKeys.Description.AsIs())
             };
             CopyProperties(table, design.Options);
+            foreach (var pair in table.Properties.Where(p => !p.Key.StartsWith(ColumnPropertyKeys.ProviderPrefix.AsIs(), StringComparison.Ordinal)))
+                design.Options.Set(pair.Key, pair.Value);
 
             // Column ids are assigned here and reused by the index/constraint membership.
             var idByName = new Dictionary<string, Guid>(StringComparer.OrdinalIgnoreCase);
@@ -59,9 +61,9 @@ namespace TalnoTo.SchemaModel
                 var columnDesign = new ColumnDesign
                 {
                     Name = column.Name,
-                    TypeName = (column.NativeType ?? string.Empty).Contains("(") ||
+                    TypeName = ((column.NativeType ?? string.Empty).Contains("(") ||
                                (engine == ConnectionType.Oracle || engine == ConnectionType.MySql ||
-                                engine == ConnectionType.PostgreSql || engine == ConnectionType.MariaDb) &&
+                                engine == ConnectionType.PostgreSql || engine == ConnectionType.MariaDb)) &&
                                EngineTypes.Find(engine, column.NativeType) == null
                         ? (column.NativeType ?? string.Empty).Trim()
                         : EngineTypes.BareName(column.NativeType),
@@ -77,10 +79,10 @@ namespace TalnoTo.SchemaModel
                     var expression = Get(column, ColumnPropertyKeys.ComputedExpression.AsIs());
                     columnDesign.ComputedExpression = expression == null ? string.Empty : StripOuterParentheses(expression.Trim());
                     if (expression == null)
-                        columnDesign.Options.SetBool(DesignMapper.Property.DescendingColumns.AsIs(), true);
+                        columnDesign.Options.SetBool(DesignOptionKeys.ComputedExpressionOptional, true);
                     var stored = Get(column, ColumnPropertyKeys.ComputedStored.AsIs());
                     if (stored != null)
-                        columnDesign.Options.Set(DesignMapper.Property.RowidAlias.AsIs(), stored);
+                        columnDesign.Options.Set(DesignMapper.Property.ComputedStored.AsIs(), stored);
                 }
                 var seed = Get(column, ColumnPropertyKeys.IdentitySeed.AsIs());
                 var increment = Get(column, ColumnPropertyKeys.IdentityIncrement.AsIs());

@@ -16,6 +16,9 @@ namespace TalnoTo.SchemaModel {
         /// <summary>The engine's own name for the type: VARCHAR, VARCHAR2, INT.</summary>
         public string Name { get; set; }
 
+        /// <summary>What the type list shows: the name, as the designer takes it back.</summary>
+        public string DisplayName => Name;
+
         public TypeCategory Category { get; set; }
 
         public TypeParameters Parameters { get; set; }

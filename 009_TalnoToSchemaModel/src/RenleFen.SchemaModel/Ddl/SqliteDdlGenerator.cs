@@ -96,7 +96,7 @@ namespace TalnoTo.SchemaModel
             if (inlineRowidPk)
             {
                 sb.Append(" PRIMARY KEY");
-                if (c.Options.GetBool("sqlite_autoincrement", false)) sb.Append(" AUTOINCREMENT");
+                if (t.Options.GetBool("autoincrement", false)) sb.Append(" AUTOINCREMENT");
                 return sb.ToString();
             }
 
@@ -106,7 +106,7 @@ namespace TalnoTo.SchemaModel
             if (c.IsComputed)
             {
                 sb.Append(" AS (").Append(Clean(c.ComputedExpression))
-                  .Append(c.Options.GetBool("persisted", false) ? ") STORED" : ")");
+                  .Append(c.Options.GetBool("computed_stored", false) ? ") STORED" : ")");
                 if (!c.IsNullable) sb.Append(" NOT NULL");
                 return sb.ToString();
             }
@@ -177,8 +177,8 @@ namespace TalnoTo.SchemaModel
             sql.Append(')');
 
             var opts = new List<string>();
-            if (t.Options.GetBool("sqlite_without_rowid", false)) opts.Add("WITHOUT ROWID");
-            if (t.Options.GetBool("sqlite_strict", false)) opts.Add("STRICT");
+            if (t.Options.GetBool("without_rowid", false)) opts.Add("WITHOUT ROWID");
+            if (t.Options.GetBool("strict", false)) opts.Add("STRICT");
             if (opts.Count > 0) sql.Append(' ').Append(string.Join(", ", opts));
             return sql.ToString();
         }
@@ -304,7 +304,7 @@ namespace TalnoTo.SchemaModel
                     case ChangeKind.ColumnAdded:
                         var added = (ColumnDesign)c.After;
                         if (added.IsIdentity) return "Adding a row-id alias column requires a table rebuild.";
-                        if (added.IsComputed && added.Options.GetBool("persisted", false))
+                        if (added.IsComputed && added.Options.GetBool("computed_stored", false))
                             return "ADD COLUMN can't create a STORED generated column.";
                         if (!added.IsNullable && !added.IsComputed && (Blank(added.DefaultValue) || !IsSimpleDefault(added.DefaultValue)))
                             return "Adding NOT NULL '" + added.Name + "' needs a simple constant default (or non-null values in existing rows).";

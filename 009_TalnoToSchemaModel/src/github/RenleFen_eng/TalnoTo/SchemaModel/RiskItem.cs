@@ -16,6 +16,9 @@ public sealed class RiskItem
     /// <summary>True for advisories that don't demand explicit acknowledgement.</summary>
     public bool IsWarning { get; set; }
 
+    /// <summary>The risk has to be acknowledged before the script runs.</summary>
+    public bool NeedsUnderstanding => !IsWarning;
+
     public override string ToString()
     {
         return Code + " — " + Message;

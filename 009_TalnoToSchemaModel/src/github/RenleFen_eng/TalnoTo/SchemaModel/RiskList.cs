@@ -4,7 +4,7 @@ using System.Linq;
 using TalnoTo.Models;
 
 namespace TalnoTo.SchemaModel;
-public static class RiskList
+public static partial class RiskList
 {
     /// <summary>
     /// What running this script can cost, in terms the operator reads: one line per
@@ -140,7 +140,7 @@ public static class RiskList
         // ── table-level schema risks ──
         if (script != null)
         {
-            if (engine == ConnectionType.PostgreSQL || engine == ConnectionType.SQLite || engine == ConnectionType.ClickHouse)
+            if (engine == ConnectionType.PostgreSQL || engine == ConnectionType.SQLite || engine == ConnectionType.Sqlite)
             {
                 if (!isRebuild)
                 {

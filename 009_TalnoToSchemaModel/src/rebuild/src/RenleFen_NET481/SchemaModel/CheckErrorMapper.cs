@@ -46,7 +46,7 @@ namespace TalnoTo.SchemaModel
             {
                 var names = new List<string>();
                 foreach (Match m in QuotedColumn.Matches(message))
-                    names.Add(m.Groups.Cast<Group>().Skip(1).First(g => g.Success).Value);
+                    names.Add(m.Groups.Cast<Group>().Skip(1).First(g => g.Success).Value.Trim('"'));
                 foreach (Match m in ConstraintName.Matches(message))
                     names.Add(m.Groups[1].Value);
                 foreach (var name in names)
