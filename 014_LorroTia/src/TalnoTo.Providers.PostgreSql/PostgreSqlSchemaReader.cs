@@ -422,7 +422,7 @@ namespace TalnoTo.Providers.PostgreSql
                         RoutineName = routine.Name, Position = inputOrdinal,
                         Direction = mode == StringTable.StringResource243() ? ParameterMode.In
                             : mode == StringTable.StringResource244() ? ParameterMode.Out
-                            : mode == StringTable.StringResource245() ? ParameterMode.InOut : ParameterMode.Unknown,
+                            : mode == StringTable.StringResource245() ? ParameterMode.InOut : ParameterMode.Variadic,
                         NativeType = types[index],
                         TypeCategory = PostgreSqlTypeMapper.CategoryOfFormatted(types[index])
                     };
@@ -454,7 +454,7 @@ namespace TalnoTo.Providers.PostgreSql
                     Schema = Convert.ToString(row[1]),
                     Name = Convert.ToString(row[2]),
                     ParentName = Convert.ToString(row[3]),
-                    ParentKind = Convert.ToString(row[4]) == StringTable.StringResource245() ? ObjectKind.View : ObjectKind.Table,
+                    ParentKind = Convert.ToString(row[4]) == StringTable.StringResource465() ? ObjectKind.View : ObjectKind.Table,
                     Timing = (triggerType & 64) != 0 ? TriggerTiming.InsteadOf : ((triggerType & 2) != 0 ? TriggerTiming.Before : TriggerTiming.After),
                     IsDisabled = Convert.ToString(row[6]) == StringTable.StringResource249(),
                     Definition = row[7] as string

@@ -73,6 +73,14 @@ namespace TalnoTo.Providers.PostgreSql
             "CREATE", "ALTER", "DROP"
         };
 
+        // The server's own catalog (pg_catalog, information_schema): schema, relation, T/V, column, type, ordinal.
+        internal const string SystemObjectsQuery = "SELECT n.nspname, c.relname, CASE WHEN c.relkind IN ('v', 'm') THEN 'V' ELSE 'T' END, "
+            + "a.attname, format_type(a.atttypid, a.atttypmod), a.attnum FROM pg_class c "
+            + "JOIN pg_namespace n ON n.oid = c.relnamespace "
+            + "JOIN pg_attribute a ON a.attrelid = c.oid AND a.attnum > 0 AND NOT a.attisdropped "
+            + "WHERE n.nspname IN ('pg_catalog', 'information_schema') AND c.relkind IN ('r', 'v', 'm', 'p', 'f') "
+            + "ORDER BY n.nspname, c.relname, a.attnum";
+
         public string QuoteIdentifier(string name)
         {
             if (name == null) throw new ArgumentNullException("name");

@@ -151,7 +151,7 @@ namespace TalnoTo.Providers.PostgreSql
             this.cboAccess.Location = new System.Drawing.Point(140, 154);
             this.cboAccess.Name = "cboAccess";
             this.cboAccess.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] { new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo) });
-            this.cboAccess.Properties.Items.AddRange(new object[] { "ReadWrite", "ReadOnly", "ReadOnlyForce", "Offline", "Relaxed" });
+            this.cboAccess.Properties.Items.AddRange(new object[] { "any", "read-write", "read-only", "primary", "standby", "prefer-primary", "prefer-standby" });
             this.cboAccess.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
             this.cboAccess.Size = new System.Drawing.Size(340, 20);
             this.cboAccess.TabIndex = 6;
