@@ -189,6 +189,8 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
     public partial class TabbedView : BaseView
     {
         private BaseDocument _active;
+        private BaseDocument _unannounced;   // made active by AddDocument, not yet told
+        private bool _adding;
 
         public TabbedView()
         {
@@ -241,8 +243,13 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
                 Tabs?.Invalidate();
             };
             Documents.Add(document);
-            Tabs?.TabPages.Add(page);
-            Activate(document);
+            _adding = true;
+            try
+            {
+                Tabs?.TabPages.Add(page);
+                Activate(document);
+            }
+            finally { _adding = false; }
             return document;
         }
 
@@ -252,6 +259,7 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
             if (page == null) return false;
             Tabs.SelectedTab = page;
             SyncActive();
+            if (!_adding && document == _unannounced) Announce();
             return true;
         }
 
@@ -319,8 +327,25 @@ namespace DevExpress.XtraBars.Docking2010.Views.Tabbed
             if (current == _active) return;
             var previous = _active;
             _active = current;
+            _unannounced = null;
             if (previous != null) DocumentDeactivated?.Invoke(this, new DocumentEventArgs(previous));
-            if (current != null) DocumentActivated?.Invoke(this, new DocumentEventArgs(current));
+            if (current == null) return;
+            if (_adding && Tabs.IsHandleCreated)
+            {
+                // A document shown by AddDocument is told active once its caller has it: at the
+                // caller's Controller.Activate, else as soon as the caller is done.
+                _unannounced = current;
+                Tabs.BeginInvoke(new Action(Announce));
+                return;
+            }
+            DocumentActivated?.Invoke(this, new DocumentEventArgs(current));
+        }
+
+        private void Announce()
+        {
+            var document = _unannounced;
+            _unannounced = null;
+            if (document != null && document == _active) DocumentActivated?.Invoke(this, new DocumentEventArgs(document));
         }
     }
 }

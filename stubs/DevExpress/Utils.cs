@@ -36,7 +36,7 @@ namespace DevExpress.Utils
     }
 
     /// <summary>Text layout of an appearance.</summary>
-    public class TextOptions
+    public partial class TextOptions
     {
         private readonly AppearanceObject _owner;
         private WordWrap _wordWrap;

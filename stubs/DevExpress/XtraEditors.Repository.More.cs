@@ -50,7 +50,7 @@ namespace DevExpress.XtraEditors.Repository
     }
 
     /// <summary>The edit mask; "N0" and the like give the number of decimals of a spin editor.</summary>
-    public class MaskProperties
+    public partial class MaskProperties
     {
         private readonly RepositoryItem _owner;
         private string _editMask;

@@ -150,7 +150,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ShowIndicator { get => _showIndicator; set { _showIndicator = value; _view.ApplyOptions(); } }
     }
 
-    public class GridOptionsBehavior
+    public partial class GridOptionsBehavior
     {
         private readonly GridView _view;
         private bool _editable = true;
@@ -166,19 +166,19 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AllowQuickHideColumns { get; set; } = true;
     }
 
-    public class GridOptionsSelection
+    public partial class GridOptionsSelection
     {
         public bool EnableAppearanceFocusedCell { get; set; } = true;
     }
 
     /// <summary>The appearances of the grid's parts.</summary>
-    public class GridViewAppearances
+    public partial class GridViewAppearances
     {
         public AppearanceObject Row { get; } = new AppearanceObject();
         public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
     }
 
-    public class RowStyleEventArgs : EventArgs
+    public partial class RowStyleEventArgs : EventArgs
     {
         public RowStyleEventArgs(int rowHandle) { RowHandle = rowHandle; }
         public int RowHandle { get; }
@@ -377,6 +377,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (RowStyle == null || e.RowIndex < 0) return;
             var args = new RowStyleEventArgs(e.RowIndex);
+            args.Appearance.Font = e.CellStyle.Font ?? GridControl.Font;   // the row's own font, as a handler reads it
             RowStyle(this, args);
             if (!args.Appearance.ForeColor.IsEmpty) e.CellStyle.ForeColor = args.Appearance.ForeColor;
             if (!args.Appearance.BackColor.IsEmpty) e.CellStyle.BackColor = args.Appearance.BackColor;

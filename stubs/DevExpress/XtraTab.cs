@@ -103,7 +103,7 @@ namespace DevExpress.XtraTab
 
         public IEnumerator<XtraTabPage> GetEnumerator()
         {
-            foreach (TabPage page in Pages) if (page is XtraTabPage xtra) yield return xtra;
+            foreach (XtraTabPage page in _owner.AllPages) yield return page;   // hidden pages included
         }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

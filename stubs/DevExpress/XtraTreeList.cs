@@ -32,7 +32,7 @@ namespace DevExpress.XtraTreeList
 
     public delegate void GetStateImageEventHandler(object sender, GetStateImageEventArgs e);
 
-    public class TreeListOptionsBehavior
+    public partial class TreeListOptionsBehavior
     {
         internal TreeListOptionsBehavior(TreeList tree) { }
 
@@ -40,7 +40,7 @@ namespace DevExpress.XtraTreeList
         public bool Editable { get; set; } = true;
     }
 
-    public class TreeListOptionsView
+    public partial class TreeListOptionsView
     {
         public bool ShowIndicator { get; set; } = true;
     }
@@ -115,7 +115,7 @@ namespace DevExpress.XtraTreeList
         public List<TreeListNode> GetNodeList()
         {
             var all = new List<TreeListNode>();
-            void Walk(TreeNodeCollection nodes) { foreach (TreeListNode node in nodes) { all.Add(node); Walk(node.Nodes); } }
+            void Walk(TreeNodeCollection nodes) { foreach (TreeListNode node in nodes.OfType<TreeListNode>()) { all.Add(node); Walk(node.Nodes); } }
             Walk(base.Nodes);
             return all;
         }
@@ -130,6 +130,7 @@ namespace DevExpress.XtraTreeList
         /// <summary>Builds the nodes from the data source.</summary>
         internal void Rebuild()
         {
+            if (IsVirtual) { RebuildVirtual(); return; }
             BeginUpdate();
             try
             {

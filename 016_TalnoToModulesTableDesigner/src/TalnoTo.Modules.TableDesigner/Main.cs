@@ -2,8 +2,6 @@ namespace TalnoTo.Modules.TableDesigner
 {
     public partial class TableDesignerView : System.Windows.Forms.UserControl
     {
-        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SendMessage")]
-        private static extern System.IntPtr SendMessage(System.IntPtr hWnd, int msg, System.IntPtr wParam, System.IntPtr lParam);
         private static readonly System.Drawing.Color SuccessColor = System.Drawing.Color.FromArgb(39, 150, 90);
         private static readonly System.Drawing.Color ErrorColor = System.Drawing.Color.FromArgb(192, 57, 43);
         private static readonly System.Drawing.Color WarningColor = System.Drawing.Color.FromArgb(196, 120, 20);
@@ -116,6 +114,42 @@ namespace TalnoTo.Modules.TableDesigner
         }
         public sealed class ItemRow
         {
+            public ItemRow() { }
+            // The grids build their rows from the design item with this id (a foreign key, an index or a unique key).
+            public ItemRow(TableDesignerModel model, System.Guid id)
+            {
+                Id = id;
+                var design = model.Edited;
+                var engine = model.Engine;
+                var foreignKey = System.Linq.Enumerable.FirstOrDefault(design.ForeignKeys, item => item.Id == id);
+                var index = System.Linq.Enumerable.FirstOrDefault(design.Indexes, item => item.Id == id);
+                var unique = System.Linq.Enumerable.FirstOrDefault(design.Uniques, item => item.Id == id);
+                if (foreignKey != null)
+                {
+                    Name = foreignKey.Name;
+                    Columns = model.ColumnNames(foreignKey.ColumnIds);
+                    Reference = (string.IsNullOrEmpty(foreignKey.ReferencedSchema) ? string.Empty : foreignKey.ReferencedSchema + ".") + foreignKey.ReferencedTable
+                        + " (" + string.Join(", ", foreignKey.ReferencedColumns) + ")";
+                    OnDelete = ReferentialActionText(foreignKey.OnDelete);
+                    OnUpdate = ReferentialActionText(foreignKey.OnUpdate);
+                    Options = TalnoTo.SchemaModel.ItemOptionsText.Of(foreignKey, engine);
+                }
+                else if (index != null)
+                {
+                    Name = index.Name;
+                    Columns = string.Join(", ", System.Linq.Enumerable.Select(index.Columns, c => design.ColumnName(c.ColumnId) + (c.Descending ? " DESC" : string.Empty)));
+                    Unique = index.IsUnique;
+                    Included = model.ColumnNames(index.IncludedColumnIds);
+                    Filter = index.Filter;
+                    Options = TalnoTo.SchemaModel.ItemOptionsText.Of(index, engine);
+                }
+                else if (unique != null)
+                {
+                    Name = unique.Name;
+                    Columns = model.ColumnNames(unique.ColumnIds);
+                    Options = TalnoTo.SchemaModel.ItemOptionsText.Of(unique, engine);
+                }
+            }
             public System.Guid Id { get; set; }
             public string Name { get; set; }
             public string Columns { get; set; }

@@ -186,7 +186,7 @@ namespace TalnoTo.Modules.TableDesigner
             exportButton.Click += OnNextClicked;
             closeButton.Click += CancelValidation;
             optionCheck.CheckedChanged += OnShowSqlClicked;
-            refreshTimer.Interval = Math.Max(100, TableDesignerDocument.ReadSettingOrDefault<int>(hostServices, "CheckDelayMilliseconds", 400));
+            refreshTimer.Interval = Math.Max(100, TableDesignerDocument.ReadSettingOrDefault<int>(hostServices, TableDesignerSettings.ScriptDelayKey, 400));
             refreshTimer.Tick += OnHelpClicked;
             if (hostServices != null) hostServices.Settings.Changed += OnSettingChanged;
             Disposed += ReleaseResources;
@@ -356,7 +356,7 @@ namespace TalnoTo.Modules.TableDesigner
 
             try
             {
-                await model.ShowCheckingAsync(applyCancellation.Token);
+                await ReloadHost();
             }
             catch (OperationCanceledException) { }
             finally
@@ -475,7 +475,7 @@ namespace TalnoTo.Modules.TableDesigner
             ScriptInfo script = model.Script;
             String target = connection == null ? "(no connection)"
                 : connection.ConnectionName + (String.IsNullOrEmpty(connection.DatabaseName) ? String.Empty : " (" + connection.DatabaseName + ")");
-            Boolean retypeName = IsProductionConnection && TableDesignerDocument.ReadSettingOrDefault<bool>(hostServices, "ConfirmProductionByName", true);
+            Boolean retypeName = IsProductionConnection && TableDesignerDocument.ReadSettingOrDefault<bool>(hostServices, TableDesignerSettings.ConfirmProdKey, true);
 
             ApplyDialogInfo info = new ApplyDialogInfo
             {
@@ -580,7 +580,7 @@ namespace TalnoTo.Modules.TableDesigner
             if (string.IsNullOrWhiteSpace(handed)) return;
 
             if (OpenInQueryExecutorHook != null) OpenInQueryExecutorHook(handed);
-            else if (hostServices != null) hostServices.Navigation.OpenDocument("dev.query-executor", new OpenRequest { Connection = connection, Arguments = { ["InitialScript"] = handed } });
+            else if (hostServices != null) hostServices.Navigation.OpenDocument("ezsql.queryexecutor", new OpenRequest { Connection = connection, Arguments = { ["script"] = handed } });
         }
 
         public String ScriptText => editor == null ? pendingName : editor.Text;

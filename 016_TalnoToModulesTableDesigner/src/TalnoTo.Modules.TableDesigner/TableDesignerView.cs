@@ -105,8 +105,8 @@ public partial class TableDesignerView : UserControl
     private void RefreshIssueDisplay()
     {
         var combined = model.Issues.Concat(model.DatabaseIssues.Where(issue => IsDatabaseIssueCode(issue.Code))).ToList();
-        issuesByColumn = combined.Where(issue => issue.ColumnId is not null).GroupBy(issue => issue.ColumnId!.Value).ToDictionary(group => group.Key, group => group.ToList());
-        var first = combined.FirstOrDefault(issue => issue.ColumnId is null);
+        issuesByColumn = combined.Where(issue => issue.ItemId is not null).GroupBy(issue => issue.ItemId!.Value).ToDictionary(group => group.Key, group => group.ToList());
+        var first = combined.FirstOrDefault(issue => issue.ItemId is null);
         var text = first?.Message ?? string.Empty;
         if (nameEdit.ErrorText != text) nameEdit.ErrorText = text;
         generalTab.Appearance.Header.ForeColor = model.Edited.ForeignKeys.Any(HasForeignKeyIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;

@@ -72,17 +72,17 @@ namespace TalnoTo.Modules.TableDesigner
                 Provider = ds,
                 OpenConnection = ct => services.Database.OpenConnectionAsync(conn, ct),
                 Log = m => { try { services.Log.Info(m); } catch (Exception) { } },
-                QuoteAll = () => ReadSettingOrDefault(services, "TalnoTo.TableDesigner.QuoteAll", true),
+                QuoteAll = () => ReadSettingOrDefault(services, TableDesignerSettings.QuoteAllKey, true),
                 ValidateOnDatabase = () =>
-                    ReadSettingOrDefault(services, "TalnoTo.TableDesigner.ValidateOnDatabase", true),
+                    ReadSettingOrDefault(services, TableDesignerSettings.ValidateKey, true),
                 ValidateTimeoutSeconds = () =>
-                    ReadSettingOrDefault(services, "TalnoTo.TableDesigner.ValidateTimeoutSeconds", 15),
+                    ReadSettingOrDefault(services, TableDesignerSettings.ValidateTimeoutKey, 15),
                 ApplyTimeoutSeconds = () =>
-                    ReadSettingOrDefault(services, "TalnoTo.TableDesigner.ApplyTimeoutSeconds", 30),
+                    ReadSettingOrDefault(services, TableDesignerSettings.ApplyTimeoutKey, 30),
                 RowCountThreshold = () =>
-                    ReadSettingOrDefault(services, "TalnoTo.TableDesigner.UseEstimateThreshold", 5000000),
+                    ReadSettingOrDefault(services, TableDesignerSettings.RowCountSkipKey, 5000000),
                 DefaultSchema = () => conn != null && conn.Type == ConnectionType.SqlServer
-                    ? ReadSettingOrDefault(services, "TalnoTo.TableDesigner.DefaultSchema", "dbo")
+                    ? ReadSettingOrDefault(services, TableDesignerSettings.DefaultSchemaSqlServerKey, "dbo")
                     : TableDesignerModel.DefaultSchemaOf(conn == null ? ConnectionType.SqlServer : conn.Type),
                 ListTables = async () =>
                 {
@@ -250,7 +250,7 @@ namespace TalnoTo.Modules.TableDesigner
             var target = request.Arguments != null && request.Arguments.ContainsKey("Table")
                 ? request.Arguments["Table"] as ObjectRef : null;
             if (target != null) OpenTable(target);
-            else if (request.GetArgument("task") == "new") NewTable();
+            else if (request.GetArgument("newTable") == "true") NewTable();
             return true;
         }
 

@@ -1060,12 +1060,12 @@ namespace TalnoTo.Modules.TableDesigner
                 }
                 if (Engine == ConnectionType.Sqlite)
                 {
-                    column.Options.SetBool(UiStrings.AutoIncrementOption(), true);
+                    Edited.Options.SetBool(UiStrings.AutoIncrementOption(), true);
                 }
             }
             else
             {
-                column.Options.Set(UiStrings.AutoIncrementOption(), null);
+                Edited.Options.Set(UiStrings.AutoIncrementOption(), null);
             }
             MarkChanged();
         }

@@ -19,20 +19,19 @@ namespace TextBinding
             edit.EditValueChanged += OnEditValueChanged;
         }
 
-        public bool IsSuppressed
+        public bool IsSuppressed()
         {
-            get { return defaultsSuppressed; }
-            private set { defaultsSuppressed = value; }
+            return defaultsSuppressed;
         }
 
         public void Suppress()
         {
-            IsSuppressed = true;
+            defaultsSuppressed = true;
         }
 
         public void SetEditValue(string value)
         {
-            if (IsSuppressed)
+            if (IsSuppressed())
             {
                 return;
             }
@@ -48,13 +47,10 @@ namespace TextBinding
             }
         }
 
-        public string ReadText
+        public string ReadText()
         {
-            get
-            {
-                string raw = Convert.ToString(edit.EditValue) ?? string.Empty;
-                return raw.Trim().Length == 0 ? null : raw.Trim();
-            }
+            string raw = Convert.ToString(edit.EditValue) ?? string.Empty;
+            return raw.Trim().Length == 0 ? null : raw.Trim();
         }
 
         private void OnEditValueChanged(object sender, EventArgs e)
@@ -62,7 +58,7 @@ namespace TextBinding
             // A change that did not come from this binder stops further writes.
             if (!programmatic)
             {
-                IsSuppressed = true;
+                defaultsSuppressed = true;
             }
         }
     }
