@@ -127,7 +127,7 @@ namespace TalnoTo.Contracts
                 var rows = value as ICollection;
                 return rows != null && rows.Count == 0;
             }
-            if (field.Type == SettingFieldType.Boolean || field.Type == SettingFieldType.Button) return false;
+            if (field.Type == SettingFieldType.Boolean) return false;
             if (field.Type == SettingFieldType.Number) return value is string && string.IsNullOrWhiteSpace((string)value);
             return string.IsNullOrWhiteSpace(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
