@@ -2576,7 +2576,7 @@ namespace TalnoTo.Modules.QueryHistoric
         string DialectOf(HistoryRecord record)
         {
             ConnectionType engine;
-            if (record == null || !Enum.TryParse(record.Engine, out engine))
+            if (record == null || !Enum.TryParse(record.Engine, true, out engine))
                 return scriptEditorKey;
             try
             {

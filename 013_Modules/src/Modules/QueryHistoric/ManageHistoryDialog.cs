@@ -111,7 +111,7 @@ namespace TalnoTo.Modules.QueryHistoric
                     continue;
                 }
 
-                if (string.IsNullOrEmpty(folder) || !File.Exists(Path.Combine(folder, "History", "history.db")))
+                if (string.IsNullOrEmpty(folder) || !File.Exists(Path.Combine(folder, HistoryStore.FolderName, HistoryStore.HistoryFileName)))
                 {
                     continue;
                 }
@@ -626,7 +626,7 @@ namespace TalnoTo.Modules.QueryHistoric
             int extraFiles = 0;
             foreach (ProjectHistory project in SelectedProjects)
             {
-                bytes += project.Store.SizeOnDisk(ref extraFiles);
+                bytes += project.Store.SizeOnDisk(out extraFiles);
                 files += extraFiles + 1;
             }
 

@@ -35,7 +35,7 @@ namespace TalnoTo.Modules.QueryHistoric
             this.record = record;
             this.loader = loader;
             InitializeComponent();
-            string name = record == null ? string.Empty : HistoryText.NameOf(record);
+            string name = record == null ? string.Empty : TalnoTo.History.HistoryText.NameOf(record);
             string date = record == null ? string.Empty
                 : DateTime.SpecifyKind(record.StartUtc, DateTimeKind.Utc).ToLocalTime()
                     .ToString(AppText.QueryHistoryDateFormat, CultureInfo.CurrentCulture);
@@ -376,7 +376,7 @@ namespace TalnoTo.Modules.QueryHistoric
                     if (exporting) progress.Position = (int)Math.Min(100L, bytes * 100L / totalRows);
                 });
             };
-            Task<Tuple<List<string>, long>> next = Task.Run(() =>
+            Task next = Task.Run(() =>
             {
                 var files = new List<string>();
                 long rows;

@@ -35,6 +35,6 @@ public sealed class ConnectionChoice
         string caption = Name ?? Id!;
         if (Removed)
             return caption + "  (removed)";
-        return Environment == EnvironmentType.None ? caption + "  (" + Environment + ")" : caption;
+        return Environment != null && Environment != EnvironmentType.None ? caption + "  (" + Environment + ")" : caption;
     }
 }

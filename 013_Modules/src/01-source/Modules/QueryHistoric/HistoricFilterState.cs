@@ -84,7 +84,7 @@ public sealed class HistoryFilterState
             HasSavedResults = SavedResultsOnly ? true : null,
             Starred = StarredOnly ? true : null,
             Tags = (Tags ?? new List<string>()).Where(t => !string.IsNullOrWhiteSpace(t)).ToList(),
-            SortBy = HistorySortColumn.Execution,
+            SortBy = HistorySortColumn.Start,
             Descending = true,
         };
 
@@ -123,6 +123,7 @@ public sealed class HistoryFilterState
         DateRange.Last7Days => "7 days",
         DateRange.Last30Days => "30 days",
         DateRange.Custom => "Custom",
+        DateRange.AllTime => "All time",
         _ => "Last 30 days",
     };
 

@@ -29,7 +29,7 @@ public sealed class HistoryListItem
     public DateTime Execution => DateTime.SpecifyKind(Record.StartUtc, DateTimeKind.Utc).ToLocalTime();
 
     /// <summary>The name shown for the execution.</summary>
-    public string Name => name ??= HistoryText.NameOf(Record);
+    public string Name => name ??= TalnoTo.History.HistoryText.NameOf(Record);
 
     /// <summary>The connection it was run through.</summary>
     public string? Connection => Record.ConnectionName;

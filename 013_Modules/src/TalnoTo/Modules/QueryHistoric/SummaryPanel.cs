@@ -101,7 +101,7 @@ namespace TalnoTo.Modules.QueryHistoric
             slowestRows = s.Slowest.Select(i => new SlowRow
             {
                 Id = i.Id,
-                Name = HistoryText.NameOf(i),
+                Name = TalnoTo.History.HistoryText.NameOf(i),
                 Connection = i.ConnectionName,
                 Ms = i.DurationMs,
                 Start = DateTime.SpecifyKind(i.StartUtc, DateTimeKind.Utc).ToLocalTime()

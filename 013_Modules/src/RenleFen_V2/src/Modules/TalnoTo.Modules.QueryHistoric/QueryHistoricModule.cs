@@ -39,7 +39,7 @@ public sealed class QueryHistoricModule : ModuleBase
         // "Reset layout" routes to the HistoryView helper — a static, UI-free call; "Manage…" opens the
         // history management dialog.
         return QueryHistoricSettings.Definition(
-            resetLayout: () => HistoryView.ResetAllLayouts(Services),
+            resetLayout: () => HistoryView.ResetStoredLayout(Services),
             manageHistory: () => { using var dlg = new ManageHistoryDialog(Services); dlg.ShowDialog(Form.ActiveForm); });
     }
 
