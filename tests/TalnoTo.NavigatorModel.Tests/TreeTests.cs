@@ -161,7 +161,7 @@ namespace TalnoTo.NavigatorModel.Tests
 
             Assert.Equal("Local - shop - 2 tables - 1 view - 1 procedure", NavStatus.Summary("Local", "shop", Shop()));
             Assert.Equal("Never refreshed.", NavStatus.Refreshed(null));
-            Assert.Equal(new[] { "Arguments", "Columns", "Dependencies" }, NavDetailTabs.For(NavKind.TableFunction));
+            Assert.Equal(new[] { "Arguments", "Columns", "Source" }, NavDetailTabs.For(NavKind.TableFunction));
             Assert.Empty(NavDetailTabs.For(NavKind.Column));
         }
 

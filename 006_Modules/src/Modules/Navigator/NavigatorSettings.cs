@@ -25,6 +25,9 @@ namespace TalnoTo.Modules.Navigator
         public const string Automatic = "Exact when cheap";
         public const string AutoCountBelowKey = "autoCountBelow";
 
+        /// <summary>The column property the providers put a column's comment under.</summary>
+        public const string Descriptions = "description";
+
         public const string GroupTree = "Tree";
         public const string GroupFilter = "Filter";
         public const string GroupDetails = "Details";

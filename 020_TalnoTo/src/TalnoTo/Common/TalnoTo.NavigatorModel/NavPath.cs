@@ -88,15 +88,15 @@ namespace TalnoTo.NavigatorModel
         {
             switch (kind)
             {
-                case NavKind.Table: return new[] { "Columns", "Checks", "Keys", "Triggers", "Indexes", "Dependencies" };
-                case NavKind.View: return new[] { "Columns", "Dependencies" };
+                case NavKind.Table: return new[] { "Columns", "Checks", "Keys", "Triggers", "Indexes", "Source" };
+                case NavKind.View: return new[] { "Columns", "Source" };
                 case NavKind.StoredProcedure:
-                case NavKind.ScalarFunction: return new[] { "Arguments", "Dependencies" };
-                case NavKind.TableFunction: return new[] { "Arguments", "Columns", "Dependencies" };
+                case NavKind.ScalarFunction: return new[] { "Arguments", "Source" };
+                case NavKind.TableFunction: return new[] { "Arguments", "Columns", "Source" };
                 case NavKind.Sequence:
-                case NavKind.UserType: return new[] { "General", "Dependencies" };
-                case NavKind.Synonym: return new[] { "Target", "Dependencies" };
-                case NavKind.Trigger: return new[] { "Dependencies" };
+                case NavKind.UserType: return new[] { "General", "Source" };
+                case NavKind.Synonym: return new[] { "Target", "Source" };
+                case NavKind.Trigger: return new[] { "Source" };
                 default: return new string[0];
             }
         }

@@ -1,0 +1,14 @@
+namespace TalnoTo.Modules.Navigator
+{
+    /// <summary>Where the navigator stands: no connection, reading its first metadata,
+    /// showing a tree, showing a tree while a refresh reads, or a failed first read.
+    /// (Missing in the first commit; written from NavigatorView's use.)</summary>
+    public enum NavigatorState
+    {
+        NoConnection,
+        Loading,
+        Ready,
+        Refreshing,
+        Failed
+    }
+}
