@@ -97,10 +97,7 @@ namespace TalnoTo.NavigatorModel
         LocateInNavigator = ShowInNavigator,
         ShowDetails,
         Summary = ShowDetails,
-        CountRows,
-        Code,
-        Table,
-        View
+        CountRows
     }
 
     /// <summary>How schemas show in the tree: Default picks per engine (flat for MySQL).</summary>
@@ -138,9 +135,9 @@ namespace TalnoTo.NavigatorModel
         Sequence,
         Synonym,
         Type,
-        Class,
-        Stock,
-        Site,
+        Class = Type,
+        Stock = Sequence,
+        Site = Synonym,
         Tables = Table,
         Views = View,
         Procedures = Procedure,

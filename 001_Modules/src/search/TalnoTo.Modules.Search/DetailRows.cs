@@ -74,7 +74,7 @@ namespace TalnoTo.Modules.Search
             var rows = new List<ColumnRow>();
             foreach (DbColumn c in MetadataSearch.ColumnsOf(owner).OrderBy(x => x.Ordinal))
             {
-                c.Properties.TryGetValue(StringTable.Text94(), out string formula);
+                c.Properties.TryGetValue(StringTable.Text340(), out string formula);
                 bool hit = matching != null && matching.Contains(c.Name);
                 rows.Add(new ColumnRow
                 {
