@@ -318,5 +318,29 @@ namespace TalnoTo.Modules.QueryHistoric.Tests
                 UiThread.Until(() => view.RowCount == 0 && view.State == HistoryViewState.Empty, () => "the emptied list (" + view.State + ")");
             });
         }
+
+        [Fact]
+        public void RunAgainOpensTheSqlInAQueryWindowOnItsConnection()
+        {
+            With(shell =>
+            {
+                var project = new RecordedProject("rerun");
+                project.Record("SELECT 42 AS answer;", 3, true);
+                HistoryView view = Open(shell, project);
+                view.SelectRow(0);
+                UiThread.Pump(100);
+
+                Func<IModuleDocument> opened = () => OpenDocuments(shell).FirstOrDefault(d => d.GetType().Name == "QueryDocument");
+                Assert.Null(opened());
+                var executor = StartedApp.ModuleManager.EnsureLoaded(HistoryView.QueryExecutorId);
+                Assert.True(executor.State == TalnoTo.App.Modules.ModuleState.Loaded, executor.State + " " + executor.Error);
+                view.Rerun();
+                UiThread.Until(() => opened() != null, "the query window");
+                UiThread.Pump(300);
+                IModuleDocument query = opened();
+                Assert.Equal(project.Connection.ConnectionId, query.Connection.ConnectionId);
+                Assert.Contains(AllText(query.View), t => t.Contains("SELECT 42 AS answer;"));
+            });
+        }
     }
 }

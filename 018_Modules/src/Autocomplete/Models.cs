@@ -37,6 +37,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
     public enum OnOrder
     {
         NewTableFirst,
+        SelfFirst = NewTableFirst,
         ExistingTableFirst
     }
 
@@ -50,6 +51,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
     internal enum TokenKind
     {
         Word,
+        Identifier = Word,
         Number,
         String,
         Quoted,

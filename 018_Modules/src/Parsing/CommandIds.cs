@@ -210,6 +210,7 @@ namespace TalnoTo.Modules.QueryExecutor
     public enum ExcelStyle
     {
         Default,
+        Style1 = Default,
         Simple
     }
 

@@ -36,6 +36,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
     public enum WizardPartState
     {
         Done,
+        Answered = Done,
         Current,
         Pending
     }

@@ -28,6 +28,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
     public static class SnippetXml
     {
         public const string Extension = ".snippet";
+        public const string FileExtension = Extension;
 
         // Indented, UTF-8, with an XML declaration.
         internal static string ToXmlString(System.Xml.Linq.XElement root)

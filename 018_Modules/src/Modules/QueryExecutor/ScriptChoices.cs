@@ -26,6 +26,8 @@ namespace TalnoTo.Modules.QueryExecutor
 
         public const string Key = "Key";
 
+        public const string AllColumns = Key;
+
         #endregion
 
         #region Public Methods

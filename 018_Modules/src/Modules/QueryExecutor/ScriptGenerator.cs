@@ -40,7 +40,7 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 switch (type)
                 {
-                    case ConnectionType.Access: return b ? "-1" : "0";
+                    case ConnectionType.SqlServer: return b ? "-1" : "0";
                     default: return b ? "TRUE" : "FALSE";
                 }
             }
@@ -98,7 +98,7 @@ namespace TalnoTo.Modules.QueryExecutor
             switch (type)
             {
                 case ConnectionType.SqlServer: return "0x" + hex;
-                case ConnectionType.Access:    return "X'" + hex + "'";
+                case ConnectionType.SQLite:    return "X'" + hex + "'";
                 case ConnectionType.Oracle:    return "HEXTORAW('" + hex + "')";
                 default:                       return "X'" + hex + "'";
             }

@@ -41,7 +41,7 @@ namespace TalnoTo.Modules.QueryExecutor
             FontSetting font = default;
             string raw = null;
             try { raw = settings.Get<string>(FontKey); } catch (Exception) { }
-            if (!FontSetting.TryParse(raw, ref font)) FontSetting.TryParse(DefaultFont, ref font);
+            if (!FontSetting.TryParse(raw, out font)) FontSetting.TryParse(DefaultFont, out font);
             options.FontFamily = font.Family;
             options.FontSize = font.Size;
             options.NotifyChanged();

@@ -503,7 +503,7 @@ namespace TalnoTo.Modules.QueryExecutor
 
         private void A(ProviderMessage c)
         {
-            A(c.IsWarning ? RunMessageKind.Warning : RunMessageKind.ConnectionEvent, c.Text);
+            A(c.IsWarning ? RunMessageKind.Warning : RunMessageKind.Print, c.Text);
         }
     }
 }

@@ -448,7 +448,7 @@ namespace Completion
             switch (request.Trigger)
             {
                 case CompletionTrigger.Typing:
-                    if (options.Mode == CompletionMode.Manual) return StringTable.Ya();
+                    if (options.Mode == OpeningMode.Manual) return StringTable.Ya();
                     string letters = word.TrimStart('@', '#');
                     if (word.Length == 0 || letters.Length < options.MinLetters || !letters.Any(char.IsLetterOrDigit))
                         return StringTable.YB();

@@ -55,11 +55,11 @@ namespace Completion
             options.AutoParentheses = Read(settings, StringTable.GetString972(), true);
             options.JoinOnOrder = (OnOrder)(Read(settings, StringTable.GetString975(), StringTable.GetString977()) == StringTable.GetString978() ? 1 : 0);
             options.SuggestAlias = Read(settings, StringTable.GetString980(), true);
-            options.AcceptWithoutArrows = Read(settings, StringTable.GetString987(), true);
+            options.AcceptWithoutArrows = Read(settings, StringTable.GetString983(), true);
             options.DocumentationDelayMs = Clamp(Read(settings, StringTable.GetString990(), 600), 0, 5000);
             options.ParameterTip = Read(settings, StringTable.GetString993(), true);
             options.StarPerLine = Clamp(Read(settings, StringTable.GetString1000(), 0), 0, 50);
-            options.ShowDocumentation = Read(settings, StringTable.GetString983(), true);
+            options.ShowDocumentation = Read(settings, StringTable.GetString987(), true);
             options.ShowSnippets = Read(settings, StringTable.GetString985(), true);
             return options;
         }

@@ -12,6 +12,9 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
 
         public string Script { get; set; }
 
+        /// <summary>The SQL*Plus version of a snippet (its own language id).</summary>
+        public bool IsSqlPlus => String.Equals(Id, StringTable.vJ(), StringComparison.OrdinalIgnoreCase);
+
         public SnippetLanguage Clone()
         {
             return (new SnippetLanguage { Id = Id , Script = Script });

@@ -7,6 +7,9 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
     {
         public static readonly string[] Ids = (new[] { StringTable.lS() , StringTable.lT() , StringTable.lU() , StringTable.lV() , StringTable.lW() , StringTable.lX() });
 
+        /// <summary>The dialect whose SQL version may stay empty when its SQL*Plus version has a script.</summary>
+        public static readonly string Sql = StringTable.UX();
+
         private static readonly string[] Dialect = (new[] { StringTable.GetString740() , StringTable.Uw() , StringTable.Rx() , StringTable.RY() , StringTable.UX() , StringTable.Ux() });
 
         public static string DialectOf(string languageId)

@@ -18,7 +18,7 @@ namespace TalnoTo.Modules.QueryExecutor
             switch (type)
             {
                 case ConnectionType.SqlServer:
-                case ConnectionType.MsAccess: return 128;
+                case ConnectionType.Oracle: return 128;
                 case ConnectionType.MySql:
                 case ConnectionType.MariaDb: return 64;
                 case ConnectionType.Postgres: return 63;
@@ -101,7 +101,7 @@ namespace TalnoTo.Modules.QueryExecutor
 
         private static string DisplayName(ConnectionType type)
         {
-            switch (type) { case ConnectionType.SqlServer: return "SQL Server"; case ConnectionType.MySql: return "MySQL"; case ConnectionType.MariaDb: return StringTable.GetString1238(); case ConnectionType.Postgres: return "PostgreSQL"; case ConnectionType.MsAccess: return "Access"; default: return "SQLite"; }
+            switch (type) { case ConnectionType.SqlServer: return "SQL Server"; case ConnectionType.MySql: return "MySQL"; case ConnectionType.MariaDb: return StringTable.GetString1238(); case ConnectionType.Postgres: return "PostgreSQL"; case ConnectionType.Oracle: return "Oracle"; default: return "SQLite"; }
         }
 
         private static string Last(string qualified)

@@ -1,0 +1,82 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TalnoTo.Modules.QueryExecutor.Tests
+{
+    /// <summary>One STA thread with a message loop for every test (Mono's WinForms wants a single UI thread).</summary>
+    internal static class UiThread
+    {
+        private static readonly object Gate = new object();
+        private static Control marshal;
+
+        public static void Run(Action action)
+        {
+            Control target = Marshal();
+            Exception failure = null;
+            target.Invoke(new Action(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { failure = ex; }
+            }));
+            if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        /// <summary>Pumps the message loop until <paramref name="done"/> holds (posted actions, metadata events, code search).</summary>
+        public static void Until(Func<bool> done, string what, int seconds = 30) => Until(done, () => what, seconds);
+
+        public static void Until(Func<bool> done, Func<string> what, int seconds = 30)
+        {
+            DateTime until = DateTime.UtcNow.AddSeconds(seconds);
+            while (!done() && DateTime.UtcNow < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(done(), "timed out waiting for " + what());
+        }
+
+        public static void Wait(Task task)
+        {
+            Until(() => task.IsCompleted, "the task");
+            task.GetAwaiter().GetResult();
+        }
+
+        public static void Pump(int milliseconds)
+        {
+            DateTime until = DateTime.UtcNow.AddMilliseconds(milliseconds);
+            while (DateTime.UtcNow < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static Control Marshal()
+        {
+            lock (Gate)
+            {
+                if (marshal != null) return marshal;
+                var ready = new ManualResetEvent(false);
+                var thread = new Thread(() =>
+                {
+                    marshal = new Control();
+                    marshal.CreateControl();
+                    IntPtr handle = marshal.Handle;
+                    ready.Set();
+                    Application.Run(new ApplicationContext());
+                });
+                thread.IsBackground = true;
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                ready.WaitOne();
+                return marshal;
+            }
+        }
+    }
+}
