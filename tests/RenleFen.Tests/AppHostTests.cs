@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using App.Ui;
 using TalnoTo.CommonCode;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace RenleFen.Tests
@@ -32,8 +33,8 @@ namespace RenleFen.Tests
         [Fact]
         public void WriteRoot_WritesTheResolvedProfileRootAndEndsWithZero()
         {
-            string profile = TestFolders.NewTemp("renlefen-profile");
-            string output = Path.Combine(TestFolders.NewTemp("renlefen-out"), "root.txt");
+            string profile = StartedApp.NewTemp("renlefen-profile");
+            string output = Path.Combine(StartedApp.NewTemp("renlefen-out"), "root.txt");
 
             int code = WithProfile(profile, () => RunMain("--write-root", output));
 
@@ -44,7 +45,7 @@ namespace RenleFen.Tests
         [Fact]
         public void WriteRoot_WritesTheErrorAndEndsWithOneWhenTheRootCannotBeResolved()
         {
-            string output = Path.Combine(TestFolders.NewTemp("renlefen-out"), "root.txt");
+            string output = Path.Combine(StartedApp.NewTemp("renlefen-out"), "root.txt");
 
             int code = WithProfile("\"\"", () => RunMain("--write-root", output));
 

@@ -7,6 +7,7 @@ using TalnoTo.App.Assistant;
 using TalnoTo.App.Modules;
 using TalnoTo.App.Projects;
 using TalnoTo.Contracts;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace RenleFen.Tests
@@ -64,7 +65,7 @@ namespace RenleFen.Tests
         /// <summary>A hub with one project, the assistant on and pointed at the stand-in.</summary>
         private static HostServiceHub NewHub()
         {
-            string root = TestFolders.NewTemp("renlefen-assistant");
+            string root = StartedApp.NewTemp("renlefen-assistant");
             Environment.SetEnvironmentVariable("CLAUDE_CONFIG_DIR", Path.Combine(root, "claude"));
             var hub = new HostServiceHub
             {

@@ -3,6 +3,7 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using TalnoTo.App.Modules;
 using TalnoTo.App.Providers;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace RenleFen.Tests
@@ -19,7 +20,7 @@ namespace RenleFen.Tests
         [Fact]
         public void Discover_ReadsEachPluginFolderWithAModuleJson()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             TestFolders.WriteManifest(plugins, "one.module", TestFolders.Manifest("one.module", "documents"));
             Directory.CreateDirectory(Path.Combine(plugins, "no.manifest"));
 
@@ -33,7 +34,7 @@ namespace RenleFen.Tests
         [Fact]
         public void Discover_FailsManifestsThatDoNotValidate()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             JObject noEntry = TestFolders.Manifest("no.entry");
             noEntry.Remove("entry");
             TestFolders.WriteManifest(plugins, "no.entry", noEntry);
@@ -55,7 +56,7 @@ namespace RenleFen.Tests
         [Fact]
         public void Discover_TakesContractsOfTheSameMajorUpToTheHostsMinor()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             JObject older = TestFolders.Manifest("older.minor");
             older["contractVersion"] = "1.2";
             TestFolders.WriteManifest(plugins, "older.minor", older);
@@ -76,7 +77,7 @@ namespace RenleFen.Tests
         [Fact]
         public void Discover_MarksTheModulesOfTheDisabledListWhateverTheirCase()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             TestFolders.WriteManifest(plugins, "kept.on", TestFolders.Manifest("kept.on"));
             TestFolders.WriteManifest(plugins, "turned.off", TestFolders.Manifest("turned.off"));
 
@@ -89,7 +90,7 @@ namespace RenleFen.Tests
         [Fact]
         public void Discover_KeepsOneOfTwoModulesWithTheSameIdAndFailsTheOther()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             TestFolders.WriteManifest(plugins, "twice.here", TestFolders.Manifest("twice.here"));
             TestFolders.WriteManifest(plugins, "TWICE.HERE", TestFolders.Manifest("TWICE.HERE"));
 
@@ -104,7 +105,7 @@ namespace RenleFen.Tests
         [Fact]
         public void Discover_SortsByOrderAndPutsManifestsWithoutOrderLast()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             JObject second = TestFolders.Manifest("b.second");
             second["order"] = 20;
             TestFolders.WriteManifest(plugins, "b.second", second);
@@ -121,7 +122,7 @@ namespace RenleFen.Tests
         [Fact]
         public void ProvidersAreLeftToTheProviderCatalogWhichReadsTheirModuleJson()
         {
-            string plugins = TestFolders.NewTemp("renlefen-plugins");
+            string plugins = StartedApp.NewTemp("renlefen-plugins");
             TestFolders.WriteManifest(plugins, "some.module", TestFolders.Manifest("some.module", "documents"));
             TestFolders.WriteManifest(plugins, "some.provider", TestFolders.Manifest("some.provider", "databaseProvider"));
 

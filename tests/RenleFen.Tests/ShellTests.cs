@@ -13,44 +13,11 @@ using TalnoTo.App.Settings;
 using TalnoTo.App.Workspace;
 using TalnoTo.CommonCode;
 using TalnoTo.Contracts;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace RenleFen.Tests
 {
-    /// <summary>
-    /// Behind the licence check: a profile of its own and a plugins folder holding the plug-ins of
-    /// the app's build plus the tests' sample module, started once through AppHost.Startup.
-    /// </summary>
-    public sealed class StartedApp
-    {
-        public StartedApp()
-        {
-            Profile = TestFolders.NewTemp("renlefen-profile");
-            Environment.SetEnvironmentVariable(ProfilePaths.OverrideVariable, Profile);
-            Plugins = TestFolders.NewTemp("renlefen-plugins");
-            Built = Directory.Exists(TestFolders.BuiltPlugins()) ? Directory.GetDirectories(TestFolders.BuiltPlugins()).Select(Path.GetFileName).ToList() : new List<string>();
-            foreach (string id in Built)
-                TestFolders.CopyTree(Path.Combine(TestFolders.BuiltPlugins(), id), Path.Combine(Plugins, id));
-            JObject manifest = TestFolders.Manifest(SampleModule.ModuleId, "documents", "commands", "settings");
-            manifest["entry"] = "RenleFen.Tests.dll";
-            manifest["entryType"] = typeof(SampleModule).FullName;
-            string folder = TestFolders.WriteManifest(Plugins, SampleModule.ModuleId, manifest);
-            File.Copy(typeof(SampleModule).Assembly.Location, Path.Combine(folder, "RenleFen.Tests.dll"));
-            UiThread.Run(() =>
-            {
-                AppHost.InitializeSkins();
-                AppHost.Startup(Plugins, false);
-            });
-        }
-
-        public string Profile { get; }
-
-        public string Plugins { get; }
-
-        /// <summary>The plug-in folders of the app's build.</summary>
-        public List<string> Built { get; }
-    }
-
     public class ShellTests : IClassFixture<StartedApp>
     {
         private readonly StartedApp app;

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using TalnoTo.App;
 using TalnoTo.App.Modules;
-using TalnoTo.CommonCode;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.NavigatorModel;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Modules.Navigator.Tests
@@ -33,28 +32,22 @@ CREATE TABLE scratch (x INTEGER);
 INSERT INTO customers (name, email) VALUES ('Ada', 'ada@example.org'), ('Brian', 'brian@example.org');
 INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
 
-        private static readonly Type AppHost = typeof(ShellForm).Assembly.GetType("App.Ui.AppHost", true);
+        private readonly StartedApp app;
 
         public NavigatorApp()
         {
-            // The plug-in's types as the test names them: loaded before the app loads the plug-in.
-            GC.KeepAlive(typeof(NavigatorModule));
-            Root = Path.Combine(Path.GetTempPath(), "navigator-tests-" + Guid.NewGuid().ToString("N"));
-            Profile = Path.Combine(Root, "profile");
-            Plugins = Path.Combine(Root, "plugins");
+            Root = StartedApp.NewTemp("navigator-tests");
             DatabaseFile = Path.Combine(Root, "shop.db");
-            Directory.CreateDirectory(Profile);
-            Environment.SetEnvironmentVariable(ProfilePaths.OverrideVariable, Profile);
-            foreach (string id in new[] { NavigatorModule.ModuleId, "ezsql.provider.sqlite" })
-                CopyTree(Path.Combine(BuiltPlugins(), id), Path.Combine(Plugins, id));
-            Neighbour(NavigatorView.QueryExecutorId, typeof(QueryExecutorNeighbour));
-            Neighbour(NavigatorView.TableDesignerId, typeof(TableDesignerNeighbour), "intents");
+            // The plug-in's types as the test names them: loaded before the app loads the plug-in.
+            app = new StartedApp("navigator", typeof(NavigatorModule), NavigatorModule.ModuleId, new[] { NavigatorModule.ModuleId, "ezsql.provider.sqlite" }, plugins =>
+            {
+                Neighbour(plugins, NavigatorView.QueryExecutorId, typeof(QueryExecutorNeighbour));
+                Neighbour(plugins, NavigatorView.TableDesignerId, typeof(TableDesignerNeighbour), "intents");
+            });
 
             UiThread.Run(() =>
             {
-                AppHost.GetMethod("InitializeSkins", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-                AppHost.GetMethod("Startup", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { Plugins, false });
-                Hub = (HostServiceHub)AppHost.GetProperty("Hub", BindingFlags.Static | BindingFlags.Public).GetValue(null);
+                Hub = StartedApp.Hub;
                 Project = Hub.Projects.CreateProject("Shop", null, Path.Combine(Root, "project"), false, null);
                 ProjectInfo project = Project;
                 var connection = new ConnectionInfo { Name = "Shop file", Type = ConnectionType.Sqlite, Database = "shop" };
@@ -108,8 +101,6 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
         }
 
         public string Root { get; }
-        public string Profile { get; }
-        public string Plugins { get; }
         public string DatabaseFile { get; }
         public HostServiceHub Hub { get; private set; }
         public ConnectionRef Connection { get; private set; }
@@ -126,22 +117,16 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
         public void Dispose()
         {
             UiThread.Run(() => { Shell.Close(); UiThread.Pump(200); });
-            try { Directory.Delete(Root, true); }
-            catch (Exception) { }
+            foreach (string folder in new[] { Root, app.Profile, app.Plugins })
+            {
+                try { Directory.Delete(folder, true); }
+                catch (Exception) { }
+            }
         }
 
-        /// <summary>The plugins folder of the app's build with the same configuration as the tests.</summary>
-        private static string BuiltPlugins()
+        private static void Neighbour(string plugins, string id, Type entry, params string[] more)
         {
-            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-            string configuration = Path.GetFileName(bin);
-            string repo = Path.GetFullPath(Path.Combine(bin, "..", "..", "..", ".."));
-            return Path.Combine(repo, "005_TalnoToApp", "bin", configuration, "plugins");
-        }
-
-        private void Neighbour(string id, Type entry, params string[] more)
-        {
-            string folder = Path.Combine(Plugins, id);
+            string folder = Path.Combine(plugins, id);
             Directory.CreateDirectory(folder);
             var manifest = new JObject
             {
@@ -156,15 +141,6 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
             };
             File.WriteAllText(Path.Combine(folder, "module.json"), manifest.ToString());
             File.Copy(entry.Assembly.Location, Path.Combine(folder, Path.GetFileName(entry.Assembly.Location)));
-        }
-
-        private static void CopyTree(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyTree(dir, Path.Combine(to, Path.GetFileName(dir)));
         }
     }
 }

@@ -9,6 +9,7 @@ using TalnoTo.App.Modules;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.NavigatorModel;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Modules.Navigator.Tests

@@ -9,6 +9,7 @@ using Microsoft.Data.Sqlite;
 using TalnoTo.Contracts;
 using TalnoTo.History;
 using TalnoTo.Models;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Modules.QueryExecutor.Tests

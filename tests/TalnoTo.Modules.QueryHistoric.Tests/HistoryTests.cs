@@ -8,6 +8,7 @@ using ClosedXML.Excel;
 using TalnoTo.App;
 using TalnoTo.Contracts;
 using TalnoTo.History;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Modules.QueryHistoric.Tests

@@ -8,6 +8,7 @@ using TalnoTo.App;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.Modules.TableDesigner;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Modules.TableDesigner.Tests

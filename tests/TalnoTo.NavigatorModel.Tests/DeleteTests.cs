@@ -10,6 +10,7 @@ using Microsoft.Data.Sqlite;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.Providers.SQLite;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.NavigatorModel.Tests

@@ -7,9 +7,13 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace TalnoTo.Modules.QueryHistoric.Tests
+namespace TalnoTo.Tests.Shared
 {
-    /// <summary>One STA thread with a message loop for every test (Mono's WinForms wants a single UI thread).</summary>
+    /// <summary>
+    /// One STA thread with a message loop for every test that touches WinForms (Mono's WinForms
+    /// wants a single UI thread); a test hands its body over and waits for it. Linked into each
+    /// test project that needs it (tests/Shared).
+    /// </summary>
     internal static class UiThread
     {
         private static readonly object Gate = new object();
@@ -41,13 +45,15 @@ namespace TalnoTo.Modules.QueryHistoric.Tests
             Assert.True(done(), "timed out waiting for " + what());
         }
 
+        /// <summary>Pumps the message loop until the task ends (a dialog's await resumes on it), then rethrows its failure.</summary>
         public static void Wait(Task task)
         {
             Until(() => task.IsCompleted, "the task");
             task.GetAwaiter().GetResult();
         }
 
-        public static void Pump(int milliseconds)
+        /// <summary>Lets the message loop run for a while (Shown, posted actions, timers).</summary>
+        public static void Pump(int milliseconds = 300)
         {
             DateTime until = DateTime.UtcNow.AddMilliseconds(milliseconds);
             while (DateTime.UtcNow < until)
