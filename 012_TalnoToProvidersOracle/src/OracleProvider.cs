@@ -21,7 +21,8 @@ namespace TalnoTo.Providers.Oracle
             Capability.Describe | Capability.Columns | Capability.Objects
             | Capability.Close | Capability.Cancel
             | Capability.ErrorLine
-            | Capability.EstimatedPlan);
+            | Capability.EstimatedPlan
+            | Capability.Routines | Capability.Sequences | Capability.Synonyms | Capability.UserTypes);
         private readonly OracleSchemaReader schema = new OracleSchemaReader();
         private readonly OracleDialect dialect = new OracleDialect();
         public byte[] LogoPng => ResourceBytes.Read(typeof(OracleProvider).Assembly, "Assets.Brand.oracle.png");
@@ -96,7 +97,7 @@ namespace TalnoTo.Providers.Oracle
 
         public Task<IReadOnlyList<DbObject>> ReadSystemObjectsAsync(IDbConnection connection, CancellationToken cancellation)
         {
-            return SystemCatalog.ReadAsync(connection, "SYSTEM_OBJECTS", cancellation);
+            return SystemCatalog.ReadAsync(connection, DatabaseText.SystemObjects, cancellation);
         }
 
         public Task<ExecutionPlan> GetEstimatedPlanAsync(IDbConnection connection, string sql, CancellationToken cancellation)

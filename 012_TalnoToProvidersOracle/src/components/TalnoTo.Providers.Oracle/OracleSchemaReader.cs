@@ -92,7 +92,7 @@ namespace TalnoTo.Providers.Oracle
                     if (ddlObjectUnit.Count > 0)
                         return AnnotateOracleDefinition(ddlObjectUnit.Select(r => Convert.ToString(r[0])));
                     return null;
-                case ObjectKind.UserType:
+                case ObjectKind.Sequence:
                     List<object[]> def = ExecuteQuery(connection, Messages.bX(), cancellation, binds);
                     if (def.Count == 0){return null;}
                     object[] t = def[0];
@@ -102,14 +102,14 @@ namespace TalnoTo.Providers.Oracle
                         + (Convert.ToString(t[3]) == Messages.CA() ? Messages.CB() : Messages.Ca())
                         + Messages.bz() + (Convert.ToDecimal(t[4]) > 1m ? Messages.CC() + Convert.ToString(t[4]) : Messages.Cb())
                         + Messages.Cc() + Convert.ToString(t[5]) + Messages.D();
-                case ObjectKind.Package:
+                case ObjectKind.Synonym:
                     List<object[]> pkg = ExecuteQuery(connection, Messages.CD(), cancellation, binds);
                     if (pkg.Count == 0){return null;}
                     return Messages.Cd() + schema + Messages.bt() + target.Name
                         + Messages.CE() + (pkg[0][0] is DBNull ? string.Empty : Messages.C() + Convert.ToString(pkg[0][0]) + Messages.Ce())
                         + Messages.C() + Convert.ToString(pkg[0][1]) + Messages.C() + (pkg[0][2] is DBNull ? string.Empty : Messages.CF() + Convert.ToString(pkg[0][2]))
                         + Messages.Cf();
-                case ObjectKind.Module:
+                case ObjectKind.UserType:
                     List<object[]> mod = ExecuteQuery(connection, Messages.CG(), cancellation, binds);
                     if (mod.Count > 0){return AnnotateOracleDefinition(mod.Select(r => Convert.ToString(r[0])));}
                     return null;
@@ -709,7 +709,7 @@ namespace TalnoTo.Providers.Oracle
         {
             string dataType = Convert.ToString(argument[4]);
             string plsType = argument[10] as string;
-            TypeCategory category = plsType != null && s_characterPlsTypes.Contains(plsType) ? TypeCategory.Text
+            TypeCategory category = plsType != null && s_characterPlsTypes.Contains(plsType) ? TypeCategory.Integer
                 : plsType != null && plsType.Equals(Messages.cx(), StringComparison.OrdinalIgnoreCase) ? TypeCategory.Boolean
                 : OracleTypeMapper.Category(dataType, ToNullableInt(argument[6]), ToNullableInt(argument[7]));
             return new DbParameter

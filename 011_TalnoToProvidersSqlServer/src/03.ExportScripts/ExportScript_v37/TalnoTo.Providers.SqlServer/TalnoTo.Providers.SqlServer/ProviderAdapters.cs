@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.Providers.SqlServer;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Strings;
 using Models = TalnoTo.Models;
 

@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using SqlSchemaInspector;
 using Strings;
 
@@ -22,9 +22,10 @@ namespace TalnoTo.Providers.SqlServer
                                             IProviderTableDesign, IProviderRowEstimate
     {
         private static readonly ProviderCapabilities Caps =
-            new ProviderCapabilities(supportsAlterColumn: true, supportsTransactionalDdl: true,
+            new ProviderCapabilities(true, true,
                 Capability.Coloring | Capability.Intellisense | Capability.Messages
-                | Capability.Plan | Capability.ErrorPositioning | Capability.Spooling);
+                | Capability.Plan | Capability.ErrorPositioning | Capability.Spooling
+                | Capability.Routines | Capability.Sequences | Capability.Synonyms | Capability.UserTypes);
 
         public byte[] LogoPng => ResourceBytes.Read(typeof(SqlServerProvider).Assembly, StringTable.CachedString311());
 
