@@ -1,6 +1,6 @@
 using System;
-using System.IO;
-using System.Text;
+using System.Collections.Generic;
+using TalnoTo.CommonCode;
 
 namespace Strings
 {
@@ -17,36 +17,9 @@ namespace Strings
 
         static StringTable()
         {
-            using (Stream stream = typeof(StringTable).Assembly.GetManifestResourceStream("Strings.StringTable.txt"))
-            using (StreamReader reader = new StreamReader(stream, new UTF8Encoding(false)))
-            {
-                string line;
-                while ((line = reader.ReadLine()) != null)
-                {
-                    int tab = line.IndexOf('\t');
-                    if (tab > 0 && int.TryParse(line.Substring(0, tab), out int number) && number >= 0 && number < Count)
-                        CachedStrings[number] = Unescape(line.Substring(tab + 1));
-                }
-            }
-        }
-
-        private static string Unescape(string text)
-        {
-            if (text.IndexOf('\\') < 0)
-                return text;
-            StringBuilder builder = new StringBuilder(text.Length);
-            for (int i = 0; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (c == '\\' && i + 1 < text.Length)
-                {
-                    char next = text[++i];
-                    builder.Append(next == 'n' ? '\n' : next == 't' ? '\t' : next);
-                }
-                else
-                    builder.Append(c);
-            }
-            return builder.ToString();
+            foreach (KeyValuePair<int, string> entry in StringData.Read(typeof(StringTable).Assembly, "Strings.StringTable.txt"))
+                if (entry.Key >= 0 && entry.Key < Count)
+                    CachedStrings[entry.Key] = entry.Value;
         }
 
         public static string CachedString0()

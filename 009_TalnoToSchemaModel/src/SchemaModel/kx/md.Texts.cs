@@ -11,38 +11,9 @@ namespace kx
         {
             aix = new string[EntryCount];
             aiw = new byte[0];
-            using (var stream = typeof(md).Assembly.GetManifestResourceStream("kx.md.txt"))
-            using (var reader = new global::System.IO.StreamReader(stream, new global::System.Text.UTF8Encoding(false)))
-            {
-                string line;
-                while ((line = reader.ReadLine()) != null)
-                {
-                    int tab = line.IndexOf('\t');
-                    int number;
-                    if (tab > 0 && int.TryParse(line.Substring(0, tab), global::System.Globalization.NumberStyles.None,
-                            global::System.Globalization.CultureInfo.InvariantCulture, out number) && number < EntryCount)
-                        aix[number] = Unescape(line.Substring(tab + 1));
-                }
-            }
-        }
-
-        private static string Unescape(string text)
-        {
-            if (text.IndexOf('\\') < 0)
-                return text;
-            var result = new global::System.Text.StringBuilder(text.Length);
-            for (int i = 0; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (c == '\\' && i + 1 < text.Length)
-                {
-                    char next = text[++i];
-                    result.Append(next == 'n' ? '\n' : next == 't' ? '\t' : next);
-                }
-                else
-                    result.Append(c);
-            }
-            return result.ToString();
+            foreach (var entry in global::TalnoTo.CommonCode.StringData.Read(typeof(md).Assembly, "kx.md.txt"))
+                if (entry.Key < EntryCount)
+                    aix[entry.Key] = entry.Value;
         }
 
         // Called by the generators but missing from the first commit: no offset or length of their own.

@@ -5,8 +5,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Text;
+using TalnoTo.CommonCode;
 
 namespace App.Strings
 {
@@ -21,51 +21,16 @@ namespace App.Strings
         static StringTable()
         {
             int highest = 0;
-            using (Stream stream = typeof(StringTable).Assembly.GetManifestResourceStream(ResourceName))
+            Dictionary<int, string> entries = StringData.Read(typeof(StringTable).Assembly, ResourceName);
+            if (entries != null)
             {
-                if (stream != null)
+                foreach (KeyValuePair<int, string> entry in entries)
                 {
-                    using (StreamReader reader = new StreamReader(stream, new UTF8Encoding(false)))
-                    {
-                        string line;
-                        while ((line = reader.ReadLine()) != null)
-                        {
-                            int tab = line.IndexOf('\t');
-                            int n;
-                            if (tab <= 0 || !int.TryParse(line.Substring(0, tab), NumberStyles.None, CultureInfo.InvariantCulture, out n))
-                            {
-                                continue;
-                            }
-                            Texts[n] = Unescape(line.Substring(tab + 1));
-                            highest = Math.Max(highest, n);
-                        }
-                    }
+                    Texts[entry.Key] = entry.Value;
+                    highest = Math.Max(highest, entry.Key);
                 }
             }
             StringCache = new string[Math.Max(highest + 1, 4096)];
-        }
-
-        private static string Unescape(string text)
-        {
-            if (text.IndexOf('\\') < 0)
-            {
-                return text;
-            }
-            StringBuilder result = new StringBuilder(text.Length);
-            for (int i = 0; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (c == '\\' && i + 1 < text.Length)
-                {
-                    char next = text[i + 1];
-                    if (next == 'n') { result.Append('\n'); i++; continue; }
-                    if (next == 'r') { result.Append('\r'); i++; continue; }
-                    if (next == 't') { result.Append('\t'); i++; continue; }
-                    if (next == '\\') { result.Append('\\'); i++; continue; }
-                }
-                result.Append(c);
-            }
-            return result.ToString();
         }
 
         /// <summary>The text of entry <paramref name="n"/>, cached. <paramref name="offset"/> is where the
