@@ -327,6 +327,87 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         }
 
         [Fact]
+        public void Autocomplete_OpensOnItsOwnWhileTypingOnlyWhenTheOpeningSettingIsAutomatic()
+        {
+            var db = new SampleDatabase("typing");
+            StartedApp.Query.Services.Metadata.EnsureLoadedAsync(db.Connection, MetadataScope.Database).Wait(20000);
+            ISettingsService settings = StartedApp.Query.Services.Settings;
+            UiThread.Run(() =>
+            {
+                QueryDocument document = Open(db.Connection);
+                var form = Show(document);
+                Action<string> type = typed =>
+                {
+                    foreach (char c in typed)
+                    {
+                        int end = document.QueryView.Editor.TextLength;
+                        document.QueryView.Editor.Insert(end, c.ToString());
+                        document.QueryView.Editor.CaretPosition = end + 1;
+                    }
+                };
+                try
+                {
+                    document.QueryView.Editor.Text = "SELECT * FROM ";
+                    document.QueryView.Editor.CaretPosition = document.QueryView.Editor.TextLength;
+                    type("cus");
+                    UiThread.Pump(400);
+                    Assert.Empty(document.QueryView.PopupItems);
+
+                    settings.Set("autocompleteOpening", "Automatic");
+                    type("t");
+                    UiThread.Until(() => document.QueryView.PopupItems.Contains("customers"), "the popup opened by typing");
+                }
+                finally
+                {
+                    settings.Set("autocompleteOpening", "Manual (Ctrl+Space)");
+                    form.Close();
+                    document.Dispose();
+                }
+            });
+        }
+
+        [Fact]
+        public void KeywordHelp_ShowsTheShippedHelpOfTheKeywordAtTheCaret()
+        {
+            var db = new SampleDatabase("help");
+            UiThread.Run(() =>
+            {
+                QueryDocument document = Open(db.Connection);
+                var form = Show(document);
+                try
+                {
+                    document.QueryView.Editor.Text = "SELECT name FROM customers LIMIT 2;";
+                    document.QueryView.Editor.CaretPosition = 2;
+                    document.QueryView.ToggleHelpPanel();
+                    UiThread.Pump(100);
+                    Assert.Contains("Reads rows from tables or views.", document.QueryView.HelpText);
+
+                    document.QueryView.Editor.CaretPosition = "SELECT name FROM customers LI".Length;
+                    document.QueryView.ToggleHelpPanel();
+                    document.QueryView.ToggleHelpPanel();
+                    UiThread.Pump(100);
+                    Assert.Contains("LIMIT n [OFFSET m]", document.QueryView.HelpText);
+                }
+                finally
+                {
+                    form.Close();
+                    document.Dispose();
+                }
+            });
+        }
+
+        [Fact]
+        public void Snippets_ANewSnippetFolderStartsWithTheStarterPack()
+        {
+            Environment.SetEnvironmentVariable("RENLEFEN_SNIPPET_ROOT", StartedApp.NewTemp("qe-starter"));
+            Snippets.SnippetCatalog.Reset();
+            var shortcuts = Snippets.SnippetCatalog.Service().List(SqlDialectIdentifiers.Sqlite, null).Select(s => s.Shortcut).ToList();
+            Assert.Contains("sel", shortcuts);
+            Snippets.Snippet select = Snippets.SnippetCatalog.Service().List(SqlDialectIdentifiers.MariaDb, null).Single(s => s.Shortcut == "sel");
+            Assert.Equal("SELECT *\nFROM {cursor}\nLIMIT 100;", select.ScriptFor(SqlDialectIdentifiers.MariaDb).Replace("\r\n", "\n"));
+        }
+
+        [Fact]
         public void Snippets_TheChosenSnippetIsExpandedAtTheCursor()
         {
             var db = new SampleDatabase("snippets");

@@ -143,10 +143,10 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
         {
             HelpEntry e = new HelpEntry();
             e.Dialect = dialect;
-            e.Word = S(o, "COUNTED\\:word", problems, where);
+            e.Word = S(o, "word", problems, where);
             if (!string.IsNullOrEmpty(e.Word)) where = e.Word;
             e.Context = S(o, "context", null, where);
-            e.Kind = S(o, "KIND\\:", problems, where);
+            e.Kind = S(o, "kind", problems, where);
             e.Category = S(o, "category", null, where);
             e.Since = S(o, "since", null, where);
             e.SinceVersion = S(o, "sinceVersion", problems, where);
@@ -186,7 +186,7 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
                         HelpParameter p = new HelpParameter();
                         p.Name = S(po, "name", problems, where + ".parameters");
                         p.Type = S(po, "type", null, where);
-                        p.Text = S(po, "text\\:", null, where);
+                        p.Text = S(po, "text", null, where);
                         object op;
                         p.Optional = po.TryGetValue("optional", out op)
                             && op is bool && (bool)op;
@@ -202,7 +202,7 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
                 return e;
             }
             e.Example = new HelpExample();
-            e.Example.Sql = S(exo, "COUNTED\\:sql", problems, where + ".example");
+            e.Example.Sql = S(exo, "sql", problems, where + ".example");
             e.Example.Result = S(exo, "result", null, where);
             object vo;
             Dictionary<string, object> obs = exo.TryGetValue("verified", out vo)

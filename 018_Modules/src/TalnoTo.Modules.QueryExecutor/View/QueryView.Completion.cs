@@ -66,6 +66,44 @@ namespace TalnoTo.Modules.QueryExecutor
         /// <summary>Ctrl+Space: completes the word at the caret from the script, the catalog and the keywords.</summary>
         public void TriggerAutocomplete()
         {
+            Complete(CompletionTrigger.CtrlSpace);
+        }
+
+        /// <summary>Opens the completion on its own as the user types (the opening setting is not manual): after
+        /// the debounce delay, for the character typed.</summary>
+        private void OnTypedForCompletion(EditorTextChangedEventArgs e)
+        {
+            if (e == null || e.InsertedLength != 1 || e.DeletedLength != 0 || IsLocked) return;
+            string text = editor.Text;
+            if (e.Position < 0 || e.Position >= text.Length) return;
+            AutocompleteSettings settings = AutocompleteSettings.Load(services.Settings);
+            if (settings.Mode == OpeningMode.Manual) return;
+            char c = text[e.Position];
+            CompletionTrigger trigger;
+            if (c == '.') trigger = CompletionTrigger.Dot;
+            else if (c == ' ') trigger = CompletionTrigger.Space;
+            else if (c == '@') trigger = CompletionTrigger.At;
+            else if (c == '#') trigger = CompletionTrigger.Hash;
+            else if (char.IsLetterOrDigit(c) || c == '_') trigger = CompletionTrigger.Typing;
+            else { ClosePopup(); return; }
+            if (typingTimer == null)
+            {
+                typingTimer = new System.Windows.Forms.Timer();
+                typingTimer.Tick += (s, a) => { typingTimer.Stop(); if (!IsLocked && editor.CaretPosition == typedCaret) Complete(typedTrigger); };
+            }
+            typingTimer.Stop();
+            typedTrigger = trigger;
+            typedCaret = e.Position + 1;
+            typingTimer.Interval = settings.DebounceMs;
+            typingTimer.Start();
+        }
+
+        private System.Windows.Forms.Timer typingTimer;
+        private CompletionTrigger typedTrigger;
+        private int typedCaret;
+
+        private void Complete(CompletionTrigger trigger)
+        {
             HookKeys();
             ConnectionRef connection = Connection;
             string text = editor.Text;
@@ -74,7 +112,7 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 Text = text,
                 Caret = caret,
-                Trigger = CompletionTrigger.CtrlSpace,
+                Trigger = trigger,
                 Dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId,
                 Snapshot = connection == null ? null : services.Metadata.GetLoaded(connection),
                 Analysis = connection == null ? services.Analysis.Create(DialectId, text) : services.Analysis.Create(connection, text),

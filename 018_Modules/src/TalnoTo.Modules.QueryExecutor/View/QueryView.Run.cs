@@ -212,6 +212,7 @@ namespace TalnoTo.Modules.QueryExecutor
             var grid = new ResultGrid();
             grid.SourceSql = set.Sql;
             grid.Bind(set.Table, GridOptions());
+            grid.GenerateScriptRequested += OnGenerateScript;
             grid.SelectionSummaryChanged += (s, summary) => { selectionSummary = SummaryText(summary); UpdateStatus(); };
             var taken = resultTabs.Tabs.Select(t => t.Text).ToList();
             string name = ResultNaming.Unique(set.Name ?? ("Result " + (set.Index + 1).ToString(CultureInfo.InvariantCulture)), taken);

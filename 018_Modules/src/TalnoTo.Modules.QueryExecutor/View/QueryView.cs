@@ -76,6 +76,7 @@ namespace TalnoTo.Modules.QueryExecutor
             resultTabs.SelectedTab = messagesTab;
 
             editor.TextChanged += (s, e) => OnTextChanged();
+            editor.TextChanged += (s, e) => OnTypedForCompletion(e);
             editor.SelectionChanged += (s, e) => { UpdateStatus(); RaiseAssistantContext(); };
             try { services.Settings.Changed += OnSettingChanged; } catch (Exception) { }
 
