@@ -4,7 +4,6 @@
 // check) and caches it.
 using System;
 using System.Globalization;
-using System.IO;
 using System.Text;
 
 namespace App.Strings
@@ -20,51 +19,16 @@ namespace App.Strings
         static StringTable()
         {
             var texts = new string[4096];
-            using (Stream stream = typeof(StringTable).Assembly.GetManifestResourceStream(ResourceName))
+            var entries = TalnoTo.CommonCode.StringData.Read(typeof(StringTable).Assembly, ResourceName);
+            if (entries != null)
             {
-                if (stream != null)
+                foreach (var entry in entries)
                 {
-                    using (var reader = new StreamReader(stream, new UTF8Encoding(false)))
-                    {
-                        string line;
-                        while ((line = reader.ReadLine()) != null)
-                        {
-                            int tab = line.IndexOf('\t');
-                            int n;
-                            if (tab <= 0 || !int.TryParse(line.Substring(0, tab), NumberStyles.None, CultureInfo.InvariantCulture, out n) || n >= texts.Length)
-                            {
-                                continue;
-                            }
-                            texts[n] = Unescape(line.Substring(tab + 1));
-                        }
-                    }
+                    if (entry.Key < texts.Length) texts[entry.Key] = entry.Value;
                 }
             }
             Texts = texts;
             CachedStrings = new string[texts.Length];
-        }
-
-        private static string Unescape(string text)
-        {
-            if (text.IndexOf('\\') < 0)
-            {
-                return text;
-            }
-            var result = new StringBuilder(text.Length);
-            for (int i = 0; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (c == '\\' && i + 1 < text.Length)
-                {
-                    char next = text[i + 1];
-                    if (next == 'n') { result.Append('\n'); i++; continue; }
-                    if (next == 'r') { result.Append('\r'); i++; continue; }
-                    if (next == 't') { result.Append('\t'); i++; continue; }
-                    if (next == '\\') { result.Append('\\'); i++; continue; }
-                }
-                result.Append(c);
-            }
-            return result.ToString();
         }
 
         /// <summary>The text of entry <paramref name="n"/>, cached. <paramref name="offset"/> is where the
