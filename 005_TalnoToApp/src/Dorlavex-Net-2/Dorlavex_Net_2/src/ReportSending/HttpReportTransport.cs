@@ -12,7 +12,7 @@ namespace TalnoTo.App.ReportSending
         private readonly string endpoint;
         private readonly int timeoutSeconds;
 
-        public HttpReportTransport() : this(DefaultEndpoint) { }
+        public HttpReportTransport() : this(TalnoTo.App.Settings.OutsideServices.ReportEndpoint) { }
 
         public HttpReportTransport(string endpoint)
             : this(endpoint, TimeoutSeconds) { }
