@@ -249,7 +249,7 @@ namespace TalnoTo.App.Assistant
                         lock (FileLock)
                             raw = File.ReadAllLines(path, Encoding.UTF8);
 
-                        foreach (var text in raw.Reverse())
+                        foreach (var text in Enumerable.Reverse(raw))
                         {
                             var line = Parse(text, source.Key);
                             if (line != null) lines.Add(line);
