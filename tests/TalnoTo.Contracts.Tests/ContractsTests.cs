@@ -125,5 +125,15 @@ namespace TalnoTo.Contracts.Tests
             foreach (var bad in new[] { "Consolas, 10pt", "Consolas, 0", ", 10", "Consolas", "Consolas, 1001" })
                 Assert.False(FontSetting.TryParse(bad, out _), bad);
         }
+
+        [Fact]
+        public void AliasedEnums_PrintTheirOwnNames()
+        {
+            // Settings, project files and the UI store and show these names; the aliases other
+            // callers use must not take their place (Mono's Enum.ToString picks among equal values).
+            Assert.Equal("MsSql Sqlite MySql MariaDb PostgreSql Oracle", string.Join(" ",
+                new[] { ConnectionType.SqlServer, ConnectionType.SQLite, ConnectionType.MySQL, ConnectionType.MariaDB, ConnectionType.Postgres, ConnectionType.Oracle }));
+            Assert.Equal("Prod QA Dev", string.Join(" ", new[] { EnvironmentType.Production, EnvironmentType.Test, EnvironmentType.Development }));
+        }
     }
 }

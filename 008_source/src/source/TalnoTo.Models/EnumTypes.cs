@@ -30,11 +30,11 @@ namespace TalnoTo.Models
 
     public enum ConnectionType
     {
-        SqlServer = MsSql, MsSqlServer = MsSql, MsSql = 0, SQLEXPRESS = MsSql,
-        SQLite = Sqlite, SqliteFile = Sqlite, Sqlite = 1, SqlLite = Sqlite,
+        SqlServer = MsSql, MsSql = 0, MsSqlServer = MsSql, SQLEXPRESS = MsSql,
+        Sqlite = 1, SQLite = Sqlite, SqliteFile = Sqlite, SqlLite = Sqlite,
         MySQL = MySql, Mysql = MySql, MySql = 2,
         MariaDB = MariaDb, MariaDb = 3,
-        PostgreSQL = PostgreSql, PostgreSql = 4, Postgres = PostgreSql, Postgresql = PostgreSql, Postgre = PostgreSql, Npgsql = PostgreSql, PgAdoNet = PostgreSql,
+        PostgreSQL = PostgreSql, Postgres = PostgreSql, PostgreSql = 4, Postgresql = PostgreSql, Postgre = PostgreSql, Npgsql = PostgreSql, PgAdoNet = PostgreSql,
         Oracle
     }
 
