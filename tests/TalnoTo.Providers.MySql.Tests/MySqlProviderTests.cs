@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.Providers.MySql;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Providers.MySql.Tests
@@ -639,9 +640,7 @@ namespace TalnoTo.Providers.MySql.Tests
 
                 // The editor lives on a UI thread: its test completes through that thread's message loop.
                 var test = editor.TestConnectionAsync();
-                var deadline = DateTime.UtcNow.AddSeconds(30);
-                while (!test.IsCompleted && DateTime.UtcNow < deadline)
-                    System.Windows.Forms.Application.DoEvents();
+                UiThread.Wait(test);
                 Assert.StartsWith("Connected to ", test.Result);
             }
         }
@@ -649,19 +648,11 @@ namespace TalnoTo.Providers.MySql.Tests
         [Fact]
         public void ThePlugin_ShipsInTheAppsPluginsFolder_AsTheHostReadsIt()
         {
-            string output = Path.GetDirectoryName(typeof(MySqlProviderTests).Assembly.Location);
-            string configuration = Path.GetFileName(output);
-            string root = Path.GetFullPath(Path.Combine(output, "..", "..", "..", ".."));
-            string folder = Path.Combine(root, "005_TalnoToApp", "bin", configuration, "plugins", "ezsql.provider.mysql");
-            var manifest = JObject.Parse(File.ReadAllText(Path.Combine(folder, "module.json")));
-            Assert.Equal(Path.GetFileName(folder), (string)manifest["id"]);
-            Assert.Contains("databaseProvider", manifest["capabilities"].Values<string>());
-            Assert.True(ContractInfo.IsCompatible(Version.Parse((string)manifest["contractVersion"])));
+            string folder = ShippedProvider.Folder(typeof(MySqlProviderTests), "ezsql.provider.mysql", out JObject manifest);
             var assembly = System.Reflection.AssemblyName.GetAssemblyName(Path.Combine(folder, (string)manifest["entry"]));
             Assert.Equal("TalnoTo.Providers.MySql", assembly.Name);
             Assert.Equal(typeof(MySqlProviderSet).FullName, (string)manifest["entryType"]);
             Assert.True(File.Exists(Path.Combine(folder, "MySqlConnector.dll")));
-            Assert.False(File.Exists(Path.Combine(folder, "TalnoTo.Contracts.dll")));
 
             foreach (var provider in new MySqlProviderSet().Providers.Cast<MySqlProvider>())
             {

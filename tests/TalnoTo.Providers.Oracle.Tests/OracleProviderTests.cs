@@ -28,16 +28,8 @@ namespace TalnoTo.Providers.Oracle.Tests
         [Fact]
         public void ThePlugin_ShipsWithItsDriverInThePluginsFolder_AndLoadsAsTheHostLoadsIt()
         {
-            string output = Path.GetDirectoryName(typeof(OracleProviderTests).Assembly.Location);
-            string configuration = Path.GetFileName(output);
-            string root = Path.GetFullPath(Path.Combine(output, "..", "..", "..", ".."));
-            string folder = Path.Combine(root, "005_TalnoToApp", "bin", configuration, "plugins", "ezsql.provider.oracle");
-            var manifest = JObject.Parse(File.ReadAllText(Path.Combine(folder, "module.json")));
-            Assert.Equal(Path.GetFileName(folder), (string)manifest["id"]);
-            Assert.Contains("databaseProvider", manifest["capabilities"].Values<string>());
-            Assert.True(ContractInfo.IsCompatible(Version.Parse((string)manifest["contractVersion"])));
+            string folder = ShippedProvider.Folder(typeof(OracleProviderTests), "ezsql.provider.oracle", out JObject manifest);
             Assert.Equal("Oracle.ManagedDataAccess", AssemblyName.GetAssemblyName(Path.Combine(folder, "Oracle.ManagedDataAccess.dll")).Name);
-            Assert.False(File.Exists(Path.Combine(folder, "TalnoTo.Contracts.dll")));
 
             // As ModuleLoader.LoadProvider does it: the entry assembly from the folder, the entry type made.
             var assembly = Assembly.LoadFrom(Path.Combine(folder, (string)manifest["entry"]));

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.Providers.SQLite;
+using TalnoTo.Tests.Shared;
 using Xunit;
 
 namespace TalnoTo.Providers.SQLite.Tests
@@ -485,9 +486,7 @@ ANALYZE;";
                 Assert.Equal(db.Path_, new SqliteConnectionStringBuilder(editor.BuildConnectionString()).DataSource);
                 // The editor lives on a UI thread: its test completes through that thread's message loop.
                 var test = editor.TestConnectionAsync();
-                var deadline = DateTime.UtcNow.AddSeconds(30);
-                while (!test.IsCompleted && DateTime.UtcNow < deadline)
-                    System.Windows.Forms.Application.DoEvents();
+                UiThread.Wait(test);
                 Assert.StartsWith("Connected to SQLite 3.", test.Result);
             }
         }
@@ -495,20 +494,12 @@ ANALYZE;";
         [Fact]
         public void ThePlugin_ShipsInTheAppsPluginsFolder_AsTheHostReadsIt()
         {
-            string output = Path.GetDirectoryName(typeof(SqliteProviderTests).Assembly.Location);
-            string configuration = Path.GetFileName(output);
-            string root = Path.GetFullPath(Path.Combine(output, "..", "..", "..", ".."));
-            string folder = Path.Combine(root, "005_TalnoToApp", "bin", configuration, "plugins", "ezsql.provider.sqlite");
-            var manifest = JObject.Parse(File.ReadAllText(Path.Combine(folder, "module.json")));
-            Assert.Equal(Path.GetFileName(folder), (string)manifest["id"]);
-            Assert.Contains("databaseProvider", manifest["capabilities"].Values<string>());
-            Assert.True(ContractInfo.IsCompatible(Version.Parse((string)manifest["contractVersion"])));
+            string folder = ShippedProvider.Folder(typeof(SqliteProviderTests), "ezsql.provider.sqlite", out JObject manifest);
             var assembly = System.Reflection.AssemblyName.GetAssemblyName(Path.Combine(folder, (string)manifest["entry"]));
             Assert.Equal("TalnoTo.Providers.SQLite", assembly.Name);
             Assert.Equal(typeof(SqliteProvider).FullName, (string)manifest["entryType"]);
             foreach (string privateDll in new[] { "Microsoft.Data.Sqlite.dll", "SQLitePCLRaw.core.dll", "SQLitePCLRaw.batteries_v2.dll", "SQLitePCLRaw.provider.sqlite3.dll" })
                 Assert.True(File.Exists(Path.Combine(folder, privateDll)), privateDll);
-            Assert.False(File.Exists(Path.Combine(folder, "TalnoTo.Contracts.dll")));
 
             var provider = new SqliteProvider();
             Assert.Equal(ConnectionType.SQLite, provider.Type);

@@ -29,15 +29,7 @@ namespace TalnoTo.Providers.SqlServer.Tests
         [Fact]
         public void ThePlugin_ShipsInTheAppsPluginsFolder_AndLoadsAsTheHostLoadsIt()
         {
-            string output = Path.GetDirectoryName(typeof(SqlServerProviderTests).Assembly.Location);
-            string configuration = Path.GetFileName(output);
-            string root = Path.GetFullPath(Path.Combine(output, "..", "..", "..", ".."));
-            string folder = Path.Combine(root, "005_TalnoToApp", "bin", configuration, "plugins", "ezsql.provider.sqlserver");
-            var manifest = JObject.Parse(File.ReadAllText(Path.Combine(folder, "module.json")));
-            Assert.Equal(Path.GetFileName(folder), (string)manifest["id"]);
-            Assert.Contains("databaseProvider", manifest["capabilities"].Values<string>());
-            Assert.True(ContractInfo.IsCompatible(Version.Parse((string)manifest["contractVersion"])));
-            Assert.False(File.Exists(Path.Combine(folder, "TalnoTo.Contracts.dll")));
+            string folder = ShippedProvider.Folder(typeof(SqlServerProviderTests), "ezsql.provider.sqlserver", out JObject manifest);
 
             // As ModuleLoader.LoadProvider does it: the entry assembly from the folder, the entry type made.
             var assembly = System.Reflection.Assembly.LoadFrom(Path.Combine(folder, (string)manifest["entry"]));
