@@ -45,7 +45,6 @@ namespace Batching
         }
     }
 
-#if false // ScriptCloner2 (ScriptSemantic.cs) is the copy in use
     internal sealed class ScriptCloner
     {
         readonly int offset;
@@ -188,5 +187,4 @@ namespace Batching
             };
         }
     }
-#endif
 }

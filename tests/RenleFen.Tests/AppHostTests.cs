@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using App.Ui;
@@ -51,6 +52,27 @@ namespace RenleFen.Tests
 
             Assert.Equal(1, code);
             Assert.StartsWith("ERROR: ", File.ReadAllText(output));
+        }
+
+        [Fact]
+        public void LicenceCheckRefusesAndTheProgramEndsAfterIt()
+        {
+            Assert.False(LicenseSetup.CheckLicense(new[] { "--license", "anything" }));
+
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RenleFen.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true,
+                RedirectStandardOutput = true
+            };
+            start.EnvironmentVariables[ProfilePaths.OverrideVariable] = StartedApp.NewTemp("renlefen-profile");
+            using (Process process = Process.Start(start))
+            {
+                string error = process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(60000), "RenleFen.exe did not end after the licence check");
+                Assert.Equal(0, process.ExitCode);
+                Assert.Contains("RenleFen has no licence", error);
+            }
         }
     }
 }

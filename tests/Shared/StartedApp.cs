@@ -19,7 +19,7 @@ namespace TalnoTo.Tests.Shared
     /// it is reached by reflection. Each test project says in its own part of this class (or where
     /// it makes one) what it starts: its temp-folder prefix, its module and its plug-ins.
     /// </summary>
-    public sealed partial class StartedApp
+    public sealed partial class StartedApp : IDisposable
     {
         private static readonly Type Host = typeof(ShellForm).Assembly.GetType("App.Ui.AppHost", true);
 
@@ -52,6 +52,9 @@ namespace TalnoTo.Tests.Shared
         }
 
         public string Profile { get; }
+
+        /// <summary>Closes and disposes the forms the tests left open (<see cref="UiThread.Stop"/> ends the thread with the test domain).</summary>
+        public void Dispose() => UiThread.CloseForms();
 
         public string Plugins { get; }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,6 +19,7 @@ namespace TalnoTo.Tests.Shared
     {
         private static readonly object Gate = new object();
         private static Control marshal;
+        private static Thread thread;
 
         public static void Run(Action action)
         {
@@ -63,13 +65,47 @@ namespace TalnoTo.Tests.Shared
             }
         }
 
+        /// <summary>Closes and disposes every open form, on the UI thread.</summary>
+        public static void CloseForms()
+        {
+            if (marshal == null) return;
+            Run(() =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    form.Close();
+                    form.Dispose();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Ends what <see cref="Marshal"/> started, before the runner unloads the test domain: the open
+        /// forms are closed and disposed, then the message loop is ended and the thread joined.
+        /// </summary>
+        public static void Stop()
+        {
+            lock (Gate)
+            {
+                if (marshal == null) return;
+                CloseForms();
+                marshal.Invoke(new Action(() =>
+                {
+                    marshal.Dispose();
+                    Application.ExitThread();
+                }));
+                thread.Join(10000);
+                marshal = null;
+            }
+        }
+
         private static Control Marshal()
         {
             lock (Gate)
             {
                 if (marshal != null) return marshal;
                 var ready = new ManualResetEvent(false);
-                var thread = new Thread(() =>
+                thread = new Thread(() =>
                 {
                     marshal = new Control();
                     marshal.CreateControl();
@@ -81,6 +117,8 @@ namespace TalnoTo.Tests.Shared
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();
                 ready.WaitOne();
+                AppDomain.CurrentDomain.DomainUnload += delegate { Stop(); };
+                AppDomain.CurrentDomain.ProcessExit += delegate { Stop(); };
                 return marshal;
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CidToolbox.LicenseClient;
 using Xunit;
 
 namespace TalnoTo.CommonCode.Tests
@@ -48,27 +47,6 @@ namespace TalnoTo.CommonCode.Tests
                     Environment.SetEnvironmentVariable(ProfilePaths.OverrideVariable, null);
                 }
             }
-        }
-    }
-
-    public class LicenceTests
-    {
-        [Fact]
-        public void LicenceGateRefuses()
-        {
-            LicenseGate.Configure(new LicenseGateOptions { ProductCode = "RenleFen", ProductName = "RenleFen", Endpoint = "https://licensing.example", DaysOffline = 30 });
-            TextWriter error = Console.Error;
-            var captured = new StringWriter();
-            Console.SetError(captured);
-            try
-            {
-                Assert.False(LicenseGate.Passes(new[] { "--license", "anything" }));
-            }
-            finally
-            {
-                Console.SetError(error);
-            }
-            Assert.Contains("RenleFen has no licence", captured.ToString());
         }
     }
 }
