@@ -247,6 +247,9 @@ namespace DevExpress.XtraEditors
 
         /// <summary>The value of the item at the index.</summary>
         public object GetItemValue(int index) => Items[index].Value;
+
+        /// <summary>The display text of the item at the index.</summary>
+        public string GetItemText(int index) => Items[index].ToString();
     }
 
     public partial class CheckedListBoxItemCollection

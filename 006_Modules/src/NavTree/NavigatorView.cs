@@ -1240,7 +1240,8 @@ public class NavigatorView : XtraUserControl
             case NavKind.View: return node.Subtype == Caption.MaterializedSubtype[0] ? Caption.MaterializedView[0] : Caption.View[0];
             case NavKind.Materialized: return Caption.Materialized[0];
             case NavKind.Procedure: return Caption.Procedure[0] + (node.Subtype == null ? string.Empty : Caption.ParenOpen[0] + node.Subtype + Caption.ParenClose[0]);
-            case NavKind.Function: return Caption.Function[0] + (node.Subtype == null ? string.Empty : Caption.ParenOpen[0] + node.Subtype + Caption.ParenClose[0]);
+            case NavKind.Function:
+            case NavKind.TableFunction: return Caption.Function[0] + (node.Subtype == null ? string.Empty : Caption.ParenOpen[0] + node.Subtype + Caption.ParenClose[0]);
             case NavKind.Sequence: return Caption.Sequence[0];
             case NavKind.Synonym: return Caption.Synonym[0];
             case NavKind.Type: return Caption.Type[0] + (node.Subtype == null ? string.Empty : Caption.ParenOpen[0] + node.Subtype + Caption.ParenClose[0]);
@@ -1290,7 +1291,7 @@ public class NavigatorView : XtraUserControl
         if (routine != null)
         {
             fill(Caption.Parameters[0], NavigatorDetails.Parameters(routine), null);
-            if (section.Kind == NavKind.Function)
+            if (section.Kind == NavKind.TableFunction)
             {
                 List<DetailColumn> columns = NavigatorDetails.Columns(routine.ResultColumns, null);
                 _descriptionColumn.Visible = NavigatorDetails.HasDescriptions(columns);

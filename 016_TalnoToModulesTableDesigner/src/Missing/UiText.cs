@@ -9,6 +9,7 @@ namespace TalnoTo.Resources
         public const string TableDesignerName = "Table Designer";
         public const string Actions = "Actions";
         public const string Open = "Open";
+        public const string Design = "Design";
         public const string AddColumn = "Add Column";
         public const string AddColumnTableDescription = "Add a column to the table";
         public const string DeleteColumn = "Delete Column";

@@ -80,7 +80,8 @@ namespace TalnoTo.Modules.Navigator
                 case NavKind.Package:
                 case NavKind.PackageBody: return 6;
                 case NavKind.Procedure: return 7;
-                case NavKind.Function: return 8;
+                case NavKind.Function:
+                case NavKind.TableFunction: return 8;
                 case NavKind.Trigger: return 9;
                 case NavKind.Folder: return 10;
                 case NavKind.Database: return 11;

@@ -72,7 +72,7 @@ namespace TalnoTo.Modules.TableDesigner
                 {
                     IntentId = Intents.InvokeIntent,
                     ObjectKinds = new List<ObjectKind> { ObjectKind.Table },
-                    Actions = new List<string> { UiText.Open },
+                    Actions = new List<string> { UiText.Open, UiText.Design },
                     Label = UiText.TableDesignerName,
                     Priority = 5,
                     ToOpenRequest = e => new OpenRequest { Connection = e.Connection, OpenedBy = e.OpenedBy, Arguments = new Dictionary<string, object> { { OpenRequest.TargetArgument, e.Target } } },

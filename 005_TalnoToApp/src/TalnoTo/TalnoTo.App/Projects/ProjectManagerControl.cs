@@ -219,9 +219,9 @@ namespace TalnoTo.App.Projects
                 if (existing != null)
                 {
                     var remembered = TalnoTo.App.Settings.ProjectManagerSettings.Current.ImportExisting;
-                    if (remembered == "Replace")
+                    if (remembered == TalnoTo.App.Settings.HostSettings.ProjectManager.ImportReplace)
                         conflict = ProjectPackage.ConflictMode.Replace;
-                    else if (remembered == "ImportAsCopy")
+                    else if (remembered == TalnoTo.App.Settings.HostSettings.ProjectManager.ImportCopy)
                         conflict = ProjectPackage.ConflictMode.ImportAsCopy;
                     else
                     {

@@ -87,7 +87,7 @@ namespace TalnoTo.App.Settings
             intentList.Items.Clear();
             foreach (var choice in configuration.IntentChoices)
             {
-                var separator = choice.LastIndexOf('=');
+                var separator = choice.LastIndexOf('|');
                 if (separator < 0)
                 {
                     continue;
