@@ -88,7 +88,7 @@ namespace RenleFen.Tests
         }
 
         /// <summary>stubs/claude/claude, found above the test's folder.</summary>
-        private static string StandIn()
+        internal static string StandIn()
         {
             for (var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); folder != null; folder = folder.Parent)
             {
