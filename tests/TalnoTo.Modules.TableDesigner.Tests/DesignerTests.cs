@@ -156,6 +156,34 @@ INSERT INTO parent (id, code, amount) VALUES (1, 'a', 2.5), (2, 'b', NULL);";
         }
 
         [Fact]
+        public void ForeignKey_TickedInItsDialog_IsAppliedToTheFile()
+        {
+            var file = new SampleFile();
+            InShell(shell =>
+            {
+                var document = Open(shell, file, "child");
+                string refused = null;
+                document.ActiveView.ForeignKeyDialogHook = shown =>
+                {
+                    var dialog = (ForeignKeyDialog)shown;
+                    UiThread.Until(() => dialog.TablesLoaded, "the tables");
+                    dialog.Fill("fk_child_id", new[] { "id" }, "parent", new[] { "id" }, ReferentialAction.NoAction, ReferentialAction.NoAction);
+                    UiThread.Until(() => dialog.TargetLoaded, "the referenced table");
+                    if (!dialog.PressOk()) { refused = dialog.StatusText; dialog.Close(); }
+                };
+                Assert.True(document.ActiveView.EditForeignKey(null) != null, refused);
+
+                Check(document.ActiveModel);
+                var apply = document.ActiveModel.ApplyAsync(null, CancellationToken.None, false);
+                UiThread.Wait(apply);
+                Assert.True(apply.Result.Kind == ApplyKind.Applied, apply.Result.Message);
+                var keys = StartedApp.Designer.Services.Database.QueryAsync(file.Connection, "SELECT \"from\" || '>' || \"table\" || '.' || \"to\" FROM pragma_foreign_key_list('child')");
+                UiThread.Wait(keys);
+                Assert.Contains("id>parent.id", keys.Result.Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToString(r[0])));
+            });
+        }
+
+        [Fact]
         public void Check_OfABrokenDefinition_IsInvalidAndApplyIsRefused()
         {
             var file = new SampleFile();
