@@ -15,9 +15,9 @@ namespace TalnoTo.Modules.Navigator.Tests
 {
     /// <summary>
     /// The program started behind its licence check (AppHost.Startup, then the ShellForm), with a
-    /// profile of its own and a plugins folder holding the Navigator and the SQLite provider of the
-    /// app's build beside the two neighbours of the tests; one project whose connection is a SQLite
-    /// file made here, the active one.
+    /// profile of its own and a plugins folder holding the Navigator, the Table Designer and the
+    /// SQLite provider of the app's build beside the query module's stand-in of the tests; one
+    /// project whose connection is a SQLite file made here, the active one.
     /// </summary>
     public sealed class NavigatorApp : IDisposable
     {
@@ -39,10 +39,9 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
             Root = StartedApp.NewTemp("navigator-tests");
             DatabaseFile = Path.Combine(Root, "shop.db");
             // The plug-in's types as the test names them: loaded before the app loads the plug-in.
-            app = new StartedApp("navigator", typeof(NavigatorModule), NavigatorModule.ModuleId, new[] { NavigatorModule.ModuleId, "ezsql.provider.sqlite" }, plugins =>
+            app = new StartedApp("navigator", typeof(NavigatorModule), NavigatorModule.ModuleId, new[] { NavigatorModule.ModuleId, NavigatorView.TableDesignerId, "ezsql.provider.sqlite" }, plugins =>
             {
                 Neighbour(plugins, NavigatorView.QueryExecutorId, typeof(QueryExecutorNeighbour));
-                Neighbour(plugins, NavigatorView.TableDesignerId, typeof(TableDesignerNeighbour), "intents");
             });
 
             UiThread.Run(() =>

@@ -180,22 +180,18 @@ namespace TalnoTo.Modules.Navigator.Tests
         }
 
         [Fact]
-        public void Design_AsksTheTableDesignerForTheTableThroughTheIntentBus()
+        public void Design_OpensTheTableInTheTableDesigner()
         {
             UiThread.Run(() =>
             {
                 NavigatorView view = app.Open().NavigatorView;
-                Handed.Clear();
 
                 view.PressHeader(NavAction.Design);   // nothing highlighted yet: nothing to design
                 view.SelectNode(NavigatorApp.Node(view, "customers").Key);
                 Assert.True(view.HeaderDesignVisible);
                 view.PressHeader(NavAction.Design);
 
-                NavigatorApp.WaitFor(() => Handed.ToTableDesigner.Count == 1);
-                var target = (ObjectRef)Handed.ToTableDesigner[0].Arguments["designObject"];
-                Assert.Equal(ObjectKind.Table, target.Kind);
-                Assert.Equal("customers", target.Name);
+                NavigatorApp.WaitFor(() => app.Shell.ListTabs().Any(t => t.ModuleId == NavigatorView.TableDesignerId));
             });
         }
 

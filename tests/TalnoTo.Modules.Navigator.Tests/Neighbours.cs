@@ -6,19 +6,17 @@ using TalnoTo.Contracts;
 namespace TalnoTo.Modules.Navigator.Tests
 {
     /// <summary>
-    /// The two modules the Navigator hands work to, as plug-ins of the tests (the test assembly
-    /// copied into plugins/&lt;id&gt;/ with a module.json naming the type): they keep the open
-    /// requests they were given and show a document for each.
+    /// The query module the Navigator hands scripts to, as a plug-in of the tests (the test assembly
+    /// copied into plugins/&lt;id&gt;/ with a module.json naming the type): it keeps the open
+    /// requests it was given and shows a document for each.
     /// </summary>
     public static class Handed
     {
         public static readonly List<OpenRequest> ToQueryExecutor = new List<OpenRequest>();
-        public static readonly List<OpenRequest> ToTableDesigner = new List<OpenRequest>();
 
         public static void Clear()
         {
             ToQueryExecutor.Clear();
-            ToTableDesigner.Clear();
         }
     }
 
@@ -37,36 +35,6 @@ namespace TalnoTo.Modules.Navigator.Tests
             object script;
             request.Arguments.TryGetValue("script", out script);
             return new NeighbourDocument("Query " + Handed.ToQueryExecutor.Count, Convert.ToString(script), request.Connection);
-        }
-    }
-
-    /// <summary>Stands for ezsql.tabledesigner: opens a table through the Design intent.</summary>
-    public sealed class TableDesignerNeighbour : ModuleBase
-    {
-        public override string Id => NavigatorView.TableDesignerId;
-
-        public override string Name => "Table Designer";
-
-        public override bool AllowMultipleDocuments => true;
-
-        public override IModuleDocument CreateDocument(OpenRequest request)
-        {
-            Handed.ToTableDesigner.Add(request);
-            return new NeighbourDocument("Design " + Handed.ToTableDesigner.Count, string.Empty, request.Connection);
-        }
-
-        public override IEnumerable<IntentHandlerDescriptor> GetIntentHandlers()
-        {
-            return new[]
-            {
-                new IntentHandlerDescriptor
-                {
-                    IntentId = Intent.OpenObject,
-                    Label = "Design table",
-                    Actions = { "Design" },
-                    ToOpenRequest = intent => new OpenRequest { Connection = intent.Connection, Arguments = { { "designObject", intent.Target } } },
-                },
-            };
         }
     }
 
