@@ -184,6 +184,60 @@ namespace RenleFen.Tests
         }
 
         [Fact]
+        public void EditorThemeButton_OpensTheDialogOnEachEnginesSample()
+        {
+            UiThread.Run(() =>
+            {
+                ShellForm shell = Open();
+                try
+                {
+                    shell.OpenSettings();
+                    UiThread.Pump(200);
+                    var samples = new List<string>();
+                    shell.SettingsControl.themeDialogFactory = dialog =>
+                    {
+                        foreach (EditorSamples.Engine engine in EditorSamples.Engines)
+                        {
+                            dialog.SelectEngine(engine);
+                            samples.Add(dialog.SampleEditor.Text);
+                        }
+                        return System.Windows.Forms.DialogResult.Cancel;
+                    };
+                    Descendants(shell.SettingsControl).OfType<DevExpress.XtraEditors.SimpleButton>().Single(b => b.Text.StartsWith("Editor theme")).PerformClick();
+                    Assert.Equal(6, samples.Distinct().Count(t => t.StartsWith("--")));
+                }
+                finally
+                {
+                    Close(shell);
+                }
+            });
+        }
+
+        [Fact]
+        public void Settings_ListTheRememberedOpenWithChoices()
+        {
+            UiThread.Run(() =>
+            {
+                AppHost.Configuration.IntentChoices.Add("db.object.open|table|design|ezsql.tabledesigner");
+                ShellForm shell = Open();
+                try
+                {
+                    shell.OpenSettings();
+                    var list = (DevExpress.XtraEditors.ListBoxControl)shell.SettingsControl.Controls.Find("intentList", true).Single();
+                    Assert.Equal("db.object.open/table/design → Table Designer", list.Items.Cast<object>().Single().ToString());
+                }
+                finally
+                {
+                    AppHost.Configuration.IntentChoices.Clear();
+                    Close(shell);
+                }
+            });
+        }
+
+        private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control parent) =>
+            parent.Controls.Cast<System.Windows.Forms.Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        [Fact]
         public void HostSettings_TakeEffectWhenTheyChange()
         {
             UiThread.Run(() =>
