@@ -9,10 +9,12 @@ using DevExpress.XtraBars.Docking2010.Views.Tabbed;
 using Newtonsoft.Json.Linq;
 using TalnoTo.App;
 using TalnoTo.App.Modules;
+using TalnoTo.App.Projects;
 using TalnoTo.App.Settings;
 using TalnoTo.App.Workspace;
 using TalnoTo.CommonCode;
 using TalnoTo.Contracts;
+using TalnoTo.Models;
 using TalnoTo.Tests.Shared;
 using Xunit;
 
@@ -229,6 +231,50 @@ namespace RenleFen.Tests
                 finally
                 {
                     AppHost.Configuration.IntentChoices.Clear();
+                    Close(shell);
+                }
+            });
+        }
+
+        [Fact]
+        public void Import_OfAProjectAlreadyThere_TakesTheRememberedChoiceWithoutAsking()
+        {
+            UiThread.Run(() =>
+            {
+                string root = StartedApp.NewTemp("renlefen-import");
+                ProjectInfo project = AppHost.Projects.CreateProject("Harbour", null, Path.Combine(root, "harbour"), false, null);
+                string package = Path.Combine(root, "harbour.cidproj");
+                ProjectPackage.Export(AppHost.Projects, project, package, null, false);
+                AppHost.Projects.AddConnection(project, new ConnectionInfo { Name = "added after the export", Type = ConnectionType.Sqlite, Database = "x" }, "Data Source=x.db");
+                ModuleSettingsService manager = HostSettings.ServiceFor(AppHost.Hub, "app.projectmanager", HostSettings.ProjectManagerDefinition());
+                manager.Set(HostSettings.ProjectManager.ImportExisting, HostSettings.ProjectManager.ImportReplace);
+                var asked = new List<string>();
+                var answering = new System.Windows.Forms.Timer { Interval = 100 };
+                answering.Tick += (sender, e) =>
+                {
+                    foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Modal).ToList())
+                    {
+                        var open = Descendants(form).OfType<System.Windows.Forms.Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open");
+                        if (open != null) open.PerformClick();
+                        else { asked.Add(form.Text); form.Close(); }
+                    }
+                };
+                ShellForm shell = Open();
+                try
+                {
+                    shell.OpenProjectManager();
+                    var dialog = (System.Windows.Forms.OpenFileDialog)typeof(ProjectManagerControl).GetField("openFileDialog", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shell.ProjectManagerControl);
+                    dialog.FileName = package;
+                    answering.Start();
+                    shell.ProjectManagerControl.ImportProject();
+
+                    Assert.Empty(asked);
+                    Assert.Empty(AppHost.Projects.Projects.Single(p => p.Info.Id == project.Id).Info.Connections);
+                }
+                finally
+                {
+                    answering.Dispose();
+                    manager.Reset(HostSettings.ProjectManager.ImportExisting);
                     Close(shell);
                 }
             });
