@@ -63,6 +63,8 @@ namespace RenleFen.Tests
                 {
                     shell.Close();
                     UiThread.Pump(200);
+                    AssistantSettings.ServiceFor(AppHost.Hub).Reset(AssistantSettings.Enabled);
+                    AssistantSettings.ServiceFor(AppHost.Hub).Reset(AssistantSettings.ClaudePath);
                 }
             });
         }
