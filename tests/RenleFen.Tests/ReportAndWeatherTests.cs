@@ -94,6 +94,8 @@ namespace RenleFen.Tests
                             UiThread.Until(() => label.Visible, "the weather panel");
                             Assert.StartsWith("Lisbon", label.Text);
                             Assert.Matches(@"-?\d", label.Text.Split('\n').Last());
+                            Assert.Contains("Humidity", Control(dial, "weatherDetails").Text);
+                            Assert.NotNull(((System.Windows.Forms.PictureBox)Control(dial, "weatherIcon")).Image);
                         }
                     }
                     finally
