@@ -569,6 +569,11 @@ namespace App.Strings
             return StringTable.CachedStrings[3241] ?? StringTable.Decode(3241, -1, -1);
         }
 
+        public static string AutocompleteCommandText()
+        {
+            return StringTable.CachedStrings[3485] ?? StringTable.Decode(3485, -1, -1);
+        }
+
         public static string AutocompleteCommandDescription()
         {
             return StringTable.CachedStrings[3235] ?? StringTable.Decode(3235, -1, -1);

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using App.Strings;
 using Completion;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
@@ -18,8 +19,13 @@ namespace TalnoTo.Modules.QueryExecutor
         private Form popup;
         private PopupListBox popupList;
         private Action<int> popupChosen;
-        private TextBox helpBox;
         private bool keysHooked;
+        private CompletionSession completion;
+        private readonly AutoBudget budget = new AutoBudget();
+        private ToolTip parameterTip;
+
+        /// <summary>The items chosen from the completion popup, most recent first; they lead the next lists.</summary>
+        private static readonly RecentItems Recent = new RecentItems();
 
         /// <summary>The items the completion popup shows; empty when it is closed.</summary>
         public IReadOnlyList<string> PopupItems
@@ -42,6 +48,60 @@ namespace TalnoTo.Modules.QueryExecutor
             if (keysHooked) return;
             keysHooked = true;
             editor.KeyPressing += OnEditorKey;
+            editor.MouseDwell += OnEditorDwell;
+            editor.MouseDwellEnd += (s, e) => HideHover(false);
+            ApplyHoverSettings();
+        }
+
+        // ---- hover ----------------------------------------------------------
+
+        private Form hoverCard;
+        private DocumentPanel hoverDocument;
+        private Point hoverPoint;
+        private DateTime hoverShown;
+
+        /// <summary>The title of the hover card shown; null when none is.</summary>
+        public string HoverText { get; private set; }
+
+        /// <summary>The hover settings' switch and delay set the editor's dwell (a delay of 0 turns it off).</summary>
+        private void ApplyHoverSettings()
+        {
+            HoverSettings hover = HoverSettings.Load(services.Settings);
+            editor.MouseDwellMilliseconds = hover.ShowInfo ? hover.DelayMs : 0;
+        }
+
+        /// <summary>The mouse rests on a name: its hover card (what the name is, from the script and the catalog).</summary>
+        private void OnEditorDwell(object sender, EditorDwellEventArgs e)
+        {
+            if (!HoverSettings.Load(services.Settings).ShowInfo || (popup != null && popup.Visible)) return;
+            ConnectionRef connection = Connection;
+            string text = editor.Text;
+            CompletionEntry entry;
+            try { entry = HoverDocumentBuilder.BuildDocumentAt(connection == null ? services.Analysis.Create(DialectId, text) : services.Analysis.Create(connection, text), e.Position); }
+            catch (Exception) { entry = null; }
+            if (entry == null || entry.Document == null) { HideHover(true); return; }
+            if (hoverCard == null)
+            {
+                hoverDocument = new DocumentPanel { Dock = DockStyle.Fill, BackColor = ThemeColors.GetWindowColor(), ForeColor = ThemeColors.GetWindowTextColor() };
+                hoverCard = new Form { FormBorderStyle = FormBorderStyle.FixedSingle, ControlBox = false, Text = string.Empty, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual, Size = new Size(380, 220), TopMost = true };
+                hoverCard.Controls.Add(hoverDocument);
+            }
+            HoverText = entry.Title;
+            hoverDocument.ShowDocument(entry.Document, entry.Title);
+            hoverPoint = e.ScreenPoint;
+            hoverShown = DateTime.UtcNow;
+            hoverCard.Location = new Point(e.ScreenPoint.X, e.ScreenPoint.Y + editor.LineHeight);
+            if (!hoverCard.Visible) hoverCard.Show(FindForm());
+            editor.Focus();
+        }
+
+        /// <summary>Hides the card, unless (on a mouse move) the mouse is still within the hover area.</summary>
+        private void HideHover(bool always)
+        {
+            if (hoverCard == null || !hoverCard.Visible) { HoverText = null; return; }
+            if (!always && HoverGeometry.IsWithinHoverArea(Cursor.Position, hoverPoint, hoverCard.Bounds, (int)(DateTime.UtcNow - hoverShown).TotalMilliseconds)) return;
+            HoverText = null;
+            hoverCard.Hide();
         }
 
         private void OnEditorKey(object sender, EditorKeyEventArgs e)
@@ -51,6 +111,8 @@ namespace TalnoTo.Modules.QueryExecutor
                 switch (e.KeyData)
                 {
                     case Keys.Down: MovePopup(1); e.Handled = true; return;
+                    case Keys.PageDown: MovePopup(8); e.Handled = true; return;
+                    case Keys.PageUp: MovePopup(-8); e.Handled = true; return;
                     case Keys.Up: MovePopup(-1); e.Handled = true; return;
                     case Keys.Enter:
                     case Keys.Tab: ChoosePopup(popupList.SelectedIndex); e.Handled = true; return;
@@ -73,10 +135,13 @@ namespace TalnoTo.Modules.QueryExecutor
         /// the debounce delay, for the character typed.</summary>
         private void OnTypedForCompletion(EditorTextChangedEventArgs e)
         {
+            if (completion != null && popup != null && popup.Visible) { BeginInvoke(new Action(FilterCompletion)); return; }
             if (e == null || e.InsertedLength != 1 || e.DeletedLength != 0 || IsLocked) return;
             string text = editor.Text;
             if (e.Position < 0 || e.Position >= text.Length) return;
             AutocompleteSettings settings = AutocompleteSettings.Load(services.Settings);
+            if ((text[e.Position] == '(' || text[e.Position] == ',') && settings.ParameterTip) BeginInvoke(new Action(ShowParameterInfo));
+            else if (text[e.Position] == ')') HideParameterInfo();
             if (settings.Mode == OpeningMode.Manual) return;
             char c = text[e.Position];
             CompletionTrigger trigger;
@@ -108,17 +173,22 @@ namespace TalnoTo.Modules.QueryExecutor
             ConnectionRef connection = Connection;
             string text = editor.Text;
             int caret = editor.CaretPosition;
+            AutocompleteSettings settings = AutocompleteSettings.Load(services.Settings);
+            // An automatic popup leaves the catalog out while the budget is spent (ctrl+space always reads it).
+            bool automatic = trigger != CompletionTrigger.CtrlSpace;
+            bool catalog = !automatic || budget.Allowed(DateTime.UtcNow);
             var request = new CompletionRequest
             {
                 Text = text,
                 Caret = caret,
                 Trigger = trigger,
                 Dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId,
-                Snapshot = connection == null ? null : services.Metadata.GetLoaded(connection),
+                Snapshot = connection == null || !catalog ? null : services.Metadata.GetLoaded(connection),
                 Analysis = connection == null ? services.Analysis.Create(DialectId, text) : services.Analysis.Create(connection, text),
                 Reanalyze = changed => connection == null ? services.Analysis.Create(DialectId, changed) : services.Analysis.Create(connection, changed),
-                Snippets = SnippetHints(),
-                Options = AutocompleteSettings.Load(services.Settings).ToCompletionOptions(),
+                Snippets = settings.ShowSnippets ? SnippetHints() : null,
+                Options = settings.ToCompletionOptions(),
+                Recent = Recent,
                 Cancellation = CancellationToken.None,
             };
             if (connection != null)
@@ -132,28 +202,94 @@ namespace TalnoTo.Modules.QueryExecutor
                 }
                 catch (Exception) { }
             }
-            if (connection != null && request.Snapshot == null)
+            if (connection != null && catalog && request.Snapshot == null)
             {
                 // The catalog is loaded for the next time; this time completes from the script and the keywords.
                 try { services.Metadata.EnsureLoadedAsync(connection, new MetadataScope { Kind = MetadataScopeKind.Full }); } catch (Exception) { }
             }
             CompletionResult result;
+            DateTime started = DateTime.UtcNow;
             try { result = CompletionEngine.Complete(request); }
             catch (Exception ex) { services.Log.Warn("Autocomplete: " + ex.Message); return; }
-            if (result.Items.Count == 0)
+            if (automatic && request.Snapshot != null)
+                budget.Record((DateTime.UtcNow - started).TotalMilliseconds > settings.BudgetMs, DateTime.UtcNow);
+            var session = new CompletionSession(request, result);
+            if (session.Items.Count == 0)
             {
                 ClosePopup();
                 return;
             }
-            var items = result.Items;
-            ShowPopup(items.Select(i => i.Text).ToList(), caret, index =>
-            {
-                CompletionItem item = items[index];
-                string insert = item.InsertText ?? item.Text;
-                editor.Replace(result.ReplaceStart, result.ReplaceLength, insert);
-                editor.CaretPosition = result.ReplaceStart + (item.CaretOffset >= 0 ? item.CaretOffset : insert.Length);
-            });
+            completion = session;
+            ShowPopup(session.Items.Cast<object>().ToList(), caret, index => Accept(session, index, settings.Tab));
         }
+
+        /// <summary>Inserts the item of the session's list and remembers it for the next lists.</summary>
+        private void Accept(CompletionSession session, int index, bool wholeWord)
+        {
+            if (index < 0 || index >= session.Items.Count) return;
+            CompletionItem item = session.Items[index];
+            ParseSpan span = CompletionSession.BuildReplaceRange(item, session.ReplaceStart, editor.Text, editor.CaretPosition, wholeWord);
+            editor.Replace(span.StartOffset, span.EndOffset, span.DictionaryName);
+            editor.CaretPosition = span.Line;
+            Recent.Record(item.Key);
+            if (span.DictionaryName.EndsWith("(", StringComparison.Ordinal) || span.DictionaryName.EndsWith("()", StringComparison.Ordinal)) ShowParameterInfo();
+        }
+
+        /// <summary>While the popup is open, the word typed since it opened filters its list.</summary>
+        private void FilterCompletion()
+        {
+            CompletionSession session = completion;
+            if (session == null || popup == null || !popup.Visible) return;
+            int caret = editor.CaretPosition;
+            string text = editor.Text;
+            string typed = caret >= session.ReplaceStart && caret <= text.Length ? text.Substring(session.ReplaceStart, caret - session.ReplaceStart) : null;
+            if (typed == null || typed.Any(ch => !char.IsLetterOrDigit(ch) && ch != '_' && ch != '$') || session.PrefixDiverged(typed))
+            {
+                ClosePopup();
+                return;
+            }
+            session.ApplyFilter(typed);
+            if (session.Items.Count == 0) { ClosePopup(); return; }
+            FillPopup(session.Items.Cast<object>().ToList());
+        }
+
+        // ---- parameter info -----------------------------------------------
+
+        /// <summary>On ( and , inside a call: the routine's signature with the parameter being filled.</summary>
+        private void ShowParameterInfo()
+        {
+            ConnectionRef connection = Connection;
+            if (connection == null || IsLocked) return;
+            string text = editor.Text;
+            var request = new CompletionRequest
+            {
+                Text = text,
+                Caret = editor.CaretPosition,
+                Dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId,
+                Snapshot = services.Metadata.GetLoaded(connection),
+                Analysis = services.Analysis.Create(connection, text),
+            };
+            ParameterInfoResult info;
+            try { info = ParameterInfoProvider.Get(request); }
+            catch (Exception) { info = null; }
+            if (info == null) { HideParameterInfo(); return; }
+            string tip = info.Routine + "(" + string.Join(", ", info.Parameters.Select((p, i) => i == info.Index ? "[" + p + "]" : p)) + ")";
+            ParameterTipText = tip;
+            if (parameterTip == null) parameterTip = new ToolTip();
+            Point anchor;
+            try { anchor = editor.Control.PointToClient(editor.GetPopupAnchor(editor.CaretPosition)); }
+            catch (Exception) { anchor = Point.Empty; }
+            parameterTip.Show(tip, editor.Control, anchor.X, anchor.Y, 8000);
+        }
+
+        private void HideParameterInfo()
+        {
+            ParameterTipText = null;
+            if (parameterTip != null) parameterTip.Hide(editor.Control);
+        }
+
+        /// <summary>The parameter tip shown (the parameter being filled in brackets); null when none is.</summary>
+        public string ParameterTipText { get; private set; }
 
         private IReadOnlyList<SnippetHint> SnippetHints()
         {
@@ -167,28 +303,80 @@ namespace TalnoTo.Modules.QueryExecutor
             }
         }
 
-        private void ShowPopup(IList<string> texts, int position, Action<int> chosen)
+        private void ShowPopup(IList<object> texts, int position, Action<int> chosen)
         {
             if (popup == null)
             {
-                popupList = new PopupListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+                popupList = new PopupListBox { Dock = DockStyle.Fill, IntegralHeight = false, DrawMode = DrawMode.OwnerDrawFixed, ItemHeight = 20 };
                 popupList.RowDouble += index => ChoosePopup(index);
+                popupList.RowDown += index => popupList.SelectedIndex = index;
+                popupList.DrawItem += DrawPopupItem;
                 popup = new Form { FormBorderStyle = FormBorderStyle.None, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual, Size = new Size(320, 200), TopMost = true };
                 popup.Controls.Add(popupList);
             }
-            popupList.BeginUpdate();
-            popupList.Items.Clear();
-            foreach (string text in texts) popupList.Items.Add(text);
-            popupList.EndUpdate();
-            popupList.SelectedIndex = 0;
+            FillPopup(texts);
             popupChosen = chosen;
             Point anchor;
             try { anchor = editor.GetPopupAnchor(position); }
             catch (Exception) { anchor = editor.Control.PointToScreen(Point.Empty); }
             popup.Location = anchor;
-            popup.Height = Math.Min(200, Math.Max(40, texts.Count * popupList.ItemHeight + 4));
             if (!popup.Visible) popup.Show(FindForm());
             editor.Focus();
+        }
+
+        private void FillPopup(IList<object> items)
+        {
+            popupList.BeginUpdate();
+            popupList.Items.Clear();
+            foreach (object item in items) popupList.Items.Add(item);
+            popupList.EndUpdate();
+            popupList.SelectedIndex = 0;
+            popup.Height = Math.Min(200, Math.Max(40, items.Count * popupList.ItemHeight + 4));
+        }
+
+        /// <summary>A completion row: the kind's icon, the text and, on the right, its detail.</summary>
+        private void DrawPopupItem(object sender, DrawItemEventArgs e)
+        {
+            if (e.Index < 0) return;
+            e.DrawBackground();
+            object row = popupList.Items[e.Index];
+            var item = row as CompletionItem;
+            Color fore = (e.State & DrawItemState.Selected) != 0 ? SystemColors.HighlightText : popupList.ForeColor;
+            int x = e.Bounds.Left + 2;
+            if (item != null)
+            {
+                Bitmap icon = IconLoader.GetIcon(IconKey(item.Kind));
+                e.Graphics.DrawImage(icon, x, e.Bounds.Top + (e.Bounds.Height - icon.Height) / 2, icon.Width, icon.Height);
+                x += icon.Width + 4;
+                if (!string.IsNullOrEmpty(item.Detail))
+                    TextRenderer.DrawText(e.Graphics, item.Detail, e.Font, new Rectangle(x, e.Bounds.Top, e.Bounds.Right - x - 4, e.Bounds.Height), SystemColors.GrayText,
+                        TextFormatFlags.Right | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
+            }
+            TextRenderer.DrawText(e.Graphics, row.ToString(), e.Font, new Rectangle(x, e.Bounds.Top, e.Bounds.Right - x, e.Bounds.Height), fore,
+                TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+        }
+
+        /// <summary>The icon of a completion kind (the IconLoader's names).</summary>
+        private static string IconKey(CompletionKind kind)
+        {
+            switch (kind)
+            {
+                case CompletionKind.Function: return StringTable.Text14();
+                case CompletionKind.DataType: return StringTable.Text18();
+                case CompletionKind.Schema: return StringTable.Text28();
+                case CompletionKind.Table: return StringTable.Text33();
+                case CompletionKind.View: return StringTable.Text35();
+                case CompletionKind.Column: return StringTable.Text37();
+                case CompletionKind.Procedure: return StringTable.Text44();
+                case CompletionKind.Cte: return StringTable.Text49();
+                case CompletionKind.Variable: return StringTable.Text53();
+                case CompletionKind.TempTable: return StringTable.Text55();
+                case CompletionKind.Join: return StringTable.Text57();
+                case CompletionKind.ExpandStar: return StringTable.Text60();
+                case CompletionKind.TableFunction: return StringTable.Text63();
+                case CompletionKind.Snippet: return StringTable.Text65();
+                default: return StringTable.Text67();
+            }
         }
 
         private void MovePopup(int delta)
@@ -208,7 +396,7 @@ namespace TalnoTo.Modules.QueryExecutor
         public bool ChoosePopupItem(string text)
         {
             if (popup == null || !popup.Visible) return false;
-            int index = popupList.Items.IndexOf(text);
+            int index = popupList.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(text);
             if (index < 0) return false;
             ChoosePopup(index);
             return true;
@@ -217,6 +405,7 @@ namespace TalnoTo.Modules.QueryExecutor
         private void ClosePopup()
         {
             popupChosen = null;
+            completion = null;
             if (popup != null && popup.Visible) popup.Hide();
         }
 
@@ -269,7 +458,7 @@ namespace TalnoTo.Modules.QueryExecutor
             if (snippets.Count == 0) { services.Ui.ShowToast("There are no snippets for this dialect."); return; }
             int caret = editor.CaretPosition;
             EditorSelection selection = editor.Selection;
-            ShowPopup(snippets.Select(s => string.IsNullOrEmpty(s.Shortcut) ? s.Name : s.Shortcut + " — " + s.Name).ToList(), caret,
+            ShowPopup(snippets.Select(s => (object)(string.IsNullOrEmpty(s.Shortcut) ? s.Name : s.Shortcut + " — " + s.Name)).ToList(), caret,
                 index => InsertSnippet(snippets[index], selection.Start, selection.End - selection.Start));
         }
 
@@ -289,33 +478,61 @@ namespace TalnoTo.Modules.QueryExecutor
 
         // ---- help and definitions -----------------------------------------
 
-        /// <summary>F1: shows or hides the help beside the editor for the keyword at the caret.</summary>
+        private PinnedHelpPanel helpPanel;
+        private PinnedHelpModel helpModel;
+
+        /// <summary>F1: shows the help panel beside the editor with the keyword at the caret pinned into a tab
+        /// (a keyword already pinned is selected), or hides it.</summary>
         public void ToggleHelpPanel()
         {
-            if (helpBox == null)
+            if (helpPanel == null)
             {
-                helpBox = new TextBox { Dock = DockStyle.Right, Width = 320, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Visible = false };
-                editorHost.Controls.Add(helpBox);
+                // The pinned tabs are remembered in the pinnedHelpRemember setting.
+                string saved = null;
+                try { saved = services.Settings.Get<string>(QuerySettings.PinnedHelpRememberKey); } catch (Exception) { }
+                helpModel = string.IsNullOrEmpty(saved) ? new PinnedHelpModel() : PinnedHelpModel.FromJson(saved);
+                helpPanel = new PinnedHelpPanel { Dock = DockStyle.Right, Width = helpModel.Width, Visible = false, Logos = services as IEngineLogoSource };
+                helpPanel.InsertRequested += (s, text) => { editor.Replace(editor.CaretPosition, 0, text); editor.Focus(); };
+                helpPanel.Notice += (s, text) => services.Ui.ShowToast(text);
+                helpPanel.Model = helpModel;
+                helpModel.Changed += (s, e) =>
+                {
+                    helpPanel.Visible = helpModel.Visible;
+                    try { services.Settings.Set(QuerySettings.PinnedHelpRememberKey, helpModel.ToJson()); } catch (Exception) { }
+                };
+                editorHost.Controls.Add(helpPanel);
                 editor.Control.BringToFront();
-                editor.SelectionChanged += (s, e) => { if (helpBox.Visible) UpdateHelp(); };
             }
-            helpBox.Visible = !helpBox.Visible;
-            if (helpBox.Visible) UpdateHelp();
+            if (helpPanel.Visible)
+            {
+                helpModel.Visible = false;
+                helpPanel.Visible = false;
+                return;
+            }
+            string word = WordAtCaret();
+            string dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId;
+            PinResult result = string.IsNullOrEmpty(word) ? PinResult.NoEntry : helpModel.Pin(dialect, word);
+            if (result == PinResult.Full) services.Ui.ShowToast(PinnedHelpPanel.FullMessage);
+            else if (result == PinResult.NoEntry && !helpModel.Toggle())
+                services.Ui.ShowToast(string.IsNullOrEmpty(word) ? "Put the caret on a keyword to see its help." : "No help for " + word + ".");
+            helpPanel.Visible = helpModel.Visible;
         }
 
-        /// <summary>The help text shown; null when the help is hidden.</summary>
+        /// <summary>The help shown: the selected tab's keyword help as text; null when the help is hidden.</summary>
         public string HelpText
         {
-            get { return helpBox != null && helpBox.Visible ? helpBox.Text : null; }
+            get
+            {
+                if (helpPanel == null || !helpPanel.Visible || helpModel.Selected == null) return null;
+                HelpEntry entry = KeywordHelpStore.Find(helpModel.Selected.Dialect, helpModel.Selected.Word, null);
+                return entry == null ? null : ItemDocument.ForHelp(entry, null, null).ToString();
+            }
         }
 
-        private void UpdateHelp()
+        /// <summary>The words of the pinned help tabs, in order.</summary>
+        public IReadOnlyList<string> HelpTabs
         {
-            string word = WordAtCaret();
-            HelpEntry entry = string.IsNullOrEmpty(word) ? null : KeywordHelpStore.Find(string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId, word, null);
-            helpBox.Text = entry == null
-                ? (string.IsNullOrEmpty(word) ? "Put the caret on a keyword to see its help." : "No help for " + word + ".")
-                : ItemDocument.ForHelp(entry, null, null).ToString().Replace("\r\n", "\n").Replace("\n", "\r\n");
+            get { return helpModel == null ? new List<string>() : helpModel.Tabs.Select(t => t.Word).ToList(); }
         }
 
         /// <summary>F12: opens the definition of the object at the caret in a new query window.</summary>

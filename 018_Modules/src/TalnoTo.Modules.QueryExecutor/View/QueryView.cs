@@ -79,6 +79,7 @@ namespace TalnoTo.Modules.QueryExecutor
             editor.TextChanged += (s, e) => OnTypedForCompletion(e);
             editor.SelectionChanged += (s, e) => { UpdateStatus(); RaiseAssistantContext(); };
             try { services.Settings.Changed += OnSettingChanged; } catch (Exception) { }
+            HookKeys();
 
             ShowConnection();
             UpdateStatus();
@@ -178,6 +179,9 @@ namespace TalnoTo.Modules.QueryExecutor
                 connectionLabel.ForeColor = color.GetBrightness() < 0.5f ? Color.White : Color.Black;
             }
             try { editor.DialectId = DialectId; } catch (Exception) { }
+            // The catalog the completion and the hover read is loaded as the window opens on its connection.
+            if (connection != null && !services.Metadata.IsLoaded(connection))
+                services.Metadata.EnsureLoadedAsync(connection, new MetadataScope { Kind = MetadataScopeKind.Full });
             session?.Close();
             RaiseStatus();
         }
@@ -196,6 +200,7 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 try { EditorSettings.Apply(services.Settings, editor.Options); } catch (Exception) { }
             }
+            if (key == HoverSettings.HoverInfo || key == HoverSettings.HoverDelayMs) ApplyHoverSettings();
         }
 
         private void UpdateStatus()

@@ -118,6 +118,9 @@ namespace TalnoTo.Modules.QueryExecutor
             return (int)Math.Round(px * DeviceDpi / 96.0);
         }
 
+        // Mono's WinForms has no Control.DeviceDpi (.NET 4.7): the DPI is read from the control's graphics.
+        private new int DeviceDpi { get { using (Graphics g = CreateGraphics()) { return (int)Math.Round(g.DpiX); } } }
+
         /// <summary>Tab rectangles, in order. Exposed so the host and tests can locate a tab.</summary>
         public IList<Rectangle> TabBounds { get { EnsureLayout(); return _bounds.AsReadOnly(); } }
 
