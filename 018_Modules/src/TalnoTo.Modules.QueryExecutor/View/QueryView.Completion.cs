@@ -513,8 +513,12 @@ namespace TalnoTo.Modules.QueryExecutor
             string dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId;
             PinResult result = string.IsNullOrEmpty(word) ? PinResult.NoEntry : helpModel.Pin(dialect, word);
             if (result == PinResult.Full) services.Ui.ShowToast(PinnedHelpPanel.FullMessage);
-            else if (result == PinResult.NoEntry && !helpModel.Toggle())
-                services.Ui.ShowToast(string.IsNullOrEmpty(word) ? "Put the caret on a keyword to see its help." : "No help for " + word + ".");
+            else if (result == PinResult.NoEntry)
+            {
+                // No keyword at the caret: the pinned tabs are shown again, if there are any.
+                helpModel.Visible = true;
+                if (!helpModel.Visible) services.Ui.ShowToast(string.IsNullOrEmpty(word) ? "Put the caret on a keyword to see its help." : "No help for " + word + ".");
+            }
             helpPanel.Visible = helpModel.Visible;
         }
 

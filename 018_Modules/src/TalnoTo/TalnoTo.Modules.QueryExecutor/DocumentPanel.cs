@@ -73,7 +73,7 @@ namespace Completion
         {
             document = doc;
             entry = doc == null ? null : KeywordHelpStore.ShippedDialects.Select(d => KeywordHelpStore.Find(d, doc.Name))
-                .FirstOrDefault(e => e != null && e.Summary == summary) ?? AsEntry(doc, summary);
+                .FirstOrDefault(e => e != null && e.Summary == summary && e.Syntax.All(line => doc.Text.Contains(line))) ?? AsEntry(doc, summary);
             layoutWidth = -1;
             Invalidate();
         }
