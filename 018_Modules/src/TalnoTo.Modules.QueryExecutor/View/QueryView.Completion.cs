@@ -135,9 +135,15 @@ namespace TalnoTo.Modules.QueryExecutor
         /// the debounce delay, for the character typed.</summary>
         private void OnTypedForCompletion(EditorTextChangedEventArgs e)
         {
-            if (completion != null && popup != null && popup.Visible) { BeginInvoke(new Action(FilterCompletion)); return; }
-            if (e == null || e.InsertedLength != 1 || e.DeletedLength != 0 || IsLocked) return;
             string text = editor.Text;
+            bool wordChar = e != null && e.InsertedLength == 1 && e.Position >= 0 && e.Position < text.Length && (char.IsLetterOrDigit(text[e.Position]) || text[e.Position] == '_');
+            if (completion != null && popup != null && popup.Visible)
+            {
+                // The open list follows the word being typed (or erased); another character closes it.
+                if (wordChar || (e != null && e.DeletedLength > 0)) { BeginInvoke(new Action(FilterCompletion)); return; }
+                ClosePopup();
+            }
+            if (e == null || e.InsertedLength != 1 || e.DeletedLength != 0 || IsLocked) return;
             if (e.Position < 0 || e.Position >= text.Length) return;
             AutocompleteSettings settings = AutocompleteSettings.Load(services.Settings);
             if ((text[e.Position] == '(' || text[e.Position] == ',') && settings.ParameterTip) BeginInvoke(new Action(ShowParameterInfo));
@@ -458,6 +464,7 @@ namespace TalnoTo.Modules.QueryExecutor
             if (snippets.Count == 0) { services.Ui.ShowToast("There are no snippets for this dialect."); return; }
             int caret = editor.CaretPosition;
             EditorSelection selection = editor.Selection;
+            completion = null;
             ShowPopup(snippets.Select(s => (object)(string.IsNullOrEmpty(s.Shortcut) ? s.Name : s.Shortcut + " — " + s.Name)).ToList(), caret,
                 index => InsertSnippet(snippets[index], selection.Start, selection.End - selection.Start));
         }
