@@ -39,7 +39,7 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         public ConnectionRef Connection { get; }
     }
 
-    public class QueryWindowTests : IClassFixture<StartedApp>
+    public partial class QueryWindowTests : IClassFixture<StartedApp>
     {
         private static IModule Module => StartedApp.Query.Module;
 

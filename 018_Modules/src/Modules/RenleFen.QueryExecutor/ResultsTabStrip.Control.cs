@@ -124,7 +124,8 @@ namespace TalnoTo.Modules.QueryExecutor
                 CloseRequested?.Invoke(this, tab);
                 return;
             }
-            if (e.Button == MouseButtons.Left)
+            // A right click selects the tab its menu (export) acts on.
+            if (e.Button == MouseButtons.Left || e.Button == MouseButtons.Right)
                 SelectedTab = tab;
         }
     }

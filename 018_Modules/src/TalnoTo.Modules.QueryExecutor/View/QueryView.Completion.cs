@@ -57,6 +57,7 @@ namespace TalnoTo.Modules.QueryExecutor
                     case Keys.Escape: ClosePopup(); e.Handled = true; return;
                 }
             }
+            if (OnSnippetKey(e)) return;
             if (e.KeyData == Keys.Tab && !HasSelection && ExpandSnippetAtCaret())
                 e.Handled = true;
         }
@@ -222,26 +223,9 @@ namespace TalnoTo.Modules.QueryExecutor
 
         // ---- snippets -----------------------------------------------------
 
-        private SnippetExpansionInput ExpansionInput(int position)
-        {
-            var input = new SnippetExpansionInput
-            {
-                Indentation = SnippetTrigger.IndentationOf(editor.Text, position),
-                NewLine = editor.Text.Contains("\n") && !editor.Text.Contains("\r\n") ? "\n" : "\r\n",
-                Selection = HasSelection ? editor.SelectedText : string.Empty,
-            };
-            if (!string.IsNullOrEmpty(DialectId)) input.Dialect = DialectId;
-            return input;
-        }
-
         private void InsertSnippet(Snippet snippet, int start, int length)
         {
-            SnippetExpansion expansion = SnippetExpander.Expand(snippet, string.IsNullOrEmpty(DialectId) ? new SnippetExpansionInput().Dialect : DialectId, ExpansionInput(start));
-            if (expansion == null) return;
-            editor.BeginUndoGroup();
-            try { editor.Replace(start, length, expansion.Text); }
-            finally { editor.EndUndoGroup(); }
-            editor.CaretPosition = start + (expansion.CursorOffset >= 0 ? expansion.CursorOffset : expansion.Text.Length);
+            StartSnippet(snippet, start, length);
         }
 
         /// <summary>Tab after a snippet's shortcut expands it (when the setting allows).</summary>

@@ -58,10 +58,13 @@ namespace TalnoTo.Modules.QueryExecutor
             };
             foreach (RunStatement s in outcome.Statements)
                 record.Statements.Add(new StatementInfo { N = s.Number, FirstLine = s.FirstLine, LineCount = s.LineCount, Ok = s.Ok, DurationMs = s.DurationMs, Affected = s.Affected, Rows = s.Rows, Error = s.Error, ErrorLine = s.ErrorLine });
+            // The history keeps a line of the run's SQL, 1-based (0: none); the run reports editor lines, 0-based.
+            Func<int, int> historyLine = line => line >= lastRunBaseLine ? line - lastRunBaseLine + 1 : 0;
             for (int i = 0; i < outcome.ErrorTexts.Count; i++)
-                record.Errors.Add(new ErrorEntry { Line = i < outcome.ErrorLines.Count ? outcome.ErrorLines[i] : -1, Message = outcome.ErrorTexts[i] });
+                record.Errors.Add(new ErrorEntry { Line = i < outcome.ErrorLines.Count ? historyLine(outcome.ErrorLines[i]) : 0, Message = outcome.ErrorTexts[i] });
+            // Without a line from the provider, the line the window marked: the failed statement's first.
             if (record.Errors.Count == 0 && !string.IsNullOrEmpty(outcome.ErrorMessage) && outcome.Status != RunStatus.Completed)
-                record.Errors.Add(new ErrorEntry { Line = outcome.ErrorLine, Message = outcome.ErrorMessage });
+                record.Errors.Add(new ErrorEntry { Line = historyLine(outcome.ErrorLine >= 0 ? outcome.ErrorLine : errorLines.DefaultIfEmpty(-1).Min()), Message = outcome.ErrorMessage });
 
             var sets = new List<ResultSetInput>();
             if (SaveResults())

@@ -59,6 +59,7 @@ namespace TalnoTo.Modules.QueryExecutor
             messagesTab = resultTabs.Add(new ResultTab { Key = MessagesKey, Text = "Messages", Locked = true, Tag = messages });
             resultTabs.SelectedTabChanged += (s, e) => ShowSelectedResult();
             resultTabs.CloseRequested += (s, tab) => CloseResultTab(tab);
+            resultTabs.ContextMenuStrip = ExportMenu();
 
             resultsPanel = new Panel { Dock = DockStyle.Bottom, Height = ReadResultsHeight() };
             resultsPanel.Controls.Add(resultHost);
@@ -77,6 +78,8 @@ namespace TalnoTo.Modules.QueryExecutor
 
             editor.TextChanged += (s, e) => OnTextChanged();
             editor.TextChanged += (s, e) => OnTypedForCompletion(e);
+            editor.TextChanged += (s, e) => OnSnippetTextChanged(e);
+            HookKeys();
             editor.SelectionChanged += (s, e) => { UpdateStatus(); RaiseAssistantContext(); };
             try { services.Settings.Changed += OnSettingChanged; } catch (Exception) { }
 

@@ -4,13 +4,15 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TalnoTo.Contracts;
+using TalnoTo.Models;
 
 namespace TalnoTo.Modules.QueryExecutor.Snippets
 {
     /// <summary>
     /// The snippet manager: the snippets of the store on the left, the chosen one's name, shortcut, description
-    /// and script per language on the right, with New, Save and Delete. A locked manager (a run is in progress
-    /// in its query window) only shows.
+    /// and script per language on the right with its preview (<see cref="SnippetPreview"/>), with New, Save and
+    /// Delete, the wizard that fills the script in (<see cref="SnippetWizardDialog"/>) and the file format's help
+    /// (<see cref="SnippetSyntaxDialog"/>). A locked manager (a run is in progress in its query window) only shows.
     /// </summary>
     public class SnippetManagerDialog : Form
     {
@@ -24,11 +26,15 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
         private readonly TextBox descriptionBox = new TextBox();
         private readonly ComboBox languageBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly TextBox scriptBox = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, AcceptsTab = true, Font = new Font(FontFamily.GenericMonospace, 9f) };
+        private readonly CheckBox wizardBox = new CheckBox { Text = "Fill in with the wizard when inserted", AutoSize = true };
+        private readonly TextBox previewBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Font = new Font(FontFamily.GenericMonospace, 9f) };
         private readonly Label problems = new Label { AutoSize = false, ForeColor = Color.Firebrick };
         private readonly Button saveButton = new Button { Text = "Save" };
         private readonly Button deleteButton = new Button { Text = "Delete" };
         private readonly Button newButton = new Button { Text = "New" };
         private readonly Button closeButton = new Button { Text = "Close", DialogResult = DialogResult.Cancel };
+        private readonly Button wizardButton = new Button { Text = "Wizard...", AutoSize = true };
+        private readonly Button syntaxButton = new Button { Text = "Syntax...", AutoSize = true };
 
         private Snippet editing;
         private string editingFile;
@@ -42,7 +48,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             this.locked = locked;
             Text = "Snippets";
             StartPosition = FormStartPosition.CenterParent;
-            Size = new Size(860, 560);
+            Size = new Size(860, 640);
             MinimizeBox = false;
             ShowInTaskbar = false;
             CancelButton = closeButton;
@@ -61,15 +67,22 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
                 right.Controls.Add(pair.Item2);
                 y += 30;
             }
-            scriptBox.SetBounds(8, y, 572, 300);
+            wizardBox.Location = new Point(100, y);
+            right.Controls.Add(wizardBox);
+            y += 26;
+            scriptBox.SetBounds(8, y, 572, 200);
             scriptBox.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom;
             right.Controls.Add(scriptBox);
-            problems.SetBounds(8, y + 306, 572, 36);
+            right.Controls.Add(new Label { Text = "Preview", Left = 8, Top = y + 206, Width = 90, Anchor = AnchorStyles.Left | AnchorStyles.Bottom });
+            previewBox.SetBounds(8, y + 226, 572, 110);
+            previewBox.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
+            right.Controls.Add(previewBox);
+            problems.SetBounds(8, y + 342, 572, 36);
             problems.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
             right.Controls.Add(problems);
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(8, 6, 8, 6) };
-            buttons.Controls.AddRange(new Control[] { closeButton, saveButton, deleteButton, newButton });
+            buttons.Controls.AddRange(new Control[] { closeButton, saveButton, deleteButton, newButton, wizardButton, syntaxButton });
             Controls.Add(right);
             Controls.Add(left);
             Controls.Add(buttons);
@@ -81,10 +94,13 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             newButton.Click += (s, e) => Show(new Snippet { Name = "New snippet" }, null);
             saveButton.Click += (s, e) => SaveSnippet();
             deleteButton.Click += (s, e) => DeleteSnippet();
+            wizardButton.Click += (s, e) => TryWizard();
+            syntaxButton.Click += (s, e) => { using (var help = new SnippetSyntaxDialog()) help.ShowDialog(this); };
+            scriptBox.TextChanged += (s, e) => RefreshPreview();
 
             foreach (Control control in new Control[] { nameBox, shortcutBox, descriptionBox, scriptBox })
                 if (control is TextBox box) box.ReadOnly = locked;
-            saveButton.Enabled = deleteButton.Enabled = newButton.Enabled = !locked;
+            saveButton.Enabled = deleteButton.Enabled = newButton.Enabled = wizardBox.Enabled = !locked;
 
             Reload();
             if (snippet != null)
@@ -134,6 +150,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             nameBox.Text = snippet.Name;
             shortcutBox.Text = snippet.Shortcut;
             descriptionBox.Text = snippet.Description;
+            wizardBox.Checked = snippet.UseWizard;
             problems.Text = string.Empty;
             string language = snippet.Languages.FirstOrDefault(l => string.Equals(l.Id, DialectLanguage, StringComparison.OrdinalIgnoreCase))?.Id
                 ?? snippet.Languages.FirstOrDefault()?.Id ?? DialectLanguage;
@@ -169,6 +186,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             editing.Name = nameBox.Text.Trim();
             editing.Shortcut = shortcutBox.Text.Trim();
             editing.Description = descriptionBox.Text.Trim();
+            editing.UseWizard = wizardBox.Checked;
             SnippetProposal proposal = Service.Propose(editing, editingFile);
             if (!proposal.CanSave)
             {
@@ -190,6 +208,48 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             Reload();
             Snippet saved = Service.Store.All.FirstOrDefault(s => string.Equals(Service.Store.FileOf(s), savedFile, StringComparison.OrdinalIgnoreCase));
             if (saved != null) list.SelectedItem = saved;
+        }
+
+        /// <summary>The loaded objects of the connection (none outside one): the preview's and the wizard's.</summary>
+        private ISnippetObjectSource Objects
+        {
+            get
+            {
+                DatabaseSnapshot snapshot = null;
+                try { snapshot = connection == null ? null : host.Metadata.GetLoaded(connection); } catch (Exception) { }
+                return new SnapshotObjectSource(snapshot);
+            }
+        }
+
+        private string ShownDialect
+        {
+            get { return SnippetLanguages.DialectOf(shownLanguage ?? DialectLanguage); }
+        }
+
+        /// <summary>The script shown, expanded with sample objects for its slots; the caret mark shows its cursor.</summary>
+        private void RefreshPreview()
+        {
+            if (editing == null) return;
+            SnippetPreviewResult preview = SnippetPreview.Render(scriptBox.Text, ShownDialect, SnippetInputs.Create(editing, connection, ShownDialect, string.Empty, 0, string.Empty, null), Objects);
+            previewBox.Text = preview.Text.Replace("\n", Environment.NewLine);
+            problems.Text = string.Join(Environment.NewLine, preview.Warnings);
+        }
+
+        /// <summary>Fills the script shown in with the wizard; its expansion goes into the preview.</summary>
+        private void TryWizard()
+        {
+            if (editing == null) return;
+            var model = new SnippetWizardModel(SnippetTemplate.Parse(scriptBox.Text), SnippetInputs.Create(editing, connection, ShownDialect, string.Empty, 0, string.Empty, null), Objects);
+            if (model.Count == 0)
+            {
+                problems.Text = "The script has no object or field for the wizard to ask for.";
+                return;
+            }
+            using (var wizard = new SnippetWizardDialog(host, editing, model, ShownDialect))
+            {
+                if (wizard.ShowDialog(this) == DialogResult.OK && wizard.Result != null)
+                    previewBox.Text = wizard.Result.Text.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
+            }
         }
 
         private void DeleteSnippet()

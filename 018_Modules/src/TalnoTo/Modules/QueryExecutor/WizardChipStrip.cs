@@ -48,6 +48,9 @@ namespace TalnoTo.Modules.QueryExecutor
         public Rectangle BoundsOf(int index)
             => index >= 0 && index < bounds.Count ? bounds[index] : Rectangle.Empty;
 
+        // Mono's WinForms has no Control.DeviceDpi (.NET 4.7): the DPI is read from the control's graphics.
+        private new int DeviceDpi { get { using (Graphics g = CreateGraphics()) { return (int)Math.Round(g.DpiX); } } }
+
         private int S(int size96) => (int)Math.Round(size96 * DeviceDpi / 96d);
 
         private void ComputeLayout()

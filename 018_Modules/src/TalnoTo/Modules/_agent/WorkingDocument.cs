@@ -528,6 +528,13 @@ namespace TalnoTo.Modules.QueryExecutor
                     name = unique + "（" + suffix++ + "）";
 
                 string path = System.IO.Path.Combine(folder, name + options.Extension);
+                if (options.Format == ExportFormat.Excel)
+                {
+                    // A workbook for each result set: the text writer would give an .xlsx of delimited text.
+                    ExportFile(path, new[] { t }, options);
+                    written.Add(path);
+                    continue;
+                }
                 using (var stream = new System.IO.StreamWriter(path, false,
                     new System.Text.UTF8Encoding(false)))
                     WriteText(stream, t.Table, options);

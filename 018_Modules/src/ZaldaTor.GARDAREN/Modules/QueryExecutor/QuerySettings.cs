@@ -170,6 +170,7 @@ namespace TalnoTo.Modules.QueryExecutor
                     new SettingField { Key = StringTable.Text276(), Label = StringTable.GetString1063(), Type = SettingFieldType.Text, Default = string.Empty, Group = StringTable.GetString1055(), HelpText = StringTable.GetString1064() },
                     new SettingField { Key = StringTable.Text277(), Label = StringTable.GetString1065(), Type = SettingFieldType.Choice, Default = StringTable.GetString1066(), Choices = new List<string> { StringTable.GetString1066(), StringTable.Text278() }, Group = StringTable.GetString1055() },
                     new SettingField { Key = StringTable.Text279(), Label = StringTable.GetString1067(), Type = SettingFieldType.Choice, Default = StringTable.GetString1068(), Choices = new List<string> { StringTable.GetString1068(), StringTable.GetString1069(), StringTable.GetString1070(), StringTable.GetString1071(), StringTable.GetString1072() }, Group = StringTable.GetString1055() },
+                    new SettingField { Key = SaveResultsDefaultKey, Label = "Save the result sets with each run's history", Type = SettingFieldType.Boolean, Default = false, Group = GroupResults, HelpText = "Each run keeps its result sets with its history record, so the History module's Saved results can open and export them." },
                     new SettingField { Key = StringTable.Text267(), Label = StringTable.GetString1073(), Type = SettingFieldType.Boolean, Default = true, Group = StringTable.GetString1055(), HelpText = StringTable.GetString1074() },
                 }
             };
