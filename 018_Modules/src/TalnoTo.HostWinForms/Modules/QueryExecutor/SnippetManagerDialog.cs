@@ -48,14 +48,15 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             this.locked = locked;
             Text = "Snippets";
             StartPosition = FormStartPosition.CenterParent;
-            Size = new Size(860, 640);
+            ClientSize = new Size(844, 590);
             MinimizeBox = false;
             ShowInTaskbar = false;
             CancelButton = closeButton;
 
             var left = new Panel { Dock = DockStyle.Left, Width = 240, Padding = new Padding(8) };
             left.Controls.Add(list);
-            var right = new Panel { Dock = DockStyle.Fill, Padding = new Padding(8) };
+            // Laid out at its first size, so that the anchors keep the controls in it as the dialog is resized.
+            var right = new Panel { Dock = DockStyle.Fill, Padding = new Padding(8), Size = new Size(ClientSize.Width - 240, ClientSize.Height - 40) };
             int y = 8;
             foreach (var pair in new[] { Tuple.Create("Name", (Control)nameBox), Tuple.Create("Shortcut", (Control)shortcutBox), Tuple.Create("Description", (Control)descriptionBox), Tuple.Create("Language", (Control)languageBox) })
             {
