@@ -25,7 +25,8 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
         private readonly TextBox shortcutBox = new TextBox();
         private readonly TextBox descriptionBox = new TextBox();
         private readonly ComboBox languageBox = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-        private readonly TextBox scriptBox = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, AcceptsTab = true, Font = new Font(FontFamily.GenericMonospace, 9f) };
+        /// <summary>The script, in the SQL editor with the snippet markers coloured (<see cref="SnippetMarkers"/>).</summary>
+        private readonly IEditor scriptBox;
         private readonly CheckBox wizardBox = new CheckBox { Text = "Fill in with the wizard when inserted", AutoSize = true };
         private readonly TextBox previewBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Font = new Font(FontFamily.GenericMonospace, 9f) };
         private readonly Label problems = new Label { AutoSize = false, ForeColor = Color.Firebrick };
@@ -52,6 +53,8 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             MinimizeBox = false;
             ShowInTaskbar = false;
             CancelButton = closeButton;
+            scriptBox = host.Editors.CreateEditor(SnippetLanguages.DialectOf(DialectLanguage));
+            scriptBox.SetLexerMask(SnippetMarkers.MaskRanges);
 
             var left = new Panel { Dock = DockStyle.Left, Width = 240, Padding = new Padding(8) };
             left.Controls.Add(list);
@@ -71,9 +74,9 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             wizardBox.Location = new Point(100, y);
             right.Controls.Add(wizardBox);
             y += 26;
-            scriptBox.SetBounds(8, y, 572, 200);
-            scriptBox.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom;
-            right.Controls.Add(scriptBox);
+            scriptBox.Control.SetBounds(8, y, 572, 200);
+            scriptBox.Control.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom;
+            right.Controls.Add(scriptBox.Control);
             right.Controls.Add(new Label { Text = "Preview", Left = 8, Top = y + 206, Width = 90, Anchor = AnchorStyles.Left | AnchorStyles.Bottom });
             previewBox.SetBounds(8, y + 226, 572, 110);
             previewBox.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
@@ -97,10 +100,12 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             deleteButton.Click += (s, e) => DeleteSnippet();
             wizardButton.Click += (s, e) => TryWizard();
             syntaxButton.Click += (s, e) => { using (var help = new SnippetSyntaxDialog()) help.ShowDialog(this); };
-            scriptBox.TextChanged += (s, e) => RefreshPreview();
+            // The editor reports a deletion before it is made: the preview is made after it.
+            scriptBox.TextChanged += (s, e) => { if (IsHandleCreated) BeginInvoke(new Action(RefreshPreview)); else RefreshPreview(); };
 
-            foreach (Control control in new Control[] { nameBox, shortcutBox, descriptionBox, scriptBox })
+            foreach (Control control in new Control[] { nameBox, shortcutBox, descriptionBox })
                 if (control is TextBox box) box.ReadOnly = locked;
+            scriptBox.ReadOnly = locked;
             saveButton.Enabled = deleteButton.Enabled = newButton.Enabled = wizardBox.Enabled = !locked;
 
             Reload();
@@ -166,6 +171,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
         {
             KeepLanguage();
             shownLanguage = language;
+            scriptBox.DialectId = SnippetLanguages.DialectOf(language);
             scriptBox.Text = editing?.Languages.FirstOrDefault(l => string.Equals(l.Id, language, StringComparison.OrdinalIgnoreCase))?.Script ?? string.Empty;
         }
 
@@ -227,10 +233,12 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
             get { return SnippetLanguages.DialectOf(shownLanguage ?? DialectLanguage); }
         }
 
-        /// <summary>The script shown, expanded with sample objects for its slots; the caret mark shows its cursor.</summary>
+        /// <summary>Colours the script's markers and shows it expanded with sample objects for its slots (the caret
+        /// mark where its cursor goes).</summary>
         private void RefreshPreview()
         {
             if (editing == null) return;
+            scriptBox.SetSemanticSpans(SnippetMarkers.Spans(scriptBox.Text));
             SnippetPreviewResult preview = SnippetPreview.Render(scriptBox.Text, ShownDialect, SnippetInputs.Create(editing, connection, ShownDialect, string.Empty, 0, string.Empty, null), Objects);
             previewBox.Text = preview.Text.Replace("\n", Environment.NewLine);
             problems.Text = string.Join(Environment.NewLine, preview.Warnings);
