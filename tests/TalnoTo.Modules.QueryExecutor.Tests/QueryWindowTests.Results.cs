@@ -12,7 +12,7 @@ using Xunit;
 
 namespace TalnoTo.Modules.QueryExecutor.Tests
 {
-    /// <summary>Export of the results, snippet fields and the snippet wizard, saved results and the history's error line.</summary>
+    /// <summary>Export of the results, snippet fields and the snippet wizard, and saved results.</summary>
     public partial class QueryWindowTests
     {
         private static ISettingsService Settings => StartedApp.Query.Services.Settings;
@@ -195,15 +195,6 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
             }
             HistoryStore store = HistoryStore.Open(StartedApp.Query.Services.Notes.GetProjectFolder(db.Connection.ProjectId));
             Assert.Equal("Linus", store.LoadResultSet(store.Records.Single(), 0).Table.Rows[2][0]);
-        }
-
-        [Fact]
-        public void History_AFailedRunKeepsTheFailedStatementsLine()
-        {
-            var db = new SampleDatabase("errorline");
-            RunIn(db, "SELECT 1;\n\nSELECT nope FROM customers;", null);
-            HistoryRecord record = HistoryStore.Open(StartedApp.Query.Services.Notes.GetProjectFolder(db.Connection.ProjectId)).Records.Single();
-            Assert.Equal(3, record.Errors.Single().Line);
         }
     }
 }

@@ -343,5 +343,23 @@ namespace TalnoTo.Modules.QueryHistoric.Tests
                 Assert.Contains(AllText(query.View), t => t.Contains("SELECT 42 AS answer;"));
             });
         }
+
+        [Fact]
+        public void AFailedRunOfTheQueryWindowJumpsToTheFailedStatementsLine()
+        {
+            With(shell =>
+            {
+                var project = new RecordedProject("jump");
+                var request = new OpenRequest { Connection = project.Connection };
+                request.Arguments["script"] = "SELECT 1;\n\nSELECT nope;";
+                request.Arguments["run"] = "true";
+                shell.OpenDocument(StartedApp.ModuleManager.EnsureLoaded(HistoryView.QueryExecutorId), request);
+                UiThread.Until(() => HistoryStore.Open(project.Folder).Records.Count == 1, "the run's record");
+                HistoryView view = Open(shell, project);
+                view.SelectRow(0);
+                view.ActivateError(0);
+                Assert.Equal("SELECT nope;", view.ScriptSelection.TrimEnd());
+            });
+        }
     }
 }
