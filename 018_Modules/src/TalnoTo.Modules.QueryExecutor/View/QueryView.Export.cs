@@ -25,7 +25,7 @@ namespace TalnoTo.Modules.QueryExecutor
         }
 
         /// <summary>The export options the settings give (for the window's connection).</summary>
-        public ExportOptions ExportSettings()
+        private ExportOptions ExportSettings()
         {
             var options = new ExportOptions();
             try

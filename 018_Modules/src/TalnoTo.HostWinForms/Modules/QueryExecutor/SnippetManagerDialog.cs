@@ -237,7 +237,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
         /// mark where its cursor goes).</summary>
         private void RefreshPreview()
         {
-            if (editing == null) return;
+            if (editing == null || IsDisposed) return;
             scriptBox.SetSemanticSpans(SnippetMarkers.Spans(scriptBox.Text));
             SnippetPreviewResult preview = SnippetPreview.Render(scriptBox.Text, ShownDialect, SnippetInputs.Create(editing, connection, ShownDialect, string.Empty, 0, string.Empty, null), Objects);
             previewBox.Text = preview.Text.Replace("\n", Environment.NewLine);
