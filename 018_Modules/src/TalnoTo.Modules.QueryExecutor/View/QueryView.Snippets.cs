@@ -53,7 +53,6 @@ namespace TalnoTo.Modules.QueryExecutor
                 return;
             }
             snippetSession = session;
-            HookKeys();
             ShowSnippetField();
         }
 

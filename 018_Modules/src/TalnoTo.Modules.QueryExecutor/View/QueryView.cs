@@ -79,7 +79,6 @@ namespace TalnoTo.Modules.QueryExecutor
             editor.TextChanged += (s, e) => OnTextChanged();
             editor.TextChanged += (s, e) => OnTypedForCompletion(e);
             editor.TextChanged += (s, e) => OnSnippetTextChanged(e);
-            HookKeys();
             editor.SelectionChanged += (s, e) => { UpdateStatus(); RaiseAssistantContext(); };
             try { services.Settings.Changed += OnSettingChanged; } catch (Exception) { }
             HookKeys();
