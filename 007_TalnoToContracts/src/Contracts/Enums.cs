@@ -187,6 +187,7 @@ namespace TalnoTo.Contracts
         CreateView
     }
 
+    /// <summary>Named: a relation of the catalog; Table, View: one the script itself creates (#temp, CREATE TEMP TABLE, CREATE VIEW).</summary>
     public enum ScriptSourceKind { Named, Table, View, Cte, Subquery, FunctionSource, Cursor }
 
     public enum ScriptDeclarationKind

@@ -101,7 +101,7 @@ namespace TalnoTo.Modules.QueryExecutor
         {
             if (node.Scope != null && (node.Kind == ScriptNodeKind.Select || node.Kind == ScriptNodeKind.CteBody))
             {
-                var tables = node.Scope.Sources.Where(s => s.Kind == ScriptSourceKind.Table).ToList();
+                var tables = node.Scope.Sources.Where(s => s.Kind == ScriptSourceKind.Named).ToList();
                 var distinctNames = tables.Select(t => string.Join(".", t.Parts))
                                           .Distinct(StringComparer.OrdinalIgnoreCase).ToList();
                 if (distinctNames.Count != 1 || node.Scope.Sources.Count != tables.Count)

@@ -703,7 +703,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 }
                 if (req.SystemObjects != null)
                 {
-                    foreach (ScriptSource source in ScriptSources.Where(s => s.Kind == ScriptSourceKind.Table))
+                    foreach (ScriptSource source in ScriptSources.Where(s => s.Kind == ScriptSourceKind.Named))
                     {
                         if (ScriptColumns.Any(c => string.Equals(c.SourceName, source.Name, StringComparison.OrdinalIgnoreCase))) continue;
                         DbObject obj = index.Resolve(source.Parts, defaultSchema, req.SystemObjects).FirstOrDefault(ContainsSystemObject);
@@ -863,7 +863,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
             {
                 foreach (ScriptSource source in ScriptSources.OrderBy(s => s.Start))
                 {
-                    if (source.Kind != ScriptSourceKind.Table || source.Parts == null || source.Parts.Count == 0) continue;
+                    if (source.Kind != ScriptSourceKind.Named || source.Parts == null || source.Parts.Count == 0) continue;
                     DbObject obj = index.Resolve(source.Parts, defaultSchema, req.SystemObjects).FirstOrDefault();
                     if (obj == null) continue;
                     yield return new KeyValuePair<ScriptSource, DbObject>(source, obj);
