@@ -53,7 +53,7 @@ namespace TalnoTo.Analysis.Tests
             Assert.Equal(DialectIds.Generic, new ScriptAnalysisService(null).Create((ConnectionRef)null, "SELECT 1").DialectId);
         }
 
-        private sealed class FakeMetadata : IMetadataService
+        internal sealed class FakeMetadata : IMetadataService
         {
             public event EventHandler<MetadataEventArgs> RefreshStarted { add { } remove { } }
             public event EventHandler<MetadataEventArgs> RefreshProgress { add { } remove { } }
@@ -70,7 +70,8 @@ namespace TalnoTo.Analysis.Tests
 
             public bool IsLoaded(ConnectionRef connection) => false;
             public bool IsRefreshing(ConnectionRef connection) => false;
-            public DatabaseSnapshot GetLoaded(ConnectionRef connection) => null;
+            public DatabaseSnapshot Snapshot { get; set; }
+            public DatabaseSnapshot GetLoaded(ConnectionRef connection) => Snapshot;
             public ProviderCapabilities GetCapabilities(ConnectionRef connection) => null;
             public Task<IReadOnlyList<DbObject>> GetObjectsAsync(ConnectionRef connection, ObjectKinds kinds, string filter = null) => throw new NotSupportedException();
             public Task<DbObject> GetObjectAsync(ConnectionRef connection, ObjectRef target) => throw new NotSupportedException();
