@@ -650,7 +650,9 @@ namespace Batching
             "SET", "FETCH", "FOR", "OPTION", "APPLY", "PIVOT", "UNPIVOT", "RETURNING", "VALUES", "SELECT", "WHEN", "THEN", "ELSE", "END",
             "AND", "OR", "NOT", "INTO", "QUALIFY", "TABLESAMPLE", "LATERAL", "OUTPUT", "WITH", "AS", "BY", "IS", "IN", "LIKE",
             "BETWEEN", "CASE", "NULL", "ASC", "DESC", "ALL", "DISTINCT", "TOP", "EXISTS", "STRAIGHT_JOIN", "BEGIN", "DO", "LOOP", "GO",
-            "USE", "FORCE", "IGNORE", "INDEXED");
+            "USE", "FORCE", "IGNORE", "INDEXED", "ONLY", "ROWS", "NEXT");
+
+        private static readonly HashSet<string> AssignmentEnds = Words("WHEN", "OUTPUT");
 
         private static readonly HashSet<string> ClauseWords = Words("FROM", "INTO", "WHERE", "GROUP", "HAVING", "ORDER", "LIMIT", "OFFSET",
             "FETCH", "UNION", "INTERSECT", "EXCEPT", "MINUS", "WINDOW", "QUALIFY", "OPTION", "RETURNING", "CONNECT", "START", "FOR");

@@ -624,7 +624,7 @@ namespace Batching
             p++;
             while (p < lim)
             {
-                int e = ClauseEnd(p, lim, true, null);
+                int e = ClauseEnd(p, lim, true, AssignmentEnds);
                 if (Nameish(p))
                 {
                     var n = ReadName(e);
