@@ -526,14 +526,14 @@ namespace Batching
                     else if (Is(p, ")")) depth--;
                     else if (t[p].K == LexTokenKind.Variable && depth <= 1)
                     {
-                        int e = p + 1, d = 0;
+                        int type = W(p + 1, "AS") ? p + 2 : p + 1, e = type, d = 0;
                         for (; e < t.Count; e++)
                         {
                             if (Is(e, "(")) d++;
                             else if (d > 0 && Is(e, ")")) d--;
                             else if (d == 0 && (Is(e, ",") || Is(e, "=") || Is(e, ")") || ParameterEnds.Contains(Word(e) ?? string.Empty))) break;
                         }
-                        Declare(ScriptDeclarationKind.Function, p, p, e, TextOf(p + 1, e));
+                        Declare(ScriptDeclarationKind.Function, p, p, e, TextOf(type, e));
                         p = e;
                         continue;
                     }
