@@ -105,6 +105,31 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         }
 
         [Fact]
+        public void Completion_JoinCarriesTheForeignKeysOnAndTheAliasesOfTheStatementListTheirColumns()
+        {
+            ConnectionRef connection = Shop("complete-join");
+            InTab(connection, view =>
+            {
+                UiThread.Until(() => StartedApp.Query.Services.Metadata.IsLoaded(connection), "the catalog the tab loads");
+                view.Editor.Text = "SELECT * FROM customers c JOIN ";
+                view.Editor.CaretPosition = view.Editor.TextLength;
+                view.TriggerAutocomplete();
+                Assert.Equal("orders", view.PopupItems.First());
+                Assert.True(view.ChoosePopupItem("orders"));
+                Assert.Equal("SELECT * FROM customers c JOIN orders ord ON ord.customer_id = c.id", view.Editor.Text);
+
+                Type(view, " WHERE c.");
+                view.TriggerAutocomplete();
+                Assert.Equal(new[] { "id", "name" }, view.PopupItems);
+
+                view.Editor.Text = "SELECT  FROM customers c JOIN orders ord ON ord.customer_id = c.id";
+                view.Editor.CaretPosition = "SELECT ".Length;
+                view.TriggerAutocomplete();
+                Assert.Subset(new HashSet<string>(view.PopupItems), new HashSet<string> { "name", "customer_id", "total" });
+            });
+        }
+
+        [Fact]
         public void Snippets_TabExpandsAShortcutInAFreshTab()
         {
             Environment.SetEnvironmentVariable("RENLEFEN_SNIPPET_ROOT", StartedApp.NewTemp("qe-tab-snippets"));
@@ -155,6 +180,23 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
                 Settings.Set("hoverDelayMs", 20000);
                 Assert.Equal(3000, view.Editor.MouseDwellMilliseconds);
                 Settings.Reset("hoverDelayMs");
+            });
+        }
+
+        [Fact]
+        public void Hover_TheMouseRestingOnATableShowsItsCard()
+        {
+            ConnectionRef connection = Shop("hover-card");
+            InTab(connection, view =>
+            {
+                UiThread.Until(() => StartedApp.Query.Services.Metadata.IsLoaded(connection), "the catalog the tab loads");
+                view.Editor.Text = "SELECT name FROM customers";
+                // The mouse comes to rest on the table name, as the editor's text view receives it.
+                RichTextBox text = view.Editor.Control.Controls[0].Controls.OfType<RichTextBox>().Single();
+                System.Drawing.Point at = text.GetPositionFromCharIndex("SELECT name FROM cust".Length);
+                typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(text, new object[] { new MouseEventArgs(MouseButtons.None, 0, at.X + 2, at.Y + 4, 0) });
+                UiThread.Until(() => view.HoverText != null, "the hover card");
+                Assert.Equal("table customers — 2 columns.", view.HoverText);
             });
         }
 
