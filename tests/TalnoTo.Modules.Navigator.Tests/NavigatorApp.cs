@@ -116,6 +116,7 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
         public void Dispose()
         {
             UiThread.Run(() => { Shell.Close(); UiThread.Pump(200); });
+            app.Dispose();
             foreach (string folder in new[] { Root, app.Profile, app.Plugins })
             {
                 try { Directory.Delete(folder, true); }
