@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Microsoft.Data.Sqlite;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
 using TalnoTo.Tests.Shared;
@@ -14,41 +12,20 @@ using Xunit;
 namespace TalnoTo.Modules.QueryExecutor.Tests
 {
     /// <summary>The query tab's editing help: completion, snippets by Tab, the parameter tip, hover and the pinned keyword help.</summary>
-    public class EditingHelpTests : IClassFixture<StartedApp>
+    public partial class QueryWindowTests
     {
-        private static IModule Module => StartedApp.Query.Module;
-
-        private static ISettingsService Settings => StartedApp.Query.Services.Settings;
-
         /// <summary>A SQLite file with customers and orders (a foreign key to customers), and its connection.</summary>
-        private static ConnectionRef Shop(string name)
-        {
-            string file = Path.Combine(StartedApp.NewTemp("qe-shop"), "shop.db");
-            SQLitePCL.Batteries_V2.Init();
-            using (var connection = new SqliteConnection("Data Source=" + file))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = "CREATE TABLE customers (id INTEGER PRIMARY KEY, name TEXT NOT NULL);"
-                        + "CREATE TABLE orders (id INTEGER PRIMARY KEY, customer_id INTEGER NOT NULL REFERENCES customers(id), total REAL);";
-                    command.ExecuteNonQuery();
-                }
-            }
-            return StartedApp.Connect(file, name);
-        }
+        private static ConnectionRef Shop(string name) => new SampleDatabase(name,
+            "CREATE TABLE customers (id INTEGER PRIMARY KEY, name TEXT NOT NULL);"
+            + "CREATE TABLE orders (id INTEGER PRIMARY KEY, customer_id INTEGER NOT NULL REFERENCES customers(id), total REAL);").Connection;
 
         /// <summary>Opens a query tab on the connection, shown on a form as the shell docks it, and hands it to the body.</summary>
         private static void InTab(ConnectionRef connection, Action<QueryView> body)
         {
             UiThread.Run(() =>
             {
-                var document = (QueryDocument)Module.CreateDocument(new OpenRequest { Connection = connection });
-                var form = new Form { Width = 900, Height = 600 };
-                document.View.Dock = DockStyle.Fill;
-                form.Controls.Add(document.View);
-                form.Show();
-                UiThread.Pump(200);
+                QueryDocument document = Open(connection);
+                var form = Show(document);
                 try { body(document.QueryView); }
                 finally
                 {
@@ -66,13 +43,6 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
                 view.Editor.CaretPosition++;
                 UiThread.Pump(30);
             }
-        }
-
-        /// <summary>A key as the editor's text control receives it.</summary>
-        private static void Press(QueryView view, Keys key)
-        {
-            Control text = view.Editor.Control.Controls[0];
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(text, new object[] { new KeyEventArgs(key) });
         }
 
         [Fact]

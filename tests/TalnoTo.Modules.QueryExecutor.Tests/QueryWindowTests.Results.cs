@@ -18,9 +18,9 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         private static ISettingsService Settings => StartedApp.Query.Services.Settings;
 
         /// <summary>Presses the key in the editor's text view as the keyboard does.</summary>
-        private static void Press(QueryDocument document, Keys key)
+        private static void Press(QueryView query, Keys key)
         {
-            Control view = Descendants(document.QueryView.Editor.Control).OfType<RichTextBox>().First();
+            Control view = Descendants(query.Editor.Control).OfType<RichTextBox>().First();
             view.GetType().GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { new KeyEventArgs(key) });
         }
 
@@ -119,12 +119,12 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
                     IEditor editor = document.QueryView.Editor;
                     editor.Text = "wh";
                     editor.CaretPosition = 2;
-                    Press(document, Keys.Tab);
+                    Press(document.QueryView, Keys.Tab);
                     Assert.Equal("SELECT * FROM customers WHERE 1 = 1;", editor.Text);
                     Assert.Equal("*", editor.SelectedText);
-                    Press(document, Keys.Tab);
+                    Press(document.QueryView, Keys.Tab);
                     Assert.Equal("1 = 1", editor.SelectedText);
-                    Press(document, Keys.Tab);
+                    Press(document.QueryView, Keys.Tab);
                     Assert.Null(document.QueryView.SnippetSession);
                     Assert.Equal(editor.TextLength, editor.CaretPosition);
                 }
@@ -166,7 +166,7 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
                     document.QueryView.Editor.Text = "cols";
                     document.QueryView.Editor.CaretPosition = 4;
                     answer.Start();
-                    Press(document, Keys.Tab);
+                    Press(document.QueryView, Keys.Tab);
                     Assert.Matches("^SELECT name, city FROM .*customers.*;$", document.QueryView.Editor.Text);
                 }
                 finally

@@ -18,6 +18,12 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
     public sealed class SampleDatabase
     {
         public SampleDatabase(string name)
+            : this(name, "CREATE TABLE customers (id INTEGER PRIMARY KEY, name TEXT NOT NULL, city TEXT, balance REAL);"
+                + "INSERT INTO customers (name, city, balance) VALUES ('Ada', 'London', 12.5), ('Grace', 'New York', 40), ('Linus', 'Helsinki', NULL);")
+        {
+        }
+
+        public SampleDatabase(string name, string schema)
         {
             File = Path.Combine(StartedApp.NewTemp("qe-db"), "sample.db");
             SQLitePCL.Batteries_V2.Init();
@@ -26,8 +32,7 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = "CREATE TABLE customers (id INTEGER PRIMARY KEY, name TEXT NOT NULL, city TEXT, balance REAL);"
-                        + "INSERT INTO customers (name, city, balance) VALUES ('Ada', 'London', 12.5), ('Grace', 'New York', 40), ('Linus', 'Helsinki', NULL);";
+                    command.CommandText = schema;
                     command.ExecuteNonQuery();
                 }
             }
