@@ -77,7 +77,7 @@ namespace TalnoTo.Modules.QueryExecutor
             ConnectionRef connection = Connection;
             string text = editor.Text;
             CompletionEntry entry;
-            try { entry = HoverDocumentBuilder.BuildDocumentAt(connection == null ? services.Analysis.Create(DialectId, text) : services.Analysis.Create(connection, text), e.Position); }
+            try { entry = HoverDocumentBuilder.BuildDocumentAt(Analyze(connection, text), e.Position); }
             catch (Exception) { entry = null; }
             if (entry == null || entry.Document == null) { HideHover(true); return; }
             if (hoverCard == null)
@@ -103,6 +103,13 @@ namespace TalnoTo.Modules.QueryExecutor
             HoverText = null;
             hoverCard.Hide();
         }
+
+        /// <summary>The dialect completion works in: the window's, or the request's default without one.</summary>
+        private string CompletionDialect => string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId;
+
+        /// <summary>The text analysed for the connection (names resolved against its catalog), or for the window's dialect without one.</summary>
+        private IScriptAnalysis Analyze(ConnectionRef connection, string text) =>
+            connection == null ? services.Analysis.Create(DialectId, text) : services.Analysis.Create(connection, text);
 
         private void OnEditorKey(object sender, EditorKeyEventArgs e)
         {
@@ -189,10 +196,10 @@ namespace TalnoTo.Modules.QueryExecutor
                 Text = text,
                 Caret = caret,
                 Trigger = trigger,
-                Dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId,
+                Dialect = CompletionDialect,
                 Snapshot = connection == null || !catalog ? null : services.Metadata.GetLoaded(connection),
-                Analysis = connection == null ? services.Analysis.Create(DialectId, text) : services.Analysis.Create(connection, text),
-                Reanalyze = changed => connection == null ? services.Analysis.Create(DialectId, changed) : services.Analysis.Create(connection, changed),
+                Analysis = Analyze(connection, text),
+                Reanalyze = changed => Analyze(connection, changed),
                 Snippets = settings.ShowSnippets ? SnippetHints() : null,
                 Options = settings.ToCompletionOptions(),
                 Recent = Recent,
@@ -272,7 +279,7 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 Text = text,
                 Caret = editor.CaretPosition,
-                Dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId,
+                Dialect = CompletionDialect,
                 Snapshot = services.Metadata.GetLoaded(connection),
                 Analysis = services.Analysis.Create(connection, text),
             };
@@ -501,7 +508,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 return;
             }
             string word = WordAtCaret();
-            string dialect = string.IsNullOrEmpty(DialectId) ? new CompletionRequest().Dialect : DialectId;
+            string dialect = CompletionDialect;
             PinResult result = string.IsNullOrEmpty(word) ? PinResult.NoEntry : helpModel.Pin(dialect, word);
             if (result == PinResult.Full) services.Ui.ShowToast(PinnedHelpPanel.FullMessage);
             else if (result == PinResult.NoEntry)
