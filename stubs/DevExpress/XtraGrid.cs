@@ -401,11 +401,11 @@ namespace DevExpress.XtraGrid.Columns
 
         internal GridView View { get; set; }
 
-        public string Caption { get => _caption; set { _caption = value; Changed(); } }
+        public string Caption { get => _caption; set { if (_caption == value) return; _caption = value; Changed(); } }
         public string FieldName { get => _fieldName; set { _fieldName = value; Changed(); } }
         public string Name { get => _name; set => _name = value ?? string.Empty; }
         public FormatInfo DisplayFormat { get; }
-        public int Width { get => _width; set { _width = value; Changed(); } }
+        public int Width { get => _width; set { if (_width == value) return; _width = value; Changed(); } }
         public ColumnSortOrder SortOrder { get => _sortOrder; set { _sortOrder = value; View?.Bind(); } }
         public object Tag { get; set; }
 
@@ -414,6 +414,7 @@ namespace DevExpress.XtraGrid.Columns
             get => _visible;
             set
             {
+                if (_visible == value) return;
                 _visible = value;
                 if (value && _visibleIndex < 0) _visibleIndex = View == null ? 0 : View.Columns.Count(c => c.Visible && c != this);
                 if (!value) _visibleIndex = -1;
@@ -424,7 +425,7 @@ namespace DevExpress.XtraGrid.Columns
         public int VisibleIndex
         {
             get => _visibleIndex;
-            set { _visibleIndex = value; _visible = value >= 0; Changed(); }
+            set { if (_visibleIndex == value && _visible == value >= 0) return; _visibleIndex = value; _visible = value >= 0; Changed(); }
         }
 
         private void Changed() => View?.SyncColumns();

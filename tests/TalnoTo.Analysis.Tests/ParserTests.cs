@@ -100,6 +100,18 @@ namespace TalnoTo.Analysis.Tests
         }
 
         [Fact]
+        public void Resolve_ATemporaryTableTheBatchCreatesIsASourceWithItsColumns_AndAMisspeltOneStaysUnknown()
+        {
+            const string body = "DELIMITER //\nCREATE PROCEDURE p() BEGIN CREATE TEMPORARY TABLE tmp_x (k INT, label VARCHAR(20)); SELECT x. FROM tmp_x x; SELECT * FROM tmp_y; END//";
+            var a = WithSnapshot(ConnectionType.MySql, body);
+
+            Assert.Equal(new[] { "k", "label" }, a.ColumnsVisibleAt(a.Text.IndexOf("x. ", StringComparison.Ordinal) + 2).Where(c => c.SourceName == "x").Select(c => c.Name));
+            ScriptDiagnostic diagnostic = Assert.Single(a.GetDiagnostics(ScriptDiagnosticKinds.Semantic));
+            Assert.Equal(AnalyzerDiagnosticCodes.UnknownRelation, diagnostic.Code);
+            Assert.Equal(a.Text.IndexOf("tmp_y", StringComparison.Ordinal), diagnostic.Start);
+        }
+
+        [Fact]
         public void ResultPlan_NamesTheResultOfTheStatementBelowANameDirective()
         {
             BatchResultPlan plan = Assert.Single(Create(DialectIds.SqlServer, "-- name: Staff\nSELECT * FROM emp\nSELECT 1\n-- name: Depts\nSELECT * FROM dept").GetResultPlan());

@@ -16,7 +16,7 @@ namespace TalnoTo.Modules.Navigator.Tests
     /// <summary>
     /// The program started behind its licence check (AppHost.Startup, then the ShellForm), with a
     /// profile of its own and a plugins folder holding the Navigator, the Table Designer and the
-    /// SQLite provider of the app's build beside the query module's stand-in of the tests; one
+    /// SQLite and MySQL providers of the app's build beside the query module's stand-in of the tests; one
     /// project whose connection is a SQLite file made here, the active one.
     /// </summary>
     public sealed class NavigatorApp : IDisposable
@@ -39,7 +39,7 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
             Root = StartedApp.NewTemp("navigator-tests");
             DatabaseFile = Path.Combine(Root, "shop.db");
             // The plug-in's types as the test names them: loaded before the app loads the plug-in.
-            app = new StartedApp("navigator", typeof(NavigatorModule), NavigatorModule.ModuleId, new[] { NavigatorModule.ModuleId, NavigatorView.TableDesignerId, "ezsql.provider.sqlite" }, plugins =>
+            app = new StartedApp("navigator", typeof(NavigatorModule), NavigatorModule.ModuleId, new[] { NavigatorModule.ModuleId, NavigatorView.TableDesignerId, "ezsql.provider.sqlite", "ezsql.provider.mysql" }, plugins =>
             {
                 Neighbour(plugins, NavigatorView.QueryExecutorId, typeof(QueryExecutorNeighbour));
             });
@@ -105,10 +105,10 @@ INSERT INTO orders (customer_id, total) VALUES (1, 12.5), (1, 3), (2, 40);";
         public ConnectionRef Connection { get; private set; }
         public ProjectInfo Project { get; private set; }
 
-        /// <summary>Adds a SQLite connection to the project; on the UI thread.</summary>
-        public ConnectionRef AddConnection(string name, string connectionString)
+        /// <summary>Adds a connection (SQLite unless said) to the project; on the UI thread.</summary>
+        public ConnectionRef AddConnection(string name, string connectionString, ConnectionType type = ConnectionType.Sqlite)
         {
-            var connection = new ConnectionInfo { Name = name, Type = ConnectionType.Sqlite, Database = name };
+            var connection = new ConnectionInfo { Name = name, Type = type, Database = name };
             Hub.Projects.AddConnection(Project, connection, connectionString);
             return new ProjectsAdapter(Hub).Find(connection.Id);
         }

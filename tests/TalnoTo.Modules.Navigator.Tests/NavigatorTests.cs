@@ -179,12 +179,20 @@ namespace TalnoTo.Modules.Navigator.Tests
             });
         }
 
-        [Fact]
-        public void Design_OpensTheTableInTheTableDesigner()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Design_OpensTheTableInTheTableDesigner_WhereAddColumnOpensTheNewName(bool mariaDb)
         {
+            ConnectionRef connection = null;
+            if (mariaDb)
+            {
+                UiThread.Run(() => connection = app.AddConnection("renlefen_test", "Server=127.0.0.1;Port=3306;User ID=renlefen;Password=renlefen;Database=renlefen_test", ConnectionType.MariaDb));
+                Task.Run(() => app.Hub.Database.ExecuteAsync(connection, "CREATE OR REPLACE TABLE customers (id INT AUTO_INCREMENT PRIMARY KEY, name VARCHAR(40) NOT NULL, email VARCHAR(80), created DATETIME)")).GetAwaiter().GetResult();
+            }
             UiThread.Run(() =>
             {
-                NavigatorView view = app.Open().NavigatorView;
+                NavigatorView view = app.Open(connection).NavigatorView;
 
                 view.PressHeader(NavAction.Design);   // nothing highlighted yet: nothing to design
                 view.SelectNode(NavigatorApp.Node(view, "customers").Key);
@@ -192,8 +200,24 @@ namespace TalnoTo.Modules.Navigator.Tests
                 view.PressHeader(NavAction.Design);
 
                 NavigatorApp.WaitFor(() => app.Shell.ListTabs().Any(t => t.ModuleId == NavigatorView.TableDesignerId));
+
+                // Add Column opens the new row's name cell for typing, without an error toast.
+                DataGridView grid = null;
+                NavigatorApp.WaitFor(() => (grid = Controls(app.Shell).OfType<DataGridView>().FirstOrDefault(g => g.Visible && g.RowCount == 4)) != null);
+                Button add = Controls(app.Shell).OfType<Button>().Single(b => b.Text == "Add Column" && b.Visible);
+                add.PerformClick();
+                UiThread.Pump(500);
+                Assert.Empty(Application.OpenForms.OfType<TalnoTo.CustomControls.Toast.ClaudeToast>().Select(t => t.Description));
+                Assert.True(grid.IsCurrentCellInEditMode);
+                grid.EditingControl.Text = "nickname";
+                Assert.True(grid.EndEdit());
+                UiThread.Pump(300);
+                Assert.Equal("nickname", grid.CurrentCell.FormattedValue);
             });
         }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
 
         [Fact]
         public void Delete_DropsTheObjectFromTheFile_AndTheTreeLosesIt_UnlessCancelled()
