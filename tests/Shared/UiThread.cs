@@ -65,6 +65,10 @@ namespace TalnoTo.Tests.Shared
             }
         }
 
+        /// <summary>Every control below <paramref name="control"/>, depth first.</summary>
+        public static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
         /// <summary>Closes and disposes every open form, on the UI thread.</summary>
         public static void CloseForms()
         {

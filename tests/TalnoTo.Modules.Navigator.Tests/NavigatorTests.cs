@@ -203,8 +203,8 @@ namespace TalnoTo.Modules.Navigator.Tests
 
                 // Add Column opens the new row's name cell for typing, without an error toast.
                 DataGridView grid = null;
-                NavigatorApp.WaitFor(() => (grid = Controls(app.Shell).OfType<DataGridView>().FirstOrDefault(g => g.Visible && g.RowCount == 4)) != null);
-                Button add = Controls(app.Shell).OfType<Button>().Single(b => b.Text == "Add Column" && b.Visible);
+                NavigatorApp.WaitFor(() => (grid = UiThread.Descendants(app.Shell).OfType<DataGridView>().FirstOrDefault(g => g.Visible && g.RowCount == 4)) != null);
+                Button add = UiThread.Descendants(app.Shell).OfType<Button>().Single(b => b.Text == "Add Column" && b.Visible);
                 add.PerformClick();
                 UiThread.Pump(500);
                 Assert.Empty(Application.OpenForms.OfType<TalnoTo.CustomControls.Toast.ClaudeToast>().Select(t => t.Description));
@@ -215,9 +215,6 @@ namespace TalnoTo.Modules.Navigator.Tests
                 Assert.Equal("nickname", grid.CurrentCell.FormattedValue);
             });
         }
-
-        private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
 
         [Fact]
         public void Delete_DropsTheObjectFromTheFile_AndTheTreeLosesIt_UnlessCancelled()

@@ -20,7 +20,7 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         /// <summary>Presses the key in the editor's text view as the keyboard does.</summary>
         private static void Press(QueryView query, Keys key)
         {
-            Control view = Descendants(query.Editor.Control).OfType<RichTextBox>().First();
+            Control view = UiThread.Descendants(query.Editor.Control).OfType<RichTextBox>().First();
             view.GetType().GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { new KeyEventArgs(key) });
         }
 
@@ -28,15 +28,6 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         private static object Call(object target, string method, params object[] arguments)
         {
             return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, arguments);
-        }
-
-        private static IEnumerable<Control> Descendants(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control inner in Descendants(child)) yield return inner;
-            }
         }
 
         /// <summary>Runs the script in a shown query window and hands the window to <paramref name="check"/>.</summary>
