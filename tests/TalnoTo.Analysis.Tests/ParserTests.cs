@@ -100,15 +100,21 @@ namespace TalnoTo.Analysis.Tests
         }
 
         [Fact]
-        public void Resolve_ATemporaryTableTheBatchCreatesIsASourceWithItsColumns_AndAMisspeltOneStaysUnknown()
+        public void Resolve_ATemporaryTableTheScriptCreatesIsASourceAndATargetAfterIt_AndAMisspeltOrEarlierOneStaysUnknown()
         {
-            const string body = "DELIMITER //\nCREATE PROCEDURE p() BEGIN CREATE TEMPORARY TABLE tmp_x (k INT, label VARCHAR(20)); SELECT x. FROM tmp_x x; SELECT * FROM tmp_y; END//";
+            const string body = "DELIMITER //\nCREATE PROCEDURE p() BEGIN CREATE TEMPORARY TABLE tmp_x (k INT, label VARCHAR(20)); INSERT INTO tmp_x VALUES (1, 'one'); "
+                + "UPDATE tmp_x SET label = 'x' WHERE k = 1; DELETE FROM tmp_x WHERE k = 1; SELECT x. FROM tmp_x x; SELECT * FROM tmp_y; END//";
             var a = WithSnapshot(ConnectionType.MySql, body);
 
             Assert.Equal(new[] { "k", "label" }, a.ColumnsVisibleAt(a.Text.IndexOf("x. ", StringComparison.Ordinal) + 2).Where(c => c.SourceName == "x").Select(c => c.Name));
             ScriptDiagnostic diagnostic = Assert.Single(a.GetDiagnostics(ScriptDiagnosticKinds.Semantic));
             Assert.Equal(AnalyzerDiagnosticCodes.UnknownRelation, diagnostic.Code);
             Assert.Equal(a.Text.IndexOf("tmp_y", StringComparison.Ordinal), diagnostic.Start);
+
+            var later = WithSnapshot(ConnectionType.SQLite, "SELECT * FROM r3_t;\nCREATE TEMP TABLE r3_t (a INT, b INT);\nSELECT n. FROM r3_t n;\nSELECT * FROM r3_tt;");
+            Assert.Equal(new[] { "a", "b" }, later.ColumnsVisibleAt(later.Text.IndexOf("n. ", StringComparison.Ordinal) + 2).Where(c => c.SourceName == "n").Select(c => c.Name));
+            Assert.Equal(new[] { later.Text.IndexOf("r3_t", StringComparison.Ordinal), later.Text.IndexOf("r3_tt", StringComparison.Ordinal) },
+                later.GetDiagnostics(ScriptDiagnosticKinds.Semantic).Select(d => d.Start));
         }
 
         [Fact]

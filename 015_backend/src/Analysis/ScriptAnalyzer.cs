@@ -91,7 +91,9 @@ namespace Batching
             switch (source.Kind)
             {
                 case ScriptSourceKind.Named:
-                    BindRelation(cached, source);
+                    if (source.Parts.Count == 1) cached.Declaration = Declaration(source.Parts[0], source.Start, batchIndex, ScriptDeclarationKind.Table);
+                    if (cached.Declaration != null) cached.Names = cached.Declaration.Columns;
+                    else BindRelation(cached, source);
                     break;
 
                 case ScriptSourceKind.Cte:
@@ -366,6 +368,13 @@ namespace Batching
                 {
                     result.Kind = ScriptResolutionKind.Cte;
                     result.Cte = cte;
+                    return;
+                }
+                var declaration = Declaration(reference.Parts[0], reference.Start, reference.BatchIndex, ScriptDeclarationKind.Table);
+                if (declaration != null)
+                {
+                    result.Kind = ScriptResolutionKind.DeclaredTable;
+                    result.Declaration = declaration;
                     return;
                 }
             }

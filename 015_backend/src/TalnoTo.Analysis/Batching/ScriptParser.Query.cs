@@ -293,9 +293,7 @@ namespace Batching
                     bool pseudo = triggerTable != null && n.Parts.Count == 1
                         && (string.Equals(n.Last, "inserted", StringComparison.OrdinalIgnoreCase) || string.Equals(n.Last, "deleted", StringComparison.OrdinalIgnoreCase));
                     var kind = t[s0].K == LexTokenKind.TempObject || t[s0].K == LexTokenKind.Variable ? ScriptSourceKind.Table
-                        : cte != null ? ScriptSourceKind.Cte
-                        : n.Parts.Count == 1 && state.Declarations.Any(d => d.Kind == ScriptDeclarationKind.Table && string.Equals(d.Name, n.Last, StringComparison.OrdinalIgnoreCase)) ? ScriptSourceKind.Table
-                        : ScriptSourceKind.Named;
+                        : cte != null ? ScriptSourceKind.Cte : ScriptSourceKind.Named;
                     if (kind != ScriptSourceKind.Table && !pseudo) Ref(ScriptReferenceKind.Qualified, n, scope.Node);
                     source = new ScriptSource { Kind = kind, Cte = cte, Parts = pseudo ? triggerTable : n.Parts.ToArray() };
                     if (pseudo) source.Alias = n.Last;
