@@ -37,6 +37,7 @@ namespace TalnoTo.Modules.Search
         private readonly object pendingLock = new object();
         private List<KeyValuePair<DbObject, List<CodeLineHit>>> pendingHits = new List<KeyValuePair<DbObject, List<CodeLineHit>>>();
         private bool mergeScheduled;
+        private long pendingVersion;                               // search version of the parked hits
         private CodeSearchSummary lastCodeSummary;
         private string lastError;                                  // last error text
         private bool definitionsLoaded;                            // definitions already downloaded
@@ -1019,6 +1020,15 @@ namespace TalnoTo.Modules.Search
         {
             lock (pendingLock)
             {
+                if (version != pendingVersion)
+                {
+                    if (version < pendingVersion)
+                    {
+                        return;                         // hits of a superseded search
+                    }
+                    pendingHits = new List<KeyValuePair<DbObject, List<CodeLineHit>>>();
+                    pendingVersion = version;
+                }
                 pendingHits.Add(new KeyValuePair<DbObject, List<CodeLineHit>>(o, hits));
                 if (mergeScheduled)
                 {
@@ -1041,6 +1051,7 @@ namespace TalnoTo.Modules.Search
                 batch = pendingHits;
                 pendingHits = new List<KeyValuePair<DbObject, List<CodeLineHit>>>();   // fresh list — the worker may fill it now
                 mergeScheduled = false;
+                version = pendingVersion;               // the search the parked hits belong to
             }
             if (IsDisposed || version != Interlocked.Read(ref searchVersion))   // a newer search started
             {
