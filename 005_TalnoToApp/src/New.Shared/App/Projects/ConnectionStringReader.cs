@@ -102,7 +102,7 @@ public static class ConnectionStringReader
 	private static string Compose(string plain)
 	{
 		System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(
-			plain, @"\(ADDRESS\s*=[^()]*?PROTOCOL=WEB[^()]*?HOST=(?<host>[^)]+)[^()]*?PORT=(?<port>\d+)",
+			plain, @"\(ADDRESS\s*=.*?PROTOCOL\s*=\s*TCPS?\b.*?HOST\s*=\s*(?<host>[^)\s]+).*?PORT\s*=\s*(?<port>\d+)",
 			System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
 		if (match.Success)
 		{
