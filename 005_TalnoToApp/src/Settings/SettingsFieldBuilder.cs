@@ -264,11 +264,12 @@ public sealed class SettingsFieldBuilder
             case SettingFieldType.Integer:
                 var spin = new SpinEdit();
                 var integer = field.Default is null || field.Default is int || field.Default is long || field.Default is short;
+                var isLong = field.Default is long;
                 spin.Properties.IsFloatValue = !integer;
-                spin.Properties.MinValue = decimal.MinValue / 2;
-                spin.Properties.MaxValue = decimal.MaxValue / 2;
+                spin.Properties.MinValue = integer ? (isLong ? long.MinValue : int.MinValue) : decimal.MinValue / 2;
+                spin.Properties.MaxValue = integer ? (isLong ? long.MaxValue : int.MaxValue) : decimal.MaxValue / 2;
                 view.SetLoadAction(() => spin.Value = this.settings.Get<decimal>(field.Key, this.ResolveConnection(field)));
-                view.SetValueSource(() => integer ? (object)(int)Math.Truncate(spin.Value) : spin.Value);
+                view.SetValueSource(() => integer ? (isLong ? (object)(long)Math.Truncate(spin.Value) : (object)(int)Math.Truncate(spin.Value)) : spin.Value);
                 spin.EditValueChanged += (object? sender, EventArgs e) => this.ApplyEditor(view);
                 return spin;
 
