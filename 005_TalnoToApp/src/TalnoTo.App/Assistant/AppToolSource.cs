@@ -388,8 +388,8 @@ namespace TalnoTo.App.Assistant
             {
                 case ObjectKind.Table: return "table";
                 case ObjectKind.View: return "view";
-                case ObjectKind.Trigger: return "disparador";
-                case ObjectKind.Package: return "paquete";
+                case ObjectKind.Trigger: return "trigger";
+                case ObjectKind.Package: return "package";
                 case ObjectKind.PackageBody: return "cuerpo_de_paquete";
                 default: return obj.Kind.ToString().ToLowerInvariant();
             }
