@@ -57,7 +57,7 @@ namespace TalnoTo.App.Modules
         /// <summary>True when the user asked to remember the choice.</summary>
         public bool Remember
         {
-            get { return this.rememberCheck.Visible && this.rememberCheck.Checked; }
+            get { return this.rememberCheck.Checked; }
         }
 
         /// <summary>Hides the remember option.</summary>
