@@ -192,7 +192,7 @@ namespace TalnoTo.App.Providers
                 def = null;
 
             if (inlinePrimaryKey)
-                return dialect.QuoteIdentifier(c.Name) + " PRIMARY KEY";
+                return sb.Append(" PRIMARY KEY").ToString();
 
             if (c.IsIdentity || skipIdentityDefault)
             {
