@@ -91,6 +91,8 @@ namespace TalnoTo.App.SpeedDial.Weather
                 if (sunset.Subtract(now).TotalHours <= 1) return TimeOfDay.Sunset;
                 return TimeOfDay.Day;
             }
+            if (now >= sunset && now.Subtract(sunset).TotalHours <= 1)
+                return TimeOfDay.Sunset;
             if (now >= sunset && now <= moonrise)
                 return now.Subtract(sunset).TotalHours <= 1 ? TimeOfDay.Sunset : TimeOfDay.Night;
             if ((now >= moonrise && now <= moonset) || now > moonset)
