@@ -45,7 +45,7 @@ internal sealed class CollapsibleSection : UserControl
     {
         get
         {
-            if (!((Control)headerLink).Visible)
+            if (!headerShown)
             {
                 return null;
             }
@@ -159,11 +159,11 @@ internal sealed class CollapsibleSection : UserControl
             item.ApplyWidth(itemWidth);
         }
         int height = Padding.Bottom;
-        if (((Control)headerLink).Visible)
+        if (headerShown)
         {
             height += ((Control)headerLink).Height;
         }
-        if (itemsPanel.Visible)
+        if (IsExpanded)
         {
             height += items.Sum((ToggleLabel entry) => entry.Height + entry.Margin.Vertical);
         }
