@@ -235,7 +235,7 @@ namespace TalnoTo.Models
         public static string CallFunction(ConnectionType type, DbRoutine routine, Func<ObjectRef, string> quoteName)
         {
             var name = quoteName(routine.ToRef());
-            var parameters = routine.Parameters.Where(p => p.Direction != ParameterMode.Return).OrderBy(p => p.Position).ToList();
+            var parameters = routine.Parameters.Where(p => p.Direction != ParameterMode.Return && !(type == ConnectionType.PostgreSql && p.Direction == ParameterMode.Out)).OrderBy(p => p.Position).ToList();
             var arguments = string.Join(", ", parameters.Select(Placeholder));
             var isTableFunction = routine.RoutineKind == ObjectKind.TableFunction;
 
