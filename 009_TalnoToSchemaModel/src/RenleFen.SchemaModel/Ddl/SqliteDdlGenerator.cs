@@ -73,7 +73,8 @@ namespace TalnoTo.SchemaModel
         {
             string e = Clean(raw);
             return SimpleDefaultRx.IsMatch(e)
-                && !e.StartsWith("(", StringComparison.OrdinalIgnoreCase);
+                && !e.StartsWith("(", StringComparison.OrdinalIgnoreCase)
+                && !e.StartsWith("CURRENT_", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>SQLite's "INTEGER PRIMARY KEY" must be the column's own definition.</summary>
@@ -306,7 +307,8 @@ namespace TalnoTo.SchemaModel
                         if (added.IsIdentity) return "Adding a row-id alias column requires a table rebuild.";
                         if (added.IsComputed && added.Options.GetBool("computed_stored", false))
                             return "ADD COLUMN can't create a STORED generated column.";
-                        if (!added.IsNullable && !added.IsComputed && (Blank(added.DefaultValue) || !IsSimpleDefault(added.DefaultValue)))
+                        if (!added.IsNullable && !added.IsComputed && (Blank(added.DefaultValue) || !IsSimpleDefault(added.DefaultValue)
+                            || string.Equals(Clean(added.DefaultValue), "NULL", StringComparison.OrdinalIgnoreCase)))
                             return "Adding NOT NULL '" + added.Name + "' needs a simple constant default (or non-null values in existing rows).";
                         if (!Blank(added.DefaultValue) && !IsSimpleDefault(added.DefaultValue) && !added.IsComputed)
                             return "'" + added.Name + "' has a non-constant default; ADD COLUMN only takes simple constants.";
@@ -437,6 +439,14 @@ namespace TalnoTo.SchemaModel
                     RiskCode = "TABLE_REBUILD",
                     Text = InsertSelect(Q(scratch, o), common.Select(c => Q(c.Name, o)),
                         common.Select(c => Q(original.ColumnName(c.Id), o)), Q(original.Name, o))
+                });
+
+            foreach (var raw in edited.RawObjects.Where(r => Regex.IsMatch(r.Sql ?? string.Empty,
+                @"^\s*CREATE\s+(TEMP\s+|TEMPORARY\s+)?VIEW\b", RegexOptions.IgnoreCase)))
+                stmts.Add(new Statement
+                {
+                    Kind = StatementKind.RebuildStep,
+                    Text = "DROP VIEW IF EXISTS " + Q(raw.Name, o)
                 });
 
             stmts.Add(new Statement
