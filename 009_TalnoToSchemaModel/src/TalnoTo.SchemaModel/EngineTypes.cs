@@ -50,7 +50,7 @@ namespace TalnoTo.SchemaModel
         public static string Format(ConnectionType engine, ColumnDesign column)
         {
             var type = Find(engine, column.TypeName);
-            var name = column.TypeName;
+            var name = type != null ? BareName(column.TypeName) : column.TypeName;
             if (type == null)
             {
                 return name;
