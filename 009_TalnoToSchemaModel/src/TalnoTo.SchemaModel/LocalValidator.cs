@@ -13,9 +13,9 @@ namespace TalnoTo.SchemaModel
     /// </summary>
     public static class LocalValidator
     {
-        /// <summary>Identifier reference inside a computed expression.</summary>
+        /// <summary>Bracketed identifier reference inside a computed expression.</summary>
         private static readonly Regex SimpleColumnReference = new Regex(
-            @"\b([A-Za-z_][A-Za-z0-9_$#]*)\b",
+            @"\[([^\]]+)\](?!\s*[.(])",
             RegexOptions.Compiled);
 
         /// <summary>
@@ -588,7 +588,7 @@ namespace TalnoTo.SchemaModel
             foreach (Match match in SimpleColumnReference.Matches(expression))
             {
                 var name = match.Groups[1].Value;
-                if (table.Columns.Any(c => c.Name.Equals(name, StringComparison.OrdinalIgnoreCase)))
+                if (table.Columns.Any(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase)))
                     continue;
                 yield return name;
             }
