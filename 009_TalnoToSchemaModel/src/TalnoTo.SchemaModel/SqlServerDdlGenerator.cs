@@ -548,11 +548,11 @@ namespace TalnoTo.SchemaModel
             }
             // Constraints and indexes whose name changed but whose definition did not are renamed
             // instead of being dropped and re-added.
-            foreach (SchemaChange change in diff.Of(ChangeKind.PrimaryKeyChanged, ChangeKind.UniqueChanged, ChangeKind.ForeignKeyChanged, ChangeKind.CheckChanged).Where(delegate(SchemaChange candidate) { return candidate.IsRenameOnly; }))
+            foreach (SchemaChange change in diff.Of(ChangeKind.PrimaryKeyChanged, ChangeKind.UniqueChanged, ChangeKind.ForeignKeyChanged, ChangeKind.CheckChanged).Where(delegate(SchemaChange candidate) { return candidate.IsRenameOnly && !(rebuildPrimaryKey && candidate.ItemId == original.PrimaryKey.Id) && !uniques.Any(delegate(UniqueDesign rebuilt) { return rebuilt.Id == candidate.ItemId; }) && !foreignKeys.Any(delegate(ForeignKeyDesign rebuilt) { return rebuilt.Id == candidate.ItemId; }) && !checks.Any(delegate(CheckDesign rebuilt) { return rebuilt.Id == candidate.ItemId; }); }))
             {
                 statements.Add(new Statement { Kind = StatementKind.RenameConstraint, ItemId = change.ItemId, Text = kx.md.KD() + Literal(DottedName(SchemaOf(original), ((ItemDesign)change.Before).Name)) + kx.md.M() + Literal(((ItemDesign)change.After).Name) + kx.md.Ke() });
             }
-            foreach (SchemaChange change in diff.Of(ChangeKind.IndexChanged).Where(delegate(SchemaChange candidate) { return candidate.IsRenameOnly; }))
+            foreach (SchemaChange change in diff.Of(ChangeKind.IndexChanged).Where(delegate(SchemaChange candidate) { return candidate.IsRenameOnly && !indexes.Any(delegate(IndexDesign rebuilt) { return rebuilt.Id == candidate.ItemId; }); }))
             {
                 statements.Add(new Statement { Kind = StatementKind.RenameIndex, ItemId = change.ItemId, Text = kx.md.KD() + Literal(DottedName(SchemaOf(original), original.Name, ((ItemDesign)change.Before).Name)) + kx.md.M() + Literal(((ItemDesign)change.After).Name) + kx.md.KF() });
             }
