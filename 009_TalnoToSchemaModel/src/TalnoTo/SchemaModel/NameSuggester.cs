@@ -45,7 +45,7 @@ namespace TalnoTo.SchemaModel
             int number = 1;
             while (true)
             {
-                string candidate = Make("CK_" + Sanitize(new[] { table }) + "_" + number.ToString(), engine, 0);
+                string candidate = number >= 2 ? Make("CK_" + Sanitize(new[] { table }), engine, number) : Make("CK_" + Sanitize(new[] { table }) + "_" + number.ToString(), engine, 0);
                 if (!used.Contains(candidate))
                 {
                     return candidate;
