@@ -489,7 +489,7 @@ namespace TalnoTo.SchemaModel
 
             foreach (var index in droppedIndexes)
             {
-                statements.Add(new Statement { Kind = StatementKind.DropIndex, ItemId = index.Id, Text = PlatformConstants.OracleDropIndex + QualifiedName(original.Schema, index.Name, o) });
+                statements.Add(new Statement { Kind = StatementKind.DropIndex, ItemId = index.Id, Text = PlatformConstants.OracleDropIndex + QualifiedName(original.Schema, IndexName(original, index), o) });
             }
 
             foreach (var column in edited.Columns)
@@ -507,7 +507,7 @@ namespace TalnoTo.SchemaModel
                 if (removedColumns.Any(id => columnBefore(id) != null && Mentions(columnBefore(column.Id).ComputedExpression, columnBefore(id).Name)))
                 {
                     emittedComputed.Add(column.Id);
-                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = PlatformConstants.OracleIntermediate, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleModify + QuoteIdentifier(column.Name, o) + PlatformConstants.OracleGenerated + Expression(column.ComputedExpression) + PlatformConstants.OracleCloseModify });
+                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = PlatformConstants.OracleIntermediate, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleModify + QuoteIdentifier(columnBefore(column.Id).Name, o) + PlatformConstants.OracleGenerated + Expression(column.ComputedExpression) + PlatformConstants.OracleCloseModify });
                 }
             }
 
