@@ -127,7 +127,7 @@ public static partial class RiskList
                     }
                     break;
                 case ChangeKind.IndexChanged:
-                    if (!c.IsRenameOnly && ((IndexDesign)c.Before!).IsUnique)
+                    if (!c.IsRenameOnly && (((IndexDesign)c.Before!).IsUnique || ((IndexDesign)c.After!).IsUnique))
                     {
                         add(RiskCodes.UniqueViolation,
                             @"Unique index " + NameOf(c.After) + " changed — existing duplicates will make recreation fail.",
