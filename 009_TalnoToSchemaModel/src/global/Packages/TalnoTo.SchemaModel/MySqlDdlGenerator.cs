@@ -879,7 +879,7 @@ namespace TalnoTo.SchemaModel
                 {
                     statements.Add(
                         new Statement { Kind = StatementKind.AddConstraint,
-                            RiskCode = kx.md.EG(), Text = this.IncomingForeignKeyClause(foreignKey, edited, parents, opts) });
+                            RiskCode = kx.md.EG(), Text = this.IncomingForeignKeyClause(foreignKey, original, parents, opts) });
                 }
             }
 
