@@ -173,11 +173,11 @@ namespace TalnoTo.SchemaModel
 
         private static string ConstraintDefinition(TableDesign table, PrimaryKeyDesign key, DdlOptions options, bool suppress)
         {
-            return NamePrefix(ConstraintName(table, key, suppress), options) + "PRIMARY KEY (" + Columns(table, key.ColumnIds, options) + ")" + MatchClause(key.Options);
+            return NamePrefix(ConstraintName(table, key, suppress), options) + "PRIMARY KEY (" + Columns(table, key.ColumnIds, options) + ")";
         }
         private static string ConstraintDefinition(TableDesign table, UniqueDesign unique, DdlOptions options, bool suppress)
         {
-            return NamePrefix(ConstraintName(table, unique, suppress), options) + "UNIQUE" + DeferredClause(unique.Options) + " (" + Columns(table, unique.ColumnIds, options) + ")" + MatchClause(unique.Options);
+            return NamePrefix(ConstraintName(table, unique, suppress), options) + "UNIQUE (" + Columns(table, unique.ColumnIds, options) + ")" + DeferredClause(unique.Options);
         }
         private static string ConstraintDefinition(TableDesign table, CheckDesign check, DdlOptions options, bool suppress)
         {
@@ -206,7 +206,6 @@ namespace TalnoTo.SchemaModel
             builder.Append(" (").Append(Joined(index.Columns.Select(column => Quoted(table.ColumnName(column.ColumnId), options) + (column.Descending ? " DESC" : string.Empty)))).Append(")");
             if (index.IncludedColumnIds.Count > 0)
                 builder.Append(" INCLUDE (").Append(Columns(table, index.IncludedColumnIds, options)).Append(")");
-            if (index.IsUnique) builder.Append(DeferredClause(index.Options));
             var storage = index.Options.Get("with");
             if (!Blank(storage)) builder.Append(" WITH (").Append(storage).Append(")");
             if (!Blank(index.Filter)) builder.Append(" WHERE ").Append(Collapsed(index.Filter));
@@ -442,6 +441,8 @@ namespace TalnoTo.SchemaModel
             {
                 if (!before.IsIdentity)
                 {
+                    if (!Blank(before.DefaultValue) && !defaultDropped)
+                        statements.Add(new Statement { Kind = StatementKind.DropDefault, ItemId = after.Id, Text = prefix + "DROP DEFAULT" });
                     statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = after.Id, Note = SeedsFrom + after.IdentitySeed + RestartResets,
                         Text = prefix + "ADD GENERATED " + Mode(after) + " AS IDENTITY" + IdentityOptions(after) });
                     return;
