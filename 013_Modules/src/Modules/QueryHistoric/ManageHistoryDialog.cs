@@ -41,6 +41,7 @@ namespace TalnoTo.Modules.QueryHistoric
         private Task _workTask = Task.FromResult(0);
         private Func<string, bool> _confirm;
         private string _lastQuestion;
+        private readonly SynchronizationContext _uiContext;
 
         private IContainer components;
         private LabelControl labelTitle;
@@ -69,6 +70,7 @@ namespace TalnoTo.Modules.QueryHistoric
         {
             _services = services;
             InitializeComponent();
+            _uiContext = SynchronizationContext.Current;
 
             _suppressEvents = true;
             try
@@ -744,6 +746,12 @@ namespace TalnoTo.Modules.QueryHistoric
             if (IsHandleCreated)
             {
                 BeginInvoke(action);
+                return;
+            }
+
+            if (_uiContext != null)
+            {
+                _uiContext.Post(state => action(), null);
                 return;
             }
 
