@@ -122,11 +122,11 @@ namespace TalnoTo.Analysis
                 {
                     // SQL Server system schemas and system databases.
                     if (string.Equals(last, "INFORMATION_SCHEMA", System.StringComparison.OrdinalIgnoreCase) ||
-                        last.StartsWith("sys.", System.StringComparison.OrdinalIgnoreCase) ||
-                        last.StartsWith("INFORMATION_SCHEMA.", System.StringComparison.OrdinalIgnoreCase) ||
-                        last.StartsWith("tempdb.", System.StringComparison.OrdinalIgnoreCase) ||
-                        last.StartsWith("msdb.", System.StringComparison.OrdinalIgnoreCase) ||
-                        last.StartsWith("model.", System.StringComparison.OrdinalIgnoreCase))
+                        (parts.Count >= 2 && string.Equals(parts[parts.Count - 2], "sys", System.StringComparison.OrdinalIgnoreCase)) ||
+                        (parts.Count >= 2 && string.Equals(parts[parts.Count - 2], "INFORMATION_SCHEMA", System.StringComparison.OrdinalIgnoreCase)) ||
+                        (parts.Count >= 3 && string.Equals(parts[parts.Count - 3], "tempdb", System.StringComparison.OrdinalIgnoreCase)) ||
+                        (parts.Count >= 3 && string.Equals(parts[parts.Count - 3], "msdb", System.StringComparison.OrdinalIgnoreCase)) ||
+                        (parts.Count >= 3 && string.Equals(parts[parts.Count - 3], "model", System.StringComparison.OrdinalIgnoreCase)))
                         return true;
                     // A system schema as the part before it also marks this reference.
                     if (parts.Count >= 2 )
