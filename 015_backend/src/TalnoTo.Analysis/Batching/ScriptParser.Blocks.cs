@@ -631,6 +631,11 @@ namespace Batching
                     if (p < t.Count) Statement(node, stops);
                     return;
                 }
+                if (tsql && W(p, "EXECUTE") && W(p + 1, "AS"))
+                {
+                    p += 3;
+                    continue;
+                }
                 if (W(p, "EXECUTE"))
                 {
                     p = Math.Max(p, FindEnd(s0, stops));
