@@ -35,7 +35,7 @@ namespace Batching
                 }
                 else
                 {
-                    var firstStmt = CollectStatementNodes(root).FirstOrDefault(n => n.IsStatement && !n.IsDefinition);
+                    var firstStmt = CollectStatementNodes(root).FirstOrDefault(n => n.IsStatement && !n.IsDefinition && !IsInsideDefinition(n));
                     if (firstStmt != null && nameByNode.TryGetValue(firstStmt, out var dir))
                         plan.UnitName = dir.UnitName;
                 }
@@ -318,6 +318,7 @@ namespace Batching
                 var batch = doc.GetBatchView()[i];
                 if (batch.Kind == ScriptBatchKind.Utility || batch.IsEmpty) continue;
                 var root = doc.GetTree(i);
+                if (root == null) continue;
                 WalkStatements(doc, root, dialect, list);
             }
             return list;
