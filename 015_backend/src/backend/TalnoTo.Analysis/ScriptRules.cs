@@ -383,8 +383,8 @@ namespace Batching
                             BatchSegment semicolonSegment = new BatchSegment();
                             semicolonSegment.Start = segmentStart;
                             semicolonSegment.End = delimiterAt;
-                            semicolonSegment.EndWithinLimit = segmentEnd;
-                            semicolonSegment.IsTerminated = true;
+                            semicolonSegment.EndWithinLimit = System.Math.Min(segmentEnd, limit);
+                            semicolonSegment.IsTerminated = (segmentEnd <= limit);
                             semicolonSegment.Tokens = RebaseTokens(tokens, firstToken, index + 1, segmentStart, baseOffset);
                             segment = semicolonSegment;
                             firstToken = index + 1;
