@@ -75,6 +75,11 @@ namespace TalnoTo.Analysis
             "RAND", "GROUP_CONCAT", "BINARY", "UUID", "MODE"
         };
 
+        private static readonly HashSet<string> SettablePragmas = new HashSet<string>(StringComparer.Ordinal)
+        {
+            "PAGE_SIZE", "SCHEMA_VERSION", "USER_VERSION", "APPLICATION_ID", "ENCODING", "JOURNAL_MODE"
+        };
+
         private static readonly HashSet<string> ReadOnlyPragmas = new HashSet<string>(StringComparer.Ordinal)
         {
             "TABLE_INFO", "TABLE_XINFO", "TABLE_LIST", "INDEX_LIST", "INDEX_INFO", "INDEX_XINFO",
@@ -408,7 +413,8 @@ namespace TalnoTo.Analysis
             if (j + 1 < toks.Count && toks[j + 1].UpperText == "AS")
             {
                 Token previous = i > 0 ? toks[i - 1] : null;
-                return previous == null || previous.UpperText == "WITH" || previous.UpperText == "RECURSIVE" || previous.Symbol == ',';
+                return previous == null || previous.UpperText == "WITH" || previous.UpperText == "RECURSIVE" ||
+                       (previous.Symbol == ',' && j + 2 < toks.Count && toks[j + 2].Symbol == '(');
             }
             return false;
         }
@@ -476,9 +482,11 @@ namespace TalnoTo.Analysis
         /// </summary>
         private static StatementRisk ClassifyExplain(StatementRisk risk, List<Token> toks, int start, string dialectId, Func<IReadOnlyList<string>, ObjectKind?> routineLookup)
         {
-            for (int k = start + 1; k < toks.Count && k < start + 6; k++)
+            for (int k = start + 1; k < toks.Count; k++)
             {
                 string word = toks[k].UpperText;
+                if (word == "SELECT" || word == "WITH" || word == "INSERT" || word == "UPDATE" || word == "DELETE" || word == "VALUES")
+                    break;
                 if (word == "ANALYZE" || word == "ANALYSE")
                     return Risk(risk, "EXPLAIN ANALYZE executes the statement");
                 if (word == "PLAN")
@@ -518,6 +526,9 @@ namespace TalnoTo.Analysis
             string pragmaName = toks[i + 1].IsAfterDot || toks[i + 1].IsQualifier
                 ? (i + 3 < toks.Count ? toks[i + 3].UpperText : null)
                 : toks[i + 1].UpperText;
+            int nameIndex = toks[i + 1].IsAfterDot || toks[i + 1].IsQualifier ? i + 3 : i + 1;
+            if (pragmaName != null && SettablePragmas.Contains(pragmaName) && nameIndex + 1 < toks.Count && toks[nameIndex + 1].Symbol == '(')
+                return Risk(risk, "PRAGMA assignment changes a setting");
             if (pragmaName != null && ReadOnlyPragmas.Contains(pragmaName))
                 return ReadOnly(risk, "SQLite read-only pragma verified");
 
