@@ -51,6 +51,7 @@ public class ForeignKeyDialog : XtraForm
     private TableDesign? _refDesign;
     private TextEditBinder? _nameBinder;
     private bool _loadingRef;
+    private int _refLoadVersion;
     private List<string>? _pendingReferencedColumns;
 
     /// <summary>Parameterless constructor; shows the layout without a model.</summary>
@@ -162,6 +163,7 @@ public class ForeignKeyDialog : XtraForm
         var index = _cboReferencedTable!.SelectedIndex;
         if (index < 0 || index >= _refTables.Count) return;
         var target = _refTables[index];
+        var version = ++_refLoadVersion;
         _loadingRef = true;
         _refDesign = null;
         _lstReferencedColumns!.Items.Clear();
@@ -172,7 +174,7 @@ public class ForeignKeyDialog : XtraForm
                          && string.Equals(target.Schema ?? string.Empty, _model.Edited.Schema ?? string.Empty, StringComparison.OrdinalIgnoreCase)
                 ? _model.Edited
                 : await _model.ReadReferencedAsync(target.Schema, target.Name, _cts.Token);
-            if (IsDisposed) return;
+            if (IsDisposed || version != _refLoadVersion) return;
             _refDesign = design;
             if (design is null)
             {
@@ -191,12 +193,15 @@ public class ForeignKeyDialog : XtraForm
         catch (OperationCanceledException) { }
         catch (Exception ex)
         {
-            _lblStatus.Text = ex.Message;
+            if (version == _refLoadVersion) _lblStatus.Text = ex.Message;
         }
         finally
         {
-            _loadingRef = false;
-            RefreshPairs();
+            if (version == _refLoadVersion)
+            {
+                _loadingRef = false;
+                RefreshPairs();
+            }
         }
     }
 
