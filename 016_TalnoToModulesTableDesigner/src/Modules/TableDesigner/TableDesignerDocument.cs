@@ -218,20 +218,20 @@ namespace TalnoTo.Modules.TableDesigner
         private bool ConfirmTabClose(TableDesignerTab t)
         {
             if (!t.IsDirty) return true;
-            // Yes closes the tab; No applies its design and keeps it open;
+            // Yes applies its design and keeps it open; No closes the tab;
             // no edits → silent close.
             var question = "\"" + t.BaseTitle + "\" has unsaved changes.\nSave them before closing?";
             var answer = closeQuestionHook != null
                 ? closeQuestionHook(question)
                 : XtraMessageBox.Show(shell.FindForm(), question, "Table",
                     SWF.MessageBoxButtons.YesNoCancel, SWF.MessageBoxIcon.Warning, SWF.MessageBoxDefaultButton.Button3);
-            if (answer == SWF.DialogResult.No)
+            if (answer == SWF.DialogResult.Yes)
             {
                 shell.SelectTab(t); // so the result is visible
                 if (t.View.ApplyAllowed) t.View.ClickApply();
                 else services.Ui.ShowToast("Cannot apply yet: " + ((t.Model.Script.Empty ?? t.Model.ValidityMessage) ?? "waiting") + ".");
             }
-            return answer == SWF.DialogResult.Yes;
+            return answer == SWF.DialogResult.No;
         }
 
         // ---- request protocol (tab handler) --------------------------------------
@@ -391,6 +391,7 @@ namespace TalnoTo.Modules.TableDesigner
         public void OnConnectionChanged(ConnectionRef connection)
         {
             Connection = connection;
+            ReloadListAsync();
         }
 
         public void OnConnectionRemoved() { Connection = null; }
