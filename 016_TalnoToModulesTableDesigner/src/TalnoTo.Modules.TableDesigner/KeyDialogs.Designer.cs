@@ -233,7 +233,7 @@ namespace TalnoTo.Modules.TableDesigner
             // 
             this._prefixEditor.AutoHeight = false;
             this._prefixEditor.Mask.EditMask = "\\d*";
-            this._prefixEditor.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.Numeric;
+            this._prefixEditor.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.RegEx;
             this._prefixEditor.Name = "_prefixEditor";
             // 
             // _checkEditor
