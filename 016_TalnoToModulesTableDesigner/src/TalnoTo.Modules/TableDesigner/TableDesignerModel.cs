@@ -223,7 +223,7 @@ namespace TalnoTo.Modules.TableDesigner
         {
             get
             {
-                if (State == DesignerState.Picker || State == DesignerState.Loading)
+                if (State == DesignerState.Picker || State == DesignerState.Loading || State == DesignerState.Failed)
                 {
                     return UiStrings.TableDesignerTitle();
                 }
