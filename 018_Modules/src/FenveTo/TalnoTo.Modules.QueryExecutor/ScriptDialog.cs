@@ -37,6 +37,8 @@ namespace TalnoTo.Modules.QueryExecutor
             if (!askForTable)
             {
                 this.noteLabel.Text = String.IsNullOrEmpty(note) ? String.Empty : note;
+                this.tableLabel.Visible = false;
+                this.tableEdit.Visible = false;
             }
 
             this.Refresh();
