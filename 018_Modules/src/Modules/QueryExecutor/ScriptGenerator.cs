@@ -40,7 +40,7 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 switch (type)
                 {
-                    case ConnectionType.SqlServer: return b ? "-1" : "0";
+                    case ConnectionType.SqlServer: return b ? "1" : "0";
                     default: return b ? "TRUE" : "FALSE";
                 }
             }
