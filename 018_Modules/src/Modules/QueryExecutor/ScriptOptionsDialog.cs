@@ -83,7 +83,7 @@ namespace TalnoTo.Modules.QueryExecutor
         public IList<ScriptOptionRowControl> RowControls => _rowControls.Take(_shownCount).ToList();
 
         /// <summary>Whether the box putting every column into the WHERE clause is shown and ticked.</summary>
-        public bool AllColumnsInWhere => allColumnsBox.Visible && allColumnsBox.Checked;
+        public bool AllColumnsInWhere => _update && !_rows.Any(r => r.Choice == ScriptChoices.AllColumns) && allColumnsBox.Checked;
 
         /// <summary>Sets the column's combo the way the user just picked it.</summary>
         public void Choose(string column, string choice)
@@ -135,7 +135,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 {
                     row = new ScriptOptionRowControl
                     {
-                        Location = new Point(0, i * RowHeight),
+                        Location = new Point(contentPanel.AutoScrollPosition.X, i * RowHeight + contentPanel.AutoScrollPosition.Y),
                         Width = contentPanel.ClientSize.Width,
                         Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right
                     };
