@@ -104,7 +104,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 var tables = node.Scope.Sources.Where(s => s.Kind == ScriptSourceKind.Named).ToList();
                 var distinctNames = tables.Select(t => string.Join(".", t.Parts))
                                           .Distinct(StringComparer.OrdinalIgnoreCase).ToList();
-                if (distinctNames.Count != 1 || node.Scope.Sources.Count != tables.Count)
+                if (distinctNames.Count != 1 || tables.Count != 1 || node.Scope.Sources.Count != tables.Count)
                     return null;
                 return tables[0].Parts;
             }
