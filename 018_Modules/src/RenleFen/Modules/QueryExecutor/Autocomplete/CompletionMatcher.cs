@@ -72,13 +72,13 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
             if (ti == typed.Length) return true;
             if (si >= segs.Count) return false;
             string s = segs[si];
-            if (char.ToLowerInvariant(s[0]) != char.ToLowerInvariant(typed[ti])) return false;
+            if (char.ToLowerInvariant(s[0]) != char.ToLowerInvariant(typed[ti])) return InitialsMatch(segs, typed, si + 1, ti);
             int take = 1;
             while (ti + take < typed.Length && take < s.Length &&
                    char.ToLowerInvariant(s[take]) == char.ToLowerInvariant(typed[ti + take])) take++;
             for (int t = take; t >= 1; t--)
                 if (InitialsMatch(segs, typed, si + 1, ti + t)) return true;
-            return false;
+            return InitialsMatch(segs, typed, si + 1, ti);
         }
     }
 }
