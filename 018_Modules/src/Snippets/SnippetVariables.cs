@@ -168,7 +168,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
         internal static string NormalisePlaceholders(string text)
         {
             return System.Text.RegularExpressions.Regex.Replace(text, @"(text=\"")(.*?)(\""/?>)", m => m.Groups[1].Value
-                + m.Groups[2].Value.Replace("<", "&lt;").Replace("]]>", "]]&gt;").Replace("\u00A0", "&amp;") + m.Groups[3].Value);
+                + System.Text.RegularExpressions.Regex.Replace(m.Groups[2].Value, @"&(?!#?\w+;)", "&amp;").Replace("<", "&lt;").Replace("]]>", "]]&gt;").Replace("\u00A0", "&amp;") + m.Groups[3].Value);
         }
 
         public static Snippet ConvertFile(string path)
