@@ -228,7 +228,7 @@ namespace TalnoTo.Modules.QueryExecutor
         /// </summary>
         public string BuildCopyText(string mode)
         {
-            return BuildCopyText(mode == MessageFormat.CopyAsRows ? CopyMode.CellsWithHeaders
+            return BuildCopyText(mode == MessageFormat.CopyAsRows ? CopyMode.Rows
                  : mode == MessageFormat.CopyViaScript ? CopyMode.Rows
                  : CopyMode.Cells);
         }
