@@ -162,9 +162,11 @@ namespace TalnoTo.Modules.QueryExecutor
             int available = Math.Max(Dpi(60), Width - Dpi(4));
             double scale = total > available ? (double)available / total : 1.0;
             int x = Dpi(2);
+            int minW = Math.Min(Dpi(56), Math.Max(1, available / desired.Count - padX));
             for (int i = 0; i < desired.Count; i++)
             {
-                int w = Math.Max(Dpi(56), (int)(desired[i] * scale));
+                int w = Math.Max(minW, (int)(desired[i] * scale));
+                w = Math.Min(w, Dpi(2) + available - x - (desired.Count - 1 - i) * (minW + padX));
                 Rectangle tab = new Rectangle(x, margin, w, h);
                 _bounds.Add(tab);
                 _closeBounds.Add(new Rectangle(tab.Right - close - Dpi(4), tab.Top + (tab.Height - close) / 2, close, close));
