@@ -121,6 +121,10 @@ namespace TalnoTo.Modules.QueryExecutor
             if (Interlocked.Exchange(ref bla, 1) == 1)
                 throw new InvalidOperationException(StringTable.GetString856());
 
+            bkx = false;
+            bky = false;
+            Volatile.Write(ref bkz, 0);
+
             bku = new Thread(() => A(text, baseLine)) { IsBackground = true, Name = StringTable.GetString857() };
             bku.Start();
         }
