@@ -357,7 +357,8 @@ namespace TalnoTo.Modules.QueryExecutor
         {
             if (string.Equals(text, "CSV", System.StringComparison.OrdinalIgnoreCase))
                 return ExportFormat.Csv;
-            if (text != null && text.StartsWith("パイプ", System.StringComparison.OrdinalIgnoreCase))
+            if (text != null && (text.StartsWith("パイプ", System.StringComparison.OrdinalIgnoreCase)
+                || text.StartsWith("テキスト", System.StringComparison.OrdinalIgnoreCase)))
                 return ExportFormat.Pipe;
             return ExportFormat.Excel;
         }
