@@ -75,6 +75,7 @@ namespace Completion
             entry = doc == null ? null : KeywordHelpStore.ShippedDialects.Select(d => KeywordHelpStore.Find(d, doc.Name))
                 .FirstOrDefault(e => e != null && e.Summary == summary && e.Syntax.All(line => doc.Text.Contains(line))) ?? AsEntry(doc, summary);
             layoutWidth = -1;
+            scroll = 0;
             Invalidate();
         }
 
@@ -203,7 +204,7 @@ namespace Completion
         protected override void OnMouseWheel(MouseEventArgs e)
         {
             base.OnMouseWheel(e);
-            ScrollHelp(-e.Delta / 120 * Scale(40));
+            ScrollHelp(-e.Delta * Scale(40) / 120);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
