@@ -47,7 +47,7 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
         {
             string wanted = (dialectId == null ? null : dialectId.Trim().ToLowerInvariant());
             if ((String.IsNullOrEmpty(wanted))) return null;
-            SnippetLanguage own = (Languages.FirstOrDefault((l => (SnippetLanguages.DialectOf(l.Id) == wanted))));
+            SnippetLanguage own = (Languages.FirstOrDefault((l => (SnippetLanguages.DialectOf(l.Id) == wanted) && !String.IsNullOrEmpty(l.Script))) ?? Languages.FirstOrDefault((l => (SnippetLanguages.DialectOf(l.Id) == wanted))));
             if (own != null) return ((String.IsNullOrEmpty(own.Script))) ? null : own;
             return ((wanted == StringTable.RY())) ? Languages.FirstOrDefault((l => (SnippetLanguages.DialectOf(l.Id) == StringTable.Rx()))) : null;
         }
