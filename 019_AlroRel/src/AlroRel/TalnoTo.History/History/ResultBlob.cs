@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using System.IO;
@@ -109,7 +110,13 @@ public static class ResultBlob
             case Tag.Guid: return new Guid(r.ReadBytes(16));
             case Tag.Bytes: { var n = r.ReadInt32(); return r.ReadBytes(n); }
             case Tag.Char: return r.ReadChar();
-            default: { r.ReadString(); return r.ReadString(); }
+            default:
+            {
+                var type = Type.GetType(r.ReadString(), throwOnError: false);
+                var text = r.ReadString();
+                var converter = type is null ? null : TypeDescriptor.GetConverter(type);
+                return converter != null && converter.CanConvertFrom(typeof(string)) ? converter.ConvertFromInvariantString(text) : text;
+            }
         }
     }
 }
@@ -136,8 +143,8 @@ public sealed class ResultSetReader
             for (var i = 0; i < count; i++)
             {
                 ColumnNames.Add(r.ReadString());
-                var typeName = r.ReadString();
-                ColumnTypes.Add(Type.GetType(typeName, throwOnError: false) ?? typeof(object));
+                var type = Type.GetType(r.ReadString(), throwOnError: false);
+                ColumnTypes.Add(type != null && (type == typeof(byte[]) || TypeDescriptor.GetConverter(type).CanConvertFrom(typeof(string))) ? type : typeof(object));
             }
             RowCount = r.ReadInt32();
             _rowsAt = (int)r.BaseStream.Position;
