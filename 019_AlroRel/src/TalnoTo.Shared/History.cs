@@ -336,7 +336,7 @@ namespace TalnoTo.History
             if (!File.Exists(_historyPath))
             {
                 // Deleted under us (a Clear): a previously loaded history is now empty.
-                if (_header != null) { _records.Clear(); _byId.Clear(); _header = null; _key = null; _readPos = 0; Bump(); }
+                if (_header != null) { _records.Clear(); _byId.Clear(); _header = null; _key = null; _readPos = 0; _damagedAt = -1; Bump(); }
                 return;
             }
             long length = new FileInfo(_historyPath).Length;
@@ -424,6 +424,7 @@ namespace TalnoTo.History
                 f.Flush(true);
             }
             _readPos = bytes.Length;
+            _damagedAt = -1;
             _records.Clear();
             _byId.Clear();
         }
