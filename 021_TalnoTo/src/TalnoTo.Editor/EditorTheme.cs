@@ -317,6 +317,13 @@ public sealed class EditorTheme
 
         try
         {
+            if (value.Length == 9)
+            {
+                var rgba = Convert.ToUInt32(value.Substring(1), 16);
+                color = Color.FromArgb((int)(rgba & 0xFF), (int)(rgba >> 24), (int)((rgba >> 16) & 0xFF), (int)((rgba >> 8) & 0xFF));
+                return true;
+            }
+
             color = ColorTranslator.FromHtml(value);
             return true;
         }
