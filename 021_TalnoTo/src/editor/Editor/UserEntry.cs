@@ -95,7 +95,8 @@ namespace TalnoTo.Editor
             {
                 if (string.IsNullOrEmpty(entry.Word) || entry.Class == 0) continue;
 
-                byte[] word = Encoding.UTF8.GetBytes(entry.Word.ToLowerInvariant());
+                byte[] word = Encoding.UTF8.GetBytes(entry.Word);
+                for (int k = 0; k < word.Length; k++) if (word[k] >= 'A' && word[k] <= 'Z') word[k] += 32;
                 uint index = Fnv(word) & _mask;
                 bool stored = false;
 
