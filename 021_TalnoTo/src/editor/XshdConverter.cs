@@ -152,7 +152,7 @@ namespace TalnoTo.Editor
         {
             var style = new ClassStyle { Fore = Hex(element, "color", defaultFore, result, where + " foreground") };
             if (string.Equals((string)element.Attribute("fontWeight"), "bold", StringComparison.OrdinalIgnoreCase)) style.Bold = true;
-            if (string.Equals((string)element.Attribute("fontStyle"), "bold", StringComparison.OrdinalIgnoreCase)) style.Italic = true;
+            if (string.Equals((string)element.Attribute("fontStyle"), "italic", StringComparison.OrdinalIgnoreCase)) style.Italic = true;
             return style;
         }
 
