@@ -376,7 +376,7 @@ namespace TalnoTo.SchemaModel
             foreach (var incoming in incomingDependents)
             {
                 var parents = IncomingParents(original, edited, incoming);
-                if (parents != null) statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = RiskList.DropsStillNeededParent, Text = IncomingDefinition(incoming, edited, parents, tee) });
+                if (parents != null) statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = RiskList.DropsStillNeededParent, Text = IncomingDefinition(incoming, original, parents, tee) });
             }
             // Constraints and indexes that only changed their name are renamed.
             foreach (var change in diff.Of(ChangeKind.PrimaryKeyChanged, ChangeKind.UniqueChanged, ChangeKind.ForeignKeyChanged, ChangeKind.CheckChanged).Where(change => change.IsRenameOnly))

@@ -543,7 +543,7 @@ namespace TalnoTo.SchemaModel
                 List<string> parents = DdlGenerator.IncomingParents(original, edited, foreignKey);
                 if (parents != null)
                 {
-                    statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = kx.md.EG(), Text = IncomingForeignKeyStatement(foreignKey, edited, parents, options) });
+                    statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = kx.md.EG(), Text = IncomingForeignKeyStatement(foreignKey, original, parents, options) });
                 }
             }
             // Constraints and indexes whose name changed but whose definition did not are renamed

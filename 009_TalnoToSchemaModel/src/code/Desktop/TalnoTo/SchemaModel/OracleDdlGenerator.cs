@@ -602,16 +602,16 @@ namespace TalnoTo.SchemaModel
                 var parents = IncomingParents(original, edited, incoming);
                 if (parents != null)
                 {
-                    statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = ChangeRiskCodes.Rename, Text = IncomingForeignKeyStatement(incoming, edited, parents, o) });
+                    statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = ChangeRiskCodes.Rename, Text = IncomingForeignKeyStatement(incoming, original, parents, o) });
                 }
             }
 
-            foreach (var rename in diff.Of(ChangeKind.PrimaryKeyChanged, ChangeKind.UniqueChanged, ChangeKind.ForeignKeyChanged, ChangeKind.CheckChanged).Where(c => c.IsRenameOnly))
+            foreach (var rename in diff.Of(ChangeKind.PrimaryKeyChanged, ChangeKind.UniqueChanged, ChangeKind.ForeignKeyChanged, ChangeKind.CheckChanged).Where(c => c.IsRenameOnly && !droppedForeigns.Any(d => d.Id == c.ItemId) && !droppedChecks.Any(d => d.Id == c.ItemId)))
             {
                 statements.Add(new Statement { Kind = StatementKind.RenameConstraint, ItemId = rename.ItemId, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleRenameConstraint + QuoteIdentifier(((ItemDesign)rename.Before).Name, o) + PlatformConstants.OracleTo + QuoteIdentifier(((ItemDesign)rename.After).Name, o) });
             }
 
-            foreach (var rename in diff.Of(ChangeKind.IndexChanged).Where(c => c.IsRenameOnly))
+            foreach (var rename in diff.Of(ChangeKind.IndexChanged).Where(c => c.IsRenameOnly && !droppedIndexes.Any(d => d.Id == c.ItemId)))
             {
                 statements.Add(new Statement { Kind = StatementKind.RenameIndex, ItemId = rename.ItemId, Text = PlatformConstants.OracleAlterIndex + QualifiedName(original.Schema, ((ItemDesign)rename.Before).Name, o) + PlatformConstants.OracleRenameTable + QuoteIdentifier(((ItemDesign)rename.After).Name, o) });
             }
