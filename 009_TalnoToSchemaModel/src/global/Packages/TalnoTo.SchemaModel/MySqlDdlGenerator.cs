@@ -635,7 +635,7 @@ namespace TalnoTo.SchemaModel
             foreach (IndexDesign index in indexDrops)
             {
                 statements.Add(new Statement { Kind = StatementKind.DropIndex, ItemId = index.Id,
-                    Text = kx.md.FS() + table + kx.md.FV() + A(index.Name, opts) });
+                    Text = kx.md.FS() + table + kx.md.FV() + A(IndexName(original, index), opts) });
             }
 
             foreach (ColumnDesign column in
