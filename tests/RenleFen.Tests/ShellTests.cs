@@ -237,6 +237,32 @@ namespace RenleFen.Tests
         }
 
         [Fact]
+        public void OpenWith_KeepsTheRememberChoiceOnceTheDialogIsHidden()
+        {
+            UiThread.Run(() =>
+            {
+                using (var dialog = new OpenWithDialog("table", new HostIntentHandler[0]))
+                {
+                    dialog.Controls.OfType<DevExpress.XtraEditors.CheckEdit>().Single().Checked = true;
+                    Assert.True(dialog.Remember);
+                }
+            });
+        }
+
+        [Fact]
+        public void StepSection_NotYetOnScreen_IsAsTallAsItsLines()
+        {
+            UiThread.Run(() =>
+            {
+                using (var section = new CollapsibleSection())
+                {
+                    ToggleLabel line = section.AddItem("app.listProjects");
+                    Assert.True(section.Height > line.Height, section.Height.ToString());
+                }
+            });
+        }
+
+        [Fact]
         public void Import_OfAProjectAlreadyThere_TakesTheRememberedChoiceWithoutAsking()
         {
             UiThread.Run(() =>

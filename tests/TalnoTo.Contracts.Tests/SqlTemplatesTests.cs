@@ -76,6 +76,11 @@ namespace TalnoTo.Contracts.Tests
             var tf = new DbRoutine(ObjectKind.TableFunction) { Name = "tf" };
             Assert.Equal("SELECT * FROM TABLE([tf]());", SqlTemplates.CallFunction(ConnectionType.Oracle, tf, Q));
             Assert.Equal("SELECT [f]() AS result FROM dual;", SqlTemplates.CallFunction(ConnectionType.Oracle, new DbRoutine(ObjectKind.ScalarFunction) { Name = "f" }, Q));
+
+            var withOut = new DbRoutine(ObjectKind.ScalarFunction) { Name = "f" };
+            withOut.Parameters.Add(new DbParameter { Name = "a", Position = 1, NativeType = "int" });
+            withOut.Parameters.Add(new DbParameter { Name = "r", Position = 2, NativeType = "int", Direction = ParameterMode.Out });
+            Assert.Equal("SELECT [f](<a: int>) AS result;", SqlTemplates.CallFunction(ConnectionType.PostgreSql, withOut, Q));
         }
 
         [Fact]

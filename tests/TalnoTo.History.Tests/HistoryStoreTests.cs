@@ -90,6 +90,20 @@ namespace TalnoTo.History.Tests
         }
 
         [Fact]
+        public void ResultSet_WithColumnsOfUntaggedTypes_LoadsBack()
+        {
+            var table = new DataTable();
+            table.Columns.Add("big", typeof(ulong));
+            table.Columns.Add("tags", typeof(string[]));
+            table.Rows.Add(5UL, new[] { "a", "b" });
+            var store = HistoryStore.Open(project);
+            var record = store.Append(Run("select big, tags from t", 0), new[] { new ResultSetInput { Table = table } });
+
+            Assert.Equal(5UL, store.OpenResultSet(record, 0).ReadRows().Single()[0]);
+            Assert.Equal(5UL, store.LoadResultSet(record, 0).Table.Rows[0]["big"]);
+        }
+
+        [Fact]
         public void Query_FiltersSortsAndPages_AndCountsWhatMatches()
         {
             var store = HistoryStore.Open(project);
@@ -245,6 +259,21 @@ namespace TalnoTo.History.Tests
             // Compact keeps what can be read and clears the damage.
             damaged.Compact();
             Assert.Equal(-1, HistoryStore.Open(project).DamagedAt);
+        }
+
+        [Fact]
+        public void AfterADamagedJournalIsDeleted_NewRunsAreAppendedAgain()
+        {
+            var store = HistoryStore.Open(project);
+            store.Append(Run("select 1", 0), null);
+            using (var f = new FileStream(store.HistoryPath, FileMode.Append))
+                f.Write(Enumerable.Repeat((byte)0xFF, 200).ToArray(), 0, 200);
+            var damaged = HistoryStore.Open(project);
+            Assert.True(damaged.DamagedAt >= 0);
+
+            File.Delete(damaged.HistoryPath);
+            damaged.Append(Run("select 2", 1), null);
+            Assert.Equal(new[] { "select 2" }, HistoryStore.Open(project).Records.Select(r => r.Sql));
         }
 
         [Fact]

@@ -132,5 +132,11 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
             Assert.Contains("INSERT INTO archive (", script);
             Assert.Contains("VALUES ('Grace', 40", script);
         }
+
+        [Fact]
+        public void ScriptLiteral_OfTrueOnSqlServer_IsTheBitOne()
+        {
+            Assert.Equal("1", ScriptGenerator.Literal(true, TalnoTo.Models.ConnectionType.SqlServer, null));
+        }
     }
 }

@@ -198,5 +198,21 @@ INSERT INTO parent (id, code, amount) VALUES (1, 'a', 2.5), (2, 'b', NULL);";
                 Assert.False(document.ActiveView.ApplyAllowed);
             });
         }
+
+        [Fact]
+        public void CloseTab_AnsweringNoToSaving_ClosesItWithoutApplying()
+        {
+            var file = new SampleFile();
+            InShell(shell =>
+            {
+                var document = Open(shell, file, "parent");
+                var tab = document.ActiveTab;
+                var column = document.ActiveModel.AddColumn(null);
+                document.CloseQuestionHook = question => System.Windows.Forms.DialogResult.No;
+                Assert.True(document.CloseTab(tab));
+                Assert.DoesNotContain(tab, document.Tabs);
+                Assert.DoesNotContain(column.Name, file.Columns("parent"));
+            });
+        }
     }
 }

@@ -208,6 +208,21 @@ INSERT INTO plain (name, note) VALUES ('one', 'n1');");
         }
 
         [Fact]
+        public void AddingAColumnWithACurrentTimeDefault_RebuildsTheTable()
+        {
+            var original = Read("plain");
+            var edited = original.Clone();
+            var added = Design.Column("created", "TEXT");
+            added.DefaultValue = "CURRENT_TIMESTAMP";
+            edited.Columns.Add(added);
+
+            var alter = DdlGenerator.For(ConnectionType.Sqlite).Alter(original, edited, new DdlOptions { QuoteAll = false, SqliteVersion = new Version(3, 40) });
+            var result = Apply(alter.Statements);
+            Assert.True(result.Success, result.ErrorMessage);
+            Assert.NotNull(Scalar("SELECT created FROM plain"));
+        }
+
+        [Fact]
         public void OldSqlite_CannotDropAColumnInPlace_SoTheTableIsRebuilt()
         {
             var original = Read("plain");
@@ -444,6 +459,18 @@ INSERT INTO plain (name, note) VALUES ('one', 'n1');");
             var drop = DdlGenerator.For(ConnectionType.SqlServer).Alter(original, noQty, options).Statements.Single(s => s.Kind == StatementKind.DropDefault);
             Assert.Contains("OBJECT_ID(N'[dbo].[orders]') AND c.name = N'qty'", drop.Text);
             Assert.EndsWith("EXEC(N'ALTER TABLE [dbo].[orders] DROP CONSTRAINT [' + @df + N']')", drop.Text);
+        }
+
+        [Fact]
+        public void SqlServer_RenamingAUniqueWhoseColumnIsRetyped_ReAddsItUnderTheNewNameOnly()
+        {
+            var original = Orders(ConnectionType.SqlServer, "dbo", "orders", "parent", "INT");
+            var edited = original.Clone();
+            edited.Uniques.Single().Name = "uq_orders_reference";
+            Design.Col(edited, "code").Length = 30;
+            var texts = DdlGenerator.For(ConnectionType.SqlServer).Alter(original, edited, new DdlOptions { QuoteAll = false }).Statements.Select(s => s.Text).ToList();
+            Assert.Contains("ALTER TABLE dbo.orders ADD CONSTRAINT uq_orders_reference UNIQUE (code)", texts);
+            Assert.DoesNotContain(texts, t => t.Contains("sp_rename"));
         }
 
         [Fact]

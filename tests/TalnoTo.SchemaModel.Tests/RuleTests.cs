@@ -160,6 +160,11 @@ namespace TalnoTo.SchemaModel.Tests
             var oracle = Design.Table(ConnectionType.Oracle, null, new string('T', 129), Design.Column("A", "VARCHAR2", 10));
             Design.Index(oracle, "IX_A", false, oracle.Columns[0]).Filter = "A IS NOT NULL";
             Assert.Equal(new[] { "NAME_TOO_LONG", "FILTERED_INDEX_UNSUPPORTED" }, LocalValidator.Validate(oracle).Select(i => i.Code));
+
+            var total = Design.Column("total", "INT");
+            total.ComputedExpression = "(isnull([qty],(0))*(2))";
+            var sqlServer = Design.Table(ConnectionType.SqlServer, "dbo", "t", Design.Column("qty", "INT"), total);
+            Assert.DoesNotContain(LocalValidator.Validate(sqlServer), i => i.Code == "DANGLING_REFERENCE");
         }
 
         [Fact]
