@@ -522,6 +522,11 @@ namespace Batching
                 int depth = 0;
                 while (p < t.Count && !(depth == 0 && W(p, "AS")) && !W(p, "RETURNS"))
                 {
+                    if (W(p, "EXECUTE") && W(p + 1, "AS"))
+                    {
+                        p += 3;
+                        continue;
+                    }
                     if (Is(p, "(")) depth++;
                     else if (Is(p, ")")) depth--;
                     else if (t[p].K == LexTokenKind.Variable && depth <= 1)
@@ -539,7 +544,7 @@ namespace Batching
                     }
                     p++;
                 }
-                while (p < t.Count && !W(p, "AS")) p++;
+                while (p < t.Count && !W(p, "AS")) p += W(p, "EXECUTE") && W(p + 1, "AS") ? 3 : 1;
                 p++;
                 Statements(node, NoStops);
                 return;
