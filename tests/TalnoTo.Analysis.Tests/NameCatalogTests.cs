@@ -65,6 +65,16 @@ namespace TalnoTo.Analysis.Tests
         }
 
         [Fact]
+        public void SqlServerSystemSchemasAndDatabases_AreSystemNames_AUserSchemaIsNot()
+        {
+            var catalog = new SnapshotNameCatalog(new DatabaseSnapshot(), null, DialectIds.SqlServer, "shop");
+
+            Assert.True(catalog.IsSystemName(new[] { "INFORMATION_SCHEMA", "TABLES" }));
+            Assert.True(catalog.IsSystemName(new[] { "msdb", "dbo", "sysjobs" }));
+            Assert.False(catalog.IsSystemName(new[] { "model", "orders" }));
+        }
+
+        [Fact]
         public void DialectId_IsMatchedWhateverItsCase()
         {
             var catalog = new SnapshotNameCatalog(new DatabaseSnapshot(), null, "TSQL", "shop");

@@ -154,6 +154,7 @@ namespace TalnoTo.Analysis.Tests
         [Theory]
         [InlineData(ConnectionType.SqlServer, "UPDATE e SET salary = 0 FROM emp e", "salary")]
         [InlineData(ConnectionType.SqlServer, "CREATE TRIGGER tr ON emp AFTER INSERT AS SELECT i.name FROM inserted i", "name FROM")]
+        [InlineData(ConnectionType.SqlServer, "CREATE TRIGGER tr ON emp WITH EXECUTE AS OWNER AFTER INSERT AS SELECT i.name FROM inserted i", "name FROM")]
         [InlineData(ConnectionType.SQLite, "CREATE TRIGGER tr AFTER UPDATE ON emp BEGIN UPDATE dept SET title = NEW.name; END;", "name;")]
         [InlineData(ConnectionType.Oracle, "CREATE TRIGGER tr BEFORE UPDATE ON emp FOR EACH ROW BEGIN :new.salary := :old.salary + 1; END;", "salary + 1")]
         [InlineData(ConnectionType.Oracle, "DECLARE CURSOR c IS SELECT name FROM emp; BEGIN FOR r IN c LOOP dbms_output.put_line(r.name); END LOOP; END;", "name)")]

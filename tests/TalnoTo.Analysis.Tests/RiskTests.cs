@@ -50,6 +50,9 @@ namespace TalnoTo.Analysis.Tests
         [InlineData(DialectIds.SQLite, "PRAGMA journal_mode = WAL", false, 1)]
         [InlineData(DialectIds.MySql, "EXPLAIN SELECT * FROM t", true, 1)]
         [InlineData(DialectIds.PostgreSql, "EXPLAIN ANALYZE SELECT * FROM t", false, 1)]
+        [InlineData(DialectIds.PostgreSql, "SELECT 1, archive_orders() AS done", false, 1)]
+        [InlineData(DialectIds.PostgreSql, "EXPLAIN (FORMAT JSON, BUFFERS, ANALYZE) DELETE FROM t", false, 1)]
+        [InlineData(DialectIds.SQLite, "PRAGMA user_version(5)", false, 1)]
         public void Classify_FollowsEachDialect(string dialect, string sql, bool readOnly, int statements)
         {
             RiskVerdict verdict = SqlRiskClassifier.Classify(sql, dialect);

@@ -201,6 +201,19 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         }
 
         [Fact]
+        public void KeywordHelp_EveryTabOfAFullPinnedStripKeepsItsCloseXWithinTheStrip()
+        {
+            UiThread.Run(() =>
+            {
+                using (var strip = new PinnedHelpTabStrip { Width = 300 })
+                {
+                    strip.SetTabs(new[] { "SELECT", "INSERT", "UPDATE", "DELETE", "MERGE", "CREATE", "ALTER", "DROP", "WITH", "JOIN" }, 0);
+                    Assert.All(strip.CloseBounds, close => Assert.InRange(close.Right, 1, strip.Width));
+                }
+            });
+        }
+
+        [Fact]
         public void Icons_EveryIconOfTheCompletionListIsAnSvgDocument()
         {
             Type loader = typeof(QueryView).Assembly.GetType("Completion.IconLoader", true);

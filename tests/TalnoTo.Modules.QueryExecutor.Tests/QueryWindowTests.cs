@@ -413,6 +413,19 @@ namespace TalnoTo.Modules.QueryExecutor.Tests
         }
 
         [Fact]
+        public void Snippets_AnOracleSnippetWrittenForSqlPlusOnlyServesOracle()
+        {
+            Environment.SetEnvironmentVariable("RENLEFEN_SNIPPET_ROOT", StartedApp.NewTemp("qe-sqlplus"));
+            var snippet = new Snippets.Snippet { Name = "One row", Shortcut = "dual" };
+            snippet.Languages.Add(new Snippets.SnippetLanguage { Id = "oracle", Script = string.Empty });
+            snippet.Languages.Add(new Snippets.SnippetLanguage { Id = "sqlplus", Script = "SELECT 1 FROM dual;" });
+            Snippets.SnippetCatalog.Service().Save(snippet, null);
+            Snippets.SnippetCatalog.Reset();
+            Snippets.Snippet saved = Snippets.SnippetCatalog.Service().List(SqlDialectIdentifiers.Oracle, null).Single(s => s.Shortcut == "dual");
+            Assert.Equal("SELECT 1 FROM dual;", saved.ScriptFor(SqlDialectIdentifiers.Oracle));
+        }
+
+        [Fact]
         public void Snippets_TheChosenSnippetIsExpandedAtTheCursor()
         {
             var db = new SampleDatabase("snippets");
