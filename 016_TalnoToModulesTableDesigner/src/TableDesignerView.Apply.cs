@@ -35,10 +35,10 @@ namespace TalnoTo.Modules.TableDesigner
             var grids = new[]
             {
                 new { Control = columnsGrid, View = columnsView },
-                new { Control = indexesGrid, View = foreignKeysView },
-                new { Control = checksGrid, View = checksView },
-                new { Control = foreignKeysGrid, View = foreignKeysView2 },
-                new { Control = triggersGrid, View = checksView2 }
+                new { Control = foreignKeysGrid, View = foreignKeysView },
+                new { Control = indexesGrid, View = indexesView },
+                new { Control = uniquesGrid, View = uniquesView },
+                new { Control = checksGrid, View = checksView }
             };
 
             foreach (var grid in grids)
@@ -71,11 +71,11 @@ namespace TalnoTo.Modules.TableDesigner
         // switch to the tab by its yaml name ("foreign_keys", "indexes", "uk_check")
         public void SelectTab(String which)
         {
-            if (which == "foreign_keys") generalTab.Parent = generalTab.Parent;
-            if (which == "foreign_keys") detailTabs.SelectedTabPage = generalTab;
-            else if (which == "indexes") detailTabs.SelectedTabPage = columnsTab;
-            else if (which == "uk_check") detailTabs.SelectedTabPage = indexesTab;
-            else detailTabs.SelectedTabPage = checksTab;
+            if (which == "foreign_keys") foreignKeysTab.Parent = foreignKeysTab.Parent;
+            if (which == "foreign_keys") detailTabs.SelectedTabPage = foreignKeysTab;
+            else if (which == "indexes") detailTabs.SelectedTabPage = indexesTab;
+            else if (which == "uk_check") detailTabs.SelectedTabPage = uniquesAndChecksTab;
+            else detailTabs.SelectedTabPage = descriptionTab;
         }
 
         // close the cell editor so everything typed so far becomes the row
@@ -137,9 +137,9 @@ namespace TalnoTo.Modules.TableDesigner
         public String ItemCellText(String grid, Int32 rowIndex, String fieldName)
         {
             GridView view = grid == "ForeignKeys" ? foreignKeysView
-                : grid == "Indexes" ? checksView
-                : grid == "Uniques" ? foreignKeysView2
-                : checksView2;
+                : grid == "Indexes" ? indexesView
+                : grid == "Uniques" ? uniquesView
+                : checksView;
             return view.GetRowCellDisplayText(view.GetRowHandle(rowIndex), view.Columns.ColumnByFieldName(fieldName));
         }
 
@@ -148,22 +148,22 @@ namespace TalnoTo.Modules.TableDesigner
 
         public String OpenInQueryExecutorText => importButton.Text;
 
-        public String ForeignKeysTabText => generalTab.Text;
+        public String ForeignKeysTabText => foreignKeysTab.Text;
 
-        public String IndexesTabText => columnsTab.Text;
+        public String IndexesTabText => indexesTab.Text;
 
-        public String UniqueCheckTabText => indexesTab.Text;
+        public String UniqueCheckTabText => uniquesAndChecksTab.Text;
 
-        public Int32 ForeignKeyRowCount => indexRows.Count;
-        public Int32 IndexRowCount => foreignKeyRows.Count;
+        public Int32 ForeignKeyRowCount => foreignKeyRows.Count;
+        public Int32 IndexRowCount => indexRows.Count;
 
         // the grid's shown rows
-        public Int32 IndexGridRowCount => checksView.RowCount;
+        public Int32 IndexGridRowCount => indexesView.RowCount;
 
         // the first cell's text the grid shows right now
-        public String IndexGridFirstCell => checksView.RowCount == 0 ? null : checksView.GetRowCellDisplayText(0, checksView.VisibleColumns[0]);
+        public String IndexGridFirstCell => indexesView.RowCount == 0 ? null : indexesView.GetRowCellDisplayText(0, indexesView.VisibleColumns[0]);
 
-        public Int32 UniqueRowCount => triggerRows.Count;
+        public Int32 UniqueRowCount => uniqueRows.Count;
         public Int32 CheckRowCount => checkRows.Count;
 
         // the table name box's red line

@@ -109,38 +109,38 @@ public partial class TableDesignerView : UserControl
         var first = combined.FirstOrDefault(issue => issue.ItemId is null);
         var text = first?.Message ?? string.Empty;
         if (nameEdit.ErrorText != text) nameEdit.ErrorText = text;
-        generalTab.Appearance.Header.ForeColor = model.Edited.ForeignKeys.Any(HasForeignKeyIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
-        columnsTab.Appearance.Header.ForeColor = model.Edited.Indexes.Any(HasIndexIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
-        indexesTab.Appearance.Header.ForeColor = model.Edited.Uniques.Any(HasUniqueIssues) || model.Edited.Checks.Any(HasCheckIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+        foreignKeysTab.Appearance.Header.ForeColor = model.Edited.ForeignKeys.Any(HasForeignKeyIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+        indexesTab.Appearance.Header.ForeColor = model.Edited.Indexes.Any(HasIndexIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+        uniquesAndChecksTab.Appearance.Header.ForeColor = model.Edited.Uniques.Any(HasUniqueIssues) || model.Edited.Checks.Any(HasCheckIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
     }
 
     private void WireGridEvents()
     {
+        foreignKeysGrid.DataSource = foreignKeyRows;
         indexesGrid.DataSource = indexRows;
-        checksGrid.DataSource = foreignKeyRows;
-        foreignKeysGrid.DataSource = triggerRows;
-        triggersGrid.DataSource = checkRows;
-        addIndexButton.Click += OnAddForeignKeyClicked;
-        deleteIndexButton.Click += OnEditForeignKeyClicked;
-        editIndexButton.Click += OnDeleteForeignKeyClicked;
+        uniquesGrid.DataSource = uniqueRows;
+        checksGrid.DataSource = checkRows;
+        addForeignKeyButton.Click += OnAddForeignKeyClicked;
+        editForeignKeyButton.Click += OnEditForeignKeyClicked;
+        deleteForeignKeyButton.Click += OnDeleteForeignKeyClicked;
         foreignKeysView.DoubleClick += OnForeignKeyDoubleClicked;
-        addCheckButton.Click += OnAddIndexClicked;
-        deleteCheckButton.Click += OnEditIndexClicked;
-        editCheckButton.Click += OnDeleteIndexClicked;
-        checksView.DoubleClick += OnIndexDoubleClicked;
-        addForeignKeyButton.Click += OnAddUniqueClicked;
-        deleteForeignKeyButton.Click += OnEditUniqueClicked;
-        editForeignKeyButton.Click += OnDeleteUniqueClicked;
-        foreignKeysView2.DoubleClick += OnUniqueDoubleClicked;
-        addTriggerButton.Click += OnAddCheckClicked;
-        deleteTriggerButton.Click += OnDeleteCheckClicked;
-        foreach (var view in new[] { foreignKeysView, checksView, foreignKeysView2, checksView2 })
+        addIndexButton.Click += OnAddIndexClicked;
+        editIndexButton.Click += OnEditIndexClicked;
+        deleteIndexButton.Click += OnDeleteIndexClicked;
+        indexesView.DoubleClick += OnIndexDoubleClicked;
+        addUniqueButton.Click += OnAddUniqueClicked;
+        editUniqueButton.Click += OnEditUniqueClicked;
+        deleteUniqueButton.Click += OnDeleteUniqueClicked;
+        uniquesView.DoubleClick += OnUniqueDoubleClicked;
+        addCheckButton.Click += OnAddCheckClicked;
+        deleteCheckButton.Click += OnDeleteCheckClicked;
+        foreach (var view in new[] { foreignKeysView, indexesView, uniquesView, checksView })
         {
             view.RowCellStyle += HighlightIssueCell;
             view.FocusedRowChanged += OnChecksFocusedRowChanged;
         }
         detailTabs.SelectedPageChanged += OnTabPageChanged;
-        checksView2.InvalidRowException += OnChecksInvalidRow;
+        checksView.InvalidRowException += OnChecksInvalidRow;
     }
     private Guid? GetFocusedItemId(GridView view)
     {
@@ -193,11 +193,11 @@ public partial class TableDesignerView : UserControl
     public void AddCheck()
     {
         var check = model.AddCheck();
-        detailTabs.SelectedTabPage = indexesTab;
+        detailTabs.SelectedTabPage = uniquesAndChecksTab;
         RefreshAll();
-        for (var i = 0; i < checkRows.Count; i++) if (checkRows[i].Id == check.Id) { checksView2.FocusedRowHandle = checksView2.GetRowHandle(i); break; }
-        checksView2.FocusedColumn = triggerEventColumn;
-        checksView2.ShowEditor();
+        for (var i = 0; i < checkRows.Count; i++) if (checkRows[i].Id == check.Id) { checksView.FocusedRowHandle = checksView.GetRowHandle(i); break; }
+        checksView.FocusedColumn = checkExpressionColumn;
+        checksView.ShowEditor();
     }
     private void RequestReferenceCheck()
     {
@@ -226,42 +226,42 @@ public partial class TableDesignerView : UserControl
     private void RebuildGridRows()
     {
         var foreigns = model.Edited.ForeignKeys.Select(item => new ItemRow(model, item.Id)).ToList();
-        var transient = model.Edited.Indexes.Select(item => new ItemRow(model, item.Id)).ToList();
+        var indexes = model.Edited.Indexes.Select(item => new ItemRow(model, item.Id)).ToList();
         var uniques = model.Edited.Uniques.Select(item => new ItemRow(model, item.Id)).ToList();
-        SyncItemRows(indexRows, foreigns, ref schemaFilter, foreignKeysView);
-        SyncItemRows(foreignKeyRows, transient, ref tableFilter, checksView);
-        SyncItemRows(triggerRows, uniques, ref lastSearchText, foreignKeysView2);
+        SyncItemRows(foreignKeyRows, foreigns, ref foreignKeyRowsSignature, foreignKeysView);
+        SyncItemRows(indexRows, indexes, ref indexRowsSignature, indexesView);
+        SyncItemRows(uniqueRows, uniques, ref uniqueRowsSignature, uniquesView);
         var checkSignature = string.Join("|", model.Edited.Checks.Select(check => check.Id));
-        if (checkSignature != pendingSchema)
+        if (checkSignature != checkRowsSignature)
         {
-            pendingSchema = checkSignature;
-            checksView2.BeginUpdate();
+            checkRowsSignature = checkSignature;
+            checksView.BeginUpdate();
             try
             {
                 checkRows.Clear();
                 foreach (var check in model.Edited.Checks) checkRows.Add(new CheckRow(model, check.Id));
             }
-            finally { checksView2.EndUpdate(); }
+            finally { checksView.EndUpdate(); }
         }
-        else if (!checksView2.IsEditing) checksView2.RefreshData();
-        checkOrderColumn.Visible = model.Features.IncludedColumns;
-        generalTab.Text = "Foreign Keys" + FormatCountLabel(foreigns.Count);
-        columnsTab.Text = "Indexes" + FormatCountLabel(transient.Count);
-        indexesTab.Text = "Uniques and Checks" + FormatCountLabel(uniques.Count + model.Edited.Checks.Count);
+        else if (!checksView.IsEditing) checksView.RefreshData();
+        indexIncludedColumn.Visible = model.Features.IncludedColumns;
+        foreignKeysTab.Text = "Foreign Keys" + FormatCountLabel(foreigns.Count);
+        indexesTab.Text = "Indexes" + FormatCountLabel(indexes.Count);
+        uniquesAndChecksTab.Text = "Uniques and Checks" + FormatCountLabel(uniques.Count + model.Edited.Checks.Count);
         UpdateButtonStates();
         BindAllGrids();
     }
     private void BindAllGrids()
     {
-        ReloadGrid(indexesGrid, foreignKeysView, indexRows, "design name");
-        ReloadGrid(checksGrid, checksView, foreignKeyRows, "design columns");
-        ReloadGrid(foreignKeysGrid, foreignKeysView2, triggerRows, "design unique keys");
-        ReloadGrid(triggersGrid, checksView2, checkRows, "design checks");
+        ReloadGrid(foreignKeysGrid, foreignKeysView, foreignKeyRows, "design name");
+        ReloadGrid(indexesGrid, indexesView, indexRows, "design columns");
+        ReloadGrid(uniquesGrid, uniquesView, uniqueRows, "design unique keys");
+        ReloadGrid(checksGrid, checksView, checkRows, "design checks");
     }
     private void ReloadGrid<TOriginal>(GridControl control, GridView view, System.ComponentModel.BindingList<TOriginal> expected, string name)
     { if (view.RowCount == expected.Count) return; if (hostServices is not null) { try { hostServices.Log.Warn("Table designer " + name + " lost " + view.RowCount + " of " + expected.Count + " bound rows."); } catch (Exception) { } }
         control.DataSource = null; control.DataSource = expected; view.RefreshData(); }
-    public void LoseIndexGridForTest() => checksGrid.DataSource = null;
+    public void LoseIndexGridForTest() => indexesGrid.DataSource = null;
     public void VerifyGridsNow() => BindAllGrids();
     private static string FormatCountLabel(int count) => count == 0 ? string.Empty : " (" + count + ")";
     private static void SyncItemRows(System.ComponentModel.BindingList<ItemRow> source, List<ItemRow> next, ref string signature, GridView view)
@@ -285,10 +285,10 @@ public partial class TableDesignerView : UserControl
     private void UpdateButtonStates()
     {
         var ready = model is not null && model.State == DesignerState.Ready;
-        addIndexButton.Enabled = addCheckButton.Enabled = addForeignKeyButton.Enabled = addTriggerButton.Enabled = ready;
-        deleteIndexButton.Enabled = editIndexButton.Enabled = ready && GetFocusedItemId(foreignKeysView) is not null;
-        deleteCheckButton.Enabled = editCheckButton.Enabled = ready && GetFocusedItemId(checksView) is not null;
-        deleteForeignKeyButton.Enabled = editForeignKeyButton.Enabled = ready && GetFocusedItemId(foreignKeysView2) is not null;
-        deleteTriggerButton.Enabled = ready && GetFocusedItemId(checksView2) is not null;
+        addForeignKeyButton.Enabled = addIndexButton.Enabled = addUniqueButton.Enabled = addCheckButton.Enabled = ready;
+        editForeignKeyButton.Enabled = deleteForeignKeyButton.Enabled = ready && GetFocusedItemId(foreignKeysView) is not null;
+        editIndexButton.Enabled = deleteIndexButton.Enabled = ready && GetFocusedItemId(indexesView) is not null;
+        editUniqueButton.Enabled = deleteUniqueButton.Enabled = ready && GetFocusedItemId(uniquesView) is not null;
+        deleteCheckButton.Enabled = ready && GetFocusedItemId(checksView) is not null;
     }
 }

@@ -44,15 +44,15 @@ namespace TalnoTo.Modules.TableDesigner
         private void OnDeleteForeignKeyClicked(object sender, System.EventArgs e) { RemoveFocusedItem(foreignKeysView); }
         private void OnForeignKeyDoubleClicked(object sender, System.EventArgs e) { EditForeignKey(GetFocusedItemId(foreignKeysView)); }
         private void OnAddIndexClicked(object sender, System.EventArgs e) { EditIndex(null); }
-        private void OnEditIndexClicked(object sender, System.EventArgs e) { EditIndex(GetFocusedItemId(checksView)); }
-        private void OnDeleteIndexClicked(object sender, System.EventArgs e) { RemoveFocusedItem(checksView); }
-        private void OnIndexDoubleClicked(object sender, System.EventArgs e) { EditIndex(GetFocusedItemId(checksView)); }
+        private void OnEditIndexClicked(object sender, System.EventArgs e) { EditIndex(GetFocusedItemId(indexesView)); }
+        private void OnDeleteIndexClicked(object sender, System.EventArgs e) { RemoveFocusedItem(indexesView); }
+        private void OnIndexDoubleClicked(object sender, System.EventArgs e) { EditIndex(GetFocusedItemId(indexesView)); }
         private void OnAddUniqueClicked(object sender, System.EventArgs e) { EditUnique(null); }
-        private void OnEditUniqueClicked(object sender, System.EventArgs e) { EditUnique(GetFocusedItemId(foreignKeysView2)); }
-        private void OnDeleteUniqueClicked(object sender, System.EventArgs e) { RemoveFocusedItem(foreignKeysView2); }
-        private void OnUniqueDoubleClicked(object sender, System.EventArgs e) { EditUnique(GetFocusedItemId(foreignKeysView2)); }
+        private void OnEditUniqueClicked(object sender, System.EventArgs e) { EditUnique(GetFocusedItemId(uniquesView)); }
+        private void OnDeleteUniqueClicked(object sender, System.EventArgs e) { RemoveFocusedItem(uniquesView); }
+        private void OnUniqueDoubleClicked(object sender, System.EventArgs e) { EditUnique(GetFocusedItemId(uniquesView)); }
         private void OnAddCheckClicked(object sender, System.EventArgs e) { AddCheck(); }
-        private void OnDeleteCheckClicked(object sender, System.EventArgs e) { RemoveFocusedItem(checksView2); }
+        private void OnDeleteCheckClicked(object sender, System.EventArgs e) { RemoveFocusedItem(checksView); }
         private void OnChecksFocusedRowChanged(object sender, DevExpress.XtraGrid.Views.Base.FocusedRowChangedEventArgs e) { UpdateButtonStates(); }
         private void OnTabPageChanged(object sender, DevExpress.XtraTab.TabPageChangedEventArgs e)
         {
