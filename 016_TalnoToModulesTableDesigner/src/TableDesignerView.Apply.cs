@@ -55,7 +55,7 @@ namespace TalnoTo.Modules.TableDesigner
                 {
                     if (ReferenceEquals(hit.Column, descriptionColumn) && !model.DescriptionsSupported)
                         text = model.DescriptionsUnavailableReason;
-                    else if (ReferenceEquals(hit.Column, nullableColumn) && model.IdentityBlockedReason(r.Id) != null)
+                    else if (ReferenceEquals(hit.Column, identityColumn) && model.IdentityBlockedReason(r.Id) != null)
                         text = model.IdentityBlockedReason(r.Id);
                     else text = CellIssueText(r.Id, hit.Column);
                 }

@@ -25,22 +25,22 @@ public partial class TableDesignerView : UserControl
     private bool IsColumnEditable(ColumnRow row, GridColumn column)
     {
         if (row is null || !row.Exists) return false;
-        if (column == collationColumn) return row.TakesSize;
+        if (column == sizeColumn) return row.TakesSize;
         if (column == nameColumn) return model.RenameBlockedReason(row.Id) is null;
-        if (column == identityColumn) return row.Identity && (model.Features.IdentitySeedAndIncrement || model.Features.IdentityStartOnly);
+        if (column == seedIncrementColumn) return row.Identity && (model.Features.IdentitySeedAndIncrement || model.Features.IdentityStartOnly);
         if (column == generationColumn) return row.Identity && model.Features.IdentityGenerationChoice;
         if (column == unsignedColumn) return row.CanBeUnsigned;
         if (column == generatedKindColumn) return row.IsComputed && model.Features.GeneratedColumnKindChoice;
-        if (column == primaryKeyColumn) return !row.IsComputed && !row.Identity;
-        if (column == autoIncrementColumn) return !row.Identity;
+        if (column == defaultColumn) return !row.IsComputed && !row.Identity;
+        if (column == computedColumn) return !row.Identity;
         if (column == descriptionColumn) return model.DescriptionsSupported;
-        if (column == nullableColumn)
+        if (column == identityColumn)
         {
             var type = EngineTypes.Find(model.Engine, row.TypeName);
             if (!row.IsComputed && (type is null || type.CanBeIdentity)) return model.IdentityBlockedReason(row.Id) is null;
             return false;
         }
-        return column != lengthColumn || !row.PrimaryKey;
+        return column != nullableColumn || !row.PrimaryKey;
     }
 
     private void ValidateFocusedRow(object sender, CancelEventArgs e)
@@ -273,13 +273,13 @@ public partial class TableDesignerView : UserControl
     }
     private IEnumerable<GridColumn> ColumnsForIssue(ValidationIssue issue) => issue.Code switch
     {
-        "N016" or "N017" => new[] { typeColumn, collationColumn },
-        "D007" => new[] { autoIncrementColumn },
-        "N018" or "N019" => new[] { nullableColumn },
+        "N016" or "N017" => new[] { typeColumn, sizeColumn },
+        "D007" => new[] { computedColumn },
+        "N018" or "N019" => new[] { identityColumn },
         "D009" => new[] { typeColumn },
-        "D003" => new[] { nullableColumn, primaryKeyColumn, autoIncrementColumn },
-        "D005" => new[] { lengthColumn, scaleColumn },
-        "N021" => new[] { typeColumn, collationColumn, primaryKeyColumn, autoIncrementColumn },
+        "D003" => new[] { identityColumn, defaultColumn, computedColumn },
+        "D005" => new[] { nullableColumn, primaryKeyColumn },
+        "N021" => new[] { typeColumn, sizeColumn, defaultColumn, computedColumn },
         _ => new[] { nameColumn },
     };
     private void UpdateButtonStates()

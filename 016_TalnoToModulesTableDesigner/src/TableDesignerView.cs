@@ -71,16 +71,16 @@ namespace TalnoTo.Modules.TableDesigner
         private GridView columnsView;
         private GridColumn nameColumn;
         private GridColumn typeColumn;
-        private GridColumn collationColumn;
-        private GridColumn lengthColumn;
-        private GridColumn scaleColumn;
+        private GridColumn sizeColumn;
         private GridColumn nullableColumn;
+        private GridColumn primaryKeyColumn;
         private GridColumn identityColumn;
+        private GridColumn seedIncrementColumn;
         private GridColumn generationColumn;
         private GridColumn unsignedColumn;
         private LabelControl columnNoteLabel;
-        private GridColumn primaryKeyColumn;
-        private GridColumn autoIncrementColumn;
+        private GridColumn defaultColumn;
+        private GridColumn computedColumn;
         private GridColumn generatedKindColumn;
         private GridColumn descriptionColumn;
         private RepositoryItemComboBox typeEditor;
@@ -411,12 +411,12 @@ namespace TalnoTo.Modules.TableDesigner
                     typeEditor.Items.AddRange(model.Types.Select(x => x.DisplayName).ToArray());
                 }
                 var features = model.Features;
-                identityColumn.Visible = features.IdentitySeedAndIncrement || features.IdentityStartOnly;
-                if (identityColumn.Visible)
+                seedIncrementColumn.Visible = features.IdentitySeedAndIncrement || features.IdentityStartOnly;
+                if (seedIncrementColumn.Visible)
                 {
-                    identityColumn.Caption = features.IdentityHeader;
+                    seedIncrementColumn.Caption = features.IdentityHeader;
                 }
-                identityColumn.ToolTip = features.IdentityStartOnly ? OptionCatalog.UiStrings.CE() : OptionCatalog.UiStrings.Cd();
+                seedIncrementColumn.ToolTip = features.IdentityStartOnly ? OptionCatalog.UiStrings.CE() : OptionCatalog.UiStrings.Cd();
                 generationColumn.Visible = features.IdentityGenerationChoice;
                 nameEdit.ToolTip = features.NamesNote == null ? OptionCatalog.UiStrings.Ce() : OptionCatalog.UiStrings.CF() + features.NamesNote;
                 nameColumn.ToolTip = features.NamesNote ?? OptionCatalog.UiStrings.Cf();
@@ -457,7 +457,7 @@ namespace TalnoTo.Modules.TableDesigner
                 else if (columnsView.IsEditing)
                 {
                     var column = columnsView.FocusedColumn;
-                    if (column == typeColumn || column == lengthColumn || column == scaleColumn || column == nullableColumn || column == generatedKindColumn || column == generationColumn || column == unsignedColumn)
+                    if (column == typeColumn || column == nullableColumn || column == primaryKeyColumn || column == identityColumn || column == generatedKindColumn || column == generationColumn || column == unsignedColumn)
                     {
                         BeginInvoke(new Action(CloseAndRefreshColumns));
                     }
