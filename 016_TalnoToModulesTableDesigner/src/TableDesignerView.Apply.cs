@@ -146,7 +146,7 @@ namespace TalnoTo.Modules.TableDesigner
         // the columns tab's note — empty while it is hidden
         public String ColumnNoteText => columnNoteLabel.Visible ? columnNoteLabel.Text : String.Empty;
 
-        public String OpenInQueryExecutorText => importButton.Text;
+        public String OpenInQueryExecutorText => openInQueryExecutorButton.Text;
 
         public String ForeignKeysTabText => foreignKeysTab.Text;
 
@@ -181,13 +181,13 @@ namespace TalnoTo.Modules.TableDesigner
 
         private void InitializeHandlers()
         {
-            importButton.Click += OnValidateClicked;
-            previewButton.Click += OnDiscardClicked;
-            exportButton.Click += OnNextClicked;
-            closeButton.Click += CancelValidation;
-            optionCheck.CheckedChanged += OnShowSqlClicked;
-            refreshTimer.Interval = Math.Max(100, TableDesignerDocument.ReadSettingOrDefault<int>(hostServices, TableDesignerSettings.ScriptDelayKey, 400));
-            refreshTimer.Tick += OnHelpClicked;
+            openInQueryExecutorButton.Click += OnOpenInQueryExecutorClicked;
+            applyButton.Click += OnApplyClicked;
+            reloadButton.Click += OnReloadClicked;
+            stopApplyButton.Click += OnStopApplyClicked;
+            understoodCheck.CheckedChanged += OnUnderstoodChanged;
+            checkTimer.Interval = Math.Max(100, TableDesignerDocument.ReadSettingOrDefault<int>(hostServices, TableDesignerSettings.ScriptDelayKey, 400));
+            checkTimer.Tick += OnCheckTimerTick;
             if (hostServices != null) hostServices.Settings.Changed += OnSettingChanged;
             Disposed += ReleaseResources;
             if (hostServices != null && hostServices.Editors != null)
@@ -197,7 +197,7 @@ namespace TalnoTo.Modules.TableDesigner
                 editor = hostServices.Editors.CreateEditor(family);
                 editor.ReadOnly = true;
                 editor.Control.Dock = DockStyle.Fill;
-                notesPanel.Controls.Add(editor.Control);
+                scriptPanel.Controls.Add(editor.Control);
             }
         }
 
@@ -205,33 +205,33 @@ namespace TalnoTo.Modules.TableDesigner
         {
             if (model.State != DesignerState.Ready)
             {
-                refreshTimer.Stop();
+                checkTimer.Stop();
                 return;
             }
 
             ScriptInfo script = model.Script;
             String shown = script.HasStatements ? script.Text
                 : "Script.No routine" + (script.Empty ?? "Script.Not rebuilt");
-            if (shown != pendingName)
+            if (shown != shownScript)
             {
-                pendingName = shown;
+                shownScript = shown;
                 if (editor != null) { editor.ReadOnly = false; editor.Text = shown; editor.ReadOnly = true; }
             }
 
             UpdateValidityDisplay(script);
             UpdateRiskDisplay(script);
 
-            importButton.Enabled = script.HasStatements || !String.IsNullOrEmpty(model.ScriptToHandOver);
-            Boolean partial = model.LastApply != null && lastSelectedIndex == model.ChangeVersion
+            openInQueryExecutorButton.Enabled = script.HasStatements || !String.IsNullOrEmpty(model.ScriptToHandOver);
+            Boolean partial = model.LastApply != null && outcomeVersion == model.ChangeVersion
                 && !String.IsNullOrEmpty(model.LastApply.RemainingScript);
-            importButton.Text = partial ? "Button.Open in query executor_Omitted" : "Button.Open in query executor";
+            openInQueryExecutorButton.Text = partial ? "Button.Open in query executor_Omitted" : "Button.Open in query executor";
             UpdateApplyControls();
 
-            if (model.ChangeVersion != lastRowIndex)
+            if (model.ChangeVersion != checkedVersion)
             {
-                if (isLoaded && applyCancellation != null) applyCancellation.Cancel();
-                refreshTimer.Stop();
-                refreshTimer.Start();
+                if (checking && checkCancellation != null) checkCancellation.Cancel();
+                checkTimer.Stop();
+                checkTimer.Start();
             }
         }
 
@@ -240,9 +240,9 @@ namespace TalnoTo.Modules.TableDesigner
             String text;
             Color color = Color.Empty;
 
-            if (dirty)
+            if (applying)
             {
-                ValidityText = notesLabel.Text;
+                ValidityText = validityLabel.Text;
                 return;                                              // the progress text stays until the action ends
             }
 
@@ -250,13 +250,13 @@ namespace TalnoTo.Modules.TableDesigner
             {
                 text = "Validity.Applied" + model.ReloadNote;
                 ValidityText = text;
-                if (notesLabel.Text != text) notesLabel.Text = text;
-                notesLabel.Appearance.ForeColor = SuccessColor;
-                notesLabel.Appearance.Options.UseForeColor = true;
+                if (validityLabel.Text != text) validityLabel.Text = text;
+                validityLabel.Appearance.ForeColor = SuccessColor;
+                validityLabel.Appearance.Options.UseForeColor = true;
                 return;
             }
 
-            if (model.LastApply != null && lastSelectedIndex == model.ChangeVersion)
+            if (model.LastApply != null && outcomeVersion == model.ChangeVersion)
             {
                 ApplyOutcome last = model.LastApply;
                 text = (last.Kind == ApplyKind.Applied || last.Kind == ApplyKind.TriedAndUndone
@@ -265,9 +265,9 @@ namespace TalnoTo.Modules.TableDesigner
                     + last.Message
                     + (String.IsNullOrEmpty(last.RemainingScript) ? String.Empty : "Validity.At the operation a share remains_With the apply the operation is looked at the next time the dialog is opened");
                 ValidityText = text;
-                if (notesLabel.Text != text) notesLabel.Text = text;
-                notesLabel.Appearance.ForeColor = last.Kind == ApplyKind.Applied || last.Kind == ApplyKind.TriedAndUndone ? SuccessColor : ErrorColor;
-                notesLabel.Appearance.Options.UseForeColor = true;
+                if (validityLabel.Text != text) validityLabel.Text = text;
+                validityLabel.Appearance.ForeColor = last.Kind == ApplyKind.Applied || last.Kind == ApplyKind.TriedAndUndone ? SuccessColor : ErrorColor;
+                validityLabel.Appearance.Options.UseForeColor = true;
                 return;
             }
 
@@ -310,13 +310,13 @@ namespace TalnoTo.Modules.TableDesigner
             }
 
             ValidityText = text;
-            if (notesLabel.Text != text) notesLabel.Text = text;
-            notesLabel.Appearance.ForeColor = color;
-            notesLabel.Appearance.Options.UseForeColor = color != Color.Empty;
+            if (validityLabel.Text != text) validityLabel.Text = text;
+            validityLabel.Appearance.ForeColor = color;
+            validityLabel.Appearance.Options.UseForeColor = color != Color.Empty;
 
             var toolTip = (model.Validity == ValidityState.Valid || model.Validity == ValidityState.Pending
                 || model.Validity == ValidityState.Checking) ? "Validity.Every field is the server's call" : model.ValidityMessage;
-            if (notesLabel.ToolTip != toolTip) notesLabel.ToolTip = toolTip;
+            if (validityLabel.ToolTip != toolTip) validityLabel.ToolTip = toolTip;
         }
 
         // every risk in its own words, under the script — and the box ticked back off when
@@ -325,19 +325,19 @@ namespace TalnoTo.Modules.TableDesigner
         {
             String text = String.Join("\n", script.Risks.Select(FormatRiskLine));
             RiskText = text;
-            if (hintLabel.Text != text) hintLabel.Text = text;
+            if (risksLabel.Text != text) risksLabel.Text = text;
 
-            if (text != lastFilter) { lastFilter = text; optionCheck.Checked = false; }
-            optionCheck.Visible = script.Risks.Any(r => r.NeedsUnderstanding);
+            if (text != lastRiskText) { lastRiskText = text; understoodCheck.Checked = false; }
+            understoodCheck.Visible = script.Risks.Any(r => r.NeedsUnderstanding);
         }
 
         // ---- deferred check --------------------------------------------
 
         private void ScheduleCheck()
         {
-            refreshTimer.Stop();
-            if (model.State != DesignerState.Ready || model.ChangeVersion == lastRowIndex) return;
-            if (isLoaded) { refreshTimer.Start(); return; }     // behind the running check
+            checkTimer.Stop();
+            if (model.State != DesignerState.Ready || model.ChangeVersion == checkedVersion) return;
+            if (checking) { checkTimer.Start(); return; }     // behind the running check
             StartCheck();
         }
 
@@ -348,20 +348,20 @@ namespace TalnoTo.Modules.TableDesigner
 
         public async Task CheckNowAsync()
         {
-            refreshTimer.Stop();
-            if (model.State != DesignerState.Ready || model.ChangeVersion == lastRowIndex) return;
+            checkTimer.Stop();
+            if (model.State != DesignerState.Ready || model.ChangeVersion == checkedVersion) return;
 
-            isLoaded = true;
-            applyCancellation = new CancellationTokenSource();
+            checking = true;
+            checkCancellation = new CancellationTokenSource();
 
             try
             {
-                await ReloadHost();
+                await RunCheckAsync();
             }
             catch (OperationCanceledException) { }
             finally
             {
-                isLoaded = false;
+                checking = false;
                 RefreshState();                                      // whatever became current in the meantime
             }
         }
@@ -370,7 +370,7 @@ namespace TalnoTo.Modules.TableDesigner
         {
             get
             {
-                if (model.State != DesignerState.Ready || dirty || !model.CanApply) return false;
+                if (model.State != DesignerState.Ready || applying || !model.CanApply) return false;
                 switch (model.Validity)
                 {
                     case ValidityState.Valid:
@@ -378,7 +378,7 @@ namespace TalnoTo.Modules.TableDesigner
                     case ValidityState.Skipped: break;                  // too big / not checkable: allowed, with the note
                     default: return false;                              // errors / not yet checked / checking
                 }
-                if (model.Script.Risks.Any(r => r.NeedsUnderstanding) && !optionCheck.Checked) return false;
+                if (model.Script.Risks.Any(r => r.NeedsUnderstanding) && !understoodCheck.Checked) return false;
                 return true;
             }
         }
@@ -387,7 +387,7 @@ namespace TalnoTo.Modules.TableDesigner
         private String GetApplyBlockedReason()
         {
             if (model == null || model.State != DesignerState.Ready) return "Validity.No connection";
-            if (dirty) return "Validity.Apply is running";
+            if (applying) return "Validity.Apply is running";
             if (model.HasLocalErrors) return "Validity.Apply locked_An entry is still missing";
             if (!model.Script.HasStatements) return "Apply.Nothing to apply";
             switch (model.Validity)
@@ -396,24 +396,24 @@ namespace TalnoTo.Modules.TableDesigner
                 case ValidityState.Pending:
                 case ValidityState.Checking: return "Retire.CheckingDelay";
             }
-            if (model.Script.Risks.Any(r => r.NeedsUnderstanding) && !optionCheck.Checked) return "Button.Understood";
+            if (model.Script.Risks.Any(r => r.NeedsUnderstanding) && !understoodCheck.Checked) return "Button.Understood";
             return "Apply.No matters";
         }
 
         private void UpdateApplyControls()
         {
-            previewButton.Enabled = ApplyAllowed;
-            previewButton.ToolTip = previewButton.Enabled ? "ApplyReady" : GetApplyBlockedReason();
-            closeButton.Visible = dirty;
-            previewButton.Visible = !dirty;
+            applyButton.Enabled = ApplyAllowed;
+            applyButton.ToolTip = applyButton.Enabled ? "ApplyReady" : GetApplyBlockedReason();
+            stopApplyButton.Visible = applying;
+            applyButton.Visible = !applying;
 
             ReloadOffer offer = model == null ? ReloadOffer.None : model.ReloadOffered;
-            Boolean showReload = !dirty && offer != ReloadOffer.None && lastSelectedIndex == model.ChangeVersion;
-            exportButton.Visible = showReload;
+            Boolean showReload = !applying && offer != ReloadOffer.None && outcomeVersion == model.ChangeVersion;
+            reloadButton.Visible = showReload;
             if (showReload)
             {
-                exportButton.Text = offer == ReloadOffer.Continue ? "Button.Report new column" : "Button.Read cells";
-                exportButton.ToolTip = offer == ReloadOffer.Continue ? "ReloadContinueTip" : "ReloadFitTip";
+                reloadButton.Text = offer == ReloadOffer.Continue ? "Button.Report new column" : "Button.Read cells";
+                reloadButton.ToolTip = offer == ReloadOffer.Continue ? "ReloadContinueTip" : "ReloadFitTip";
             }
         }
 
@@ -421,36 +421,36 @@ namespace TalnoTo.Modules.TableDesigner
 
         private void StartReloadKeepingEdits()
         {
-            if (isApplying || model == null || model.ReloadOffered == ReloadOffer.None) return;
-            isApplying = true;
-            exportButton.Enabled = false;
+            if (reloading || model == null || model.ReloadOffered == ReloadOffer.None) return;
+            reloading = true;
+            reloadButton.Enabled = false;
 
-            model.ReloadKeepingEditsAsync(CancellationToken.None).ContinueWith(new Action<Task<string>>(PostApplyOutcome), TaskScheduler.Default);
+            model.ReloadKeepingEditsAsync(CancellationToken.None).ContinueWith(new Action<Task<string>>(PostReloadOutcome), TaskScheduler.Default);
         }
 
         // read the table back; a new object has nothing to read
         private void StartRefresh()
         {
-            if (isApplying || dirty || model == null || model.State != DesignerState.Ready) return;
+            if (reloading || applying || model == null || model.State != DesignerState.Ready) return;
             if (model.IsNew)
             {
                 if (hostServices != null) hostServices.Ui.ShowToast("ReloadJustCreated");
                 return;
             }
 
-            isApplying = true;
-            exportButton.Enabled = false;
+            reloading = true;
+            reloadButton.Enabled = false;
             refreshButton.Enabled = false;
 
-            model.ReloadKeepingEditsAsync(CancellationToken.None).ContinueWith(new Action<Task<string>>(PostTextResultCompletion), TaskScheduler.Default);
+            model.ReloadKeepingEditsAsync(CancellationToken.None).ContinueWith(new Action<Task<string>>(PostRefreshOutcome), TaskScheduler.Default);
         }
 
         public void ClickRefresh() => StartRefresh();
 
-        private void OnApplyCompleted(Task<string> task)
+        private void OnReloadCompleted(Task<string> task)
         {
-            isApplying = false;
-            exportButton.Enabled = true;
+            reloading = false;
+            reloadButton.Enabled = true;
             refreshButton.Enabled = true;
             if (IsDisposed) return;
             var message = task.Status == TaskStatus.RanToCompletion ? task.Result
@@ -459,12 +459,12 @@ namespace TalnoTo.Modules.TableDesigner
             RefreshAll();
         }
 
-        public Boolean ReloadButtonVisible => exportButton.Visible;
-        public String ReloadButtonText => exportButton.Text;
+        public Boolean ReloadButtonVisible => reloadButton.Visible;
+        public String ReloadButtonText => reloadButton.Text;
 
         public void ClickReload() => StartReloadKeepingEdits();
 
-        public Boolean Reloading => isApplying;
+        public Boolean Reloading => reloading;
 
         private Boolean IsProductionConnection => connection != null && connection.Environment == EnvironmentType.Production;
 
@@ -503,15 +503,15 @@ namespace TalnoTo.Modules.TableDesigner
                 dryRun = dialog.DryRun;
             }
 
-            dirty = true;
-            refreshCancel = new CancellationTokenSource();
+            applying = true;
+            applyCancellation = new CancellationTokenSource();
             outerSplit.Panel1.Enabled = false;
-            notesLabel.Text = "Applying...";
-            notesLabel.Appearance.Options.UseForeColor = false;
+            validityLabel.Text = "Applying...";
+            validityLabel.Appearance.Options.UseForeColor = false;
             UpdateApplyControls();
 
             var forwarder = new ApplyProgressForwarder(ShowApplyProgress, this);
-            model.ApplyAsync(forwarder, refreshCancel.Token, dryRun).ContinueWith(new Action<Task<ApplyOutcome>>(PostApplyOutcome), TaskScheduler.Default);
+            model.ApplyAsync(forwarder, applyCancellation.Token, dryRun).ContinueWith(new Action<Task<ApplyOutcome>>(PostApplyOutcome), TaskScheduler.Default);
         }
 
         public static String OneLine(String text, Int32 max)
@@ -525,7 +525,7 @@ namespace TalnoTo.Modules.TableDesigner
 
         private void OnApplyCompleted(Task<ApplyOutcome> task)
         {
-            dirty = false;
+            applying = false;
             if (IsDisposed) return;
             outerSplit.Panel1.Enabled = true;
 
@@ -540,7 +540,7 @@ namespace TalnoTo.Modules.TableDesigner
             }
             else outcome = task.Result;
 
-            lastSelectedIndex = model.ChangeVersion;
+            outcomeVersion = model.ChangeVersion;
             if (hostServices != null)
             {
                 hostServices.Ui.ShowToast(outcome.Message);
@@ -562,15 +562,15 @@ namespace TalnoTo.Modules.TableDesigner
 
         public void ClickApply() => ShowApplyDialog();
 
-        public Boolean ApplyButtonEnabled => previewButton.Enabled;
+        public Boolean ApplyButtonEnabled => applyButton.Enabled;
 
         // the hard-to-undo operation's confirmation box
-        public Boolean RiskTickVisible => optionCheck.Visible;
-        public Boolean RiskTickEnabled => optionCheck.Enabled;
+        public Boolean RiskTickVisible => understoodCheck.Visible;
+        public Boolean RiskTickEnabled => understoodCheck.Enabled;
 
-        public void TickUnderstand(Boolean on) { optionCheck.Checked = on; }
+        public void TickUnderstand(Boolean on) { understoodCheck.Checked = on; }
 
-        public Boolean Applying => dirty;
+        public Boolean Applying => applying;
 
         // hand the script over to the query executor
         private void OpenScriptInQueryExecutor()
@@ -583,7 +583,7 @@ namespace TalnoTo.Modules.TableDesigner
             else if (hostServices != null) hostServices.Navigation.OpenDocument("ezsql.queryexecutor", new OpenRequest { Connection = connection, Arguments = { ["script"] = handed } });
         }
 
-        public String ScriptText => editor == null ? pendingName : editor.Text;
+        public String ScriptText => editor == null ? shownScript : editor.Text;
         public String ValidityText { get; private set; }
         public String RiskText { get; private set; }
 
@@ -612,7 +612,7 @@ namespace TalnoTo.Modules.TableDesigner
             return image;
         }
 
-        public Boolean OpenInQueryExecutorEnabled => importButton.Enabled;
+        public Boolean OpenInQueryExecutorEnabled => openInQueryExecutorButton.Enabled;
 
         public void ClickOpenInQueryExecutor() => OpenScriptInQueryExecutor();
 

@@ -18,50 +18,50 @@ namespace TalnoTo.Modules.TableDesigner
 {
     public partial class TableDesignerView : UserControl
     {
-        private async Task ReloadHost()
+        private async Task RunCheckAsync()
         {
-            refreshTimer.Stop();
-            lastRowIndex = model.ChangeVersion;
+            checkTimer.Stop();
+            checkedVersion = model.ChangeVersion;
             await model.EnsureReferencedAsync(CancellationToken.None);
-            lastRowIndex = model.ChangeVersion;
+            checkedVersion = model.ChangeVersion;
             await model.CheckAsync(CancellationToken.None);
             await model.LoadRiskCountsAsync(CancellationToken.None);
         }
 
         private async void Tick(object sender, EventArgs e)
         {
-            isLoaded = true;
-            lastRowIndex = model.ChangeVersion;
-            applyCancellation = new CancellationTokenSource();
-            CancellationToken token = applyCancellation.Token;
+            checking = true;
+            checkedVersion = model.ChangeVersion;
+            checkCancellation = new CancellationTokenSource();
+            CancellationToken token = checkCancellation.Token;
             try
             {
                 await model.EnsureReferencedAsync(token);
                 if (token.IsCancellationRequested)
                 {
-                    lastRowIndex = -1;
+                    checkedVersion = -1;
                     return;
                 }
 
-                lastRowIndex = model.ChangeVersion;
+                checkedVersion = model.ChangeVersion;
                 await model.CheckAsync(token);
                 if (token.IsCancellationRequested)
                 {
-                    lastRowIndex = -1;
+                    checkedVersion = -1;
                     return;
                 }
 
                 await model.LoadRiskCountsAsync(token);
             }
-            catch (OperationCanceledException) { lastRowIndex = -1; }
+            catch (OperationCanceledException) { checkedVersion = -1; }
             catch (Exception) { }
             finally
             {
-                isLoaded = false;
-                if (!IsDisposed && model.State == DesignerState.Ready && model.ChangeVersion != lastRowIndex)
+                checking = false;
+                if (!IsDisposed && model.State == DesignerState.Ready && model.ChangeVersion != checkedVersion)
                 {
-                    refreshTimer.Stop();
-                    refreshTimer.Start();
+                    checkTimer.Stop();
+                    checkTimer.Start();
                 }
             }
         }

@@ -12,7 +12,7 @@ namespace TalnoTo.Modules.TableDesigner
             if (handler != null) handler(this, System.EventArgs.Empty);
         }
         private void CancelLoad(object sender, System.EventArgs e) { if (loadCancellation != null) loadCancellation.Cancel(); }
-        private void ReloadSchema(object sender, System.EventArgs e) { StartRefresh(); }
+        private void OnRefreshClicked(object sender, System.EventArgs e) { StartRefresh(); }
         private void OnTableNameChanged(object sender, System.EventArgs e) { if (!isPopulating) model.SetTableName(System.Convert.ToString(nameEdit.EditValue)); }
         private void OnSchemaChanged(object sender, System.EventArgs e) { if (!isPopulating) model.SetSchema(System.Convert.ToString(schemaCombo.EditValue)); }
         private void OnDescriptionChanged(object sender, System.EventArgs e) { if (!isPopulating) model.SetTableDescription(System.Convert.ToString(descriptionEdit.EditValue)); }
@@ -67,44 +67,44 @@ namespace TalnoTo.Modules.TableDesigner
         private bool HasIndexIssues(TalnoTo.SchemaModel.IndexDesign item) { return issuesByColumn.ContainsKey(item.Id); }
         private bool HasUniqueIssues(TalnoTo.SchemaModel.UniqueDesign item) { return issuesByColumn.ContainsKey(item.Id); }
         private bool HasCheckIssues(TalnoTo.SchemaModel.CheckDesign item) { return issuesByColumn.ContainsKey(item.Id); }
-        private void OnValidateClicked(object sender, System.EventArgs e) { OpenScriptInQueryExecutor(); }
-        private void OnDiscardClicked(object sender, System.EventArgs e) { ShowApplyDialog(); }
-        private void OnNextClicked(object sender, System.EventArgs e) { StartReloadKeepingEdits(); }
-        private void CancelValidation(object sender, System.EventArgs e)
+        private void OnOpenInQueryExecutorClicked(object sender, System.EventArgs e) { OpenScriptInQueryExecutor(); }
+        private void OnApplyClicked(object sender, System.EventArgs e) { ShowApplyDialog(); }
+        private void OnReloadClicked(object sender, System.EventArgs e) { StartReloadKeepingEdits(); }
+        private void OnStopApplyClicked(object sender, System.EventArgs e)
         {
-            if (refreshCancel != null) refreshCancel.Cancel();
+            if (applyCancellation != null) applyCancellation.Cancel();
         }
-        private void OnShowSqlClicked(object sender, System.EventArgs e) { UpdateApplyControls(); }
-        private void OnHelpClicked(object sender, System.EventArgs e) { ScheduleCheck(); }
+        private void OnUnderstoodChanged(object sender, System.EventArgs e) { UpdateApplyControls(); }
+        private void OnCheckTimerTick(object sender, System.EventArgs e) { ScheduleCheck(); }
         private void OnSettingChanged(object sender, string key)
         {
-            if (key == OptionCatalog.UiStrings.ay() && !IsDisposed) refreshTimer.Interval = System.Math.Max(100, TalnoTo.Modules.TableDesigner.TableDesignerDocument.ReadSettingOrDefault<int>(hostServices, OptionCatalog.UiStrings.ay(), 400));
+            if (key == OptionCatalog.UiStrings.ay() && !IsDisposed) checkTimer.Interval = System.Math.Max(100, TalnoTo.Modules.TableDesigner.TableDesignerDocument.ReadSettingOrDefault<int>(hostServices, OptionCatalog.UiStrings.ay(), 400));
         }
         private void ReleaseResources(object sender, System.EventArgs e)
         {
-            if (refreshCancel != null) refreshCancel.Cancel();
-            refreshTimer.Stop();
             if (applyCancellation != null) applyCancellation.Cancel();
+            checkTimer.Stop();
+            if (checkCancellation != null) checkCancellation.Cancel();
             if (editor != null) editor.Dispose();
         }
         private string FormatRiskLine(TalnoTo.SchemaModel.RiskItem risk) { return OptionCatalog.UiStrings.el() + model.RiskLine(risk); }
-        private void PostApplyOutcome(System.Threading.Tasks.Task<string> task)
+        private void PostReloadOutcome(System.Threading.Tasks.Task<string> task)
         {
             if (IsDisposed || !IsHandleCreated) return;
-            try { BeginInvoke((System.Action)delegate { OnApplyCompleted(task); }); }
+            try { BeginInvoke((System.Action)delegate { OnReloadCompleted(task); }); }
             catch (System.Exception) { }
         }
-        private void PostTextResultCompletion(System.Threading.Tasks.Task<string> task)
+        private void PostRefreshOutcome(System.Threading.Tasks.Task<string> task)
         {
             if (IsDisposed || !IsHandleCreated) return;
-            try { BeginInvoke((System.Action)delegate { OnApplyCompleted(task); }); }
+            try { BeginInvoke((System.Action)delegate { OnReloadCompleted(task); }); }
             catch (System.Exception) { }
         }
         private string BuildRiskLine(TalnoTo.SchemaModel.RiskItem risk) { return OptionCatalog.UiStrings.el() + model.RiskLine(risk); }
         private void ShowApplyProgress(TalnoTo.Contracts.ApplyProgress progress)
         {
-            if (dirty && !IsDisposed)
-                notesLabel.Text = OptionCatalog.UiStrings.eM() + System.Math.Min(progress.Index + 1, progress.Count) + OptionCatalog.UiStrings.em() + progress.Count + (string.IsNullOrEmpty(progress.Text) ? OptionCatalog.UiStrings.cO() : OptionCatalog.UiStrings.eN() + OneLine(progress.Text, 90) + OptionCatalog.UiStrings.cO());
+            if (applying && !IsDisposed)
+                validityLabel.Text = OptionCatalog.UiStrings.eM() + System.Math.Min(progress.Index + 1, progress.Count) + OptionCatalog.UiStrings.em() + progress.Count + (string.IsNullOrEmpty(progress.Text) ? OptionCatalog.UiStrings.cO() : OptionCatalog.UiStrings.eN() + OneLine(progress.Text, 90) + OptionCatalog.UiStrings.cO());
         }
         private void PostApplyOutcome(System.Threading.Tasks.Task<ApplyOutcome> task)
         {
