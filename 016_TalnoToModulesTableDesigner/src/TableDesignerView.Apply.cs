@@ -25,8 +25,8 @@ namespace TalnoTo.Modules.TableDesigner
 
         private bool HasIssueOnColumn(ColumnRow row, GridColumn column)
         {
-            if (row == null || !issuesByColumn.ContainsKey(row.Id)) return false;
-            return issuesByColumn[row.Id].Any(issue => BelongsToCell(issue, column));
+            if (row == null || !issuesByItemId.ContainsKey(row.Id)) return false;
+            return issuesByItemId[row.Id].Any(issue => BelongsToCell(issue, column));
         }
 
         // show the problem an issue holds for this cell as its tooltip

@@ -79,25 +79,25 @@ public partial class TableDesignerView : UserControl
         var view = (GridView)sender;
         var row = view.GetRow(e.RowHandle);
         var id = row is ItemRow item ? item.Id : row is CheckRow check ? check.Id : Guid.Empty;
-        if (id != Guid.Empty && issuesByColumn.ContainsKey(id))
+        if (id != Guid.Empty && issuesByItemId.ContainsKey(id))
         {
             e.Appearance.ForeColor = Color.FromArgb(192, 57, 43);
             e.Appearance.Options.UseForeColor = true;
         }
     }
 
-    public string? ItemIssueText(Guid id) => issuesByColumn.TryGetValue(id, out var list) ? string.Join(" ", list.Select(issue => issue.Message).Distinct()) : null;
+    public string? ItemIssueText(Guid id) => issuesByItemId.TryGetValue(id, out var list) ? string.Join(" ", list.Select(issue => issue.Message).Distinct()) : null;
 
     public bool CellHasIssue(Guid columnId, string columnName)
     {
-        if (!issuesByColumn.TryGetValue(columnId, out var list)) return false;
+        if (!issuesByItemId.TryGetValue(columnId, out var list)) return false;
         var column = columnsView.Columns.ColumnByFieldName(columnName);
         return list.Any(issue => ColumnsForIssue(issue).Contains(column));
     }
 
     public string? CellIssueText(Guid columnId, GridColumn column)
     {
-        if (!issuesByColumn.TryGetValue(columnId, out var list)) return null;
+        if (!issuesByItemId.TryGetValue(columnId, out var list)) return null;
         var text = string.Join(" ", list.Where(issue => ColumnsForIssue(issue).Contains(column)).Select(issue => issue.Message).Distinct());
         return text.Length == 0 ? null : text;
     }
@@ -105,7 +105,7 @@ public partial class TableDesignerView : UserControl
     private void RefreshIssueDisplay()
     {
         var combined = model.Issues.Concat(model.DatabaseIssues.Where(issue => IsDatabaseIssueCode(issue.Code))).ToList();
-        issuesByColumn = combined.Where(issue => issue.ItemId is not null).GroupBy(issue => issue.ItemId!.Value).ToDictionary(group => group.Key, group => group.ToList());
+        issuesByItemId = combined.Where(issue => issue.ItemId is not null).GroupBy(issue => issue.ItemId!.Value).ToDictionary(group => group.Key, group => group.ToList());
         var first = combined.FirstOrDefault(issue => issue.ItemId is null);
         var text = first?.Message ?? string.Empty;
         if (nameEdit.ErrorText != text) nameEdit.ErrorText = text;
@@ -137,7 +137,7 @@ public partial class TableDesignerView : UserControl
         foreach (var view in new[] { foreignKeysView, indexesView, uniquesView, checksView })
         {
             view.RowCellStyle += HighlightIssueCell;
-            view.FocusedRowChanged += OnChecksFocusedRowChanged;
+            view.FocusedRowChanged += OnItemFocusedRowChanged;
         }
         detailTabs.SelectedPageChanged += OnTabPageChanged;
         checksView.InvalidRowException += OnChecksInvalidRow;
@@ -154,7 +154,7 @@ public partial class TableDesignerView : UserControl
         var id = GetFocusedItemId(view);
         if (id is not null) { view.CloseEditor(); model.RemoveItem(id.Value); }
     }
-    public System.Action<object>? ForeignKeyDialogHook { get => loadCallback; set => loadCallback = value; }
+    public System.Action<object>? ForeignKeyDialogHook { get => foreignKeyDialogHook; set => foreignKeyDialogHook = value; }
     public ForeignKeyDesign? EditForeignKey(Guid? id)
     {
         var current = id is null ? null : model.Edited.ForeignKeys.FirstOrDefault(item => item.Id == id);
@@ -165,7 +165,7 @@ public partial class TableDesignerView : UserControl
         RequestReferenceCheck();
         return dialog.Result;
     }
-    public System.Action<object>? IndexDialogHook { get => saveCallback; set => saveCallback = value; }
+    public System.Action<object>? IndexDialogHook { get => indexDialogHook; set => indexDialogHook = value; }
     public IndexDesign? EditIndex(Guid? id)
     {
         var current = id is null ? null : model.Edited.Indexes.FirstOrDefault(item => item.Id == id);
@@ -175,7 +175,7 @@ public partial class TableDesignerView : UserControl
         model.UpsertIndex(dialog.Result);
         return dialog.Result;
     }
-    public System.Action<object>? UniqueDialogHook { get => failCallback; set => failCallback = value; }
+    public System.Action<object>? UniqueDialogHook { get => uniqueDialogHook; set => uniqueDialogHook = value; }
     public UniqueDesign? EditUnique(Guid? id)
     {
         var current = id is null ? null : model.Edited.Uniques.FirstOrDefault(item => item.Id == id);
@@ -201,9 +201,9 @@ public partial class TableDesignerView : UserControl
     }
     private void RequestReferenceCheck()
     {
-        saveCancel?.Cancel();
-        saveCancel = new CancellationTokenSource();
-        model.EnsureReferencedAsync(saveCancel.Token);
+        referenceCheckCancellation?.Cancel();
+        referenceCheckCancellation = new CancellationTokenSource();
+        model.EnsureReferencedAsync(referenceCheckCancellation.Token);
     }
     private static string JoinWithSeparator(IEnumerable<string> values) => string.Join(", ", values);
     private static string ReferentialActionText(ReferentialAction action)

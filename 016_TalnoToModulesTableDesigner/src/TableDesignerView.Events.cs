@@ -6,9 +6,9 @@ namespace TalnoTo.Modules.TableDesigner
         private static readonly System.Drawing.Color ErrorColor = System.Drawing.Color.FromArgb(192, 57, 43);
         private static readonly System.Drawing.Color WarningColor = System.Drawing.Color.FromArgb(196, 120, 20);
         private void RefreshFromModel(object sender, System.EventArgs e) { ScheduleReload(); }
-        private void RaiseChanged(object sender, System.EventArgs e)
+        private void RaiseCloseRequested(object sender, System.EventArgs e)
         {
-            var handler = changedHandler;
+            var handler = closeRequestedHandler;
             if (handler != null) handler(this, System.EventArgs.Empty);
         }
         private void CancelLoad(object sender, System.EventArgs e) { if (loadCancellation != null) loadCancellation.Cancel(); }
@@ -53,7 +53,7 @@ namespace TalnoTo.Modules.TableDesigner
         private void OnUniqueDoubleClicked(object sender, System.EventArgs e) { EditUnique(GetFocusedItemId(uniquesView)); }
         private void OnAddCheckClicked(object sender, System.EventArgs e) { AddCheck(); }
         private void OnDeleteCheckClicked(object sender, System.EventArgs e) { RemoveFocusedItem(checksView); }
-        private void OnChecksFocusedRowChanged(object sender, DevExpress.XtraGrid.Views.Base.FocusedRowChangedEventArgs e) { UpdateButtonStates(); }
+        private void OnItemFocusedRowChanged(object sender, DevExpress.XtraGrid.Views.Base.FocusedRowChangedEventArgs e) { UpdateButtonStates(); }
         private void OnTabPageChanged(object sender, DevExpress.XtraTab.TabPageChangedEventArgs e)
         {
             if (model != null && model.State == DesignerState.Ready) BindAllGrids();
@@ -63,10 +63,10 @@ namespace TalnoTo.Modules.TableDesigner
             e.ExceptionMode = DevExpress.XtraEditors.Controls.ExceptionMode.NoAction;
             ShowToast(e.ErrorText);
         }
-        private bool HasForeignKeyIssues(TalnoTo.SchemaModel.ForeignKeyDesign item) { return issuesByColumn.ContainsKey(item.Id); }
-        private bool HasIndexIssues(TalnoTo.SchemaModel.IndexDesign item) { return issuesByColumn.ContainsKey(item.Id); }
-        private bool HasUniqueIssues(TalnoTo.SchemaModel.UniqueDesign item) { return issuesByColumn.ContainsKey(item.Id); }
-        private bool HasCheckIssues(TalnoTo.SchemaModel.CheckDesign item) { return issuesByColumn.ContainsKey(item.Id); }
+        private bool HasForeignKeyIssues(TalnoTo.SchemaModel.ForeignKeyDesign item) { return issuesByItemId.ContainsKey(item.Id); }
+        private bool HasIndexIssues(TalnoTo.SchemaModel.IndexDesign item) { return issuesByItemId.ContainsKey(item.Id); }
+        private bool HasUniqueIssues(TalnoTo.SchemaModel.UniqueDesign item) { return issuesByItemId.ContainsKey(item.Id); }
+        private bool HasCheckIssues(TalnoTo.SchemaModel.CheckDesign item) { return issuesByItemId.ContainsKey(item.Id); }
         private void OnOpenInQueryExecutorClicked(object sender, System.EventArgs e) { OpenScriptInQueryExecutor(); }
         private void OnApplyClicked(object sender, System.EventArgs e) { ShowApplyDialog(); }
         private void OnReloadClicked(object sender, System.EventArgs e) { StartReloadKeepingEdits(); }

@@ -29,11 +29,11 @@ namespace TalnoTo.Modules.TableDesigner
         private bool reloadOnHandle, isReloading, isPopulating, initialized, splitterSized;
         private DesignerState? lastState;
         private System.Threading.CancellationTokenSource loadCancellation;
-        private EventHandler changedHandler;
+        private EventHandler closeRequestedHandler;
         [DllImport("user32.dll", EntryPoint = "SendMessage")]
         private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wp, IntPtr lp);
 
-        private Dictionary<Guid, List<ValidationIssue>> issuesByColumn = new Dictionary<Guid, List<ValidationIssue>>();
+        private Dictionary<Guid, List<ValidationIssue>> issuesByItemId = new Dictionary<Guid, List<ValidationIssue>>();
         private TableDesignerShell shell;
         private string foreignKeyRowsSignature, indexRowsSignature, uniqueRowsSignature, checkRowsSignature;
         private int checkedVersion = -1;
@@ -43,9 +43,9 @@ namespace TalnoTo.Modules.TableDesigner
         private readonly BindingList<ItemRow> indexRows = new BindingList<ItemRow>();
         private readonly BindingList<ItemRow> uniqueRows = new BindingList<ItemRow>();
         private readonly BindingList<CheckRow> checkRows = new BindingList<CheckRow>();
-        private System.Threading.CancellationTokenSource saveCancel; private Action<object> loadCallback;
-        private Action<object> saveCallback;
-        private Action<object> failCallback;
+        private System.Threading.CancellationTokenSource referenceCheckCancellation; private Action<object> foreignKeyDialogHook;
+        private Action<object> indexDialogHook;
+        private Action<object> uniqueDialogHook;
         private IEditor editor;
         private bool checking;
         private System.Threading.CancellationTokenSource checkCancellation;
@@ -170,7 +170,7 @@ namespace TalnoTo.Modules.TableDesigner
                 return;
             }
             this.model.Changed += RefreshFromModel;
-            retryButton.Click += RaiseChanged;
+            retryButton.Click += RaiseCloseRequested;
             cancelButton.Click += CancelLoad;
             refreshButton.Click += OnRefreshClicked;
             nameEdit.EditValueChanged += OnTableNameChanged;
@@ -196,8 +196,8 @@ namespace TalnoTo.Modules.TableDesigner
         }
         public event EventHandler CloseRequested
         {
-            add { var original = changedHandler; EventHandler current; do { current = original; var combined = (EventHandler)Delegate.Combine(current, value); original = System.Threading.Interlocked.CompareExchange(ref changedHandler, combined, current); } while (original != current); }
-            remove { var original = changedHandler; EventHandler current; do { current = original; var reduced = (EventHandler)Delegate.Remove(current, value); original = System.Threading.Interlocked.CompareExchange(ref changedHandler, reduced, current); } while (original != current); }
+            add { var original = closeRequestedHandler; EventHandler current; do { current = original; var combined = (EventHandler)Delegate.Combine(current, value); original = System.Threading.Interlocked.CompareExchange(ref closeRequestedHandler, combined, current); } while (original != current); }
+            remove { var original = closeRequestedHandler; EventHandler current; do { current = original; var reduced = (EventHandler)Delegate.Remove(current, value); original = System.Threading.Interlocked.CompareExchange(ref closeRequestedHandler, reduced, current); } while (original != current); }
         }
         public void SetKnownTables(IReadOnlyList<ObjectRef> tables)
         {
