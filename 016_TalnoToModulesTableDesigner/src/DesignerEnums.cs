@@ -1,7 +1,6 @@
 namespace TalnoTo.Modules.TableDesigner
 {
-    // The designer's states and verdicts. The first commit uses these enums without declaring
-    // them; the members are the ones the model and the view name.
+    // The designer's states and verdicts; the members are the ones the model and the view name.
 
     /// <summary>Where a designer tab stands: no table chosen yet, reading one, editing one, or unable to.</summary>
     public enum DesignerState

@@ -2,8 +2,7 @@ using TalnoTo.Contracts;
 
 namespace TalnoTo.Modules.TableDesigner
 {
-    // Holders the first commit names without declaring them (DESIGN §5): plain static classes
-    // whose members return literals. The option keys are the ones TalnoTo.SchemaModel reads.
+    // Plain static classes whose members return literals. The option keys are the ones TalnoTo.SchemaModel reads.
 
     /// <summary>The column option keys and values the column grid reads and writes.</summary>
     internal static class ColumnOptions

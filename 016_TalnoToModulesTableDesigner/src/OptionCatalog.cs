@@ -1,4 +1,4 @@
-// A string holder that no file of the first commit declares (DESIGN §5): the designer's texts,
+// A string holder: the designer's texts,
 // control names, grid field names (the properties of ColumnRow, ItemRow and CheckRow), the option
 // keys and risk codes that TalnoTo.SchemaModel reads, and the settings key of the check delay.
 // Each text is written from its use.

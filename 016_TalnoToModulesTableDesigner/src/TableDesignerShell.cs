@@ -10,7 +10,7 @@ using TalnoTo.Models;
 namespace TalnoTo.Modules.TableDesigner
 {
     /// <summary>
-    /// The table-design document's control, which the first commit uses without declaring: on the
+    /// The table-design document's control: on the
     /// left the connection's table list (a search box, the tables, "Open" and "New"), on the right
     /// one tab page per designer tab, each holding its <see cref="TableDesignerView"/>.
     /// The shell only shows; the document opens, creates and closes tabs through its events.

@@ -1,8 +1,7 @@
 namespace TalnoTo.Resources
 {
     /// <summary>
-    /// The module's and the apply dialog's fixed texts. The first commit names this holder
-    /// without declaring it; each text is written from where it is shown.
+    /// The module's and the apply dialog's fixed texts; each text is written from where it is shown.
     /// </summary>
     internal static class UiText
     {
