@@ -83,13 +83,13 @@ namespace TalnoTo.SchemaModel
                 return index.Name;
             }
 
-            var generated = (PlatformConstants.Gax + table.Name + PlatformConstants.Caret + string.Join(PlatformConstants.Caret, index.Columns.Select(c => table.ColumnName(c.ColumnId)))).ToUpperInvariant();
+            var generated = (PlatformConstants.IndexNamePrefix + table.Name + PlatformConstants.Underscore + string.Join(PlatformConstants.Underscore, index.Columns.Select(c => table.ColumnName(c.ColumnId)))).ToUpperInvariant();
             return generated.Length <= 128 ? generated : generated.Substring(0, 128);
         }
 
         private static string ConstraintPrefix(string name, DdlOptions options)
         {
-            return Blank(name) ? string.Empty : PlatformConstants.OracleOn + QuoteIdentifier(name, options) + PlatformConstants.OracleBlock;
+            return Blank(name) ? string.Empty : PlatformConstants.ConstraintKeyword + QuoteIdentifier(name, options) + PlatformConstants.Space;
         }
 
         private static bool TypeNameIs(ColumnDesign column, string name)
@@ -100,9 +100,9 @@ namespace TalnoTo.SchemaModel
         internal static string ColumnType(ColumnDesign column)
         {
             var typeName = (column.TypeName ?? string.Empty).Trim();
-            if (typeName.StartsWith(PlatformConstants.Decimal, StringComparison.OrdinalIgnoreCase) && EngineTypes.Find(ConnectionType.Oracle, typeName) != null)
+            if (typeName.StartsWith(PlatformConstants.Timestamp, StringComparison.OrdinalIgnoreCase) && EngineTypes.Find(ConnectionType.Oracle, typeName) != null)
             {
-                return PlatformConstants.Decimal + (column.Scale.HasValue ? PlatformConstants.OpenParen + column.Scale.Value.ToString() + PlatformConstants.CloseParen : string.Empty) + typeName.Substring(PlatformConstants.Decimal.Length).ToUpperInvariant();
+                return PlatformConstants.Timestamp + (column.Scale.HasValue ? PlatformConstants.OpenParen + column.Scale.Value.ToString() + PlatformConstants.CloseParen : string.Empty) + typeName.Substring(PlatformConstants.Timestamp.Length).ToUpperInvariant();
             }
 
             if (TypeNameIs(column, PlatformConstants.Number) && !column.Precision.HasValue && column.Scale.HasValue)
@@ -110,9 +110,9 @@ namespace TalnoTo.SchemaModel
                 return PlatformConstants.NumberAnyPrecision + column.Scale.Value.ToString() + PlatformConstants.CloseParen;
             }
 
-            if ((TypeNameIs(column, PlatformConstants.Char) || TypeNameIs(column, PlatformConstants.Raw)) && column.Length.HasValue && column.Length.Value > 0 && column.Options.GetBool(PlatformConstants.CharacterSemantics, false))
+            if ((TypeNameIs(column, PlatformConstants.Char) || TypeNameIs(column, PlatformConstants.Varchar2)) && column.Length.HasValue && column.Length.Value > 0 && column.Options.GetBool(PlatformConstants.CharacterSemantics, false))
             {
-                return typeName + PlatformConstants.OpenParen + column.Length.Value.ToString() + PlatformConstants.OracleChar;
+                return typeName + PlatformConstants.OpenParen + column.Length.Value.ToString() + PlatformConstants.CharSemanticsClose;
             }
 
             return EngineTypes.Format(ConnectionType.Oracle, column);
@@ -127,13 +127,13 @@ namespace TalnoTo.SchemaModel
         {
             return IsGeneratedByDefault(column)
                 ? PlatformConstants.ByDefault
-                : column.Options.GetBool(PlatformConstants.ValuelessIdentityOption, false) ? PlatformConstants.ValuelessIdentity : PlatformConstants.NoDefaultIdentity;
+                : column.Options.GetBool(PlatformConstants.IdentityOnNullOption, false) ? PlatformConstants.ByDefaultOnNull : PlatformConstants.Always;
         }
 
         private static string IdentityOptions(ColumnDesign column)
         {
             return column.IdentitySeed != 1 || column.IdentityIncrement != 1
-                ? PlatformConstants.IdentityAlways + column.IdentitySeed.ToString() + PlatformConstants.IdentityIncrementBy + column.IdentityIncrement.ToString() + PlatformConstants.CloseParen
+                ? PlatformConstants.IdentityStartWith + column.IdentitySeed.ToString() + PlatformConstants.IdentityIncrementBy + column.IdentityIncrement.ToString() + PlatformConstants.CloseParen
                 : string.Empty;
         }
 
@@ -148,7 +148,7 @@ namespace TalnoTo.SchemaModel
 
             if (column.IsComputed)
             {
-                builder.Append(PlatformConstants.OracleGenerated).Append(Expression(column.ComputedExpression)).Append(PlatformConstants.OracleCloseInvisible);
+                builder.Append(PlatformConstants.OracleGenerated).Append(Expression(column.ComputedExpression)).Append(PlatformConstants.CloseVirtual);
             }
             else
             {
@@ -177,7 +177,7 @@ namespace TalnoTo.SchemaModel
             var onNull = options.Get(PlatformConstants.DeleteAction);
             if (!Blank(onNull) && !string.Equals(onNull, PlatformConstants.DeleteNoAction, StringComparison.OrdinalIgnoreCase))
             {
-                builder.Append(string.Equals(onNull, PlatformConstants.DeleteCascade, StringComparison.OrdinalIgnoreCase) ? PlatformConstants.CascadeRules : PlatformConstants.OnDeleteSetNull);
+                builder.Append(string.Equals(onNull, PlatformConstants.DeleteCascade, StringComparison.OrdinalIgnoreCase) ? PlatformConstants.OnDeleteCascade : PlatformConstants.OnDeleteSetNull);
             }
 
             var deferred = options.GetBool(PlatformConstants.Deferred, false);
@@ -188,12 +188,12 @@ namespace TalnoTo.SchemaModel
             }
             else if (deferrable)
             {
-                builder.Append(PlatformConstants.DeferrableClause);
+                builder.Append(PlatformConstants.InitiallyImmediate);
             }
 
             if (deferrable)
             {
-                builder.Append(PlatformConstants.NotDeferrable);
+                builder.Append(PlatformConstants.DeferrableKeyword);
             }
 
             return builder.ToString();
@@ -238,9 +238,9 @@ namespace TalnoTo.SchemaModel
 
         private static string IndexStatement(TableDesign table, IndexDesign index, DdlOptions options, string tableRef, string names = null)
         {
-            var method = (index.Options.Get(PlatformConstants.DotNetIndexMethod) ?? string.Empty).ToUpperInvariant();
-            var builder = new StringBuilder(PlatformConstants.IndexBlock);
-            if (method == PlatformConstants.DotNetBitmap)
+            var method = (index.Options.Get(PlatformConstants.IndexMethod) ?? string.Empty).ToUpperInvariant();
+            var builder = new StringBuilder(PlatformConstants.CreateKeyword);
+            if (method == PlatformConstants.IndexMethodBitmap)
             {
                 builder.Append(PlatformConstants.Bitmap);
             }
@@ -249,8 +249,8 @@ namespace TalnoTo.SchemaModel
                 builder.Append(PlatformConstants.Unique);
             }
 
-            builder.Append(PlatformConstants.IndexBlockOpen).Append(names ?? QuoteIdentifier(IndexName(table, index), options)).Append(PlatformConstants.IndexBlockClose).Append(tableRef).Append(PlatformConstants.OracleOpen).Append(Joined(index.Columns.Select(c => QuoteIdentifier(table.ColumnName(c.ColumnId), options) + (c.Descending ? PlatformConstants.Desc : string.Empty)))).Append(PlatformConstants.CloseParen);
-            if (method == PlatformConstants.DotNetReverse)
+            builder.Append(PlatformConstants.IndexKeyword).Append(names ?? QuoteIdentifier(IndexName(table, index), options)).Append(PlatformConstants.OnKeyword).Append(tableRef).Append(PlatformConstants.OracleOpen).Append(Joined(index.Columns.Select(c => QuoteIdentifier(table.ColumnName(c.ColumnId), options) + (c.Descending ? PlatformConstants.Desc : string.Empty)))).Append(PlatformConstants.CloseParen);
+            if (method == PlatformConstants.IndexMethodReverse)
             {
                 builder.Append(PlatformConstants.OracleReverse);
             }
@@ -260,12 +260,12 @@ namespace TalnoTo.SchemaModel
 
         private static Statement TableComment(TableDesign table, DdlOptions options, string text)
         {
-            return new Statement { Kind = StatementKind.Description, Text = PlatformConstants.OracleComment + TableName(table, options) + PlatformConstants.OracleDescriptionTo + Literal(text ?? string.Empty) };
+            return new Statement { Kind = StatementKind.Description, Text = PlatformConstants.OracleComment + TableName(table, options) + PlatformConstants.IsKeyword + Literal(text ?? string.Empty) };
         }
 
         private static Statement ColumnComment(TableDesign table, DdlOptions options, string column, string text, Guid id)
         {
-            return new Statement { Kind = StatementKind.Description, ItemId = id, Text = PlatformConstants.OracleColumnComment + TableName(table, options) + PlatformConstants.Dot + QuoteIdentifier(column, options) + PlatformConstants.OracleDescriptionTo + Literal(text ?? string.Empty) };
+            return new Statement { Kind = StatementKind.Description, ItemId = id, Text = PlatformConstants.OracleColumnComment + TableName(table, options) + PlatformConstants.Dot + QuoteIdentifier(column, options) + PlatformConstants.IsKeyword + Literal(text ?? string.Empty) };
         }
 
         public override IReadOnlyList<Statement> Create(TableDesign t, DdlOptions options = null)
@@ -324,7 +324,7 @@ namespace TalnoTo.SchemaModel
             var builder = new StringBuilder(PlatformConstants.CreateTable).Append(name).AppendLine(PlatformConstants.OracleOpen);
             for (var i = 0; i < clauses.Count; i++)
             {
-                builder.Append(PlatformConstants.OracleTabBlock).Append(clauses[i]).AppendLine(i < clauses.Count - 1 ? PlatformConstants.Comma : string.Empty);
+                builder.Append(PlatformConstants.Indent).Append(clauses[i]).AppendLine(i < clauses.Count - 1 ? PlatformConstants.Comma : string.Empty);
             }
 
             builder.Append(PlatformConstants.CloseParen);
@@ -340,7 +340,7 @@ namespace TalnoTo.SchemaModel
         {
             var o = options ?? new DdlOptions();
             var t = Anonymous(table, false);
-            var schema = PlatformConstants.Prefix + Guid.NewGuid().ToString(PlatformConstants.Format).Substring(0, 8);
+            var schema = PlatformConstants.CheckTablePrefix + Guid.NewGuid().ToString(PlatformConstants.GuidFormat).Substring(0, 8);
             var name = PlatformConstants.OracleDouble + schema + PlatformConstants.OracleDouble;
             var ids = new List<Guid?>();
             var statements = new List<Statement>(CreateTableStatements(t, new DdlOptions(), name, ids).Select(s => s));
@@ -353,14 +353,14 @@ namespace TalnoTo.SchemaModel
             var number = 0;
             foreach (var index in t.Indexes)
             {
-                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexStatement(t, index, o, name, PlatformConstants.OracleDouble + schema + PlatformConstants.Caret + ++number + PlatformConstants.OracleDouble) });
+                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexStatement(t, index, o, name, PlatformConstants.OracleDouble + schema + PlatformConstants.Underscore + ++number + PlatformConstants.OracleDouble) });
                 lines.Add(new CheckLine { StatementIndex = statements.Count - 1, Line = 1, ItemId = index.Id });
             }
 
             var result = new CheckScript { Statements = statements, Lines = lines };
             if (table.ForeignKeys.Count > 0)
             {
-                result.Notes.Add(PlatformConstants.OracleFkiff);
+                result.Notes.Add(PlatformConstants.ForeignKeysCheckedHere);
             }
 
             return result;
@@ -458,7 +458,7 @@ namespace TalnoTo.SchemaModel
                 var before = columnBefore(column.Id);
                 if (before != null && !before.IsIdentity && column.IsIdentity)
                 {
-                    throw new NotSupportedException(PlatformConstants.OracleOug + column.Name + PlatformConstants.OracleNotSupported);
+                    throw new NotSupportedException(PlatformConstants.IdentityRefusedPrefix + column.Name + PlatformConstants.IdentityRefusedSuffix);
                 }
             }
 
@@ -507,7 +507,7 @@ namespace TalnoTo.SchemaModel
                 if (removedColumns.Any(id => columnBefore(id) != null && Mentions(columnBefore(column.Id).ComputedExpression, columnBefore(id).Name)))
                 {
                     emittedComputed.Add(column.Id);
-                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = PlatformConstants.OracleIntermediate, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleModify + QuoteIdentifier(columnBefore(column.Id).Name, o) + PlatformConstants.OracleGenerated + Expression(column.ComputedExpression) + PlatformConstants.OracleCloseModify });
+                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = PlatformConstants.VirtualExpressionFirstNote, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleModify + QuoteIdentifier(columnBefore(column.Id).Name, o) + PlatformConstants.OracleGenerated + Expression(column.ComputedExpression) + PlatformConstants.CloseVirtualModify });
                 }
             }
 
@@ -526,7 +526,7 @@ namespace TalnoTo.SchemaModel
             foreach (var column in edited.Columns.Where(c => !addedColumns.Contains(c.Id) && !cascadingTypeChanges.Contains(c.Id) && columnBefore(c.Id) != null))
             {
                 var previous = columnBefore(column.Id);
-                var childClause = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleModify + QuoteIdentifier(column.Name, o) + PlatformConstants.OracleBlock;
+                var childClause = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleModify + QuoteIdentifier(column.Name, o) + PlatformConstants.Space;
                 if (typeChanged.Contains(column.Id) && !column.IsComputed)
                 {
                     statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, RiskCode = RiskList.ColumnChangeRisk(ConnectionType.Oracle, previous, column), Text = childClause + ColumnType(column) + PlatformConstants.CloseParen });
@@ -555,12 +555,12 @@ namespace TalnoTo.SchemaModel
                         phrase.Add(PlatformConstants.OracleIncrement + column.IdentityIncrement.ToString());
                     }
 
-                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = previous.IdentitySeed != column.IdentitySeed ? PlatformConstants.OracleWarn + column.IdentitySeed.ToString() : null, Text = childClause + PlatformConstants.OracleSet + IdentityGeneration(column) + PlatformConstants.OracleAsIdentity + (phrase.Count > 0 ? PlatformConstants.OracleOpen + string.Join(PlatformConstants.OracleBlock, phrase) + PlatformConstants.CloseParen : string.Empty) + PlatformConstants.CloseParen });
+                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = previous.IdentitySeed != column.IdentitySeed ? PlatformConstants.IdentityContinuesFrom + column.IdentitySeed.ToString() : null, Text = childClause + PlatformConstants.Generated + IdentityGeneration(column) + PlatformConstants.OracleAsIdentity + (phrase.Count > 0 ? PlatformConstants.OracleOpen + string.Join(PlatformConstants.Space, phrase) + PlatformConstants.CloseParen : string.Empty) + PlatformConstants.CloseParen });
                 }
 
                 if (column.IsComputed && previous.IsComputed && !emittedComputed.Contains(column.Id) && diff.Of(ChangeKind.ColumnComputedChanged).Any(c => c.ItemId == column.Id))
                 {
-                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = PlatformConstants.OracleReissue, Text = childClause + PlatformConstants.OracleIs + Expression(column.ComputedExpression) + PlatformConstants.OracleCloseModify });
+                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, Note = PlatformConstants.VirtualExpressionInPlaceNote, Text = childClause + PlatformConstants.GeneratedAlwaysAs + Expression(column.ComputedExpression) + PlatformConstants.CloseVirtualModify });
                 }
             }
 
@@ -613,7 +613,7 @@ namespace TalnoTo.SchemaModel
 
             foreach (var rename in diff.Of(ChangeKind.IndexChanged).Where(c => c.IsRenameOnly && !droppedIndexes.Any(d => d.Id == c.ItemId)))
             {
-                statements.Add(new Statement { Kind = StatementKind.RenameIndex, ItemId = rename.ItemId, Text = PlatformConstants.OracleAlterIndex + QualifiedName(original.Schema, ((ItemDesign)rename.Before).Name, o) + PlatformConstants.OracleRenameTable + QuoteIdentifier(((ItemDesign)rename.After).Name, o) });
+                statements.Add(new Statement { Kind = StatementKind.RenameIndex, ItemId = rename.ItemId, Text = PlatformConstants.OracleAlterIndex + QualifiedName(original.Schema, ((ItemDesign)rename.Before).Name, o) + PlatformConstants.RenameTo + QuoteIdentifier(((ItemDesign)rename.After).Name, o) });
             }
 
             if (diff.Has(ChangeKind.TableDescriptionChanged))
@@ -638,11 +638,11 @@ namespace TalnoTo.SchemaModel
 
             if (!string.Equals(original.Name, edited.Name, StringComparison.Ordinal))
             {
-                statements.Add(new Statement { Kind = StatementKind.RenameTable, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleRenameTable + QuoteIdentifier(edited.Name, o) });
+                statements.Add(new Statement { Kind = StatementKind.RenameTable, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.RenameTo + QuoteIdentifier(edited.Name, o) });
             }
             if (diff.Has(ChangeKind.ColumnsReordered) && statements.Count > 0)
             {
-                statements[0].Note = (statements[0].Note == null ? string.Empty : statements[0].Note + PlatformConstants.Newline) + PlatformConstants.OracleReorder;
+                statements[0].Note = (statements[0].Note == null ? string.Empty : statements[0].Note + PlatformConstants.Newline) + PlatformConstants.CannotReorderColumns;
             }
 
             return new AlterResult(statements, null);
@@ -650,7 +650,7 @@ namespace TalnoTo.SchemaModel
 
         private static string IncomingForeignKeyStatement(IncomingForeignKey fk, TableDesign parent, List<string> parentColumns, DdlOptions options)
         {
-            var builder = new StringBuilder(PlatformConstants.OracleAlterTable).Append(QualifiedName(fk.ChildSchema, fk.ChildTable, options)).Append(PlatformConstants.OracleAddConstraint).Append(QuoteIdentifier(fk.Name, options)).Append(PlatformConstants.OracleBlockOpen).Append(Joined(fk.ChildColumns.Select(c => QuoteIdentifier(c, options)))).Append(PlatformConstants.OracleReferences).Append(TableName(parent, options)).Append(PlatformConstants.OracleOpen).Append(Joined(parentColumns.Select(c => QuoteIdentifier(c, options)))).Append(PlatformConstants.CloseParen);
+            var builder = new StringBuilder(PlatformConstants.OracleAlterTable).Append(QualifiedName(fk.ChildSchema, fk.ChildTable, options)).Append(PlatformConstants.OracleAddConstraint).Append(QuoteIdentifier(fk.Name, options)).Append(PlatformConstants.SpacedForeignKey).Append(Joined(fk.ChildColumns.Select(c => QuoteIdentifier(c, options)))).Append(PlatformConstants.OracleReferences).Append(TableName(parent, options)).Append(PlatformConstants.OracleOpen).Append(Joined(parentColumns.Select(c => QuoteIdentifier(c, options)))).Append(PlatformConstants.CloseParen);
             if (fk.OnDelete == ReferentialAction.Cascade)
             {
                 builder.Append(PlatformConstants.OracleOnDeleteCascade);
