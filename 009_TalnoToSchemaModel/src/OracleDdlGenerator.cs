@@ -174,10 +174,10 @@ namespace TalnoTo.SchemaModel
         private static string ConstraintState(OptionBag options)
         {
             var builder = new StringBuilder();
-            var onNull = options.Get(PlatformConstants.DeleteAction);
-            if (!Blank(onNull) && !string.Equals(onNull, PlatformConstants.DeleteNoAction, StringComparison.OrdinalIgnoreCase))
+            var deleteRule = options.Get(PlatformConstants.DeleteAction);
+            if (!Blank(deleteRule) && !string.Equals(deleteRule, PlatformConstants.DeleteNoAction, StringComparison.OrdinalIgnoreCase))
             {
-                builder.Append(string.Equals(onNull, PlatformConstants.DeleteCascade, StringComparison.OrdinalIgnoreCase) ? PlatformConstants.OnDeleteCascade : PlatformConstants.OnDeleteSetNull);
+                builder.Append(string.Equals(deleteRule, PlatformConstants.DeleteCascade, StringComparison.OrdinalIgnoreCase) ? PlatformConstants.OnDeleteCascade : PlatformConstants.OnDeleteSetNull);
             }
 
             var deferred = options.GetBool(PlatformConstants.Deferred, false);
@@ -385,17 +385,17 @@ namespace TalnoTo.SchemaModel
             var optionsChanged = new HashSet<Guid>(diff.Of(ChangeKind.ColumnOptionsChanged).Select(c => c.ItemId.Value));
             var renamed = diff.Of(ChangeKind.ColumnRenamed).ToList();
             var addedColumns = new HashSet<Guid>(diff.Of(ChangeKind.ColumnAdded).Select(c => c.ItemId.Value));
-            foreach (var identityId in optionsChanged.ToList())
+            foreach (var columnId in optionsChanged.ToList())
             {
-                var before = columnBefore(identityId);
-                var after = edited.ColumnById(identityId);
+                var before = columnBefore(columnId);
+                var after = edited.ColumnById(columnId);
                 if (before != null && after != null && before.Options.GetBool(PlatformConstants.CharacterSemantics, false) != after.Options.GetBool(PlatformConstants.CharacterSemantics, false))
                 {
-                    typeChanged.Add(identityId);
+                    typeChanged.Add(columnId);
                 }
             }
 
-            var predicateTypeChanged = new HashSet<Guid>(typeChanged.Where(id => columnBefore(id) != null && edited.ColumnById(id) != null && !string.Equals(columnBefore(id).TypeName, edited.ColumnById(id).TypeName, StringComparison.OrdinalIgnoreCase)));
+            var typeNameChanged = new HashSet<Guid>(typeChanged.Where(id => columnBefore(id) != null && edited.ColumnById(id) != null && !string.Equals(columnBefore(id).TypeName, edited.ColumnById(id).TypeName, StringComparison.OrdinalIgnoreCase)));
             var cascadingTypeChanges = new HashSet<Guid>(typeChanged.Where(id => columnBefore(id) != null && columnBefore(id).IsComputed && edited.ColumnById(id) != null && edited.ColumnById(id).IsComputed));
             foreach (var computedId in diff.Of(ChangeKind.ColumnComputedChanged).Select(c => c.ItemId.Value))
             {
@@ -424,15 +424,15 @@ namespace TalnoTo.SchemaModel
 
             bool primaryChanged = original.PrimaryKey != null && diff.Of(ChangeKind.PrimaryKeyDropped, ChangeKind.PrimaryKeyChanged).Any(c => c.ItemId == original.PrimaryKey.Id && !c.IsRenameOnly);
             var droppedUniques = original.Uniques.Where(u => diff.Of(ChangeKind.UniqueDropped, ChangeKind.UniqueChanged).Any(c => c.ItemId == u.Id && !c.IsRenameOnly)).ToList();
-            var droppedForeigns = original.ForeignKeys.Where(f => diff.Of(ChangeKind.ForeignKeyDropped, ChangeKind.ForeignKeyChanged).Any(c => c.ItemId == f.Id && !c.IsRenameOnly) || (edited.ForeignKeys.Any(e => e.Id == f.Id) && f.ColumnIds.Any(predicateTypeChanged.Contains))).ToList();
-            var droppedChecks = original.Checks.Where(c => diff.Of(ChangeKind.CheckDropped, ChangeKind.CheckChanged).Any(d => d.ItemId == c.Id && !d.IsRenameOnly) || (edited.Checks.Any(e => e.Id == c.Id) && removedColumns.Concat(predicateTypeChanged).Any(id => columnBefore(id) != null && Mentions(c.Expression, columnBefore(id).Name)))).ToList();
+            var droppedForeigns = original.ForeignKeys.Where(f => diff.Of(ChangeKind.ForeignKeyDropped, ChangeKind.ForeignKeyChanged).Any(c => c.ItemId == f.Id && !c.IsRenameOnly) || (edited.ForeignKeys.Any(e => e.Id == f.Id) && f.ColumnIds.Any(typeNameChanged.Contains))).ToList();
+            var droppedChecks = original.Checks.Where(c => diff.Of(ChangeKind.CheckDropped, ChangeKind.CheckChanged).Any(d => d.ItemId == c.Id && !d.IsRenameOnly) || (edited.Checks.Any(e => e.Id == c.Id) && removedColumns.Concat(typeNameChanged).Any(id => columnBefore(id) != null && Mentions(c.Expression, columnBefore(id).Name)))).ToList();
             var droppedIndexes = original.Indexes.Where(i => diff.Of(ChangeKind.IndexDropped, ChangeKind.IndexChanged).Any(c => c.ItemId == i.Id && !c.IsRenameOnly) || (edited.Indexes.Any(e => e.Id == i.Id) && i.Columns.Any(j => j.Descending) && i.Columns.Any(j => typeChanged.Contains(j.ColumnId)))).ToList();
-            var declaredParents = new HashSet<string>(removedColumns.Concat(predicateTypeChanged).Select(id => columnBefore(id)).Where(c => c != null).Select(c => c.Name), StringComparer.OrdinalIgnoreCase);
+            var removedColumnNames = new HashSet<string>(removedColumns.Concat(typeNameChanged).Select(id => columnBefore(id)).Where(c => c != null).Select(c => c.Name), StringComparer.OrdinalIgnoreCase);
             if (primaryChanged)
             {
                 foreach (var columnId in original.PrimaryKey.ColumnIds)
                 {
-                    declaredParents.Add(original.ColumnName(columnId));
+                    removedColumnNames.Add(original.ColumnName(columnId));
                 }
             }
 
@@ -440,19 +440,19 @@ namespace TalnoTo.SchemaModel
             {
                 foreach (var columnId in unique.ColumnIds)
                 {
-                    declaredParents.Add(original.ColumnName(columnId));
+                    removedColumnNames.Add(original.ColumnName(columnId));
                 }
             }
 
             foreach (var index in droppedIndexes.Where(i => i.IsUnique))
             {
-                foreach (var columnId in index.Columns)
+                foreach (var indexColumn in index.Columns)
                 {
-                    declaredParents.Add(original.ColumnName(columnId.ColumnId));
+                    removedColumnNames.Add(original.ColumnName(indexColumn.ColumnId));
                 }
             }
 
-            var retainedIncoming = o.IncomingForeignKeys.Where(f => f.ParentColumns.Any(declaredParents.Contains)).ToList();
+            var incomingDependents = o.IncomingForeignKeys.Where(f => f.ParentColumns.Any(removedColumnNames.Contains)).ToList();
             foreach (var column in edited.Columns)
             {
                 var before = columnBefore(column.Id);
@@ -462,7 +462,7 @@ namespace TalnoTo.SchemaModel
                 }
             }
 
-            foreach (var incoming in retainedIncoming)
+            foreach (var incoming in incomingDependents)
             {
                 statements.Add(new Statement { Kind = StatementKind.DropConstraint, RiskCode = IncomingParents(original, edited, incoming) != null ? ChangeRiskCodes.Rename : ChangeRiskCodes.ReshapeOutOfScope, Text = PlatformConstants.OracleAlterTable + QualifiedName(incoming.ChildSchema, incoming.ChildTable, o) + PlatformConstants.OracleDrop + QuoteIdentifier(incoming.Name, o) });
             }
@@ -597,7 +597,7 @@ namespace TalnoTo.SchemaModel
                 statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = foreign.Id, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleAdd + ForeignKeyClause(edited, foreign, o, ConstraintName(foreign.Name, foreign.NameIsGenerated, false)) });
             }
 
-            foreach (var incoming in retainedIncoming)
+            foreach (var incoming in incomingDependents)
             {
                 var parents = IncomingParents(original, edited, incoming);
                 if (parents != null)
