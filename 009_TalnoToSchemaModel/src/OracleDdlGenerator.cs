@@ -464,7 +464,7 @@ namespace TalnoTo.SchemaModel
 
             foreach (var incoming in incomingDependents)
             {
-                statements.Add(new Statement { Kind = StatementKind.DropConstraint, RiskCode = IncomingParents(original, edited, incoming) != null ? ChangeRiskCodes.Rename : ChangeRiskCodes.ReshapeOutOfScope, Text = PlatformConstants.OracleAlterTable + QualifiedName(incoming.ChildSchema, incoming.ChildTable, o) + PlatformConstants.OracleDrop + QuoteIdentifier(incoming.Name, o) });
+                statements.Add(new Statement { Kind = StatementKind.DropConstraint, RiskCode = IncomingParents(original, edited, incoming) != null ? ChangeRiskCodes.IncomingForeignKeyRecreated : ChangeRiskCodes.IncomingForeignKeyDropped, Text = PlatformConstants.OracleAlterTable + QualifiedName(incoming.ChildSchema, incoming.ChildTable, o) + PlatformConstants.OracleDrop + QuoteIdentifier(incoming.Name, o) });
             }
 
             foreach (var fk in droppedForeigns)
@@ -513,7 +513,7 @@ namespace TalnoTo.SchemaModel
 
             foreach (var column in original.Columns.Where(c => removedColumns.Contains(c.Id) || cascadingTypeChanges.Contains(c.Id)).OrderBy(c => c.IsComputed ? 0 : 1).ThenBy(c => c.IsComputed ? -original.Columns.IndexOf(c) : original.Columns.IndexOf(c)))
             {
-                statements.Add(new Statement { Kind = StatementKind.DropColumn, ItemId = column.Id, RiskCode = removedColumns.Contains(column.Id) ? ChangeRiskCodes.TriggerOrVirtualColumn : ChangeRiskCodes.Truncation, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleDropColumn + QuoteIdentifier(column.Name, o) });
+                statements.Add(new Statement { Kind = StatementKind.DropColumn, ItemId = column.Id, RiskCode = removedColumns.Contains(column.Id) ? ChangeRiskCodes.DropsColumn : ChangeRiskCodes.DropsAndRecreatesColumn, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleDropColumn + QuoteIdentifier(column.Name, o) });
             }
 
             foreach (var rename in renamed.Where(c => !cascadingTypeChanges.Contains(c.ItemId.Value)))
@@ -534,7 +534,7 @@ namespace TalnoTo.SchemaModel
 
                 if (nullabilityChanged.Contains(column.Id) && !column.IsIdentity)
                 {
-                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, RiskCode = column.IsNullable ? null : ChangeRiskCodes.NarrowedNullability, Text = childClause + (column.IsNullable ? PlatformConstants.OracleNull : PlatformConstants.OracleNot) + PlatformConstants.CloseParen });
+                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = column.Id, RiskCode = column.IsNullable ? null : ChangeRiskCodes.NotNullWithoutDefault, Text = childClause + (column.IsNullable ? PlatformConstants.OracleNull : PlatformConstants.OracleNot) + PlatformConstants.CloseParen });
                 }
 
                 if (!column.IsComputed && !column.IsIdentity && (defaultChanged.Contains(column.Id) || (optionsChanged.Contains(column.Id) && !Blank(column.DefaultValue) && previous.Options.GetBool(PlatformConstants.DefaultOnNull, false) != column.Options.GetBool(PlatformConstants.DefaultOnNull, false))))
@@ -566,7 +566,7 @@ namespace TalnoTo.SchemaModel
 
             foreach (var column in edited.Columns.Where(c => addedColumns.Contains(c.Id) || cascadingTypeChanges.Contains(c.Id)).OrderBy(c => c.IsComputed ? 1 : 0))
             {
-                statements.Add(new Statement { Kind = StatementKind.AddColumn, ItemId = column.Id, RiskCode = !column.IsComputed && !column.IsNullable && Blank(column.DefaultValue) && !column.IsIdentity && addedColumns.Contains(column.Id) ? ChangeRiskCodes.NarrowedNullability : null, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleAddOpen + ColumnDefinition(column, o) + PlatformConstants.CloseParen });
+                statements.Add(new Statement { Kind = StatementKind.AddColumn, ItemId = column.Id, RiskCode = !column.IsComputed && !column.IsNullable && Blank(column.DefaultValue) && !column.IsIdentity && addedColumns.Contains(column.Id) ? ChangeRiskCodes.NotNullWithoutDefault : null, Text = PlatformConstants.OracleAlterTable + tableRef + PlatformConstants.OracleAddOpen + ColumnDefinition(column, o) + PlatformConstants.CloseParen });
             }
 
             if (edited.PrimaryKey != null && edited.PrimaryKey.ColumnIds.Count > 0)
@@ -602,7 +602,7 @@ namespace TalnoTo.SchemaModel
                 var parents = IncomingParents(original, edited, incoming);
                 if (parents != null)
                 {
-                    statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = ChangeRiskCodes.Rename, Text = IncomingForeignKeyStatement(incoming, original, parents, o) });
+                    statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = ChangeRiskCodes.IncomingForeignKeyRecreated, Text = IncomingForeignKeyStatement(incoming, original, parents, o) });
                 }
             }
 

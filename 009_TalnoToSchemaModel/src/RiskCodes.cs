@@ -14,10 +14,10 @@ namespace TalnoTo.SchemaModel
         public const string Rebuild = "TABLE_REBUILD";
 
         /// <summary>On a foreign key of another table that is dropped and created again afterwards.</summary>
-        public const string AutoIncrementPreserved = "INCOMING_FK_RECREATED";
+        public const string IncomingForeignKeyRecreated = "INCOMING_FK_RECREATED";
 
         /// <summary>On a foreign key of another table that is dropped and not created again.</summary>
-        public const string AutoIncrementReleased = "INCOMING_FK_DROPPED";
+        public const string IncomingForeignKeyDropped = "INCOMING_FK_DROPPED";
 
         public const string TriggerUnaudited = "TRIGGER_UNAUDITED";
         public const string ViewInvalidated = "VIEW_INVALIDATED";
@@ -27,19 +27,19 @@ namespace TalnoTo.SchemaModel
     /// <summary>The risk codes the Oracle generator marks its statements with.</summary>
     internal static class ChangeRiskCodes
     {
-        public const string Rename = RiskCodes.AutoIncrementPreserved;
-        public const string ReshapeOutOfScope = RiskCodes.AutoIncrementReleased;
-        public const string TriggerOrVirtualColumn = "DROPS_COLUMN";
-        public const string Truncation = "DROPS_AND_RECREATES_COLUMN";
-        public const string NarrowedNullability = "NOT_NULL_WITHOUT_DEFAULT";
+        public const string IncomingForeignKeyRecreated = RiskCodes.IncomingForeignKeyRecreated;
+        public const string IncomingForeignKeyDropped = RiskCodes.IncomingForeignKeyDropped;
+        public const string DropsColumn = "DROPS_COLUMN";
+        public const string DropsAndRecreatesColumn = "DROPS_AND_RECREATES_COLUMN";
+        public const string NotNullWithoutDefault = "NOT_NULL_WITHOUT_DEFAULT";
     }
 
     public static partial class RiskList
     {
-        internal const string DropsStillNeededParent = ChangeRiskCodes.Rename;
-        internal const string DropsForeignKeyOnlyParent = ChangeRiskCodes.ReshapeOutOfScope;
-        internal const string DropsColumnCollideWithConstraints = ChangeRiskCodes.TriggerOrVirtualColumn;
-        internal const string DropsAndRecreatesColumn = ChangeRiskCodes.Truncation;
-        internal const string ColumnNotNullWithoutDefault = ChangeRiskCodes.NarrowedNullability;
+        internal const string DropsStillNeededParent = ChangeRiskCodes.IncomingForeignKeyRecreated;
+        internal const string DropsForeignKeyOnlyParent = ChangeRiskCodes.IncomingForeignKeyDropped;
+        internal const string DropsColumnCollideWithConstraints = ChangeRiskCodes.DropsColumn;
+        internal const string DropsAndRecreatesColumn = ChangeRiskCodes.DropsAndRecreatesColumn;
+        internal const string ColumnNotNullWithoutDefault = ChangeRiskCodes.NotNullWithoutDefault;
     }
 }

@@ -174,16 +174,16 @@ public static partial class RiskList
         {
             add(RiskCodes.Rebuild, "The table is rebuilt: " + script!.RebuildReason + ".", default(Guid?));
         }
-        var seqCount = script == null ? 0 : script.Statements.Count(x => x.RiskCode == RiskCodes.AutoIncrementPreserved && x.Kind == StatementKind.DropConstraint);
-        if (seqCount > 0)
+        var recreatedCount = script == null ? 0 : script.Statements.Count(x => x.RiskCode == RiskCodes.IncomingForeignKeyRecreated && x.Kind == StatementKind.DropConstraint);
+        if (recreatedCount > 0)
         {
-            add(RiskCodes.AutoIncrementPreserved, seqCount + ", so IDENTITY values and sequence positions"
+            add(RiskCodes.IncomingForeignKeyRecreated, recreatedCount + ", so IDENTITY values and sequence positions"
                 + " don't fall back to their seed.", default(Guid?));
         }
-        var refloatCount = script == null ? 0 : script.Statements.Count(x => x.RiskCode == RiskCodes.AutoIncrementReleased);
-        if (refloatCount > 0)
+        var droppedCount = script == null ? 0 : script.Statements.Count(x => x.RiskCode == RiskCodes.IncomingForeignKeyDropped);
+        if (droppedCount > 0)
         {
-            add(RiskCodes.AutoIncrementReleased, refloatCount.ToString() + ".", default(Guid?));
+            add(RiskCodes.IncomingForeignKeyDropped, droppedCount.ToString() + ".", default(Guid?));
         }
 
         // ── the task's own options ──

@@ -89,9 +89,9 @@ namespace TalnoTo.SchemaModel.Tests
             var diff = SchemaDiffer.Diff(original, edited);
             var alter = DdlGenerator.For(ConnectionType.PostgreSql).Alter(original, edited, diff, options);
             // The single-column key is gone, so only the two-column reference comes back.
-            Assert.Equal(1, alter.Statements.Count(s => s.Kind == StatementKind.AddConstraint && s.RiskCode == RiskCodes.AutoIncrementPreserved));
+            Assert.Equal(1, alter.Statements.Count(s => s.Kind == StatementKind.AddConstraint && s.RiskCode == RiskCodes.IncomingForeignKeyRecreated));
             var risks = RiskList.Evaluate(original, edited, diff, alter, options);
-            Assert.Equal(new[] { RiskCodes.PrimaryKeyMayFail, RiskCodes.SchemaRebuildRequired, RiskCodes.AutoIncrementPreserved, RiskCodes.AutoIncrementReleased, RiskCodes.TriggerUnaudited, RiskCodes.ViewInvalidated },
+            Assert.Equal(new[] { RiskCodes.PrimaryKeyMayFail, RiskCodes.SchemaRebuildRequired, RiskCodes.IncomingForeignKeyRecreated, RiskCodes.IncomingForeignKeyDropped, RiskCodes.TriggerUnaudited, RiskCodes.ViewInvalidated },
                 risks.Select(r => r.Code));
             Assert.StartsWith("1,", risks[2].Message);
             Assert.Equal("1.", risks[3].Message);
