@@ -45,7 +45,7 @@ namespace TalnoTo.SchemaModel
         /// A name, quoted — unless quoting every name was not asked for and the name is a plain
         /// identifier that is not one of the listed keywords.
         /// </summary>
-        internal static string A(string name, DdlOptions options)
+        internal static string Quote(string name, DdlOptions options)
         {
             if (!options.QuoteAll && PlainIdentifier.IsMatch(name) && !Keywords.Contains(name))
             {
@@ -59,8 +59,8 @@ namespace TalnoTo.SchemaModel
         private static string TableName(TableDesign table, DdlOptions options)
         {
             return DdlGenerator.Blank(table.Schema)
-                ? A(table.Name, options)
-                : A(table.Schema, options) + kx.md.C() + A(table.Name, options);
+                ? Quote(table.Name, options)
+                : Quote(table.Schema, options) + kx.md.C() + Quote(table.Name, options);
         }
 
         /// <summary>A string constant, with its own escaping applied.</summary>
@@ -74,13 +74,13 @@ namespace TalnoTo.SchemaModel
         /// <summary>A column-id list, written as quoted column names.</summary>
         private static string ColumnList(TableDesign table, IEnumerable<Guid> columnIds, DdlOptions options)
         {
-            return DdlGenerator.Joined(columnIds.Select(id => MySqlDdlGenerator.A(table.ColumnName(id), options)));
+            return DdlGenerator.Joined(columnIds.Select(id => MySqlDdlGenerator.Quote(table.ColumnName(id), options)));
         }
 
         /// <summary>A raw-SQL fragment, treated by the same rule the PostgreSQL generator applies.</summary>
-        internal static string a(string expression)
+        internal static string Expression(string expression)
         {
-            return PostgreSqlDdlGenerator.a(expression);
+            return PostgreSqlDdlGenerator.Expression(expression);
         }
 
         /// <summary>A constraint name, when it should be written out. Null means "write no name" — either
@@ -114,7 +114,7 @@ namespace TalnoTo.SchemaModel
         /// <summary>The naming prefix of a constraint, empty when it has no name to write.</summary>
         private static string ConstraintPrefix(string name, DdlOptions options)
         {
-            return DdlGenerator.Blank(name) ? string.Empty : kx.md.et() + A(name, options) + kx.md.cB();
+            return DdlGenerator.Blank(name) ? string.Empty : kx.md.et() + Quote(name, options) + kx.md.cB();
         }
 
         private static bool HasFlag(ColumnDesign column, string option)
@@ -155,7 +155,7 @@ namespace TalnoTo.SchemaModel
         /// <summary>One column of a <c>CREATE TABLE</c>.</summary>
         private static string ColumnDefinition(ColumnDesign column, DdlOptions options)
         {
-            StringBuilder sql = new StringBuilder(A(column.Name, options)).Append(' ').Append(ColumnType(column));
+            StringBuilder sql = new StringBuilder(Quote(column.Name, options)).Append(' ').Append(ColumnType(column));
             string charset = column.Options.Get(kx.md.ew());
             string collation = column.Options.Get(kx.md.aQ());
             if (!DdlGenerator.Blank(charset))
@@ -170,7 +170,7 @@ namespace TalnoTo.SchemaModel
 
             if (column.IsComputed)
             {
-                sql.Append(kx.md.eY()).Append(a(column.ComputedExpression)).Append(kx.md.ey())
+                sql.Append(kx.md.eY()).Append(Expression(column.ComputedExpression)).Append(kx.md.ey())
                  .Append(HasFlag(column, kx.md.y()) ? kx.md.ez() : kx.md.eZ());
                 if (!column.IsNullable)
                 {
@@ -182,7 +182,7 @@ namespace TalnoTo.SchemaModel
                 sql.Append(column.IsNullable ? NeedsExplicitNull(column) ? kx.md.Fa() : string.Empty : kx.md.FA());
                 if (!DdlGenerator.Blank(column.DefaultValue) && !column.IsIdentity)
                 {
-                    sql.Append(kx.md.FB()).Append(a(column.DefaultValue));
+                    sql.Append(kx.md.FB()).Append(Expression(column.DefaultValue));
                 }
 
                 if (column.IsIdentity)
@@ -225,10 +225,10 @@ namespace TalnoTo.SchemaModel
              .Append(ColumnList(table, foreignKey.ColumnIds, options)).Append(kx.md.FE())
              .Append(
                 DdlGenerator.Blank(foreignKey.ReferencedSchema)
-                    ? A(foreignKey.ReferencedTable, options)
-                    : A(foreignKey.ReferencedSchema, options) + kx.md.C() + A(foreignKey.ReferencedTable, options))
+                    ? Quote(foreignKey.ReferencedTable, options)
+                    : Quote(foreignKey.ReferencedSchema, options) + kx.md.C() + Quote(foreignKey.ReferencedTable, options))
              .Append(kx.md.o())
-             .Append(DdlGenerator.Joined(foreignKey.ReferencedColumns.Select(c => MySqlDdlGenerator.A(c, options))))
+             .Append(DdlGenerator.Joined(foreignKey.ReferencedColumns.Select(c => MySqlDdlGenerator.Quote(c, options))))
              .Append(kx.md.ad());
             sql.Append(this.ActionClause(kx.md.Fe(), foreignKey.OnDelete)).Append(this.ActionClause(kx.md.FF(), foreignKey.OnUpdate));
             return sql.ToString();
@@ -240,7 +240,7 @@ namespace TalnoTo.SchemaModel
             return DdlGenerator.Joined(
                 index.Columns.Select(
                     c =>
-                    MySqlDdlGenerator.A(table.ColumnName(c.ColumnId), options)
+                    MySqlDdlGenerator.Quote(table.ColumnName(c.ColumnId), options)
                     + (c.Prefix.HasValue ? kx.md.BU() + c.Prefix.Value.ToString() + kx.md.ad() : string.Empty)
                     + (c.Descending ? kx.md.kw() : string.Empty)));
         }
@@ -267,7 +267,7 @@ namespace TalnoTo.SchemaModel
         /// <summary>One index inside a <c>CREATE TABLE</c>.</summary>
         private static string InlineIndex(TableDesign table, IndexDesign index, DdlOptions options)
         {
-            return IndexKindPrefix(index) + kx.md.Fh() + A(IndexName(table, index), options) + kx.md.o()
+            return IndexKindPrefix(index) + kx.md.Fh() + Quote(IndexName(table, index), options) + kx.md.o()
                  + IndexColumns(table, index, options) + kx.md.ad() + IndexUsing(index);
         }
 
@@ -276,7 +276,7 @@ namespace TalnoTo.SchemaModel
         /// </summary>
         private static string CreateIndexStatement(TableDesign table, IndexDesign index, DdlOptions options, string tableName)
         {
-            return kx.md.FI() + IndexKindPrefix(index) + kx.md.Fh() + A(IndexName(table, index), options) + kx.md.Fi()
+            return kx.md.FI() + IndexKindPrefix(index) + kx.md.Fh() + Quote(IndexName(table, index), options) + kx.md.Fi()
                  + tableName + kx.md.o() + IndexColumns(table, index, options) + kx.md.ad() + IndexUsing(index);
         }
 
@@ -291,7 +291,7 @@ namespace TalnoTo.SchemaModel
         private static string CheckClause(TableDesign table, CheckDesign check, DdlOptions options, bool leaveOutGenerated)
         {
             return ConstraintPrefix(ConstraintName(check.Name, check.NameIsGenerated, leaveOutGenerated), options) + kx.md.Fj()
-                 + a(check.Expression) + kx.md.ad();
+                 + Expression(check.Expression) + kx.md.ad();
         }
 
         /// <summary>The starting value of the table's identity column, 1 when it has none.</summary>
@@ -438,7 +438,7 @@ namespace TalnoTo.SchemaModel
 
         private string DropCheck(string tableName, string name, DdlOptions options)
         {
-            return kx.md.FS() + tableName + (this.IsMariaDb() ? kx.md.FT() : kx.md.Fs()) + A(name, options);
+            return kx.md.FS() + tableName + (this.IsMariaDb() ? kx.md.FT() : kx.md.Fs()) + Quote(name, options);
         }
 
         /// <summary>The edit route: the statements that turn the original table into the edited one.</summary>
@@ -585,7 +585,7 @@ namespace TalnoTo.SchemaModel
                         RiskCode = DdlGenerator.IncomingParents(original, edited, foreignKey) != null ? kx.md.EG()
                             : kx.md.EH(),
                         Text = kx.md.FS() + QualifiedName(foreignKey.ChildSchema, foreignKey.ChildTable, opts) + kx.md.Ft()
-                            + A(foreignKey.Name, opts)
+                            + Quote(foreignKey.Name, opts)
                     });
             }
 
@@ -610,7 +610,7 @@ namespace TalnoTo.SchemaModel
             foreach (ForeignKeyDesign foreignKey in foreignKeyDrops)
             {
                 statements.Add(new Statement { Kind = StatementKind.DropConstraint, ItemId = foreignKey.Id,
-                    Text = kx.md.FS() + table + kx.md.Ft() + A(foreignKey.Name, opts) });
+                    Text = kx.md.FS() + table + kx.md.Ft() + Quote(foreignKey.Name, opts) });
             }
 
             foreach (CheckDesign check in checkDrops)
@@ -622,7 +622,7 @@ namespace TalnoTo.SchemaModel
             foreach (UniqueDesign unique in uniqueDrops)
             {
                 statements.Add(new Statement { Kind = StatementKind.DropConstraint, ItemId = unique.Id,
-                    Text = kx.md.FS() + table + kx.md.FV() + A(unique.Name, opts) });
+                    Text = kx.md.FS() + table + kx.md.FV() + Quote(unique.Name, opts) });
             }
 
             bool keyRebuilt = keyChanged && edited.PrimaryKey != null && edited.PrimaryKey.ColumnIds.Count > 0;
@@ -635,7 +635,7 @@ namespace TalnoTo.SchemaModel
             foreach (IndexDesign index in indexDrops)
             {
                 statements.Add(new Statement { Kind = StatementKind.DropIndex, ItemId = index.Id,
-                    Text = kx.md.FS() + table + kx.md.FV() + A(IndexName(original, index), opts) });
+                    Text = kx.md.FS() + table + kx.md.FV() + Quote(IndexName(original, index), opts) });
             }
 
             foreach (ColumnDesign column in
@@ -651,7 +651,7 @@ namespace TalnoTo.SchemaModel
                         RiskCode = dropped.Contains(column.Id) ? kx.md.dM()
                             : computedChanged.Contains(column.Id) ? kx.md.dU()
                             : null,
-                        Text = kx.md.FS() + table + kx.md.FW() + A(column.Name, opts)
+                        Text = kx.md.FS() + table + kx.md.FW() + Quote(column.Name, opts)
                     });
             }
 
@@ -663,7 +663,7 @@ namespace TalnoTo.SchemaModel
                     {
                         Kind = StatementKind.RenameColumn,
                         ItemId = newColumn.Id,
-                        Text = kx.md.FS() + table + kx.md.Fw() + A(oldColumn.Name, opts) + kx.md.FX() + A(newColumn.Name, opts)
+                        Text = kx.md.FS() + table + kx.md.Fw() + Quote(oldColumn.Name, opts) + kx.md.FX() + Quote(newColumn.Name, opts)
                     });
             }
 
@@ -697,9 +697,9 @@ namespace TalnoTo.SchemaModel
                         {
                             Kind = StatementKind.AddDefault,
                             ItemId = column.Id,
-                            Text = kx.md.FS() + table + kx.md.Fx() + A(column.Name, opts)
+                            Text = kx.md.FS() + table + kx.md.Fx() + Quote(column.Name, opts)
                                 + (DdlGenerator.Blank(column.DefaultValue) ? kx.md.Fy()
-                                    : kx.md.FY() + a(column.DefaultValue))
+                                    : kx.md.FY() + Expression(column.DefaultValue))
                         });
                 }
             }
@@ -721,7 +721,7 @@ namespace TalnoTo.SchemaModel
                 }
                 else if (landed.Contains(previous.Value) && landed.IndexOf(previous.Value) < landed.Count - 1)
                 {
-                    placement = kx.md.Fz() + A(edited.ColumnName(previous.Value), opts);
+                    placement = kx.md.Fz() + Quote(edited.ColumnName(previous.Value), opts);
                     landed.Insert(landed.IndexOf(previous.Value) + 1, column.Id);
                 }
                 else
@@ -787,7 +787,7 @@ namespace TalnoTo.SchemaModel
                                 ItemId = columnId,
                                 Text = kx.md.FS() + table + kx.md.FU() + ColumnDefinition(edited.Columns[position], opts)
                                     + (position == 0 ? kx.md.FZ()
-                                        : kx.md.Fz() + A(edited.Columns[position - 1].Name, opts))
+                                        : kx.md.Fz() + Quote(edited.Columns[position - 1].Name, opts))
                             });
                     }
                 }
@@ -893,8 +893,8 @@ namespace TalnoTo.SchemaModel
                         Kind = change.Kind == ChangeKind.UniqueChanged ? StatementKind.ReplaceConstraint
                             : StatementKind.ReplaceIndex,
                         ItemId = change.ItemId,
-                        Text = kx.md.FS() + table + kx.md.fc() + A(((ItemDesign)change.Before).Name, opts) + kx.md.FX()
-                            + A(((ItemDesign)change.After).Name, opts)
+                        Text = kx.md.FS() + table + kx.md.fc() + Quote(((ItemDesign)change.Before).Name, opts) + kx.md.FX()
+                            + Quote(((ItemDesign)change.After).Name, opts)
                     });
             }
 
@@ -943,11 +943,11 @@ namespace TalnoTo.SchemaModel
         {
             StringBuilder sql = new StringBuilder(kx.md.FS())
                 .Append(QualifiedName(foreignKey.ChildSchema, foreignKey.ChildTable, options)).Append(kx.md.fF())
-                .Append(A(foreignKey.Name, options))
-                .Append(kx.md.ff()).Append(DdlGenerator.Joined(foreignKey.ChildColumns.Select(c => A(c, options))))
+                .Append(Quote(foreignKey.Name, options))
+                .Append(kx.md.ff()).Append(DdlGenerator.Joined(foreignKey.ChildColumns.Select(c => Quote(c, options))))
                 .Append(kx.md.FE())
                 .Append(TableName(parent, options))
-                .Append(kx.md.o()).Append(DdlGenerator.Joined(parentColumns.Select(c => A(c, options)))).Append(kx.md.ad());
+                .Append(kx.md.o()).Append(DdlGenerator.Joined(parentColumns.Select(c => Quote(c, options)))).Append(kx.md.ad());
             sql.Append(this.ActionClause(kx.md.Fe(), foreignKey.OnDelete)).Append(this.ActionClause(kx.md.FF(), foreignKey.OnUpdate));
             return sql.ToString();
         }
@@ -955,8 +955,8 @@ namespace TalnoTo.SchemaModel
         private static string QualifiedName(string schema, string name, DdlOptions options)
         {
             return DdlGenerator.Blank(schema)
-                ? A(name, options)
-                : A(schema, options) + kx.md.C() + A(name, options);
+                ? Quote(name, options)
+                : Quote(schema, options) + kx.md.C() + Quote(name, options);
         }
 
         /// <summary>

@@ -13,11 +13,6 @@ namespace TalnoTo.SchemaModel
 
         /// <summary>An expression as written into DDL: trimmed, with runs of whitespace outside
         /// literals and quoted names squeezed to one space.</summary>
-        internal static string a(string expression)
-        {
-            return Collapsed(expression);
-        }
-
         internal static string Expression(string text)
         {
             return Collapsed(text);
