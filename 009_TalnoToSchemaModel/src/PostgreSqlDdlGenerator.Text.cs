@@ -3,13 +3,13 @@ namespace TalnoTo.SchemaModel
     public sealed partial class PostgreSqlDdlGenerator
     {
         // notes on the ALTER statements
-        private const string IdentityColumn = "The new identity column numbers the existing rows from ";
-        private const string RestoreText = "The sequence the SERIAL column used goes with it.";
+        private const string NewIdentityNumbersRowsFrom = "The new identity column numbers the existing rows from ";
+        private const string SerialSequenceDropped = "The sequence the SERIAL column used goes with it.";
         private const string SeedsFrom = "The existing rows are numbered from ";
-        private const string RestartResets = "; new rows continue from there.";
+        private const string NewRowsContinue = "; new rows continue from there.";
         private const string RestartNote = "The new start value counts only after the identity is restarted (ALTER ... RESTART); rows already there keep their values.";
-        private const string WhenBeingRedefined = " ";
-        private const string IsPhysicalOrder = "PostgreSQL cannot reorder columns; the new order is not applied.";
+        private const string NoteSeparator = " ";
+        private const string CannotReorderColumns = "PostgreSQL cannot reorder columns; the new order is not applied.";
 
         /// <summary>An expression as written into DDL: trimmed, with runs of whitespace outside
         /// literals and quoted names squeezed to one space.</summary>

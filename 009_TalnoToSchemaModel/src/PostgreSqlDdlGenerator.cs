@@ -229,12 +229,12 @@ namespace TalnoTo.SchemaModel
 
         public override IReadOnlyList<Statement> Create(TableDesign t, DdlOptions options = null)
         {
-            var tee = options ?? new DdlOptions();
+            var ddlOptions = options ?? new DdlOptions();
             var statements = new List<Statement>();
-            statements.AddRange(CreateTableWith(t, tee, Qualified(t, tee), "CREATE TABLE ", null));
+            statements.AddRange(CreateTableWith(t, ddlOptions, Qualified(t, ddlOptions), "CREATE TABLE ", null));
             foreach (var index in t.Indexes)
-                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexDefinition(t, index, tee) });
-            AppendDescriptions(statements, t, tee);
+                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexDefinition(t, index, ddlOptions) });
+            AppendDescriptions(statements, t, ddlOptions);
             return statements;
         }
 
@@ -263,17 +263,17 @@ namespace TalnoTo.SchemaModel
 
         public override CheckScript CreateForCheck(TableDesign table, DdlOptions options = null, bool includeForeignKeys = true)
         {
-            var tee = options ?? new DdlOptions();
+            var ddlOptions = options ?? new DdlOptions();
             var probe = Anonymous(table, false);
             var probeName = "_ezcheck_" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var qualifier = "\"" + probeName + "\"";
             var rowIds = new List<Guid?>();
-            var statements = new List<Statement>(CreateTableWith(probe, tee, qualifier, "CREATE TEMP TABLE ", rowIds));
+            var statements = new List<Statement>(CreateTableWith(probe, ddlOptions, qualifier, "CREATE TEMP TABLE ", rowIds));
             var lines = new List<CheckLine>();
             for (int i = 0; i < rowIds.Count; i++) lines.Add(new CheckLine { StatementIndex = 0, Line = i + 2, ItemId = rowIds[i] });
             foreach (var index in probe.Indexes)
             {
-                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexDefinition(probe, index, tee, qualifier) });
+                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexDefinition(probe, index, ddlOptions, qualifier) });
                 lines.Add(new CheckLine { StatementIndex = statements.Count - 1, Line = 1, ItemId = index.Id });
             }
             var result = new CheckScript { Statements = statements, Lines = lines };
@@ -283,30 +283,30 @@ namespace TalnoTo.SchemaModel
 
         public override AlterResult Alter(TableDesign original, TableDesign edited, SchemaDiff diff, DdlOptions options)
         {
-            var tee = options ?? new DdlOptions();
+            var ddlOptions = options ?? new DdlOptions();
             if (diff.IsEmpty) return new AlterResult(new Statement[0], null);
             var statements = new List<Statement>();
 
-            var target = Qualified(original, tee);
-            Func<Guid, ColumnDesign> removed = id => original.ColumnById(id);
+            var target = Qualified(original, ddlOptions);
+            Func<Guid, ColumnDesign> columnBefore = id => original.ColumnById(id);
             var dropped = new HashSet<Guid>(diff.Of(ChangeKind.ColumnDropped).Select(change => change.ItemId.Value));
             var retyped = new HashSet<Guid>(diff.Of(ChangeKind.ColumnTypeChanged).Select(change => change.ItemId.Value));
             var recollated = new HashSet<Guid>(diff.Of(ChangeKind.ColumnOptionsChanged).Select(change => change.ItemId.Value)
-                .Where(id => removed(id) != null && edited.ColumnById(id) != null
-                    && !string.Equals(removed(id).Options.Get("collation"), edited.ColumnById(id).Options.Get("collation"), StringComparison.Ordinal)));
-            var flagged = new HashSet<Guid>(diff.Of(ChangeKind.ColumnNullabilityChanged).Select(change => change.ItemId.Value));
+                .Where(id => columnBefore(id) != null && edited.ColumnById(id) != null
+                    && !string.Equals(columnBefore(id).Options.Get("collation"), edited.ColumnById(id).Options.Get("collation"), StringComparison.Ordinal)));
+            var nullabilityChanged = new HashSet<Guid>(diff.Of(ChangeKind.ColumnNullabilityChanged).Select(change => change.ItemId.Value));
             var defaulted = new HashSet<Guid>(diff.Of(ChangeKind.ColumnDefaultChanged).Select(change => change.ItemId.Value));
-            var serialized = new HashSet<Guid>(diff.Of(ChangeKind.ColumnIdentityChanged).Select(change => change.ItemId.Value));
+            var identityChanged = new HashSet<Guid>(diff.Of(ChangeKind.ColumnIdentityChanged).Select(change => change.ItemId.Value));
             var renamed = diff.Of(ChangeKind.ColumnRenamed).ToList();
             var added = new HashSet<Guid>(diff.Of(ChangeKind.ColumnAdded).Select(change => change.ItemId.Value));
             // A computed column whose type changes is rebuilt like one whose expression changes.
             var computed = new HashSet<Guid>(diff.Of(ChangeKind.ColumnComputedChanged).Select(change => change.ItemId.Value));
             foreach (var id in retyped)
             {
-                var previous = removed(id);
+                var previous = columnBefore(id);
                 if (previous != null && previous.IsComputed && edited.ColumnById(id) != null) computed.Add(id);
             }
-            var rebuilt = new HashSet<Guid>(computed.Where(id => removed(id) != null && edited.ColumnById(id) != null));
+            var rebuilt = new HashSet<Guid>(computed.Where(id => columnBefore(id) != null && edited.ColumnById(id) != null));
             var affected = new HashSet<Guid>(dropped.Concat(retyped));
             // Computed columns that mention an affected or rebuilt column are rebuilt too, until none is left.
             var growing = true;
@@ -315,7 +315,7 @@ namespace TalnoTo.SchemaModel
                 growing = false;
                 foreach (var column in original.Columns.Where(column => column.IsComputed && !rebuilt.Contains(column.Id) && edited.ColumnById(column.Id) != null))
                 {
-                    if (affected.Concat(rebuilt).Any(id => removed(id) != null && removed(id).Id != column.Id && Mentions(column.ComputedExpression, removed(id).Name)))
+                    if (affected.Concat(rebuilt).Any(id => columnBefore(id) != null && columnBefore(id).Id != column.Id && Mentions(column.ComputedExpression, columnBefore(id).Name)))
                     {
                         rebuilt.Add(column.Id);
                         growing = true;
@@ -323,73 +323,73 @@ namespace TalnoTo.SchemaModel
                 }
             }
             var primaryKeyMoves = original.PrimaryKey != null && diff.Of(ChangeKind.PrimaryKeyDropped, ChangeKind.PrimaryKeyChanged).Any(change => change.ItemId == original.PrimaryKey.Id && !change.IsRenameOnly);
-            var uniquesToMove = original.Uniques.Where(unique => diff.Of(ChangeKind.UniqueDropped, ChangeKind.UniqueChanged).Any(id => id.ItemId == unique.Id && !id.IsRenameOnly)).ToList();
-            var foreignKeysToMove = original.ForeignKeys.Where(foreignKey => diff.Of(ChangeKind.ForeignKeyDropped, ChangeKind.ForeignKeyChanged).Any(id => id.ItemId == foreignKey.Id && !id.IsRenameOnly)).ToList();
-            var checksToMove = original.Checks.Where(check => diff.Of(ChangeKind.CheckDropped, ChangeKind.CheckChanged).Any(id => id.ItemId == check.Id && !id.IsRenameOnly)).ToList();
-            var indexesToMove = original.Indexes.Where(index => diff.Of(ChangeKind.IndexDropped, ChangeKind.IndexChanged).Any(id => id.ItemId == index.Id && !id.IsRenameOnly)).ToList();
+            var uniquesToMove = original.Uniques.Where(unique => diff.Of(ChangeKind.UniqueDropped, ChangeKind.UniqueChanged).Any(change => change.ItemId == unique.Id && !change.IsRenameOnly)).ToList();
+            var foreignKeysToMove = original.ForeignKeys.Where(foreignKey => diff.Of(ChangeKind.ForeignKeyDropped, ChangeKind.ForeignKeyChanged).Any(change => change.ItemId == foreignKey.Id && !change.IsRenameOnly)).ToList();
+            var checksToMove = original.Checks.Where(check => diff.Of(ChangeKind.CheckDropped, ChangeKind.CheckChanged).Any(change => change.ItemId == check.Id && !change.IsRenameOnly)).ToList();
+            var indexesToMove = original.Indexes.Where(index => diff.Of(ChangeKind.IndexDropped, ChangeKind.IndexChanged).Any(change => change.ItemId == index.Id && !change.IsRenameOnly)).ToList();
             var removedColumnNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            foreach (var id in dropped) if (removed(id) != null) removedColumnNames.Add(removed(id).Name);
+            foreach (var id in dropped) if (columnBefore(id) != null) removedColumnNames.Add(columnBefore(id).Name);
             if (primaryKeyMoves) foreach (var id in original.PrimaryKey.ColumnIds) removedColumnNames.Add(original.ColumnName(id));
             foreach (var unique in uniquesToMove) foreach (var id in unique.ColumnIds) removedColumnNames.Add(original.ColumnName(id));
-            foreach (var index in indexesToMove.Where(Index => Index.IsUnique)) foreach (var column in index.Columns) removedColumnNames.Add(original.ColumnName(column.ColumnId));
+            foreach (var index in indexesToMove.Where(i => i.IsUnique)) foreach (var column in index.Columns) removedColumnNames.Add(original.ColumnName(column.ColumnId));
             // Incoming foreign keys that reference a column or key that goes away are dropped first.
-            var incomingDependents = tee.IncomingForeignKeys.Where(incoming => incoming.ParentColumns.Any(removedColumnNames.Contains)).ToList();
+            var incomingDependents = ddlOptions.IncomingForeignKeys.Where(incoming => incoming.ParentColumns.Any(removedColumnNames.Contains)).ToList();
             foreach (var incoming in incomingDependents)
-                statements.Add(new Statement { Kind = StatementKind.DropConstraint, RiskCode = IncomingParents(original, edited, incoming) != null ? RiskList.DropsStillNeededParent : RiskList.DropsForeignKeyOnlyParent, Text = "ALTER TABLE " + Qualified(incoming.ChildSchema, incoming.ChildTable, tee) + " DROP CONSTRAINT " + Quoted(incoming.Name, tee) });
+                statements.Add(new Statement { Kind = StatementKind.DropConstraint, RiskCode = IncomingParents(original, edited, incoming) != null ? RiskList.DropsStillNeededParent : RiskList.DropsForeignKeyOnlyParent, Text = "ALTER TABLE " + Qualified(incoming.ChildSchema, incoming.ChildTable, ddlOptions) + " DROP CONSTRAINT " + Quoted(incoming.Name, ddlOptions) });
             // All constraints go first, then the indexes they depend on.
             foreach (var foreignKey in foreignKeysToMove)
-                statements.Add(Drop(target, ConstraintName(original, foreignKey, false), foreignKey.Id, tee));
+                statements.Add(Drop(target, ConstraintName(original, foreignKey, false), foreignKey.Id, ddlOptions));
             foreach (var check in checksToMove)
-                statements.Add(Drop(target, ConstraintName(original, check, false), check.Id, tee));
+                statements.Add(Drop(target, ConstraintName(original, check, false), check.Id, ddlOptions));
             foreach (var unique in uniquesToMove)
-                statements.Add(Drop(target, ConstraintName(original, unique, false), unique.Id, tee));
+                statements.Add(Drop(target, ConstraintName(original, unique, false), unique.Id, ddlOptions));
             if (primaryKeyMoves)
-                statements.Add(Drop(target, ConstraintName(original, original.PrimaryKey, false), original.PrimaryKey.Id, tee));
+                statements.Add(Drop(target, ConstraintName(original, original.PrimaryKey, false), original.PrimaryKey.Id, ddlOptions));
             foreach (var index in indexesToMove)
-                statements.Add(new Statement { Kind = StatementKind.DropIndex, ItemId = index.Id, Text = "DROP INDEX " + Qualified(Schema(original), IndexName(original, index), tee) });
+                statements.Add(new Statement { Kind = StatementKind.DropIndex, ItemId = index.Id, Text = "DROP INDEX " + Qualified(Schema(original), IndexName(original, index), ddlOptions) });
             // Computed columns are dropped before the columns they read, the later ones first.
             foreach (var column in original.Columns.Where(column => dropped.Contains(column.Id) || rebuilt.Contains(column.Id))
                 .OrderBy(column => column.IsComputed ? 0 : 1)
                 .ThenBy(column => column.IsComputed ? -original.Columns.IndexOf(column) : original.Columns.IndexOf(column)))
-                statements.Add(new Statement { Kind = StatementKind.DropColumn, ItemId = column.Id, RiskCode = dropped.Contains(column.Id) ? RiskList.DropsColumnCollideWithConstraints : computed.Contains(column.Id) ? RiskList.DropsAndRecreatesColumn : null, Text = "ALTER TABLE " + target + " DROP COLUMN " + Quoted(column.Name, tee) });
+                statements.Add(new Statement { Kind = StatementKind.DropColumn, ItemId = column.Id, RiskCode = dropped.Contains(column.Id) ? RiskList.DropsColumnCollideWithConstraints : computed.Contains(column.Id) ? RiskList.DropsAndRecreatesColumn : null, Text = "ALTER TABLE " + target + " DROP COLUMN " + Quoted(column.Name, ddlOptions) });
             foreach (var change in renamed.Where(change => !rebuilt.Contains(change.ItemId.Value)))
             {
                 var before = (ColumnDesign) change.Before; var after = (ColumnDesign) change.After;
-                statements.Add(new Statement { Kind = StatementKind.RenameColumn, ItemId = after.Id, Text = "ALTER TABLE " + target + " RENAME COLUMN " + Quoted(before.Name, tee) + " TO " + Quoted(after.Name, tee) });
+                statements.Add(new Statement { Kind = StatementKind.RenameColumn, ItemId = after.Id, Text = "ALTER TABLE " + target + " RENAME COLUMN " + Quoted(before.Name, ddlOptions) + " TO " + Quoted(after.Name, ddlOptions) });
             }
 
-            foreach (var column in edited.Columns.Where(column => !added.Contains(column.Id) && !rebuilt.Contains(column.Id) && removed(column.Id) != null))
-                Columnize(statements, target, removed(column.Id), column, retyped.Contains(column.Id) || recollated.Contains(column.Id), flagged.Contains(column.Id), defaulted.Contains(column.Id), serialized.Contains(column.Id), tee);
+            foreach (var column in edited.Columns.Where(column => !added.Contains(column.Id) && !rebuilt.Contains(column.Id) && columnBefore(column.Id) != null))
+                AlterColumn(statements, target, columnBefore(column.Id), column, retyped.Contains(column.Id) || recollated.Contains(column.Id), nullabilityChanged.Contains(column.Id), defaulted.Contains(column.Id), identityChanged.Contains(column.Id), ddlOptions);
             foreach (var column in edited.Columns.Where(column => added.Contains(column.Id) || rebuilt.Contains(column.Id)).OrderBy(column => column.IsComputed ? 1 : 0))
-                statements.Add(new Statement { Kind = StatementKind.AddColumn, ItemId = column.Id, RiskCode = !column.IsComputed && !column.IsNullable && Blank(column.DefaultValue) && !column.IsIdentity && added.Contains(column.Id) ? RiskList.ColumnNotNullWithoutDefault : null, Note = column.IsIdentity && added.Contains(column.Id) ? IdentityColumn + column.IdentitySeed : null, Text = "ALTER TABLE " + target + " ADD COLUMN " + ColumnDefinition(edited, column, tee) });
-            if (edited.PrimaryKey != null && edited.PrimaryKey.ColumnIds.Count > 0 && (primaryKeyMoves || diff.Of(ChangeKind.PrimaryKeyAdded).Any(id => id.ItemId == edited.PrimaryKey.Id)))
-                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = edited.PrimaryKey.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, edited.PrimaryKey, tee, false) });
-            foreach (var unique in edited.Uniques.Where(unique => uniquesToMove.Any(moved => moved.Id == unique.Id) || diff.Of(ChangeKind.UniqueAdded).Any(id => id.ItemId == unique.Id)))
-                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = unique.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, unique, tee, false) });
-            foreach (var check in edited.Checks.Where(check => checksToMove.Any(moved => moved.Id == check.Id) || diff.Of(ChangeKind.CheckAdded).Any(id => id.ItemId == check.Id)))
-                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = check.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, check, tee, false) });
-            foreach (var index in edited.Indexes.Where(index => indexesToMove.Any(moved => moved.Id == index.Id) || diff.Of(ChangeKind.IndexAdded).Any(id => id.ItemId == index.Id)))
-                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexDefinition(edited, index, tee, target) });
-            foreach (var foreignKey in edited.ForeignKeys.Where(foreignKey => foreignKeysToMove.Any(moved => moved.Id == foreignKey.Id) || diff.Of(ChangeKind.ForeignKeyAdded).Any(id => id.ItemId == foreignKey.Id)))
-                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = foreignKey.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, foreignKey, tee, ConstraintName(edited, foreignKey, false)) });
+                statements.Add(new Statement { Kind = StatementKind.AddColumn, ItemId = column.Id, RiskCode = !column.IsComputed && !column.IsNullable && Blank(column.DefaultValue) && !column.IsIdentity && added.Contains(column.Id) ? RiskList.ColumnNotNullWithoutDefault : null, Note = column.IsIdentity && added.Contains(column.Id) ? NewIdentityNumbersRowsFrom + column.IdentitySeed : null, Text = "ALTER TABLE " + target + " ADD COLUMN " + ColumnDefinition(edited, column, ddlOptions) });
+            if (edited.PrimaryKey != null && edited.PrimaryKey.ColumnIds.Count > 0 && (primaryKeyMoves || diff.Of(ChangeKind.PrimaryKeyAdded).Any(change => change.ItemId == edited.PrimaryKey.Id)))
+                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = edited.PrimaryKey.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, edited.PrimaryKey, ddlOptions, false) });
+            foreach (var unique in edited.Uniques.Where(unique => uniquesToMove.Any(moved => moved.Id == unique.Id) || diff.Of(ChangeKind.UniqueAdded).Any(change => change.ItemId == unique.Id)))
+                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = unique.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, unique, ddlOptions, false) });
+            foreach (var check in edited.Checks.Where(check => checksToMove.Any(moved => moved.Id == check.Id) || diff.Of(ChangeKind.CheckAdded).Any(change => change.ItemId == check.Id)))
+                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = check.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, check, ddlOptions, false) });
+            foreach (var index in edited.Indexes.Where(index => indexesToMove.Any(moved => moved.Id == index.Id) || diff.Of(ChangeKind.IndexAdded).Any(change => change.ItemId == index.Id)))
+                statements.Add(new Statement { Kind = StatementKind.CreateIndex, ItemId = index.Id, Text = IndexDefinition(edited, index, ddlOptions, target) });
+            foreach (var foreignKey in edited.ForeignKeys.Where(foreignKey => foreignKeysToMove.Any(moved => moved.Id == foreignKey.Id) || diff.Of(ChangeKind.ForeignKeyAdded).Any(change => change.ItemId == foreignKey.Id)))
+                statements.Add(new Statement { Kind = StatementKind.AddConstraint, ItemId = foreignKey.Id, Text = "ALTER TABLE " + target + " ADD " + ConstraintDefinition(edited, foreignKey, ddlOptions, ConstraintName(edited, foreignKey, false)) });
             // Incoming foreign keys come back where their parent columns still exist.
             foreach (var incoming in incomingDependents)
             {
                 var parents = IncomingParents(original, edited, incoming);
-                if (parents != null) statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = RiskList.DropsStillNeededParent, Text = IncomingDefinition(incoming, original, parents, tee) });
+                if (parents != null) statements.Add(new Statement { Kind = StatementKind.AddConstraint, RiskCode = RiskList.DropsStillNeededParent, Text = IncomingDefinition(incoming, original, parents, ddlOptions) });
             }
             // Constraints and indexes that only changed their name are renamed.
             foreach (var change in diff.Of(ChangeKind.PrimaryKeyChanged, ChangeKind.UniqueChanged, ChangeKind.ForeignKeyChanged, ChangeKind.CheckChanged).Where(change => change.IsRenameOnly))
-                statements.Add(new Statement { Kind = StatementKind.RenameConstraint, ItemId = change.ItemId, Text = "ALTER TABLE " + target + " RENAME CONSTRAINT " + Quoted(((ItemDesign) change.Before).Name, tee) + " TO " + Quoted(((ItemDesign) change.After).Name, tee) });
+                statements.Add(new Statement { Kind = StatementKind.RenameConstraint, ItemId = change.ItemId, Text = "ALTER TABLE " + target + " RENAME CONSTRAINT " + Quoted(((ItemDesign) change.Before).Name, ddlOptions) + " TO " + Quoted(((ItemDesign) change.After).Name, ddlOptions) });
             foreach (var change in diff.Of(ChangeKind.IndexChanged).Where(change => change.IsRenameOnly))
-                statements.Add(new Statement { Kind = StatementKind.RenameIndex, ItemId = change.ItemId, Text = "ALTER INDEX " + Qualified(Schema(original), ((ItemDesign) change.Before).Name, tee) + " RENAME TO " + Quoted(((ItemDesign) change.After).Name, tee) });
-            RedefineTableDelta(statements, original, edited, diff, added, rebuilt, tee);
+                statements.Add(new Statement { Kind = StatementKind.RenameIndex, ItemId = change.ItemId, Text = "ALTER INDEX " + Qualified(Schema(original), ((ItemDesign) change.Before).Name, ddlOptions) + " RENAME TO " + Quoted(((ItemDesign) change.After).Name, ddlOptions) });
+            RedefineTableDelta(statements, original, edited, diff, added, rebuilt, ddlOptions);
             if (!string.Equals(original.Name, edited.Name, StringComparison.Ordinal))
-                statements.Add(new Statement { Kind = StatementKind.RenameTable, Text = "ALTER TABLE " + target + " RENAME TO " + Quoted(edited.Name, tee) });
+                statements.Add(new Statement { Kind = StatementKind.RenameTable, Text = "ALTER TABLE " + target + " RENAME TO " + Quoted(edited.Name, ddlOptions) });
             if (!string.Equals(Schema(original), Schema(edited), StringComparison.OrdinalIgnoreCase))
-                statements.Add(new Statement { Kind = StatementKind.MoveTable, Text = "ALTER TABLE " + Qualified(Schema(original), edited.Name, tee) + " SET SCHEMA " + Quoted(Schema(edited), tee) });
+                statements.Add(new Statement { Kind = StatementKind.MoveTable, Text = "ALTER TABLE " + Qualified(Schema(original), edited.Name, ddlOptions) + " SET SCHEMA " + Quoted(Schema(edited), ddlOptions) });
             if (diff.Has(ChangeKind.ColumnsReordered) && statements.Count > 0)
-                statements[0].Note = (statements[0].Note == null ? string.Empty : statements[0].Note + WhenBeingRedefined) + IsPhysicalOrder;
+                statements[0].Note = (statements[0].Note == null ? string.Empty : statements[0].Note + NoteSeparator) + CannotReorderColumns;
             return new AlterResult(statements, null);
         }
 
@@ -397,18 +397,18 @@ namespace TalnoTo.SchemaModel
         {
             return new Statement { Kind = StatementKind.DropConstraint, ItemId = id, Text = "ALTER TABLE " + target + " DROP CONSTRAINT " + Quoted(name, options) };
         }
-        private static void Columnize(List<Statement> statements, string target, ColumnDesign before, ColumnDesign after, bool retyped, bool nullability, bool defaulted, bool serialized, DdlOptions options)
+        private static void AlterColumn(List<Statement> statements, string target, ColumnDesign before, ColumnDesign after, bool retyped, bool nullability, bool defaulted, bool identityChanged, DdlOptions options)
         {
             var prefix = "ALTER TABLE " + target + " ALTER COLUMN " + Quoted(after.Name, options) + " ";
             var defaultDropped = false;
-            if (serialized && before.IsIdentity && !after.IsIdentity)
+            if (identityChanged && before.IsIdentity && !after.IsIdentity)
             {
                 if (Serial(before))
                 {
                     // A SERIAL column loses its sequence default, and the sequence when one is recorded.
                     statements.Add(new Statement { Kind = StatementKind.DropDefault, ItemId = after.Id, Text = prefix + "DROP DEFAULT" });
                     var sequence = before.Options.Get("identity_sequence");
-                    if (!Blank(sequence)) statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = after.Id, Note = RestoreText, Text = "DROP SEQUENCE " + sequence });
+                    if (!Blank(sequence)) statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = after.Id, Note = SerialSequenceDropped, Text = "DROP SEQUENCE " + sequence });
                 }
                 else
                 {
@@ -437,13 +437,13 @@ namespace TalnoTo.SchemaModel
                 else if (Blank(after.DefaultValue) && defaulted && !defaultDropped)
                     statements.Add(new Statement { Kind = StatementKind.DropDefault, ItemId = after.Id, Text = prefix + "DROP DEFAULT" });
             }
-            if (serialized && after.IsIdentity)
+            if (identityChanged && after.IsIdentity)
             {
                 if (!before.IsIdentity)
                 {
                     if (!Blank(before.DefaultValue) && !defaultDropped)
                         statements.Add(new Statement { Kind = StatementKind.DropDefault, ItemId = after.Id, Text = prefix + "DROP DEFAULT" });
-                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = after.Id, Note = SeedsFrom + after.IdentitySeed + RestartResets,
+                    statements.Add(new Statement { Kind = StatementKind.AlterColumn, ItemId = after.Id, Note = SeedsFrom + after.IdentitySeed + NewRowsContinue,
                         Text = prefix + "ADD GENERATED " + Mode(after) + " AS IDENTITY" + IdentityOptions(after) });
                     return;
                 }
@@ -475,7 +475,7 @@ namespace TalnoTo.SchemaModel
                 {
                     if (!Blank(column.Description)) statements.Add(Describe(original, options, column.Name, column.Description, column.Id));
                 }
-                else if (diff.Of(ChangeKind.ColumnDescriptionChanged).Any(id => id.ItemId == column.Id))
+                else if (diff.Of(ChangeKind.ColumnDescriptionChanged).Any(change => change.ItemId == column.Id))
                     statements.Add(Describe(original, options, column.Name, column.Description, column.Id));
             }
         }
