@@ -26,7 +26,7 @@ namespace TalnoTo.SchemaModel
 
         // ---------------------------------------------------------------- names
 
-        private static string Q(string name, DdlOptions o)
+        private static string Quote(string name, DdlOptions o)
         {
             if (!o.QuoteAll && SimpleName.IsMatch(name) && !Keywords.Contains(name))
                 return name;
@@ -35,7 +35,7 @@ namespace TalnoTo.SchemaModel
 
         private static string Cols(TableDesign t, IEnumerable<Guid> ids, DdlOptions o)
         {
-            return Joined(ids.Select(i => Q(t.ColumnName(i), o)));
+            return Joined(ids.Select(i => Quote(t.ColumnName(i), o)));
         }
 
         private static string Clean(string text)
@@ -44,16 +44,16 @@ namespace TalnoTo.SchemaModel
         }
 
         /// <summary>The name to emit for a constraint, or null when a generated name is to be left out.</summary>
-        private static string Constraint(string name, bool generated, bool dropGenerated, string forbidden)
+        private static string Constraint(string name, bool generated, bool dropGenerated, string fallback)
         {
-            if (Blank(name)) return forbidden;
+            if (Blank(name)) return fallback;
             if (!(generated && dropGenerated)) return name;
             return null;
         }
 
         private static string Named(string name, DdlOptions o)
         {
-            return Blank(name) ? string.Empty : "CONSTRAINT " + Q(name, o) + " ";
+            return Blank(name) ? string.Empty : "CONSTRAINT " + Quote(name, o) + " ";
         }
 
         private static string IndexTarget(TableDesign t, IndexDesign ix)
@@ -90,7 +90,7 @@ namespace TalnoTo.SchemaModel
         private static string ColumnDef(TableDesign t, ColumnDesign c, DdlOptions o,
             bool inlineRowidPk)
         {
-            var sb = new StringBuilder(Q(c.Name, o));
+            var sb = new StringBuilder(Quote(c.Name, o));
             string type = EngineTypes.Format(ConnectionType.Sqlite, c);
             if (!Blank(type)) sb.Append(' ').Append(type);
 
@@ -126,7 +126,7 @@ namespace TalnoTo.SchemaModel
         /// When ids is given, it receives the design item behind each body line, in order.
         /// </summary>
         private static string CreateTableText(TableDesign t, DdlOptions o, string name,
-            bool lineMap, List<Guid?> ids)
+            bool ifNotExists, List<Guid?> ids)
         {
             ColumnDesign ipk = IntegerPrimaryKey(t);
             var items = new List<string>();
@@ -139,31 +139,31 @@ namespace TalnoTo.SchemaModel
             if (t.PrimaryKey != null && t.PrimaryKey.ColumnIds.Count > 0 && ipk == null)
             {
                 string nm = Constraint(t.PrimaryKey.Name, t.PrimaryKey.NameIsGenerated, true, null);
-                put((nm == null ? string.Empty : "CONSTRAINT " + Q(nm, o) + " ")
+                put((nm == null ? string.Empty : "CONSTRAINT " + Quote(nm, o) + " ")
                     + "PRIMARY KEY (" + Cols(t, t.PrimaryKey.ColumnIds, o) + ")", t.PrimaryKey.Id);
             }
 
             foreach (var u in t.Uniques)
             {
                 string nm = Constraint(u.Name, u.NameIsGenerated, true, null);
-                put((nm == null ? string.Empty : "CONSTRAINT " + Q(nm, o) + " ")
+                put((nm == null ? string.Empty : "CONSTRAINT " + Quote(nm, o) + " ")
                     + "UNIQUE (" + Cols(t, u.ColumnIds, o) + ")", u.Id);
             }
 
             foreach (var c in t.Checks)
             {
                 string nm = Constraint(c.Name, c.NameIsGenerated, true, null);
-                put((nm == null ? string.Empty : "CONSTRAINT " + Q(nm, o) + " ")
+                put((nm == null ? string.Empty : "CONSTRAINT " + Quote(nm, o) + " ")
                     + "CHECK (" + Clean(c.Expression) + ")", c.Id);
             }
 
             foreach (var k in t.ForeignKeys)
             {
                 string nm = Constraint(k.Name, k.NameIsGenerated, true, null);
-                var sb = new StringBuilder((nm == null ? string.Empty : "CONSTRAINT " + Q(nm, o) + " "));
+                var sb = new StringBuilder((nm == null ? string.Empty : "CONSTRAINT " + Quote(nm, o) + " "));
                 sb.Append("FOREIGN KEY (").Append(Cols(t, k.ColumnIds, o)).Append(") REFERENCES ")
-                  .Append(Q(k.ReferencedTable, o)).Append(" (")
-                  .Append(Joined(k.ReferencedColumns.Select(c => Q(c, o)))).Append(')');
+                  .Append(Quote(k.ReferencedTable, o)).Append(" (")
+                  .Append(Joined(k.ReferencedColumns.Select(c => Quote(c, o)))).Append(')');
                 if (k.OnDelete != ReferentialAction.NoAction) sb.Append(" ON DELETE ").Append(ActionText(k.OnDelete));
                 if (k.OnUpdate != ReferentialAction.NoAction) sb.Append(" ON UPDATE ").Append(ActionText(k.OnUpdate));
                 put(sb.ToString(), k.Id);
@@ -171,8 +171,8 @@ namespace TalnoTo.SchemaModel
 
             if (ids != null) ids.AddRange(itemIds);
 
-            var sql = new StringBuilder(lineMap ? "CREATE TABLE IF NOT EXISTS " : "CREATE TABLE ")
-                .Append(Q(name ?? t.Name, o)).AppendLine(" (");
+            var sql = new StringBuilder(ifNotExists ? "CREATE TABLE IF NOT EXISTS " : "CREATE TABLE ")
+                .Append(Quote(name ?? t.Name, o)).AppendLine(" (");
             for (int i = 0; i < items.Count; i++)
                 sql.Append("    ").Append(items[i]).AppendLine(i < items.Count - 1 ? "," : string.Empty);
             sql.Append(')');
@@ -210,9 +210,9 @@ namespace TalnoTo.SchemaModel
             {
                 var sb = new StringBuilder("CREATE ");
                 if (ix.IsUnique) sb.Append("UNIQUE ");
-                sb.Append("INDEX ").Append(Q(scratch + "_" + IndexTarget(anon, ix), o))
-                  .Append(" ON ").Append(Q(scratch, o)).Append(" (")
-                  .Append(Joined(ix.Columns.Select(c => Q(anon.ColumnName(c.ColumnId), o)
+                sb.Append("INDEX ").Append(Quote(scratch + "_" + IndexTarget(anon, ix), o))
+                  .Append(" ON ").Append(Quote(scratch, o)).Append(" (")
+                  .Append(Joined(ix.Columns.Select(c => Quote(anon.ColumnName(c.ColumnId), o)
                       + (c.Descending ? " DESC" : string.Empty)))).Append(')');
                 if (!Blank(ix.Filter)) sb.Append(" WHERE ").Append(Clean(ix.Filter));
                 statements.Add(new Statement
@@ -238,9 +238,9 @@ namespace TalnoTo.SchemaModel
         {
             var sb = new StringBuilder("CREATE ");
             if (ix.IsUnique) sb.Append("UNIQUE ");
-            sb.Append("INDEX ").Append(Q(IndexTarget(t, ix), o)).Append(" ON ")
-              .Append(Q(t.Name, o)).Append(" (")
-              .Append(Joined(ix.Columns.Select(c => Q(t.ColumnName(c.ColumnId), o)
+            sb.Append("INDEX ").Append(Quote(IndexTarget(t, ix), o)).Append(" ON ")
+              .Append(Quote(t.Name, o)).Append(" (")
+              .Append(Joined(ix.Columns.Select(c => Quote(t.ColumnName(c.ColumnId), o)
                   + (c.Descending ? " DESC" : string.Empty)))).Append(')');
             if (!Blank(ix.Filter)) sb.Append(" WHERE ").Append(Clean(ix.Filter));
             return sb.ToString();
@@ -350,14 +350,14 @@ namespace TalnoTo.SchemaModel
         private static AlterResult RawSql(TableDesign original, TableDesign edited, SchemaDiff diff, DdlOptions o)
         {
             var stmts = new List<Statement>();
-            string table = Q(original.Name, o);
+            string table = Quote(original.Name, o);
 
             foreach (var c in diff.Of(ChangeKind.IndexDropped, ChangeKind.IndexChanged))
                 stmts.Add(new Statement
                 {
                     Kind = StatementKind.DropIndex,
                     ItemId = c.ItemId,
-                    Text = "DROP INDEX " + Q(IndexTarget(original, (IndexDesign)c.Before), o)
+                    Text = "DROP INDEX " + Quote(IndexTarget(original, (IndexDesign)c.Before), o)
                 });
 
             foreach (var c in diff.Of(ChangeKind.ColumnDropped))
@@ -366,7 +366,7 @@ namespace TalnoTo.SchemaModel
                     Kind = StatementKind.DropColumn,
                     ItemId = c.ItemId,
                     RiskCode = "DROPS_COLUMN",
-                    Text = "ALTER TABLE " + table + " DROP COLUMN " + Q(((ColumnDesign)c.Before).Name, o)
+                    Text = "ALTER TABLE " + table + " DROP COLUMN " + Quote(((ColumnDesign)c.Before).Name, o)
                 });
 
             foreach (var c in diff.Of(ChangeKind.ColumnRenamed))
@@ -374,8 +374,8 @@ namespace TalnoTo.SchemaModel
                 {
                     Kind = StatementKind.RenameColumn,
                     ItemId = c.ItemId,
-                    Text = "ALTER TABLE " + table + " RENAME COLUMN " + Q(((ColumnDesign)c.Before).Name, o)
-                        + " TO " + Q(((ColumnDesign)c.After).Name, o)
+                    Text = "ALTER TABLE " + table + " RENAME COLUMN " + Quote(((ColumnDesign)c.Before).Name, o)
+                        + " TO " + Quote(((ColumnDesign)c.After).Name, o)
                 });
 
             foreach (var c in diff.Of(ChangeKind.ColumnAdded))
@@ -392,14 +392,14 @@ namespace TalnoTo.SchemaModel
                     Kind = StatementKind.CreateIndex,
                     ItemId = c.ItemId,
                     Text = CreateIndexText(edited, (IndexDesign)c.After, o).Replace(
-                        " ON " + Q(edited.Name, o) + " (", " ON " + table + " (")
+                        " ON " + Quote(edited.Name, o) + " (", " ON " + table + " (")
                 });
 
             if (diff.Has(ChangeKind.TableRenamed))
                 stmts.Add(new Statement
                 {
                     Kind = StatementKind.RenameTable,
-                    Text = "ALTER TABLE " + table + " RENAME TO " + Q(edited.Name, o)
+                    Text = "ALTER TABLE " + table + " RENAME TO " + Quote(edited.Name, o)
                 });
 
             return new AlterResult(stmts, null);
@@ -437,8 +437,8 @@ namespace TalnoTo.SchemaModel
                 {
                     Kind = StatementKind.RebuildStep,
                     RiskCode = "TABLE_REBUILD",
-                    Text = InsertSelect(Q(scratch, o), common.Select(c => Q(c.Name, o)),
-                        common.Select(c => Q(original.ColumnName(c.Id), o)), Q(original.Name, o))
+                    Text = InsertSelect(Quote(scratch, o), common.Select(c => Quote(c.Name, o)),
+                        common.Select(c => Quote(original.ColumnName(c.Id), o)), Quote(original.Name, o))
                 });
 
             foreach (var raw in edited.RawObjects.Where(r => Regex.IsMatch(r.Sql ?? string.Empty,
@@ -446,18 +446,18 @@ namespace TalnoTo.SchemaModel
                 stmts.Add(new Statement
                 {
                     Kind = StatementKind.RebuildStep,
-                    Text = "DROP VIEW IF EXISTS " + Q(raw.Name, o)
+                    Text = "DROP VIEW IF EXISTS " + Quote(raw.Name, o)
                 });
 
             stmts.Add(new Statement
             {
                 Kind = StatementKind.RebuildStep,
-                Text = "DROP TABLE " + Q(original.Name, o)
+                Text = "DROP TABLE " + Quote(original.Name, o)
             });
             stmts.Add(new Statement
             {
                 Kind = StatementKind.RebuildStep,
-                Text = "ALTER TABLE " + Q(scratch, o) + " RENAME TO " + Q(edited.Name, o)
+                Text = "ALTER TABLE " + Quote(scratch, o) + " RENAME TO " + Quote(edited.Name, o)
             });
             foreach (var ix in edited.Indexes)
                 stmts.Add(new Statement
