@@ -156,12 +156,12 @@ public static partial class RiskList
                     if (needed.Count > 0)
                     {
                         var which = string.Join(", ", needed);
-                        var details = engine == ConnectionType.PostgreSQL ? "PostgreSQL" : "SQLite";
+                        var engineName = engine == ConnectionType.PostgreSQL ? "PostgreSQL" : "SQLite";
                         result.Add(new RiskItem
                         {
                             Code = RiskCodes.SchemaRebuildRequired,
                             IsWarning = true,
-                            Message = "Change includes " + which + ", which " + details
+                            Message = "Change includes " + which + ", which " + engineName
                                 + " can't do in place — the table is re-created and the data copied;"
                                 + " a failure rolls everything back."
                         });
@@ -246,8 +246,8 @@ public static partial class RiskList
     {
         var oldText = EngineTypes.Format(engine, was);
         var newText = EngineTypes.Format(engine, now);
-        var narrowed = !string.Equals(oldText, newText, StringComparison.OrdinalIgnoreCase);
-        if (narrowed)
+        var typeTextChanged = !string.Equals(oldText, newText, StringComparison.OrdinalIgnoreCase);
+        if (typeTextChanged)
         {
             if (!string.Equals(was.TypeName, now.TypeName, StringComparison.OrdinalIgnoreCase))
             {
