@@ -96,16 +96,16 @@ namespace TalnoTo.SchemaModel
                 {
                     var identityMode = Get(column, ColumnPropertyKeys.IdentityMode.AsIs());
                     var identitySequence = Get(column, ColumnPropertyKeys.IdentitySequence.AsIs());
-                    var hasIdentityBody = Get(column, ColumnPropertyKeys.HasIdentityBody.AsIs());
+                    var rowidAlias = Get(column, ColumnPropertyKeys.RowidAlias.AsIs());
                     if (identityMode != null) columnDesign.Options.Set(DesignMapper.Property.IdentityMode.AsIs(), identityMode);
                     if (identitySequence != null) columnDesign.Options.Set(DesignMapper.Property.IdentitySequence.AsIs(), identitySequence);
-                    if (hasIdentityBody != null) columnDesign.Options.Set(ColumnPropertyKeys.HasIdentityBody.AsIs(), hasIdentityBody);
+                    if (rowidAlias != null) columnDesign.Options.Set(ColumnPropertyKeys.RowidAlias.AsIs(), rowidAlias);
                 }
                 var collation = Get(column, ColumnPropertyKeys.Collation.AsIs());
                 if (collation != null)
                     columnDesign.Options.Set(DesignMapper.Property.Collation.AsIs(), collation);
                 CopyProperties(column, columnDesign.Options);
-                if (engine == ConnectionType.Sqlite && !column.IsIdentity && Get(column, ColumnPropertyKeys.HasIdentityBody.AsIs()) == StringCons.OTNK())
+                if (engine == ConnectionType.Sqlite && !column.IsIdentity && Get(column, ColumnPropertyKeys.RowidAlias.AsIs()) == StringCons.OTNK())
                     columnDesign.IsIdentity = true;
                 design.Columns.Add(columnDesign);
                 if (!idByName.ContainsKey(column.Name))

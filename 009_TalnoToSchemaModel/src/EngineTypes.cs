@@ -75,8 +75,8 @@ namespace TalnoTo.SchemaModel
                         : name + "(" + column.Length.Value + ")";
 
                 case TypeParameters.ValueList:
-                    return !string.IsNullOrWhiteSpace(column.Options.Get(TypeRendering.OoptValueList))
-                        ? name + "(" + column.Options.Get(TypeRendering.OoptValueList) + ")"
+                    return !string.IsNullOrWhiteSpace(column.Options.Get(TypeRendering.ValueListOption))
+                        ? name + "(" + column.Options.Get(TypeRendering.ValueListOption) + ")"
                         : name;
 
                 case TypeParameters.PrecisionOptional:

@@ -19,7 +19,7 @@ namespace TalnoTo.SchemaModel
 
         /// <summary>"true" on a column that is the table's row id under another name (SQLite's
         /// INTEGER PRIMARY KEY): the column numbers itself like an identity column.</summary>
-        public const string HasIdentityBody = DesignMapper.Property.RowidAlias;
+        public const string RowidAlias = DesignMapper.Property.RowidAlias;
 
         public const string Collation = DesignMapper.Property.Collation;
         public const string GeneratedColumnKind = "generated";
@@ -56,7 +56,7 @@ namespace TalnoTo.SchemaModel
         public const string Persisted = DesignMapper.Property.ComputedStored;
 
         /// <summary>The quoted value list of an ENUM or SET column: 'a','b'.</summary>
-        public const string Values = TypeRendering.OoptValueList;
+        public const string Values = TypeRendering.ValueListOption;
 
         public const string IndexMethod = DesignMapper.Property.IndexMethod;
         public const string IndexMethodBitmap = "BITMAP";
@@ -64,7 +64,7 @@ namespace TalnoTo.SchemaModel
 
     internal static class TypeRendering
     {
-        public const string OoptValueList = "list_members";
+        public const string ValueListOption = "list_members";
     }
 
     /// <summary>Separators and fixed words of the design mapping.</summary>
