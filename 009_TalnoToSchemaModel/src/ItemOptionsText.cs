@@ -4,8 +4,9 @@ using TalnoTo.Models;
 namespace TalnoTo.SchemaModel
 {
     /// <summary>
-    /// Builds the short human-readable summary shown next to each item in the catalog tree --
-    /// the type plus its significant options, joined by spaces.
+    /// Builds the short human-readable summary the table designer shows in the Options column of
+    /// its foreign-key, index, unique and check grids -- the type plus its significant options,
+    /// joined by spaces.
     /// </summary>
     public static class ItemOptionsText
     {
