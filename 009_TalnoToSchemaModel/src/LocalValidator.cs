@@ -288,7 +288,7 @@ namespace TalnoTo.SchemaModel
                 {
                     var c = table.ColumnById(indexColumn.ColumnId);
                     var indexColumnType = c == null ? null : EngineTypes.Find(engine, c.TypeName);
-                    var keyPrefixSupported =
+                    var usesKeyPrefix =
                         (engine == ConnectionType.MySql ||
                          engine == ConnectionType.MariaDb) &&
                         indexColumn.Prefix.HasValue &&
@@ -306,7 +306,7 @@ namespace TalnoTo.SchemaModel
 
                     if (indexColumnType != null &&
                         indexColumnType.CannotBeKey &&
-                        keyPrefixSupported == false &&
+                        usesKeyPrefix == false &&
                         bitmapIndex == false)
                         Issue(IssueSeverity.Error, ValidationCodes.KeyColumnRule,
                             ValidationMessages.TypePrefix() +
@@ -544,13 +544,13 @@ namespace TalnoTo.SchemaModel
                         ValidationMessages.OnlyIncrementByOneSupportedPrefix() +
                         (table.Engine == ConnectionType.MySql ? ConnectionTypeNames.MySql : ConnectionTypeNames.MariaDb) +
                         ValidationMessages.OnlyIncrementByOneSupportedSuffix(), column.Id);
-                var starIdentityKey =
+                var leadsPrimaryKey =
                     table.PrimaryKey != null &&
                     table.PrimaryKey.ColumnIds.Count > 0 &&
                     table.PrimaryKey.ColumnIds[0] == column.Id;
-                var singleColumnUniqueKey = table.Uniques.Any(u => u.ColumnIds.Count > 0 && u.ColumnIds[0] == column.Id);
-                var starIdentityIndex = table.Indexes.Any(i => i.Columns.Count > 0 && i.Columns[0].ColumnId == column.Id);
-                if (!starIdentityKey && !singleColumnUniqueKey && !starIdentityIndex)
+                var leadsUniqueKey = table.Uniques.Any(u => u.ColumnIds.Count > 0 && u.ColumnIds[0] == column.Id);
+                var leadsIndex = table.Indexes.Any(i => i.Columns.Count > 0 && i.Columns[0].ColumnId == column.Id);
+                if (!leadsPrimaryKey && !leadsUniqueKey && !leadsIndex)
                     issue(IssueSeverity.Error, ValidationCodes.IdentityRule,
                         ValidationMessages.IdentityAutoKeyMySqlSuffix(), column.Id);
             }
