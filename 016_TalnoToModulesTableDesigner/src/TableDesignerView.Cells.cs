@@ -55,7 +55,7 @@ public partial class TableDesignerView : UserControl
         var row = view.GetRow(e.RowHandle) as ColumnRow;
         if (row is not null && HasIssueOnColumn(row, e.Column))
         {
-            e.Appearance.ForeColor = Color.FromArgb(192, 57, 43);
+            e.Appearance.ForeColor = ErrorColor;
             e.Appearance.Options.UseForeColor = true;
             return;
         }
@@ -81,7 +81,7 @@ public partial class TableDesignerView : UserControl
         var id = row is ItemRow item ? item.Id : row is CheckRow check ? check.Id : Guid.Empty;
         if (id != Guid.Empty && issuesByItemId.ContainsKey(id))
         {
-            e.Appearance.ForeColor = Color.FromArgb(192, 57, 43);
+            e.Appearance.ForeColor = ErrorColor;
             e.Appearance.Options.UseForeColor = true;
         }
     }
@@ -109,9 +109,9 @@ public partial class TableDesignerView : UserControl
         var first = combined.FirstOrDefault(issue => issue.ItemId is null);
         var text = first?.Message ?? string.Empty;
         if (nameEdit.ErrorText != text) nameEdit.ErrorText = text;
-        foreignKeysTab.Appearance.Header.ForeColor = model.Edited.ForeignKeys.Any(HasForeignKeyIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
-        indexesTab.Appearance.Header.ForeColor = model.Edited.Indexes.Any(HasIndexIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
-        uniquesAndChecksTab.Appearance.Header.ForeColor = model.Edited.Uniques.Any(HasUniqueIssues) || model.Edited.Checks.Any(HasCheckIssues) ? Color.FromArgb(192, 57, 43) : Color.Empty;
+        foreignKeysTab.Appearance.Header.ForeColor = model.Edited.ForeignKeys.Any(HasForeignKeyIssues) ? ErrorColor : Color.Empty;
+        indexesTab.Appearance.Header.ForeColor = model.Edited.Indexes.Any(HasIndexIssues) ? ErrorColor : Color.Empty;
+        uniquesAndChecksTab.Appearance.Header.ForeColor = model.Edited.Uniques.Any(HasUniqueIssues) || model.Edited.Checks.Any(HasCheckIssues) ? ErrorColor : Color.Empty;
     }
 
     private void WireGridEvents()
