@@ -18,85 +18,85 @@ namespace TalnoTo.Modules.QueryExecutor
     /// </summary>
     public sealed class QueryRunner
     {
-        private readonly IDatabaseService bkr;
-        private readonly IScriptAnalysisService bks;
-        private readonly ConnectionRef bkt;
+        private readonly IDatabaseService database;
+        private readonly IScriptAnalysisService analysisService;
+        private readonly ConnectionRef connection;
 
-        private Thread bku;
-        private volatile IDbConnection bkv;
-        private volatile IDbCommand bkw;
-        private volatile bool bkx;       // cancelamento cooperativo
-        private volatile bool bky;       // parada forçada
-        private int bkz;                 // 0/1 — o desfecho sai uma única vez
-        private int bla;                 // 0/1 — execução em curso
+        private Thread thread;
+        private volatile IDbConnection dbConnection;
+        private volatile IDbCommand dbCommand;
+        private volatile bool cancelRequested; // cancelamento cooperativo
+        private volatile bool forceStopped;    // parada forçada
+        private int outcomeSent;               // 0/1 — o desfecho sai uma única vez
+        private int running;                   // 0/1 — execução em curso
 
-        private Action<RunMessage> blb;              // MessageAdded
-        private Action<DataTable> blc;               // FirstResultReady
-        private Action<ResultSetData> bld;           // ResultReady
-        private string blf;                          // RunDescription
-        private int ble = 50000;                     // MaxRows
+        private Action<RunMessage> messageAdded;    // MessageAdded
+        private Action<DataTable> firstResultReady; // FirstResultReady
+        private Action<ResultSetData> resultReady;  // ResultReady
+        private string runDescription;              // RunDescription
+        private int maxRows = 50000;                // MaxRows
 
         public QueryRunner(IDatabaseService database, IScriptAnalysisService analysis, ConnectionRef connection)
         {
-            bkr = database;
-            bks = analysis;
-            bkt = connection;
+            this.database = database;
+            analysisService = analysis;
+            this.connection = connection;
         }
 
         /// <summary>Uma linha ao relatório. Pode vir de qualquer thread.</summary>
         public event Action<RunMessage> MessageAdded
         {
-            add { var handler = blb; Action<RunMessage> observed; do { observed = handler; var updated = (Action<RunMessage>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref blb, updated, observed); } while (handler != observed); }
-            remove { var handler = blb; Action<RunMessage> observed; do { observed = handler; var updated = (Action<RunMessage>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref blb, updated, observed); } while (handler != observed); }
+            add { var handler = messageAdded; Action<RunMessage> observed; do { observed = handler; var updated = (Action<RunMessage>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref messageAdded, updated, observed); } while (handler != observed); }
+            remove { var handler = messageAdded; Action<RunMessage> observed; do { observed = handler; var updated = (Action<RunMessage>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref messageAdded, updated, observed); } while (handler != observed); }
         }
 
         /// <summary>O primeiro resultado que veio com colunas — manda-se para a grade enquanto o resto segue.</summary>
         public event Action<DataTable> FirstResultReady
         {
-            add { var handler = blc; Action<DataTable> observed; do { observed = handler; var updated = (Action<DataTable>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref blc, updated, observed); } while (handler != observed); }
-            remove { var handler = blc; Action<DataTable> observed; do { observed = handler; var updated = (Action<DataTable>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref blc, updated, observed); } while (handler != observed); }
+            add { var handler = firstResultReady; Action<DataTable> observed; do { observed = handler; var updated = (Action<DataTable>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref firstResultReady, updated, observed); } while (handler != observed); }
+            remove { var handler = firstResultReady; Action<DataTable> observed; do { observed = handler; var updated = (Action<DataTable>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref firstResultReady, updated, observed); } while (handler != observed); }
         }
 
         /// <summary>Todo resultado, na ordem em que o lote roda; o primeiro chega também por <see cref="FirstResultReady"/>.</summary>
         public event Action<ResultSetData> ResultReady
         {
-            add { var handler = bld; Action<ResultSetData> observed; do { observed = handler; var updated = (Action<ResultSetData>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref bld, updated, observed); } while (handler != observed); }
-            remove { var handler = bld; Action<ResultSetData> observed; do { observed = handler; var updated = (Action<ResultSetData>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref bld, updated, observed); } while (handler != observed); }
+            add { var handler = resultReady; Action<ResultSetData> observed; do { observed = handler; var updated = (Action<ResultSetData>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref resultReady, updated, observed); } while (handler != observed); }
+            remove { var handler = resultReady; Action<ResultSetData> observed; do { observed = handler; var updated = (Action<ResultSetData>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref resultReady, updated, observed); } while (handler != observed); }
         }
 
         /// <summary>Quantas linhas no máximo guardar de cada resultado; 0 é sem limite.</summary>
         public int MaxRows
         {
-            get { return ble; }
-            set { ble = value; }
+            get { return maxRows; }
+            set { maxRows = value; }
         }
 
         /// <summary>O que pôs a execução em marcha — vai à primeira linha do relatório.</summary>
         public string RunDescription
         {
-            get { return blf; }
-            set { blf = value; }
+            get { return runDescription; }
+            set { runDescription = value; }
         }
 
         /// <summary>O desfecho da execução — sucesso, erro, cancelamento ou parada forçada. Sai uma única vez.</summary>
         public event Action<RunOutcome> Finished
         {
-            add { var handler = blg; Action<RunOutcome> observed; do { observed = handler; var updated = (Action<RunOutcome>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref blg, updated, observed); } while (handler != observed); }
-            remove { var handler = blg; Action<RunOutcome> observed; do { observed = handler; var updated = (Action<RunOutcome>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref blg, updated, observed); } while (handler != observed); }
+            add { var handler = finished; Action<RunOutcome> observed; do { observed = handler; var updated = (Action<RunOutcome>)Delegate.Combine(observed, value); handler = Interlocked.CompareExchange(ref finished, updated, observed); } while (handler != observed); }
+            remove { var handler = finished; Action<RunOutcome> observed; do { observed = handler; var updated = (Action<RunOutcome>)Delegate.Remove(observed, value); handler = Interlocked.CompareExchange(ref finished, updated, observed); } while (handler != observed); }
         }
 
-        private Action<RunOutcome> blg;              // Finished
+        private Action<RunOutcome> finished;              // Finished
 
         /// <summary>
         /// A conexão em que a execução andou, qualquer que seja o desfecho.
         /// </summary>
         public IDbConnection LastConnection
         {
-            get { return blh; }
-            private set { blh = value; }
+            get { return lastConnection; }
+            private set { lastConnection = value; }
         }
 
-        private IDbConnection blh;
+        private IDbConnection lastConnection;
 
         /// <summary>
         /// A sessão cuja conexão aberta a execução aproveita; sem ela, ou com ela fechada, a execução abre a própria
@@ -104,29 +104,29 @@ namespace TalnoTo.Modules.QueryExecutor
         /// </summary>
         public QuerySession Session
         {
-            get { return bli; }
-            set { bli = value; }
+            get { return session; }
+            set { session = value; }
         }
 
-        private QuerySession bli;
+        private QuerySession session;
 
         public bool IsRunning
         {
-            get { return Volatile.Read(ref bla) == 1; }
+            get { return Volatile.Read(ref running) == 1; }
         }
 
         /// <summary>Começa a executar o fragmento recebido; retorna na hora. O desfecho chega por <see cref="Finished"/>.</summary>
         public void Start(string text, int baseLine)
         {
-            if (Interlocked.Exchange(ref bla, 1) == 1)
+            if (Interlocked.Exchange(ref running, 1) == 1)
                 throw new InvalidOperationException(StringTable.GetString856());
 
-            bkx = false;
-            bky = false;
-            Volatile.Write(ref bkz, 0);
+            cancelRequested = false;
+            forceStopped = false;
+            Volatile.Write(ref outcomeSent, 0);
 
-            bku = new Thread(() => A(text, baseLine)) { IsBackground = true, Name = StringTable.GetString857() };
-            bku.Start();
+            thread = new Thread(() => A(text, baseLine)) { IsBackground = true, Name = StringTable.GetString857() };
+            thread.Start();
         }
 
         /// <summary>
@@ -134,11 +134,11 @@ namespace TalnoTo.Modules.QueryExecutor
         /// </summary>
         public bool ReadOnlySession
         {
-            get { return blj; }
-            set { blj = value; }
+            get { return readOnlySession; }
+            set { readOnlySession = value; }
         }
 
-        private bool blj;
+        private bool readOnlySession;
 
         /// <summary>A declaração que rebaixa a sessão para somente leitura; null onde o tipo de conexão não tem uma.</summary>
         public static string ReadOnlyStatement(ConnectionType type)
@@ -155,7 +155,7 @@ namespace TalnoTo.Modules.QueryExecutor
 
         private void A(IDbConnection c)
         {
-            var sql = ReadOnlyStatement(bkt.Type);
+            var sql = ReadOnlyStatement(connection.Type);
             if (sql == null) return;
             try
             {
@@ -180,12 +180,12 @@ namespace TalnoTo.Modules.QueryExecutor
         public void Stop()
         {
             if (!IsRunning) return;
-            bkx = true;
-            var command = bkw;
-            var c = bkv;
+            cancelRequested = true;
+            var command = dbCommand;
+            var c = dbConnection;
             if (command != null && c != null)
             {
-                try { bkr.CancelCommand(bkt, c, command); }
+                try { database.CancelCommand(connection, c, command); }
                 catch (Exception) { /* o cancelamento do provedor é melhor esforço; a thread encerra do mesmo jeito */ }
             }
         }
@@ -197,12 +197,12 @@ namespace TalnoTo.Modules.QueryExecutor
         public void ForceStop()
         {
             if (!IsRunning) return;
-            bky = true;
-            bkx = true;
+            forceStopped = true;
+            cancelRequested = true;
 
-            var runaway = bku;
-            var c = bkv;
-            var command = bkw;
+            var runaway = thread;
+            var c = dbConnection;
+            var command = dbCommand;
             A(new RunMessage { Time = DateTime.Now, Kind = RunMessageKind.Warning, Text = StringTable.GetString864() });
 
             // O outcome sai antes de a conexão ser fechada: o desfecho — que libera o botão — não pode esperar o
@@ -216,7 +216,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 try
                 {
                     if (c != null && command != null)
-                        bkr.CancelCommand(bkt, c, command);
+                        database.CancelCommand(connection, c, command);
                 }
                 catch (Exception) { }
                 try { if (c != null) c.Close(); } catch (Exception) { }
@@ -226,8 +226,8 @@ namespace TalnoTo.Modules.QueryExecutor
 
         private void A(RunMessage c)
         {
-            var handler = blb;
-            if (handler != null && Volatile.Read(ref bkz) == 0)
+            var handler = messageAdded;
+            if (handler != null && Volatile.Read(ref outcomeSent) == 0)
                 handler(c);
         }
 
@@ -238,9 +238,9 @@ namespace TalnoTo.Modules.QueryExecutor
 
         private void A(RunOutcome c)
         {
-            if (Interlocked.Exchange(ref bkz, 1) == 1) return;
-            Volatile.Write(ref bla, 0);
-            var handler = blg;
+            if (Interlocked.Exchange(ref outcomeSent, 1) == 1) return;
+            Volatile.Write(ref running, 0);
+            var handler = finished;
             if (handler != null) handler(c);
         }
 
@@ -255,11 +255,11 @@ namespace TalnoTo.Modules.QueryExecutor
 
             try
             {
-                A(RunMessageKind.Info, StringTable.GetString865() + (bkt.DatabaseName ?? string.Empty) + StringTable.GetString866() + bkt.ConnectionName
+                A(RunMessageKind.Info, StringTable.GetString865() + (connection.DatabaseName ?? string.Empty) + StringTable.GetString866() + connection.ConnectionName
                     + (string.IsNullOrEmpty(RunDescription) ? string.Empty : StringTable.Text242() + RunDescription));
 
                 // Com erros de sintaxe a execução é recusada antes de ir ao servidor.
-                var analysis = bks.Create(bks.DialectIdOf(bkt.Type), c);
+                var analysis = analysisService.Create(analysisService.DialectIdOf(connection.Type), c);
                 var syntax = analysis.GetDiagnostics(ScriptDiagnosticKinds.Syntax).ToArray();
                 if (syntax.Length > 0)
                 {
@@ -286,12 +286,12 @@ namespace TalnoTo.Modules.QueryExecutor
                 {
                     var session = Session;
                     if (session != null && session.IsOpen)
-                        bkv = session.Connection;
+                        dbConnection = session.Connection;
                     else
                     {
                         var sessionLost = session != null && session.WasLost;
                         if (session != null) session.B(session.Connection);
-                        bkv = bkr.OpenConnectionAsync(bkt, CancellationToken.None).GetAwaiter().GetResult();
+                        dbConnection = database.OpenConnectionAsync(connection, CancellationToken.None).GetAwaiter().GetResult();
                         if (session != null)
                             A(sessionLost ? RunMessageKind.Warning : RunMessageKind.Info, sessionLost ? StringTable.GetString870() : StringTable.GetString869());
                     }
@@ -304,23 +304,23 @@ namespace TalnoTo.Modules.QueryExecutor
                     return;
                 }
 
-                if (ReadOnlySession && Session == null) A(bkv);
+                if (ReadOnlySession && Session == null) A(dbConnection);
 
-                subscription = bkr.ListenForMessages(bkt, bkv, msg => A(msg));
+                subscription = database.ListenForMessages(connection, dbConnection, msg => A(msg));
 
                 var statementNumber = 0;
                 var stopAll = false;
                 foreach (var batch in batches)
                 {
-                    for (int repeat = 0; repeat < Math.Max(1, batch.RepeatCount) && !stopAll && !bkx; repeat++)
+                    for (int repeat = 0; repeat < Math.Max(1, batch.RepeatCount) && !stopAll && !cancelRequested; repeat++)
                     {
                         statementNumber++;
                         stopAll = !A(c, batch, planOf.ContainsKey(batch.Index) ? planOf[batch.Index] : null, statementNumber, d, rowsPerSet, cappedPerSet, outcome);
                     }
-                    if (stopAll || bkx) break;
+                    if (stopAll || cancelRequested) break;
                 }
 
-                outcome.Status = bkx ? RunStatus.Cancelled : stopAll ? RunStatus.Failed : RunStatus.Completed;
+                outcome.Status = cancelRequested ? RunStatus.Cancelled : stopAll ? RunStatus.Failed : RunStatus.Completed;
                 if (outcome.Status == RunStatus.Cancelled)
                     A(RunMessageKind.Warning, StringTable.GetString872() + QueryStatus.FormatClock(total.Elapsed));
                 else if (outcome.Status == RunStatus.Completed)
@@ -342,15 +342,15 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 try { if (subscription != null) subscription.Dispose(); } catch (Exception) { }
 
-                var c2 = bkv;
+                var c2 = dbConnection;
                 LastConnection = c2;
-                bkv = null;
-                bkw = null;
+                dbConnection = null;
+                dbCommand = null;
 
                 // A conexão volta para a sessão quando a execução terminou sem parada forçada e ela segue aberta;
                 // senão é solta da sessão e descartada.
                 var session2 = Session;
-                if (session2 != null && !bky && c2 != null && IsUsable(c2))
+                if (session2 != null && !forceStopped && c2 != null && IsUsable(c2))
                     session2.a(c2);
                 else
                 {
@@ -384,11 +384,11 @@ namespace TalnoTo.Modules.QueryExecutor
             var sql = c.Substring(d.Start, d.ContentEnd - d.Start);
             try
             {
-                using (var command = bkv.CreateCommand())
+                using (var command = dbConnection.CreateCommand())
                 {
                     command.CommandText = sql;
                     command.CommandTimeout = 0; // sem limite: a duração fica no relatório e o cancelamento é pelo usuário
-                    bkw = command;
+                    dbCommand = command;
 
                     var resultSets = 0;
                     long rows = 0;
@@ -417,8 +417,8 @@ namespace TalnoTo.Modules.QueryExecutor
                                     A(RunMessageKind.Warning, StringTable.GetString878() + MaxRows.ToString(StringTable.Text293()) + StringTable.GetString879() + (index + 1) + StringTable.GetString880());
                                 }
 
-                                if (isFirst) { var ev = blc; if (ev != null) ev(table); }
-                                var ready = bld;
+                                if (isFirst) { var ev = firstResultReady; if (ev != null) ev(table); }
+                                var ready = resultReady;
                                 if (ready != null)
                                     ready(new ResultSetData
                                     {
@@ -432,7 +432,7 @@ namespace TalnoTo.Modules.QueryExecutor
                         recordsAffected = reader.RecordsAffected;
                     }
 
-                    bkw = null;
+                    dbCommand = null;
 
                     A(RunMessageKind.Success, MessageFormat.FormatStatement(d, f, g, MessageFormat.FormatResult(resultSets, rows, recordsAffected), stopwatch.Elapsed));
                     j.Statements.Add(new RunStatement { Number = f, FirstLine = d.FirstLine + g, LineCount = d.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Rows = rows, Affected = recordsAffected < 0 ? -1 : recordsAffected });
@@ -442,14 +442,14 @@ namespace TalnoTo.Modules.QueryExecutor
             catch (Exception ex)
             {
                 // Cancelado: o provedor devolve a exceção da consulta abortada, e isso não conta como erro de SQL.
-                if (bkx || bky) return true;
+                if (cancelRequested || forceStopped) return true;
 
-                var info = bkr.DescribeError(bkt.Type, ex);
+                var info = database.DescribeError(connection.Type, ex);
 
                 var errLine = info != null ? (info.Line > 0 ? info.Line : info.Position > 0 ? MessageFormat.LineOfPosition(sql, info.Position) : 0) : 0;
                 var scriptErrLine = info != null ? MessageFormat.ScriptLineOf(d, errLine, g) : -1;
                 var errSql = errLine > 0 ? (sql ?? string.Empty).Split('\n') is var lines && errLine <= lines.Length ? lines[errLine - 1] : null : null;
-                var hint = MessageFormat.SemicolonHint(bkt.Type, info != null ? info.Message : ex.Message, errSql);
+                var hint = MessageFormat.SemicolonHint(connection.Type, info != null ? info.Message : ex.Message, errSql);
                 A(RunMessageKind.Error, MessageFormat.FormatError(info, scriptErrLine >= 0 ? scriptErrLine + 1 : 0, ex.Message) + hint, scriptErrLine);
 
                 j.ErrorLine = scriptErrLine;
