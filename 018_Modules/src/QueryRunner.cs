@@ -125,7 +125,7 @@ namespace TalnoTo.Modules.QueryExecutor
             forceStopped = false;
             Volatile.Write(ref outcomeSent, 0);
 
-            thread = new Thread(() => A(text, baseLine)) { IsBackground = true, Name = StringTable.GetString857() };
+            thread = new Thread(() => Run(text, baseLine)) { IsBackground = true, Name = StringTable.GetString857() };
             thread.Start();
         }
 
@@ -153,23 +153,23 @@ namespace TalnoTo.Modules.QueryExecutor
             }
         }
 
-        private void A(IDbConnection c)
+        private void MakeReadOnly(IDbConnection target)
         {
             var sql = ReadOnlyStatement(connection.Type);
             if (sql == null) return;
             try
             {
-                using (var command = c.CreateCommand())
+                using (var command = target.CreateCommand())
                 {
                     command.CommandText = sql;
                     command.ExecuteNonQuery();
                 }
-                A(RunMessageKind.Info, StringTable.GetString861());
+                Report(RunMessageKind.Info, StringTable.GetString861());
             }
             catch (Exception ex)
             {
                 // Sem o rebaixamento a execução segue.
-                A(RunMessageKind.Warning, StringTable.GetString862() + ex.Message + StringTable.GetString863());
+                Report(RunMessageKind.Warning, StringTable.GetString862() + ex.Message + StringTable.GetString863());
             }
         }
 
@@ -182,10 +182,10 @@ namespace TalnoTo.Modules.QueryExecutor
             if (!IsRunning) return;
             cancelRequested = true;
             var command = dbCommand;
-            var c = dbConnection;
-            if (command != null && c != null)
+            var current = dbConnection;
+            if (command != null && current != null)
             {
-                try { database.CancelCommand(connection, c, command); }
+                try { database.CancelCommand(connection, current, command); }
                 catch (Exception) { /* o cancelamento do provedor é melhor esforço; a thread encerra do mesmo jeito */ }
             }
         }
@@ -201,13 +201,13 @@ namespace TalnoTo.Modules.QueryExecutor
             cancelRequested = true;
 
             var runaway = thread;
-            var c = dbConnection;
+            var current = dbConnection;
             var command = dbCommand;
-            A(new RunMessage { Time = DateTime.Now, Kind = RunMessageKind.Warning, Text = StringTable.GetString864() });
+            Report(new RunMessage { Time = DateTime.Now, Kind = RunMessageKind.Warning, Text = StringTable.GetString864() });
 
             // O outcome sai antes de a conexão ser fechada: o desfecho — que libera o botão — não pode esperar o
             // provedor terminar de fechar a conexão.
-            A(new RunOutcome { Status = RunStatus.Forced });
+            Finish(new RunOutcome { Status = RunStatus.Forced });
 
             Task.Run(() =>
             {
@@ -215,37 +215,37 @@ namespace TalnoTo.Modules.QueryExecutor
                 // ficam fora do caminho que libera o botão.
                 try
                 {
-                    if (c != null && command != null)
-                        database.CancelCommand(connection, c, command);
+                    if (current != null && command != null)
+                        database.CancelCommand(connection, current, command);
                 }
                 catch (Exception) { }
-                try { if (c != null) c.Close(); } catch (Exception) { }
+                try { if (current != null) current.Close(); } catch (Exception) { }
                 try { if (runaway != null && runaway.IsAlive) runaway.Abort(); } catch (Exception) { }
             });
         }
 
-        private void A(RunMessage c)
+        private void Report(RunMessage message)
         {
             var handler = messageAdded;
             if (handler != null && Volatile.Read(ref outcomeSent) == 0)
-                handler(c);
+                handler(message);
         }
 
-        private void A(RunMessageKind c, string d, int e = -1)
+        private void Report(RunMessageKind kind, string text, int line = -1)
         {
-            A(new RunMessage { Time = DateTime.Now, Kind = c, Text = d, Line = e });
+            Report(new RunMessage { Time = DateTime.Now, Kind = kind, Text = text, Line = line });
         }
 
-        private void A(RunOutcome c)
+        private void Finish(RunOutcome outcome)
         {
             if (Interlocked.Exchange(ref outcomeSent, 1) == 1) return;
             Volatile.Write(ref running, 0);
             var handler = finished;
-            if (handler != null) handler(c);
+            if (handler != null) handler(outcome);
         }
 
         /// <summary>O fluxo todo da execução; roda numa thread própria e conversa com a interface por eventos.</summary>
-        private void A(string c, int d)
+        private void Run(string text, int baseLine)
         {
             var total = Stopwatch.StartNew();
             var outcome = new RunOutcome();
@@ -255,19 +255,19 @@ namespace TalnoTo.Modules.QueryExecutor
 
             try
             {
-                A(RunMessageKind.Info, StringTable.GetString865() + (connection.DatabaseName ?? string.Empty) + StringTable.GetString866() + connection.ConnectionName
+                Report(RunMessageKind.Info, StringTable.GetString865() + (connection.DatabaseName ?? string.Empty) + StringTable.GetString866() + connection.ConnectionName
                     + (string.IsNullOrEmpty(RunDescription) ? string.Empty : StringTable.Text242() + RunDescription));
 
                 // Com erros de sintaxe a execução é recusada antes de ir ao servidor.
-                var analysis = analysisService.Create(analysisService.DialectIdOf(connection.Type), c);
+                var analysis = analysisService.Create(analysisService.DialectIdOf(connection.Type), text);
                 var syntax = analysis.GetDiagnostics(ScriptDiagnosticKinds.Syntax).ToArray();
                 if (syntax.Length > 0)
                 {
-                    foreach (var d2 in syntax)
-                        A(RunMessageKind.Error, StringTable.GetString819() + d2.Message, d2.Line + d);
-                    A(RunMessageKind.Info, StringTable.GetString867());
+                    foreach (var diagnostic in syntax)
+                        Report(RunMessageKind.Error, StringTable.GetString819() + diagnostic.Message, diagnostic.Line + baseLine);
+                    Report(RunMessageKind.Info, StringTable.GetString867());
                     outcome.Status = RunStatus.Refused;
-                    outcome.ErrorLine = syntax[0].Line + d;
+                    outcome.ErrorLine = syntax[0].Line + baseLine;
                     outcome.ErrorMessage = syntax[0].Message;
                     return;
                 }
@@ -277,7 +277,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 var planOf = analysis.GetResultPlan().ToDictionary(p => p.BatchIndex);
                 if (batches.Length == 0)
                 {
-                    A(RunMessageKind.Info, StringTable.GetString868());
+                    Report(RunMessageKind.Info, StringTable.GetString868());
                     outcome.Status = RunStatus.Completed;
                     return;
                 }
@@ -293,20 +293,20 @@ namespace TalnoTo.Modules.QueryExecutor
                         if (session != null) session.B(session.Connection);
                         dbConnection = database.OpenConnectionAsync(connection, CancellationToken.None).GetAwaiter().GetResult();
                         if (session != null)
-                            A(sessionLost ? RunMessageKind.Warning : RunMessageKind.Info, sessionLost ? StringTable.GetString870() : StringTable.GetString869());
+                            Report(sessionLost ? RunMessageKind.Warning : RunMessageKind.Info, sessionLost ? StringTable.GetString870() : StringTable.GetString869());
                     }
                 }
                 catch (Exception ex)
                 {
-                    A(RunMessageKind.Error, StringTable.GetString871() + ex.Message);
+                    Report(RunMessageKind.Error, StringTable.GetString871() + ex.Message);
                     outcome.Status = RunStatus.Failed;
                     outcome.ErrorMessage = ex.Message;
                     return;
                 }
 
-                if (ReadOnlySession && Session == null) A(dbConnection);
+                if (ReadOnlySession && Session == null) MakeReadOnly(dbConnection);
 
-                subscription = database.ListenForMessages(connection, dbConnection, msg => A(msg));
+                subscription = database.ListenForMessages(connection, dbConnection, msg => OnProviderMessage(msg));
 
                 var statementNumber = 0;
                 var stopAll = false;
@@ -315,18 +315,18 @@ namespace TalnoTo.Modules.QueryExecutor
                     for (int repeat = 0; repeat < Math.Max(1, batch.RepeatCount) && !stopAll && !cancelRequested; repeat++)
                     {
                         statementNumber++;
-                        stopAll = !A(c, batch, planOf.ContainsKey(batch.Index) ? planOf[batch.Index] : null, statementNumber, d, rowsPerSet, cappedPerSet, outcome);
+                        stopAll = !RunBatch(text, batch, planOf.ContainsKey(batch.Index) ? planOf[batch.Index] : null, statementNumber, baseLine, rowsPerSet, cappedPerSet, outcome);
                     }
                     if (stopAll || cancelRequested) break;
                 }
 
                 outcome.Status = cancelRequested ? RunStatus.Cancelled : stopAll ? RunStatus.Failed : RunStatus.Completed;
                 if (outcome.Status == RunStatus.Cancelled)
-                    A(RunMessageKind.Warning, StringTable.GetString872() + QueryStatus.FormatClock(total.Elapsed));
+                    Report(RunMessageKind.Warning, StringTable.GetString872() + QueryStatus.FormatClock(total.Elapsed));
                 else if (outcome.Status == RunStatus.Completed)
-                    A(RunMessageKind.Success, StringTable.GetString873() + QueryStatus.FormatClock(total.Elapsed) + StringTable.Text242() + rowsPerSet.Count + (rowsPerSet.Count == 1 ? StringTable.GetString875() : StringTable.GetString874()));
+                    Report(RunMessageKind.Success, StringTable.GetString873() + QueryStatus.FormatClock(total.Elapsed) + StringTable.Text242() + rowsPerSet.Count + (rowsPerSet.Count == 1 ? StringTable.GetString875() : StringTable.GetString874()));
                 else
-                    A(RunMessageKind.Info, StringTable.GetString876() + QueryStatus.FormatClock(total.Elapsed) + StringTable.GetString877());
+                    Report(RunMessageKind.Info, StringTable.GetString876() + QueryStatus.FormatClock(total.Elapsed) + StringTable.GetString877());
             }
             catch (ThreadAbortException)
             {
@@ -334,7 +334,7 @@ namespace TalnoTo.Modules.QueryExecutor
             }
             catch (Exception ex)
             {
-                A(RunMessageKind.Error, StringTable.GetString819() + ex.Message);
+                Report(RunMessageKind.Error, StringTable.GetString819() + ex.Message);
                 outcome.Status = RunStatus.Failed;
                 outcome.ErrorMessage = ex.Message;
             }
@@ -342,29 +342,29 @@ namespace TalnoTo.Modules.QueryExecutor
             {
                 try { if (subscription != null) subscription.Dispose(); } catch (Exception) { }
 
-                var c2 = dbConnection;
-                LastConnection = c2;
+                var usedConnection = dbConnection;
+                LastConnection = usedConnection;
                 dbConnection = null;
                 dbCommand = null;
 
                 // A conexão volta para a sessão quando a execução terminou sem parada forçada e ela segue aberta;
                 // senão é solta da sessão e descartada.
-                var session2 = Session;
-                if (session2 != null && !forceStopped && c2 != null && IsUsable(c2))
-                    session2.a(c2);
+                var runSession = Session;
+                if (runSession != null && !forceStopped && usedConnection != null && IsUsable(usedConnection))
+                    runSession.a(usedConnection);
                 else
                 {
-                    if (session2 != null) session2.B(c2);
-                    if (c2 != null)
+                    if (runSession != null) runSession.B(usedConnection);
+                    if (usedConnection != null)
                     {
-                        try { c2.Dispose(); } catch (Exception) { }
+                        try { usedConnection.Dispose(); } catch (Exception) { }
                     }
                 }
 
                 outcome.Elapsed = total.Elapsed;
                 outcome.RowsPerSet = rowsPerSet.ToArray();
                 outcome.CappedPerSet = cappedPerSet.ToArray();
-                A(outcome);
+                Finish(outcome);
             }
         }
 
@@ -378,10 +378,10 @@ namespace TalnoTo.Modules.QueryExecutor
         /// Roda um lote. Devolve falso quando não dá para seguir com o próximo (a declaração
         /// falhou); em cancelamento devolve verdadeiro e o laço da execução é que segura o resto.
         /// </summary>
-        private bool A(string c, ScriptBatch d, BatchResultPlan e, int f, int g, List<int> h, List<bool> i, RunOutcome j)
+        private bool RunBatch(string text, ScriptBatch batch, BatchResultPlan plan, int number, int baseLine, List<int> rowsPerSet, List<bool> cappedPerSet, RunOutcome outcome)
         {
             var stopwatch = Stopwatch.StartNew();
-            var sql = c.Substring(d.Start, d.ContentEnd - d.Start);
+            var sql = text.Substring(batch.Start, batch.ContentEnd - batch.Start);
             try
             {
                 using (var command = dbConnection.CreateCommand())
@@ -401,20 +401,20 @@ namespace TalnoTo.Modules.QueryExecutor
                             if (reader.FieldCount > 0)
                             {
                                 resultSets++;
-                                var isFirst = h.Count == 0;
+                                var isFirst = rowsPerSet.Count == 0;
                                 int fetched;
                                 bool capped;
-                                var table = A(reader, MaxRows, out fetched, out capped);
+                                var table = ReadTable(reader, MaxRows, out fetched, out capped);
 
-                                var index = h.Count;
-                                h.Add(fetched);
-                                i.Add(capped);
+                                var index = rowsPerSet.Count;
+                                rowsPerSet.Add(fetched);
+                                cappedPerSet.Add(capped);
                                 rows += fetched;
 
                                 if (capped)
                                 {
-                                    j.Capped = true;
-                                    A(RunMessageKind.Warning, StringTable.GetString878() + MaxRows.ToString(StringTable.Text293()) + StringTable.GetString879() + (index + 1) + StringTable.GetString880());
+                                    outcome.Capped = true;
+                                    Report(RunMessageKind.Warning, StringTable.GetString878() + MaxRows.ToString(StringTable.Text293()) + StringTable.GetString879() + (index + 1) + StringTable.GetString880());
                                 }
 
                                 if (isFirst) { var ev = firstResultReady; if (ev != null) ev(table); }
@@ -423,8 +423,8 @@ namespace TalnoTo.Modules.QueryExecutor
                                     ready(new ResultSetData
                                     {
                                         Index = index, Table = table, Rows = fetched, Capped = capped,
-                                        Sql = ScriptTarget.SqlOfResult(c, d, e, resultSets - 1),
-                                        BatchIndex = d.Index, Name = e == null ? null : e.NameOf(resultSets - 1)
+                                        Sql = ScriptTarget.SqlOfResult(text, batch, plan, resultSets - 1),
+                                        BatchIndex = batch.Index, Name = plan == null ? null : plan.NameOf(resultSets - 1)
                                     });
                             }
                         } while (reader.NextResult());
@@ -434,8 +434,8 @@ namespace TalnoTo.Modules.QueryExecutor
 
                     dbCommand = null;
 
-                    A(RunMessageKind.Success, MessageFormat.FormatStatement(d, f, g, MessageFormat.FormatResult(resultSets, rows, recordsAffected), stopwatch.Elapsed));
-                    j.Statements.Add(new RunStatement { Number = f, FirstLine = d.FirstLine + g, LineCount = d.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Rows = rows, Affected = recordsAffected < 0 ? -1 : recordsAffected });
+                    Report(RunMessageKind.Success, MessageFormat.FormatStatement(batch, number, baseLine, MessageFormat.FormatResult(resultSets, rows, recordsAffected), stopwatch.Elapsed));
+                    outcome.Statements.Add(new RunStatement { Number = number, FirstLine = batch.FirstLine + baseLine, LineCount = batch.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Rows = rows, Affected = recordsAffected < 0 ? -1 : recordsAffected });
                     return true;
                 }
             }
@@ -447,22 +447,22 @@ namespace TalnoTo.Modules.QueryExecutor
                 var info = database.DescribeError(connection.Type, ex);
 
                 var errLine = info != null ? (info.Line > 0 ? info.Line : info.Position > 0 ? MessageFormat.LineOfPosition(sql, info.Position) : 0) : 0;
-                var scriptErrLine = info != null ? MessageFormat.ScriptLineOf(d, errLine, g) : -1;
+                var scriptErrLine = info != null ? MessageFormat.ScriptLineOf(batch, errLine, baseLine) : -1;
                 var errSql = errLine > 0 ? (sql ?? string.Empty).Split('\n') is var lines && errLine <= lines.Length ? lines[errLine - 1] : null : null;
                 var hint = MessageFormat.SemicolonHint(connection.Type, info != null ? info.Message : ex.Message, errSql);
-                A(RunMessageKind.Error, MessageFormat.FormatError(info, scriptErrLine >= 0 ? scriptErrLine + 1 : 0, ex.Message) + hint, scriptErrLine);
+                Report(RunMessageKind.Error, MessageFormat.FormatError(info, scriptErrLine >= 0 ? scriptErrLine + 1 : 0, ex.Message) + hint, scriptErrLine);
 
-                j.ErrorLine = scriptErrLine;
-                j.ErrorMessage = info != null ? info.Message : ex.Message;
-                if (scriptErrLine >= 0) { j.ErrorLines.Add(scriptErrLine); j.ErrorTexts.Add(j.ErrorMessage); }
-                j.Statements.Add(new RunStatement { Number = f, FirstLine = d.FirstLine + g, LineCount = d.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Ok = false, Error = j.ErrorMessage, ErrorLine = scriptErrLine });
+                outcome.ErrorLine = scriptErrLine;
+                outcome.ErrorMessage = info != null ? info.Message : ex.Message;
+                if (scriptErrLine >= 0) { outcome.ErrorLines.Add(scriptErrLine); outcome.ErrorTexts.Add(outcome.ErrorMessage); }
+                outcome.Statements.Add(new RunStatement { Number = number, FirstLine = batch.FirstLine + baseLine, LineCount = batch.LineCount, DurationMs = (long)stopwatch.Elapsed.TotalMilliseconds, Ok = false, Error = outcome.ErrorMessage, ErrorLine = scriptErrLine });
 
                 if (info != null)
                     foreach (var add in info.Additional)
                     {
-                        var addLine = MessageFormat.ScriptLineOf(d, add.Line > 0 ? add.Line : add.Position > 0 ? MessageFormat.LineOfPosition(sql, add.Position) : 0, g);
-                        A(RunMessageKind.Error, MessageFormat.FormatError(add, addLine >= 0 ? addLine + 1 : 0, add.Message), addLine);
-                        if (addLine >= 0) { j.ErrorLines.Add(addLine); j.ErrorTexts.Add(add.Message); }
+                        var addLine = MessageFormat.ScriptLineOf(batch, add.Line > 0 ? add.Line : add.Position > 0 ? MessageFormat.LineOfPosition(sql, add.Position) : 0, baseLine);
+                        Report(RunMessageKind.Error, MessageFormat.FormatError(add, addLine >= 0 ? addLine + 1 : 0, add.Message), addLine);
+                        if (addLine >= 0) { outcome.ErrorLines.Add(addLine); outcome.ErrorTexts.Add(add.Message); }
                     }
 
                 return false;
@@ -470,44 +470,44 @@ namespace TalnoTo.Modules.QueryExecutor
         }
 
         /// <summary>Monta a tabela a partir do reader; o reader já está pronto para o <c>Read</c> do primeiro registro.</summary>
-        private static DataTable A(IDataReader c, int d, out int e, out bool f)
+        private static DataTable ReadTable(IDataReader reader, int limit, out int fetched, out bool capped)
         {
             DataTable table = null;
-            var fieldCount = c.FieldCount;
+            var fieldCount = reader.FieldCount;
             table = new DataTable();
 
             var names = new System.Collections.Generic.HashSet<string>(StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < fieldCount; i++)
             {
-                var raw = c.GetName(i);
+                var raw = reader.GetName(i);
                 if (string.IsNullOrEmpty(raw)) raw = StringTable.GetString881() + (i + 1);
                 var name = raw;
                 // Nomes repetidos recebem um sufixo numerado, a partir de 2.
                 for (int n = 2; !names.Add(name); n++) name = raw + StringTable.GetString882() + n;
-                table.Columns.Add(name, c.GetFieldType(i) ?? typeof(object));
+                table.Columns.Add(name, reader.GetFieldType(i) ?? typeof(object));
             }
 
             // BeginLoadData suspende a validação, o índice e as notificações enquanto as linhas entram.
             table.BeginLoadData();
-            e = 0;
-            f = false;
+            fetched = 0;
+            capped = false;
             var values = new object[fieldCount];
-            while (c.Read())
+            while (reader.Read())
             {
-                if (d > 0 && e >= d) { f = true; break; }
-                c.GetValues(values);
+                if (limit > 0 && fetched >= limit) { capped = true; break; }
+                reader.GetValues(values);
                 for (int i = 0; i < fieldCount; i++)
                     if (values[i] is DBNull) values[i] = DBNull.Value;
                 table.Rows.Add(values);
-                e++;
+                fetched++;
             }
             if (table != null) table.EndLoadData();
             return table;
         }
 
-        private void A(ProviderMessage c)
+        private void OnProviderMessage(ProviderMessage message)
         {
-            A(c.IsWarning ? RunMessageKind.Warning : RunMessageKind.Print, c.Text);
+            Report(message.IsWarning ? RunMessageKind.Warning : RunMessageKind.Print, message.Text);
         }
     }
 }
