@@ -290,7 +290,7 @@ namespace TalnoTo.Modules.QueryExecutor
                     else
                     {
                         var sessionLost = session != null && session.WasLost;
-                        if (session != null) session.B(session.Connection);
+                        if (session != null) session.Release(session.Connection);
                         dbConnection = database.OpenConnectionAsync(connection, CancellationToken.None).GetAwaiter().GetResult();
                         if (session != null)
                             Report(sessionLost ? RunMessageKind.Warning : RunMessageKind.Info, sessionLost ? StringTable.GetString870() : StringTable.GetString869());
@@ -351,10 +351,10 @@ namespace TalnoTo.Modules.QueryExecutor
                 // senão é solta da sessão e descartada.
                 var runSession = Session;
                 if (runSession != null && !forceStopped && usedConnection != null && IsUsable(usedConnection))
-                    runSession.a(usedConnection);
+                    runSession.Keep(usedConnection);
                 else
                 {
-                    if (runSession != null) runSession.B(usedConnection);
+                    if (runSession != null) runSession.Release(usedConnection);
                     if (usedConnection != null)
                     {
                         try { usedConnection.Dispose(); } catch (Exception) { }

@@ -30,24 +30,24 @@ namespace TalnoTo.Modules.QueryExecutor
         }
 
         /// <summary>Keeps the connection a run ended with.</summary>
-        internal void a(IDbConnection c)
+        internal void Keep(IDbConnection target)
         {
-            if (connection != null && !ReferenceEquals(connection, c)) B(connection);
-            connection = c;
+            if (connection != null && !ReferenceEquals(connection, target)) Release(connection);
+            connection = target;
         }
 
         /// <summary>Lets the connection go when it is the one kept (it is closed and disposed).</summary>
-        internal void B(IDbConnection c)
+        internal void Release(IDbConnection target)
         {
-            if (c == null || !ReferenceEquals(connection, c)) return;
+            if (target == null || !ReferenceEquals(connection, target)) return;
             connection = null;
-            try { c.Dispose(); } catch (Exception) { }
+            try { target.Dispose(); } catch (Exception) { }
         }
 
         /// <summary>Closes the kept connection.</summary>
         public void Close()
         {
-            B(connection);
+            Release(connection);
         }
 
         public void Dispose()
