@@ -497,13 +497,13 @@ namespace TalnoTo.Modules.QueryExecutor
         private Action<Form> hostWindow;
 
         /// <summary>A snippet manager on the snippet, owned by this window (read-only while a run is in progress).</summary>
-        internal SnippetManagerDialog A(Snippet snippet, bool locked)
+        internal SnippetManagerDialog NewSnippetManager(Snippet snippet, bool locked)
         {
             return new SnippetManagerDialog(services, this, Connection, locked, snippet);
         }
 
         /// <summary>The host of the view's own windows; null when they are shown as dialogs.</summary>
-        internal Action<Form> aD()
+        internal Action<Form> HostWindow()
         {
             return hostWindow;
         }

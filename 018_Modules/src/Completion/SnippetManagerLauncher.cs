@@ -15,8 +15,8 @@ namespace Completion
         {
             try
             {
-                var dialog = owner != null ? owner.A(snippet, owner.IsLocked) : new SnippetManagerDialog(host, null, null, false, snippet);
-                if (owner != null && owner.aD() != null) { owner.aD().Invoke(dialog); return; }
+                var dialog = owner != null ? owner.NewSnippetManager(snippet, owner.IsLocked) : new SnippetManagerDialog(host, null, null, false, snippet);
+                if (owner != null && owner.HostWindow() != null) { owner.HostWindow().Invoke(dialog); return; }
                 using (dialog) dialog.ShowDialog(owner != null ? owner.FindForm() : Form.ActiveForm);
                 SnippetCatalog.Saved();
             }
