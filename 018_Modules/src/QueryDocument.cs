@@ -55,9 +55,9 @@ namespace TalnoTo.Modules.QueryExecutor
                 {
                     string sqlText = StringTable.GetString799() + seedObject + StringTable.LoadString682();
                     _baseline = sqlText;
-                    if (!int.TryParse(request.GetArgument(StringTable.GetString853()), out int limit))
-                        limit = 0;
-                    _view.Post(() => _view.RunRangeText(seedObject, AdoptBaseline, limit));
+                    if (!int.TryParse(request.GetArgument(StringTable.GetString853()), out int line))
+                        line = 0;
+                    _view.Post(() => _view.LoadDefinition(seedObject, AdoptBaseline, line));
                 }
             }
 

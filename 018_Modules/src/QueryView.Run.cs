@@ -425,7 +425,7 @@ namespace TalnoTo.Modules.QueryExecutor
         /// Loads the object's definition (its script) into the editor, hands the text to <paramref name="adopt"/> as
         /// the unchanged state and puts the caret on <paramref name="line"/> (1-based; 0 leaves it at the top).
         /// </summary>
-        public async void RunRangeText(ObjectRef target, Action<string> adopt, int line)
+        public async void LoadDefinition(ObjectRef target, Action<string> adopt, int line)
         {
             ConnectionRef connection = Connection;
             if (connection == null) return;
