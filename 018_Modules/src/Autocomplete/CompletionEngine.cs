@@ -21,15 +21,15 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
         {
             if (request == null || request.Text == null) return CompletionResult.None;
             request.Cancellation.ThrowIfCancellationRequested();
-            CompletionContext at = CompletionHelper.CreateCompletionResult(request);
+            CompletionContext at = CompletionHelper.CreateContext(request);
             CompletionResult result = new CompletionResult
             {
-                ReplaceStart = at.TokenIndex, ReplaceLength = request.Caret - at.TokenIndex, WordEnd = at.CursorOffset,
-                Prefix = at.Dialect, Context = at.Separator
+                ReplaceStart = at.ReplaceStart, ReplaceLength = request.Caret - at.ReplaceStart, WordEnd = at.WordEnd,
+                Prefix = at.Prefix, Context = at.Context
             };
-            if (at.Text != null) { result.Reason = at.Text; return result; }
+            if (at.Reason != null) { result.Reason = at.Reason; return result; }
 
-            if (at.Tables.Count > 0 && at.Dialect.Length == 0 && request.Reanalyze != null)
+            if (at.QualifierParts.Count > 0 && at.Prefix.Length == 0 && request.Reanalyze != null)
             {
                 IScriptAnalysis fresh = null;
                 try { fresh = request.Reanalyze(request.Text.Insert(request.Caret, StringTable.GetString2521())); }
@@ -111,7 +111,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
 
             public void DispatchByKeyword()
             {
-                string verb = at.Separator;
+                string verb = at.Context;
                 if (verb == StringTable.GetString2502())
                 {
                     AddKeywordList(CompletionLists.SqlKeywords, 0);
@@ -152,14 +152,14 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
             private void AddSnippets()
             {
                 IReadOnlyList<SnippetHint> snippets = req.Snippets;
-                if (snippets == null || snippets.Count == 0 || at.Dialect.Length == 0) return;
-                string verb = at.Separator;
+                if (snippets == null || snippets.Count == 0 || at.Prefix.Length == 0) return;
+                string verb = at.Context;
                 if (verb != StringTable.GetString2502() && verb != StringTable.GetString2503() && verb != StringTable.GetString2477()
                     && verb != StringTable.GetString2504() && verb != StringTable.GetString2464())
                     return;
-                if (at.Tables.Count > 0) return;
-                if (at.TokenIndex > 0 && at.TokenIndex <= req.Text.Length && StringTable.GetString2311().IndexOf(req.Text[at.TokenIndex - 1]) >= 0) return;
-                string prefix = at.Dialect;
+                if (at.QualifierParts.Count > 0) return;
+                if (at.ReplaceStart > 0 && at.ReplaceStart <= req.Text.Length && StringTable.GetString2311().IndexOf(req.Text[at.ReplaceStart - 1]) >= 0) return;
+                string prefix = at.Prefix;
                 IEnumerable<SnippetHint> matches = snippets
                     .Where(s => s != null && !string.IsNullOrEmpty(s.Shortcut) && s.Shortcut.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     .OrderBy(s => string.Equals(s.Shortcut, prefix, StringComparison.OrdinalIgnoreCase) ? 0 : 1)
@@ -186,7 +186,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 result.ScopeNames = CollectScopeNames();
                 if (items.Count == 0)
                 {
-                    result.Reason = at.Separator == StringTable.GetString2454() ? StringTable.GetString2774() : StringTable.GetString2773();
+                    result.Reason = at.Context == StringTable.GetString2454() ? StringTable.GetString2774() : StringTable.GetString2773();
                     return result;
                 }
                 if (req.Recent != null)
@@ -225,12 +225,12 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
             {
                 tick++;
                 if ((tick & 127) == 0) req.Cancellation.ThrowIfCancellationRequested();
-                int tier = CompletionMatcher.Tier(matchText ?? item.Text, at.Dialect);
+                int tier = CompletionMatcher.Tier(matchText ?? item.Text, at.Prefix);
                 if (tier == -1) return false;
                 string key = item.Kind.ToString() + StringTable.GetString2775() + item.InsertText + StringTable.GetString2775() + item.Detail;
                 if (!seen.Add(key)) return false;
                 item.Tier = tier;
-                item.Rank = CompletionMatcher.Rank(matchText ?? item.Text, at.Dialect);
+                item.Rank = CompletionMatcher.Rank(matchText ?? item.Text, at.Prefix);
                 items.Add(item);
                 return true;
             }
@@ -258,7 +258,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
 
             private void AddKeywords(int group)
             {
-                if (at.Dialect.Length == 0) return;
+                if (at.Prefix.Length == 0) return;
                 foreach (string word in req.Words.Keywords)
                     TryAdd(WithKeywordHelp(new CompletionItem
                     {
@@ -531,7 +531,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 foreach (DbObject obj in index.Objects)
                     if (IsVisible(obj, schema, includeOtherSchemas))
                         AddObject(obj, group, false);
-                bool noTableFunctions = at.Qualifier == StringTable.GetString2462() || at.Qualifier == StringTable.GetString1933() || at.Qualifier == StringTable.GetString2474();
+                bool noTableFunctions = at.Clause == StringTable.GetString2462() || at.Clause == StringTable.GetString1933() || at.Clause == StringTable.GetString2474();
                 foreach (DbRoutine routine in index.Routines.Where(r => r.RoutineKind == ObjectKind.TableFunction && !noTableFunctions))
                 {
                     if (!IsVisible(routine, schema, includeOtherSchemas)) continue;
@@ -574,7 +574,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 string quoted = DialectTraits.Quote(dialect, obj.Name);
                 string insert = SchemaPrefix(obj, isSystem) + quoted;
                 string alias = string.Empty;
-                if (Options.SuggestAlias && !at.IsAliasing && at.Separator == StringTable.LoadString636())
+                if (Options.SuggestAlias && !at.IsAliasing && at.Context == StringTable.LoadString636())
                     alias = StringTable.Text311() + SuggestAlias(obj);
                 return TryAdd(new CompletionItem
                 {
@@ -728,7 +728,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 {
                     foreach (DbColumn column in SchemaIndex.GetColumns(obj))
                     {
-                        if (CompletionMatcher.Tier(column.Name, at.Dialect) == -1) continue;
+                        if (CompletionMatcher.Tier(column.Name, at.Prefix) == -1) continue;
                         if (added >= limit)
                         {
                             truncated = true;
@@ -763,15 +763,15 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
 
             private void AddProcedureParameters(int group)
             {
-                if (at.Aliases.Count == 0) return;
-                string schema = at.Aliases.Count >= 2 ? at.Aliases[at.Aliases.Count - 2] : null;
-                string name = at.Aliases[at.Aliases.Count - 1];
+                if (at.RoutineParts.Count == 0) return;
+                string schema = at.RoutineParts.Count >= 2 ? at.RoutineParts[at.RoutineParts.Count - 2] : null;
+                string name = at.RoutineParts[at.RoutineParts.Count - 1];
                 DbRoutine routine = index.Routines.FirstOrDefault(r => r.RoutineKind == ObjectKind.Procedure && SameName(r.Name, name)
                     && (schema == null || SameName(r.Schema, schema)));
                 if (routine == null) return;
                 foreach (DbParameter parameter in RoutineParameters.Declared(routine))
                 {
-                    if (at.Keywords.Contains(parameter.Name)) continue;
+                    if (at.NamedArguments.Contains(parameter.Name)) continue;
                     TryAdd(new CompletionItem
                     {
                         Text = parameter.Name, InsertText = parameter.Name + StringTable.GetString2520(), Kind = CompletionKind.Variable, Group = group,
@@ -793,7 +793,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
 
             private void AddExpression()
             {
-                if (at.Qualifier == StringTable.GetString2490())
+                if (at.Clause == StringTable.GetString2490())
                 {
                     foreach (string candidate in at.Candidates)
                         TryAdd(new CompletionItem
@@ -802,27 +802,27 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                             Detail = StringTable.GetString2809(), Key = StringTable.GetString2810() + candidate
                         });
                 }
-                bool quotedStart = at.IsQuoted && at.Dialect.Length == 0;
-                int columnGroup = quotedStart ? 2 : 0;
-                int keywordGroup = quotedStart ? 0 : 2;
+                bool afterOperand = at.AfterOperand && at.Prefix.Length == 0;
+                int columnGroup = afterOperand ? 2 : 0;
+                int keywordGroup = afterOperand ? 0 : 2;
                 AddScopeColumns(columnGroup);
                 AddDeclarations(1, false);
                 AddRoutines(ObjectKinds.Functions, columnGroup == 0 ? 1 : 3, true);
                 AddFunctions(columnGroup == 0 ? 1 : 3);
-                AddKeywordList(CompletionLists.ListSchemaKeywords(at.Qualifier), keywordGroup);
+                AddKeywordList(CompletionLists.ListSchemaKeywords(at.Clause), keywordGroup);
                 AddKeywords(5);
             }
 
             private void AddClauseKeywords()
             {
-                AddKeywordList(CompletionLists.ListQualifiedKeywords(at.Qualifier, dialect), 0);
+                AddKeywordList(CompletionLists.ListQualifiedKeywords(at.Clause, dialect), 0);
                 AddKeywords(3);
             }
 
             private void AddFromSources()
             {
                 bool includeOtherSchemas = req.Widen >= 1;
-                if (at.Qualifier == StringTable.GetString2471()) AddJoinSuggestions();
+                if (at.Clause == StringTable.GetString2471()) AddJoinSuggestions();
                 AddTableSources(0, null, includeOtherSchemas);
                 AddSchemas(1);
                 if (req.Analysis != null)
@@ -907,7 +907,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 HashSet<string> taken = SourceNames();
                 foreach (DbObject obj in index.Objects.Where(o => o is DbTable || o is DbView))
                 {
-                    if (CompletionMatcher.Tier(obj.Name, at.Dialect) == -1) continue;
+                    if (CompletionMatcher.Tier(obj.Name, at.Prefix) == -1) continue;
                     foreach (KeyValuePair<ScriptSource, DbObject> pair in resolved)
                     {
                         List<BindingSet> bindings = JoinBuilder.BuildJoinConditions(pair.Value, obj, req.VirtualKeys);
@@ -1003,9 +1003,9 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
 
             private void AddQualifiedMembers()
             {
-                List<string> parts = at.Tables;
+                List<string> parts = at.QualifierParts;
                 bool functionCall = at.IsFunctionCall;
-                bool tableContext = at.Qualifier == StringTable.LoadString727() && at.IsTableContext;
+                bool tableContext = at.Clause == StringTable.LoadString727() && at.IsTableContext;
                 if (!functionCall && !tableContext && parts.Count == 1)
                 {
                     ScriptSource source = ScriptSources.FirstOrDefault(s => SameName(s.Alias, parts[0]))

@@ -5,11 +5,11 @@ namespace Completion
 {
     internal sealed class CompletionContext
     {
-        public string Text;
-        public int TokenIndex;
-        public int CursorOffset;
-        public string Qualifier;
-        public bool IsQuoted;
+        public string Reason;
+        public int ReplaceStart;
+        public int WordEnd;
+        public string Clause;
+        public bool AfterOperand;
         public List<string> Columns;
         public int StartOffset;
         public int EndOffset;
@@ -17,11 +17,11 @@ namespace Completion
         public bool IsAliasing;
         public bool IsFunctionCall;
         public bool IsTableContext;
-        public string Separator = "<separator>";
-        public string Dialect = string.Empty;
-        public List<string> Tables = new List<string>();
-        public List<string> Aliases = new List<string>();
-        public HashSet<string> Keywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        public string Context = "<separator>";
+        public string Prefix = string.Empty;
+        public List<string> QualifierParts = new List<string>();
+        public List<string> RoutineParts = new List<string>();
+        public HashSet<string> NamedArguments = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         public List<string> Candidates = new List<string>();
     }
 }

@@ -106,18 +106,18 @@ namespace Completion
             return true;
         }
 
-        public static global::Completion.CompletionContext CreateCompletionResult(CompletionRequest request)
+        public static global::Completion.CompletionContext CreateContext(CompletionRequest request)
         {
             string text = request.Text ?? string.Empty;
             int caret = Math.Max(0, Math.Min(request.Caret, text.Length));
             string dialect = request.Dialect ?? StringTable.GetString740();
-            var result = new global::Completion.CompletionContext { TokenIndex = caret, CursorOffset = caret };
+            var result = new global::Completion.CompletionContext { ReplaceStart = caret, WordEnd = caret };
 
             int start = GetStatementStart(request.Analysis, text, caret);
             TokenList tokenList = Tokenizer.Tokenize(text, start, caret, dialect);
             if (tokenList.Error.Length > 0)
             {
-                result.Text = tokenList.Error == StringTable.wg() ? StringTable.xf() : tokenList.Error;
+                result.Reason = tokenList.Error == StringTable.wg() ? StringTable.xf() : tokenList.Error;
                 return result;
             }
             List<SqlToken> tokens = tokenList.Tokens;
@@ -137,17 +137,17 @@ namespace Completion
                     {
                         if (last.Kind == TokenKind.Number)
                         {
-                            result.Text = StringTable.xG();
+                            result.Reason = StringTable.xG();
                             return result;
                         }
                         if (last.MatchesPunct(')') || last.Kind == TokenKind.String || last.Kind == TokenKind.Quoted)
                         {
-                            result.Text = StringTable.xg();
+                            result.Reason = StringTable.xg();
                             return result;
                         }
                         if (last.Kind == TokenKind.Comment)
                         {
-                            result.Text = StringTable.Text22();
+                            result.Reason = StringTable.Text22();
                             return result;
                         }
                     }
@@ -155,17 +155,17 @@ namespace Completion
             }
             if (partial.HasValue)
             {
-                result.Dialect = partial.Value.Text;
-                result.TokenIndex = partial.Value.Start;
+                result.Prefix = partial.Value.Text;
+                result.ReplaceStart = partial.Value.Start;
                 tokens = tokens.Take(tokens.Count - 1).ToList();
             }
 
             int wordEnd = caret;
             while (wordEnd < text.Length && (char.IsLetterOrDigit(text[wordEnd]) || text[wordEnd] == '_' || text[wordEnd] == '$')) wordEnd++;
-            result.CursorOffset = wordEnd;
+            result.WordEnd = wordEnd;
 
             // A dot glued to the word start: collect the qualifier chain before it.
-            bool afterDot = tokens.Count > 0 && tokens[tokens.Count - 1].MatchesPunct('.') && tokens[tokens.Count - 1].End == result.TokenIndex;
+            bool afterDot = tokens.Count > 0 && tokens[tokens.Count - 1].MatchesPunct('.') && tokens[tokens.Count - 1].End == result.ReplaceStart;
             int chainStart = tokens.Count;
             if (afterDot)
             {
@@ -179,10 +179,10 @@ namespace Completion
                 }
                 if (parts.Count == 0)
                 {
-                    result.Text = StringTable.xH();
+                    result.Reason = StringTable.xH();
                     return result;
                 }
-                result.Tables = parts;
+                result.QualifierParts = parts;
             }
 
             // One frame per open parenthesis; each frame tracks its own clause.
@@ -263,7 +263,7 @@ namespace Completion
             }
 
             CompletionContext current = frames[frames.Count - 1];
-            result.Qualifier = current.Clause;
+            result.Clause = current.Clause;
             result.Candidates.AddRange(current.Identifiers);
             result.Columns = current.ColumnNames;
             if (current.Clause == StringTable.LoadString727())
@@ -274,13 +274,13 @@ namespace Completion
                      index++)
                 {
                     if (current.Tokens[index].Kind != TokenKind.Punct)
-                        result.Aliases.Add(Unquote(current.Tokens[index].Text));
+                        result.RoutineParts.Add(Unquote(current.Tokens[index].Text));
                 }
                 for (; index + 1 < current.Tokens.Count; index++)
                 {
                     if (current.Tokens[index].Kind == TokenKind.Variable && current.Tokens[index + 1].Kind == TokenKind.Operator
                         && current.Tokens[index + 1].Text == StringTable.xm())
-                        result.Keywords.Add(current.Tokens[index].Text);
+                        result.NamedArguments.Add(current.Tokens[index].Text);
                 }
             }
 
@@ -298,7 +298,7 @@ namespace Completion
                     && (beforeChain.Value.MatchesWord(StringTable.wW()) || beforeChain.Value.MatchesWord(StringTable.ww()) || beforeChain.Value.MatchesWord(StringTable.xp()));
             }
 
-            result.IsQuoted = lastToken.HasValue
+            result.AfterOperand = lastToken.HasValue
                 && (lastToken.Value.Kind == TokenKind.Number || lastToken.Value.Kind == TokenKind.String || lastToken.Value.Kind == TokenKind.Quoted
                     || lastToken.Value.MatchesPunct(')') || lastToken.Value.Kind == TokenKind.Variable
                     || lastToken.Value.Kind == TokenKind.Word && !IsReservedWord(lastToken.Value.Text));
@@ -307,21 +307,21 @@ namespace Completion
                 && (current.Clause == StringTable.xI() || current.Clause == StringTable.xN() || current.Clause == StringTable.xn() || current.Clause == StringTable.se())
                 && current.Alias != StringTable.xi())
             {
-                result.Text = StringTable.xQ();
+                result.Reason = StringTable.xQ();
                 return result;
             }
 
             string reason = GetSuppressReason(request, result, tokens, lastToken, afterDot);
             if (reason != null)
             {
-                result.Text = reason;
+                result.Reason = reason;
                 return result;
             }
 
-            result.Separator = DetermineSeparator(result, current, tokens, afterDot, text, caret);
-            if (result.Separator == StringTable.LoadString636() || result.Separator == StringTable.xq())
+            result.Context = DetermineContext(result, current, tokens, afterDot, text, caret);
+            if (result.Context == StringTable.LoadString636() || result.Context == StringTable.xq())
             {
-                int next = result.CursorOffset;
+                int next = result.WordEnd;
                 while (next < text.Length && (text[next] == ' ' || text[next] == '\t')) next++;
                 result.IsAliasing = next < text.Length && (char.IsLetter(text[next]) || text[next] == '_') && !IsKeywordAt(text, next);
             }
@@ -444,7 +444,7 @@ namespace Completion
         private static string GetSuppressReason(CompletionRequest request, global::Completion.CompletionContext result, List<SqlToken> tokens, SqlToken? lastToken, bool afterDot)
         {
             CompletionOptions options = request.Options ?? new CompletionOptions();
-            string word = result.Dialect;
+            string word = result.Prefix;
             switch (request.Trigger)
             {
                 case CompletionTrigger.Typing:
@@ -476,14 +476,14 @@ namespace Completion
         /// <summary>
         /// Picks the kind of suggestions for the caret from the current clause.
         /// </summary>
-        private static string DetermineSeparator(global::Completion.CompletionContext result, CompletionContext context, List<SqlToken> tokens, bool afterDot, string text, int caret)
+        private static string DetermineContext(global::Completion.CompletionContext result, CompletionContext context, List<SqlToken> tokens, bool afterDot, string text, int caret)
         {
             if (afterDot) return StringTable.Yb();
-            if (result.Dialect.StartsWith(StringTable.Text8(), StringComparison.Ordinal)) return StringTable.ut();
-            if (result.Dialect.StartsWith(StringTable.GetString808(), StringComparison.Ordinal)) return StringTable.YC();
+            if (result.Prefix.StartsWith(StringTable.Text8(), StringComparison.Ordinal)) return StringTable.ut();
+            if (result.Prefix.StartsWith(StringTable.GetString808(), StringComparison.Ordinal)) return StringTable.YC();
 
-            if (tokens.Count > 0 && result.Dialect.Length == 0 && tokens[tokens.Count - 1].Kind == TokenKind.Operator
-                && tokens[tokens.Count - 1].Text == StringTable.LW() && tokens[tokens.Count - 1].End == result.TokenIndex
+            if (tokens.Count > 0 && result.Prefix.Length == 0 && tokens[tokens.Count - 1].Kind == TokenKind.Operator
+                && tokens[tokens.Count - 1].Text == StringTable.LW() && tokens[tokens.Count - 1].End == result.ReplaceStart
                 && context.Clause == StringTable.xI())
             {
                 SqlToken star = tokens[tokens.Count - 1];
