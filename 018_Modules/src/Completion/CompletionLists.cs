@@ -52,10 +52,10 @@ internal static class CompletionLists
 		StringTable.LoadString679()
 	};
 
-	public static IEnumerable<string> ListKeywords(string variant)
+	public static IEnumerable<string> ListKeywords(string dialect)
 	{
 		yield return StringTable.wU();
-		if(variant == StringTable.GetString740())
+		if(dialect == StringTable.GetString740())
 		{
 			yield return StringTable.XR();
 		}
@@ -79,14 +79,14 @@ internal static class CompletionLists
 		}
 	}
 
-	public static IEnumerable<string> ListSchemaKeywords(string schema)
+	public static IEnumerable<string> ListSchemaKeywords(string clause)
 	{
 		foreach(var keyword in BaseKeywords)
 		{
 			yield return keyword;
 		}
 		string[] followUps;
-		if(schema == StringTable.xv())
+		if(clause == StringTable.xv())
 		{
 			followUps = new string[4]
 			{
@@ -96,7 +96,7 @@ internal static class CompletionLists
 				StringTable.Xs()
 			};
 		}
-		else if(schema == StringTable.Xz())
+		else if(clause == StringTable.Xz())
 		{
 			followUps = new string[9]
 			{
@@ -111,7 +111,7 @@ internal static class CompletionLists
 				StringTable.aad()
 			};
 		}
-		else if(schema == StringTable.xw())
+		else if(clause == StringTable.xw())
 		{
 			followUps = new string[2]
 			{
@@ -119,7 +119,7 @@ internal static class CompletionLists
 				StringTable.aad()
 			};
 		}
-		else if(schema == StringTable.xW())
+		else if(clause == StringTable.xW())
 		{
 			followUps = new string[2]
 			{
@@ -127,7 +127,7 @@ internal static class CompletionLists
 				StringTable.Xs()
 			};
 		}
-		else if(schema == StringTable.xX())
+		else if(clause == StringTable.xX())
 		{
 			followUps = new string[2]
 			{
@@ -135,7 +135,7 @@ internal static class CompletionLists
 				StringTable.wt()
 			};
 		}
-		else if(schema == StringTable.xx())
+		else if(clause == StringTable.xx())
 		{
 			followUps = new string[2]
 			{
@@ -153,9 +153,9 @@ internal static class CompletionLists
 		}
 	}
 
-	public static IEnumerable<string> ListQualifiedKeywords(string qualifier, string objectName)
+	public static IEnumerable<string> ListQualifiedKeywords(string clause, string dialect)
 	{
-		if(qualifier == StringTable.xN())
+		if(clause == StringTable.xN())
 		{
 			var keywords = new string[13]
 			{
@@ -177,36 +177,36 @@ internal static class CompletionLists
 			{
 				yield return keyword;
 			}
-			if(objectName == StringTable.GetString740())
+			if(dialect == StringTable.GetString740())
 			{
 				yield return StringTable.aae();
 				yield return StringTable.aaF();
 			}
 		}
-		else if(qualifier == StringTable.xn())
+		else if(clause == StringTable.xn())
 		{
 			yield return StringTable.Xi();
 			yield return StringTable.wM();
-			if(objectName != StringTable.GetString740())
+			if(dialect != StringTable.GetString740())
 			{
 				yield return StringTable.xr();
 			}
 		}
-		else if(qualifier == StringTable.se())
+		else if(clause == StringTable.se())
 		{
 			yield return StringTable.XP();
 			yield return StringTable.wM();
 		}
-		else if(qualifier == StringTable.xJ())
+		else if(clause == StringTable.xJ())
 		{
 			yield return StringTable.Xu();
 			yield return StringTable.Xo();
-			if(objectName == StringTable.GetString740())
+			if(dialect == StringTable.GetString740())
 			{
 				yield return StringTable.aaf();
 			}
 		}
-		else if(qualifier == StringTable.sE())
+		else if(clause == StringTable.sE())
 		{
 			yield return StringTable.Xe();
 		}

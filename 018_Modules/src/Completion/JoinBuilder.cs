@@ -170,16 +170,16 @@ namespace Completion
         }
 
         public static string BuildJoinClause(
-            string alias, BindingSet candidate, string selfAlias, string otherAlias,
+            string dialect, BindingSet candidate, string selfAlias, string otherAlias,
             OnOrder order)
         {
             var parts = new List<string>();
             foreach (var pair in candidate.Bindings)
             {
                 var selfSide = selfAlias + StringTable.Text146() +
-                    DialectTraits.Quote(alias, pair.Key);
+                    DialectTraits.Quote(dialect, pair.Key);
                 var otherSide = otherAlias + StringTable.Text146() +
-                    DialectTraits.Quote(alias, pair.Value);
+                    DialectTraits.Quote(dialect, pair.Value);
                 parts.Add(order == OnOrder.SelfFirst
                     ? otherSide + StringTable.EqualityOperator() + selfSide
                     : selfSide + StringTable.EqualityOperator() + otherSide);
