@@ -243,10 +243,10 @@ namespace TalnoTo.Modules.QueryExecutor
             if (index < 0 || index >= session.Items.Count) return;
             CompletionItem item = session.Items[index];
             ParseSpan span = CompletionSession.BuildReplaceRange(item, session.ReplaceStart, editor.Text, editor.CaretPosition, wholeWord);
-            editor.Replace(span.StartOffset, span.EndOffset, span.DictionaryName);
-            editor.CaretPosition = span.Line;
+            editor.Replace(span.Start, span.Length, span.Text);
+            editor.CaretPosition = span.Caret;
             Recent.Record(item.Key);
-            if (span.DictionaryName.EndsWith("(", StringComparison.Ordinal) || span.DictionaryName.EndsWith("()", StringComparison.Ordinal)) ShowParameterInfo();
+            if (span.Text.EndsWith("(", StringComparison.Ordinal) || span.Text.EndsWith("()", StringComparison.Ordinal)) ShowParameterInfo();
         }
 
         /// <summary>While the popup is open, the word typed since it opened filters its list.</summary>

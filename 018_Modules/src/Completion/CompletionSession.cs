@@ -204,23 +204,23 @@ namespace Completion
                 caretOffset = -1;
             }
             ParseSpan span = default(ParseSpan);
-            span.StartOffset = start;
-            span.EndOffset = end - start;
-            span.DictionaryName = insertText;
-            span.Line = start + (caretOffset >= 0 ? caretOffset : insertText.Length);
+            span.Start = start;
+            span.Length = end - start;
+            span.Text = insertText;
+            span.Caret = start + (caretOffset >= 0 ? caretOffset : insertText.Length);
             return span;
         }
 
         public static ParseSpan BuildReplaceRangeForChar(CompletionItem item, int requestStart, string text, int position, char commit)
         {
             ParseSpan span = BuildReplaceRange(item, requestStart, text, position, false);
-            if (commit == '(' && span.DictionaryName.EndsWith(StringTable.Yn(), StringComparison.Ordinal))
+            if (commit == '(' && span.Text.EndsWith(StringTable.Yn(), StringComparison.Ordinal))
             {
-                span.DictionaryName = span.DictionaryName.Substring(0, span.DictionaryName.Length - 2);
-                span.Line = span.StartOffset + span.DictionaryName.Length;
+                span.Text = span.Text.Substring(0, span.Text.Length - 2);
+                span.Caret = span.Start + span.Text.Length;
             }
             else if (item.CaretOffset >= 0 && commit != '(')
-                span.Line = span.StartOffset + span.DictionaryName.Length;
+                span.Caret = span.Start + span.Text.Length;
             return span;
         }
     }

@@ -2,12 +2,12 @@ namespace Completion
 {
     internal struct ParseSpan
     {
-        public int StartOffset;
+        public int Start;
 
-        public int EndOffset;
+        public int Length;
 
-        public string DictionaryName;
+        public string Text;
 
-        public int Line;
+        public int Caret;
     }
 }
