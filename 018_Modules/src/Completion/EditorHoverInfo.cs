@@ -213,23 +213,23 @@ namespace Completion
     }
 
     /// <summary>
-    /// Tooltip-lifecycle geometry. <see cref="MaxHoverDistance"/> is the idle gap beyond which a tooltip
-    /// is no longer kept open outside its caret rectangle.
+    /// Tooltip-lifecycle geometry. <see cref="MaxHoverMs"/> is the time since the tooltip was shown beyond
+    /// which it is no longer kept open outside its card's bounds.
     /// </summary>
     internal static class HoverGeometry
     {
-        public const int MaxHoverDistance = 1500;
+        public const int MaxHoverMs = 1500;
 
         /// <summary>
         /// Whether a tooltip that is currently on screen should stay open for the cursor now at
-        /// <paramref name="pos"/>. True while the cursor is inside the caret rectangle, or, while the idle gap
-        /// is not above <see cref="MaxHoverDistance"/>, inside the area spanning the last position and the caret rectangle.
+        /// <paramref name="pos"/>. True while the cursor is inside the card's bounds, or, while the time since it
+        /// was shown is not above <see cref="MaxHoverMs"/>, inside the area spanning the last position and the card.
         /// </summary>
-        public static bool IsWithinHoverArea(Point pos, Point lastPos, Rectangle caretRect, int idle)
+        public static bool IsWithinHoverArea(Point pos, Point lastPos, Rectangle cardBounds, int idle)
         {
-            if (caretRect.Contains(pos)) return true;
-            if (idle > MaxHoverDistance) return false;
-            var target = Rectangle.Union(new Rectangle(lastPos.X - 6, lastPos.Y - 6, 12, 12), caretRect);
+            if (cardBounds.Contains(pos)) return true;
+            if (idle > MaxHoverMs) return false;
+            var target = Rectangle.Union(new Rectangle(lastPos.X - 6, lastPos.Y - 6, 12, 12), cardBounds);
             target.Inflate(4, 4);
             return target.Contains(pos);
         }
