@@ -27,7 +27,7 @@ namespace Completion
         /// <summary>
         /// Wraps icon markup into a complete SVG document.
         /// </summary>
-        static string Recolor(string svg)
+        static string SvgDocument(string svg)
         {
             return StringTable.Text1() + svg +
                 StringTable.Text2();
@@ -51,17 +51,17 @@ namespace Completion
             return StringTable.Text3() + body + StringTable.Text6() + color + StringTable.Text7();
         }
 
-        public static Bitmap GetIcon(string v)
+        public static Bitmap GetIcon(string name)
         {
-            return RenderIcon(v, 16);
+            return RenderIcon(name, 16);
         }
 
         /// <summary>
         /// Bitmap for an icon at an exact size. Cached per (name, size).
         /// </summary>
-        public static Bitmap RenderIcon(string v, int w)
+        public static Bitmap RenderIcon(string name, int size)
         {
-            string key = w == 16 ? v : v + StringTable.Text8() + w.ToString();
+            string key = size == 16 ? name : name + StringTable.Text8() + size.ToString();
             lock (IconCache)
             {
                 Bitmap bitmap;
@@ -69,7 +69,7 @@ namespace Completion
                 {
                     return bitmap;
                 }
-                bitmap = new Bitmap(SvgBitmap.Create(LoadSvg(v)).Render(new Size(w, w),
+                bitmap = new Bitmap(SvgBitmap.Create(LoadSvg(name)).Render(new Size(size, size),
                     null, DefaultBoolean.Default, DefaultBoolean.Default));
                 IconCache[key] = bitmap;
                 return bitmap;
@@ -79,20 +79,20 @@ namespace Completion
         /// <summary>
         /// Parsed <c>SvgImage</c> for an icon, cached.
         /// </summary>
-        public static SvgImage LoadSvg(string v)
+        public static SvgImage LoadSvg(string name)
         {
             SvgImage image;
             lock (SvgCache)
             {
-                if (SvgCache.TryGetValue(v, out image))
+                if (SvgCache.TryGetValue(name, out image))
                 {
                     return image;
                 }
-                using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(SvgSources[v])))
+                using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(SvgSources[name])))
                 {
                     image = SvgImage.FromStream(stream);
                 }
-                SvgCache[v] = image;
+                SvgCache[name] = image;
             }
             return image;
         }
@@ -101,42 +101,42 @@ namespace Completion
 
         static readonly Dictionary<string, string> SvgSources = new Dictionary<string, string>
         {
-            { StringTable.Text9(), Recolor(Outline(StringTable.Text10(), StringTable.Text11())) },
-            { StringTable.Text12(), Recolor(StringTable.Text13()) },
-            { StringTable.Text14(), Recolor(StringTable.Text15() + Tint(StringTable.Text16(), StringTable.Text17())) },
-            { StringTable.Text18(), Recolor(Tint(StringTable.Text19(), StringTable.Text20()) + Outline(StringTable.Text21(), StringTable.Text20())) },
-            { StringTable.Text22(), Recolor(Tint(StringTable.Text23(), StringTable.Text20()) + Tint(StringTable.Text24(), StringTable.Text20())) },
-            { StringTable.Text25(), Recolor(Tint(StringTable.Text23(), StringTable.Text20()) + Tint(StringTable.Text26(), StringTable.Text27())) },
-            { StringTable.Text28(), Recolor(Tint(StringTable.Text29(), StringTable.Text20())) },
-            { StringTable.Text30(), Recolor(StringTable.Text31() + Tint(StringTable.Text32(), StringTable.Text20())) },
-            { StringTable.Text33(), Recolor(Outline(StringTable.Text34(), StringTable.Text27())) },
-            { StringTable.Text35(), Recolor(Tint(StringTable.Text36(), StringTable.Text20())) },
-            { StringTable.Text37(), Recolor(Tint(StringTable.Text38(), StringTable.Text20()) + Tint(StringTable.Text39(), StringTable.Text20()) + Tint(StringTable.Text40(), StringTable.Text20())) },
-            { StringTable.Text41(), Recolor(Tint(StringTable.Text42(), StringTable.Text20()) + Tint(StringTable.Text43(), StringTable.Text20())) },
-            { StringTable.Text44(), Recolor(Tint(StringTable.Text45(), StringTable.Text20()) + Tint(StringTable.Text46(), StringTable.Text47()) + Outline(StringTable.Text48(), StringTable.Text47())) },
-            { StringTable.Text49(), Recolor(Tint(StringTable.Text50(), StringTable.Text20()) + Tint(StringTable.Text51(), StringTable.Text20()) + Tint(StringTable.Text52(), StringTable.Text47())) },
-            { StringTable.Text53(), Recolor(Outline(StringTable.Text54(), StringTable.Text27())) },
-            { StringTable.Text55(), Recolor(StringTable.Text56()) },
-            { StringTable.Text57(), Recolor(Tint(StringTable.Text58(), StringTable.Text20()) + Tint(StringTable.Text59(), StringTable.Text20())) },
-            { StringTable.Text60(), Recolor(Tint(StringTable.Text61(), StringTable.Text20()) + Tint(StringTable.Text62(), StringTable.Text20())) },
-            { StringTable.Text63(), Recolor(Outline(StringTable.Text64(), StringTable.Text20())) },
-            { StringTable.Text65(), Recolor(Tint(StringTable.Text66(), StringTable.Text20())) },
-            { StringTable.Text67(), Recolor(StringTable.Text68() + Outline(StringTable.Text69(), StringTable.Text47())) },
-            { StringTable.Text70(), Recolor(Tint(StringTable.Text71(), StringTable.Text20()) + Tint(StringTable.Text72(), StringTable.Text20())) },
-            { StringTable.Text73(), Recolor(StringTable.Text74() + Tint(StringTable.Text75(), StringTable.Text27())) },
-            { StringTable.Text76(), Recolor(Tint(StringTable.Text77(), StringTable.Text20()) + Tint(StringTable.Text78(), StringTable.Text20())) },
-            { StringTable.Text79(), Recolor(Tint(StringTable.Text80(), StringTable.Text17())) },
-            { StringTable.Text81(), Recolor(StringTable.Text82() + Tint(StringTable.Text83(), StringTable.Text20())) },
-            { StringTable.Text84(), Recolor(StringTable.Text85() + Tint(StringTable.Text86(), StringTable.Text20())) },
-            { StringTable.Text87(), Recolor(Tint(StringTable.Text88(), StringTable.Text20()) + Outline(StringTable.Text89(), StringTable.Text20()) + Tint(StringTable.Text90(), StringTable.Text20())) },
-            { StringTable.Text91(), Recolor(StringTable.Text92() + Tint(StringTable.Text93(), StringTable.Text20())) },
-            { StringTable.Text94(), Recolor(Tint(StringTable.Text95(), StringTable.Text20()) + StringTable.Text96() + Tint(StringTable.Text97(), StringTable.Text20())) },
-            { StringTable.Text98(), Recolor(Tint(StringTable.Text99(), StringTable.Text20()) + StringTable.Text100()) },
-            { StringTable.Text101(), Recolor(StringTable.Text102() + Tint(StringTable.Text103(), StringTable.Text20())) },
-            { StringTable.Text104(), Recolor(StringTable.Text102() + Tint(StringTable.Text105(), StringTable.Text20())) },
-            { StringTable.Text106(), Recolor(Tint(StringTable.Text107(), StringTable.Text20()) + Tint(StringTable.Text108(), StringTable.Text20())) },
-            { StringTable.Text109(), Recolor(Tint(StringTable.Text110(), StringTable.Text20())) },
-            { StringTable.Text111(), Recolor(Tint(StringTable.Text112(), StringTable.Text20()) + Outline(StringTable.Text113(), StringTable.Text20()) + Outline(StringTable.Text114(), StringTable.Text20()) + Outline(StringTable.Text115(), StringTable.Text20()) + Tint(StringTable.Text116(), StringTable.Text20())) },
+            { StringTable.Text9(), SvgDocument(Outline(StringTable.Text10(), StringTable.Text11())) },
+            { StringTable.Text12(), SvgDocument(StringTable.Text13()) },
+            { StringTable.Text14(), SvgDocument(StringTable.Text15() + Tint(StringTable.Text16(), StringTable.Text17())) },
+            { StringTable.Text18(), SvgDocument(Tint(StringTable.Text19(), StringTable.Text20()) + Outline(StringTable.Text21(), StringTable.Text20())) },
+            { StringTable.Text22(), SvgDocument(Tint(StringTable.Text23(), StringTable.Text20()) + Tint(StringTable.Text24(), StringTable.Text20())) },
+            { StringTable.Text25(), SvgDocument(Tint(StringTable.Text23(), StringTable.Text20()) + Tint(StringTable.Text26(), StringTable.Text27())) },
+            { StringTable.Text28(), SvgDocument(Tint(StringTable.Text29(), StringTable.Text20())) },
+            { StringTable.Text30(), SvgDocument(StringTable.Text31() + Tint(StringTable.Text32(), StringTable.Text20())) },
+            { StringTable.Text33(), SvgDocument(Outline(StringTable.Text34(), StringTable.Text27())) },
+            { StringTable.Text35(), SvgDocument(Tint(StringTable.Text36(), StringTable.Text20())) },
+            { StringTable.Text37(), SvgDocument(Tint(StringTable.Text38(), StringTable.Text20()) + Tint(StringTable.Text39(), StringTable.Text20()) + Tint(StringTable.Text40(), StringTable.Text20())) },
+            { StringTable.Text41(), SvgDocument(Tint(StringTable.Text42(), StringTable.Text20()) + Tint(StringTable.Text43(), StringTable.Text20())) },
+            { StringTable.Text44(), SvgDocument(Tint(StringTable.Text45(), StringTable.Text20()) + Tint(StringTable.Text46(), StringTable.Text47()) + Outline(StringTable.Text48(), StringTable.Text47())) },
+            { StringTable.Text49(), SvgDocument(Tint(StringTable.Text50(), StringTable.Text20()) + Tint(StringTable.Text51(), StringTable.Text20()) + Tint(StringTable.Text52(), StringTable.Text47())) },
+            { StringTable.Text53(), SvgDocument(Outline(StringTable.Text54(), StringTable.Text27())) },
+            { StringTable.Text55(), SvgDocument(StringTable.Text56()) },
+            { StringTable.Text57(), SvgDocument(Tint(StringTable.Text58(), StringTable.Text20()) + Tint(StringTable.Text59(), StringTable.Text20())) },
+            { StringTable.Text60(), SvgDocument(Tint(StringTable.Text61(), StringTable.Text20()) + Tint(StringTable.Text62(), StringTable.Text20())) },
+            { StringTable.Text63(), SvgDocument(Outline(StringTable.Text64(), StringTable.Text20())) },
+            { StringTable.Text65(), SvgDocument(Tint(StringTable.Text66(), StringTable.Text20())) },
+            { StringTable.Text67(), SvgDocument(StringTable.Text68() + Outline(StringTable.Text69(), StringTable.Text47())) },
+            { StringTable.Text70(), SvgDocument(Tint(StringTable.Text71(), StringTable.Text20()) + Tint(StringTable.Text72(), StringTable.Text20())) },
+            { StringTable.Text73(), SvgDocument(StringTable.Text74() + Tint(StringTable.Text75(), StringTable.Text27())) },
+            { StringTable.Text76(), SvgDocument(Tint(StringTable.Text77(), StringTable.Text20()) + Tint(StringTable.Text78(), StringTable.Text20())) },
+            { StringTable.Text79(), SvgDocument(Tint(StringTable.Text80(), StringTable.Text17())) },
+            { StringTable.Text81(), SvgDocument(StringTable.Text82() + Tint(StringTable.Text83(), StringTable.Text20())) },
+            { StringTable.Text84(), SvgDocument(StringTable.Text85() + Tint(StringTable.Text86(), StringTable.Text20())) },
+            { StringTable.Text87(), SvgDocument(Tint(StringTable.Text88(), StringTable.Text20()) + Outline(StringTable.Text89(), StringTable.Text20()) + Tint(StringTable.Text90(), StringTable.Text20())) },
+            { StringTable.Text91(), SvgDocument(StringTable.Text92() + Tint(StringTable.Text93(), StringTable.Text20())) },
+            { StringTable.Text94(), SvgDocument(Tint(StringTable.Text95(), StringTable.Text20()) + StringTable.Text96() + Tint(StringTable.Text97(), StringTable.Text20())) },
+            { StringTable.Text98(), SvgDocument(Tint(StringTable.Text99(), StringTable.Text20()) + StringTable.Text100()) },
+            { StringTable.Text101(), SvgDocument(StringTable.Text102() + Tint(StringTable.Text103(), StringTable.Text20())) },
+            { StringTable.Text104(), SvgDocument(StringTable.Text102() + Tint(StringTable.Text105(), StringTable.Text20())) },
+            { StringTable.Text106(), SvgDocument(Tint(StringTable.Text107(), StringTable.Text20()) + Tint(StringTable.Text108(), StringTable.Text20())) },
+            { StringTable.Text109(), SvgDocument(Tint(StringTable.Text110(), StringTable.Text20())) },
+            { StringTable.Text111(), SvgDocument(Tint(StringTable.Text112(), StringTable.Text20()) + Outline(StringTable.Text113(), StringTable.Text20()) + Outline(StringTable.Text114(), StringTable.Text20()) + Outline(StringTable.Text115(), StringTable.Text20()) + Tint(StringTable.Text116(), StringTable.Text20())) },
         };
     }
 }
