@@ -38,8 +38,8 @@ namespace TalnoTo.Modules.QueryExecutor
 
         public static RunRange Find(IScriptAnalysis analysis, RunMode mode, int caret)
         {
-            var a = analysis.Text.Length;
-            caret = Math.Max(0, Math.Min(caret, a));
+            var length = analysis.Text.Length;
+            caret = Math.Max(0, Math.Min(caret, length));
             var tree = analysis.StatementAt(caret);
 
             switch (mode)
@@ -60,7 +60,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 {
                     var suffix = analysis.Text.Substring(caret);
                     if (IsBlankOrComment(suffix)) return null;
-                    return new RunRange { Start = caret, End = a };
+                    return new RunRange { Start = caret, End = length };
                 }
             }
         }
@@ -87,23 +87,23 @@ namespace TalnoTo.Modules.QueryExecutor
         /// </summary>
         public static RunRange FindForRewrite(IScriptAnalysis analysis, int caret)
         {
-            var a = analysis.Text.Length;
-            caret = Math.Max(0, Math.Min(caret, a));
+            var length = analysis.Text.Length;
+            caret = Math.Max(0, Math.Min(caret, length));
 
             var node = analysis.StatementAt(caret);
             if (node == null) return null;
 
             var statements = Statements(analysis);
-            var of = -1;
+            var index = -1;
             for (var i = 0; i < statements.Count; i++)
             {
                 if (statements[i].BatchIndex == node.BatchIndex && statements[i].Start == node.Start
-                    && statements[i].End == node.End) { of = i; break; }
+                    && statements[i].End == node.End) { index = i; break; }
             }
-            if (of < 0) return Find(analysis, RunMode.Current, caret);
+            if (index < 0) return Find(analysis, RunMode.Current, caret);
 
-            var first = of;
-            var last = of;
+            var first = index;
+            var last = index;
             while (last + 1 < statements.Count && IsRewriteContinuation(analysis.Text, statements[last], statements[last + 1])) last++;
             while (first > 0 && IsRewriteContinuation(analysis.Text, statements[first - 1], statements[first])) first--;
             var end = statements[last].End;

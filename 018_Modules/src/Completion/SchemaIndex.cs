@@ -31,28 +31,28 @@ internal sealed class SchemaIndex
 
 	private SchemaIndex(Models.DatabaseSnapshot snapshot)
 	{
-		foreach(var item in snapshot.Tables)
+		foreach(var table in snapshot.Tables)
 		{
-			AddObject(item);
+			AddObject(table);
 		}
-		foreach(var item2 in snapshot.Views)
+		foreach(var view in snapshot.Views)
 		{
-			AddObject(item2);
+			AddObject(view);
 		}
 		Routines.AddRange(snapshot.Routines);
-		var hashSet = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-		foreach(var item3 in snapshot.Schemas)
+		var seenSchemas = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		foreach(var schema in snapshot.Schemas)
 		{
-			if(!string.IsNullOrEmpty(item3.Name) && hashSet.Add(item3.Name))
+			if(!string.IsNullOrEmpty(schema.Name) && seenSchemas.Add(schema.Name))
 			{
-				Schemas.Add(item3.Name);
+				Schemas.Add(schema.Name);
 			}
 		}
-		foreach(var item4 in Objects.Concat(Routines))
+		foreach(var dbObject in Objects.Concat(Routines))
 		{
-			if(!string.IsNullOrEmpty(item4.Schema) && hashSet.Add(item4.Schema))
+			if(!string.IsNullOrEmpty(dbObject.Schema) && seenSchemas.Add(dbObject.Schema))
 			{
-				Schemas.Add(item4.Schema);
+				Schemas.Add(dbObject.Schema);
 			}
 		}
 	}
@@ -87,10 +87,10 @@ internal sealed class SchemaIndex
 		var list = query.Where(MatchesPrefixSchema).ToList();
 		if(prefixSchema == null && list.Count > 1 && targetSchema != null)
 		{
-			var list2 = list.Where(MatchesTargetSchema).ToList();
-			if(list2.Count > 0)
+			var inTargetSchema = list.Where(MatchesTargetSchema).ToList();
+			if(inTargetSchema.Count > 0)
 			{
-				return list2;
+				return inTargetSchema;
 			}
 		}
 		return list;
