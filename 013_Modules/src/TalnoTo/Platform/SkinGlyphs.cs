@@ -34,9 +34,9 @@ namespace TalnoTo.Platform
                 using (var fill = new SolidBrush(Color.FromArgb(242, 176, 30)))
                 using (var edge = new Pen(Color.FromArgb(200, 138, 0), 1f) { LineJoin = LineJoin.Round })
                 {
-                    PointF[] tri = Tri();
-                    g.FillPolygon(fill, tri);
-                    g.DrawPolygon(edge, tri);
+                    PointF[] star = Star();
+                    g.FillPolygon(fill, star);
+                    g.DrawPolygon(edge, star);
                 }
             });
         }
@@ -45,10 +45,10 @@ namespace TalnoTo.Platform
             return Render(g =>
             {
                 using (var p = new Pen(Color.FromArgb(154, 160, 166), 1.2f) { LineJoin = LineJoin.Round })
-                    g.DrawPolygon(p, Tri());
+                    g.DrawPolygon(p, Star());
             });
         }
-        private static PointF[] Tri()
+        private static PointF[] Star()
         {
             var pts = new PointF[10];
             for (int i = 0; i < 10; i++)
@@ -62,7 +62,7 @@ namespace TalnoTo.Platform
 
         private static Bitmap Render(Action<Graphics> paint)
         {
-            var b = new Bitmap(Xpx, Xpx);
+            var b = new Bitmap(GlyphSize, GlyphSize);
             using (var g = Graphics.FromImage(b))
             {
                 g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -70,6 +70,6 @@ namespace TalnoTo.Platform
             }
             return b;
         }
-        private const int Xpx = 16;
+        private const int GlyphSize = 16;
     }
 }
