@@ -13,7 +13,7 @@ using TalnoTo.Modules.QueryExecutor.Autocomplete;
 namespace TalnoTo.Modules.QueryExecutor;
 
 /// <summary>
-/// F26 alias cleanup: edits a connection store's alias sidecar (<c>*.aliases.json</c>).
+/// Alias cleanup: edits a connection store's alias sidecar (<c>*.aliases.json</c>).
 /// For every table of the store's loaded metadata the user sees the generated short
 /// name and can type a custom one.
 /// </summary>
@@ -77,7 +77,7 @@ public partial class AliasMapDialog : DevExpress.XtraEditors.XtraForm
     private string SidecarPath(ConnectionRef connection) => StoreFiles.Aliases(
         services.Notes.GetModuleFolder(connection.ProjectId), connection.ConnectionId);
 
-    /// <summary>Loads the selected store's sidecar + metadata into the grid (F26).</summary>
+    /// <summary>Loads the selected store's sidecar + metadata into the grid.</summary>
     private void ReloadSelection()
     {
         selected = storeCombo.SelectedIndex >= 0 && storeCombo.SelectedIndex < stores.Count
@@ -145,7 +145,7 @@ public partial class AliasMapDialog : DevExpress.XtraEditors.XtraForm
         gridControl.RefreshDataSource();
     }
 
-    /// <summary>Persists the edited rows to the selected store's sidecar; false shows the error (F26).</summary>
+    /// <summary>Persists the edited rows to the selected store's sidecar; false shows the error.</summary>
     private bool CommitToStore()
     {
         if (selected is null)

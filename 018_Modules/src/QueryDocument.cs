@@ -8,7 +8,7 @@ using TalnoTo.Models;
 
 namespace TalnoTo.Modules.QueryExecutor
 {
-    /// <summary>Document object of a QUERY window (spec §1.6): wraps the QueryView UserControl.</summary>
+    /// <summary>Document object of a QUERY window: wraps the QueryView UserControl.</summary>
     public class QueryDocument : IModuleDocument, IDisposable, IDocumentFile, IDocumentSession,
         IAssistantContext, IAssistantActions, IAssistantLink
     {
@@ -88,7 +88,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 yield return "DB: " + Connection.DatabaseName;
         }
 
-        /// <summary>Dirty state (spec §3): since DB load / last save.</summary>
+        /// <summary>Dirty state: since DB load / last save.</summary>
         public bool IsDirty
         {
             get
@@ -117,7 +117,7 @@ namespace TalnoTo.Modules.QueryExecutor
             return _view.ConfirmClose();
         }
 
-        /// <summary>Restore on start: global setting (spec §8.7), default ON on errors.</summary>
+        /// <summary>Restore on start: global setting, default ON on errors.</summary>
         public bool RestoreOnStart
         {
             get
@@ -132,14 +132,14 @@ namespace TalnoTo.Modules.QueryExecutor
         public void Activated() { ActiveDocumentRegistry.SetExplicit(this); }
         public void Deactivated() { }
 
-        /// <summary>Sync the selected connection (GUI; spec §8.15): display + target connection.</summary>
+        /// <summary>Sync the selected connection (GUI): display + target connection.</summary>
         public void OnConnectionChanged(ConnectionRef connection)
         {
             Connection = connection;
             _view.ShowConnection();
         }
 
-        /// <summary>The connection was removed from the Navigator – detach the document (spec §8.30).</summary>
+        /// <summary>The connection was removed from the Navigator – detach the document.</summary>
         public void OnConnectionRemoved()
         {
             Connection = null;
@@ -152,7 +152,7 @@ namespace TalnoTo.Modules.QueryExecutor
             _view.Dispose();
         }
 
-        // ---- Assistant (EMS-01-40x): IAssistantContext ------------------
+        // ---- Assistant: IAssistantContext ------------------
 
         public string ScriptTitle { get { return Title; } }
 
@@ -190,7 +190,7 @@ namespace TalnoTo.Modules.QueryExecutor
             return _view.AssistantRunSummary();
         }
 
-        // ---- Assistant (§8): Range-basierte Antwort-Anwendung -----------
+        // ---- Assistant: Range-basierte Antwort-Anwendung -----------
 
         public AssistantRange CaptureRange()
         {
@@ -223,7 +223,7 @@ namespace TalnoTo.Modules.QueryExecutor
             get { return _view.AssistantHasErrors(); }
         }
 
-        /// <summary>Internal access to the QueryView (for Suche/Ersetzen, EMS-01-10e/g).</summary>
+        /// <summary>Internal access to the QueryView (for Suche/Ersetzen).</summary>
         public QueryView QueryView
         {
             get { return _view; }

@@ -12,7 +12,7 @@ using TalnoTo.Modules.QueryExecutor.Snippets;
 namespace TalnoTo.Modules.QueryExecutor
 {
     /// <summary>
-    /// The QUERY window (spec §1.6): the SQL editor on top, the results below it (one grid tab per result
+    /// The QUERY window: the SQL editor on top, the results below it (one grid tab per result
     /// set, the message report and the estimated plan), a splitter between them, and the connection line.
     /// <see cref="QueryDocument"/> wraps it for the shell; the module's commands act on it.
     /// </summary>

@@ -3,10 +3,10 @@ using System.Data;
 
 namespace TalnoTo.Modules.QueryExecutor
 {
-    /// <summary>Result set of a statement run, including metadata (spec §8.17).</summary>
+    /// <summary>Result set of a statement run, including metadata.</summary>
     public sealed class ResultSetData
     {
-        /// <summary>1-based number of the result set in the run (spec §8.16d).</summary>
+        /// <summary>1-based number of the result set in the run.</summary>
         public int Index { get; set; }
 
         /// <summary>The raw query result. Column types follow the DataReader schema.</summary>
@@ -15,16 +15,16 @@ namespace TalnoTo.Modules.QueryExecutor
         /// <summary>Rows delivered (= Table.Rows.Count).</summary>
         public int Rows { get; set; }
 
-        /// <summary>The statement text that produced this result set (metadata, spec §8.17).</summary>
+        /// <summary>The statement text that produced this result set (metadata).</summary>
         public string Sql { get; set; }
 
-        /// <summary>Name (PROMPT IS) or "Result set n" (spec §8.17).</summary>
+        /// <summary>Name (PROMPT IS) or "Result set n".</summary>
         public string Name { get; set; }
 
-        /// <summary>Batch index (1-based) of this result set; since spec §8.10.</summary>
+        /// <summary>Batch index (1-based) of this result set.</summary>
         public int BatchIndex { get; set; }
 
-        /// <summary>Execution is row-capped (SET ROWLIMIT, spec §8.18).</summary>
+        /// <summary>Execution is row-capped (SET ROWLIMIT).</summary>
         public bool Capped { get; set; }
 
         public ResultSetData() { }

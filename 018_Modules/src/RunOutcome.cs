@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace TalnoTo.Modules.QueryExecutor
 {
-    /// <summary>Execution data of one statement (for COMMIT/ROLLBACK; spec §7.3).</summary>
+    /// <summary>Execution data of one statement (for COMMIT/ROLLBACK).</summary>
     public sealed class RunStatement
     {
         /// <summary>1-based order of execution.</summary>
@@ -22,7 +22,7 @@ namespace TalnoTo.Modules.QueryExecutor
         public string Error { get; set; }
             = null;
 
-        /// <summary>Error line (0-based, local; -1 = unknown; since spec §8.20).</summary>
+        /// <summary>Error line (0-based, local; -1 = unknown).</summary>
         public int ErrorLine { get; set; } = -1;
     }
 
@@ -36,21 +36,21 @@ namespace TalnoTo.Modules.QueryExecutor
         /// <summary>Rows per result set.</summary>
         public int[] RowsPerSet { get; set; } = new int[0];
 
-        /// <summary>Execution is row-capped (SET ROWLIMIT)? (spec §8.18).</summary>
+        /// <summary>Execution is row-capped (SET ROWLIMIT)?</summary>
         public bool Capped { get; set; }
 
-        /// <summary>Row-capped per result set (spec §8.18).</summary>
+        /// <summary>Row-capped per result set.</summary>
         public bool[] CappedPerSet { get; set; } = new bool[0];
 
-        /// <summary>First failing line (0-based, local; -1 = none; since spec §8.20).</summary>
+        /// <summary>First failing line (0-based, local; -1 = none).</summary>
         public int ErrorLine { get; set; } = -1;
 
         public string ErrorMessage { get; set; }
 
-        /// <summary>Error lines (0-based, local) of all failing statements (spec §8.20e).</summary>
+        /// <summary>Error lines (0-based, local) of all failing statements.</summary>
         public List<int> ErrorLines { get; } = new List<int>();
 
-        /// <summary>Fehlertexte der Anweisungen (spec §8.20e).</summary>
+        /// <summary>Fehlertexte der Anweisungen.</summary>
         public List<string> ErrorTexts { get; } = new List<string>();
     }
 }
