@@ -13,7 +13,7 @@ using TalnoTo.Modules.QueryExecutor.Autocomplete;
 namespace TalnoTo.Modules.QueryExecutor;
 
 /// <summary>
-/// Alias cleanup: edits a connection store's alias sidecar (<c>*.aliases.json</c>).
+/// Alias cleanup: edits a connection store's alias sidecar (<c>Data\aliases_&lt;connection&gt;.txt</c> in the module folder).
 /// For every table of the store's loaded metadata the user sees the generated short
 /// name and can type a custom one.
 /// </summary>

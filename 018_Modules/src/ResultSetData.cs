@@ -6,7 +6,7 @@ namespace TalnoTo.Modules.QueryExecutor
     /// <summary>Result set of a statement run, including metadata.</summary>
     public sealed class ResultSetData
     {
-        /// <summary>1-based number of the result set in the run.</summary>
+        /// <summary>0-based number of the result set in the run.</summary>
         public int Index { get; set; }
 
         /// <summary>The raw query result. Column types follow the DataReader schema.</summary>
@@ -18,13 +18,13 @@ namespace TalnoTo.Modules.QueryExecutor
         /// <summary>The statement text that produced this result set (metadata).</summary>
         public string Sql { get; set; }
 
-        /// <summary>Name (PROMPT IS) or "Result set n".</summary>
+        /// <summary>The name the batch's result plan gives the result set (PROMPT IS); null when it has none.</summary>
         public string Name { get; set; }
 
-        /// <summary>Batch index (1-based) of this result set.</summary>
+        /// <summary>Batch index (0-based) of this result set.</summary>
         public int BatchIndex { get; set; }
 
-        /// <summary>Execution is row-capped (SET ROWLIMIT).</summary>
+        /// <summary>The result set was cut at the run's row limit (MaxRows).</summary>
         public bool Capped { get; set; }
 
         public ResultSetData() { }

@@ -36,7 +36,7 @@ namespace TalnoTo.Modules.QueryExecutor
         /// <summary>Rows per result set.</summary>
         public int[] RowsPerSet { get; set; } = new int[0];
 
-        /// <summary>Execution is row-capped (SET ROWLIMIT)?</summary>
+        /// <summary>Was a result set cut at the row limit (MaxRows)?</summary>
         public bool Capped { get; set; }
 
         /// <summary>Row-capped per result set.</summary>

@@ -75,7 +75,7 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
             Problems = new List<string>();
         }
 
-        /// <summary>Parse a .helpjson document. Malformed entries are
+        /// <summary>Parse a keyword help .json document. Malformed entries are
         /// reported in Problems, not thrown — one bad row must not
         /// silence the whole file.</summary>
         public static HelpFile Parse(string json)
