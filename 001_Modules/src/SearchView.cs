@@ -166,7 +166,7 @@ namespace TalnoTo.Modules.Search
             try
             {
                 T v = hostServices.Settings.Get<T>(key, null);
-                return (object)v == null ? fallback : v;
+                return v == null ? fallback : v;
             }
             catch (Exception)
             {

@@ -33,8 +33,8 @@ namespace TalnoTo.Modules.QueryExecutor
             if (m.Msg == WmMouseActivate) { m.Result = (IntPtr)MaNoActivate; return; }
             if (m.Msg == WmLButtonDown || m.Msg == WmLButtonDblClk)
             {
-                long l = ((System.Int64)((System.IntPtr)m.LParam));
-                int i = IndexFromPoint((int)(short)(l & 0xFFFF), (int)(short)((l >> 16) & 0xFFFF));
+                long l = (System.Int64)m.LParam;
+                int i = IndexFromPoint((short)(l & 0xFFFF), (short)((l >> 16) & 0xFFFF));
                 if (i >= 0)
                 {
                     System.Action<int> handler = m.Msg == WmLButtonDown ? rowDown : rowDouble;

@@ -41,7 +41,7 @@ namespace TalnoTo.Modules.QueryExecutor
 
             object okArg = request.Arguments != null && request.Arguments.ContainsKey(StringTable.GetString850())
                 ? request.Arguments[StringTable.GetString850()] : null;
-            var seedObject = okArg is ObjectRef ? (ObjectRef)okArg : null;
+            var seedObject = okArg as ObjectRef;
             if (seedObject != null)
             {
                 if (request.GetArgument(StringTable.GetString851()) == StringTable.GetString852())
@@ -122,7 +122,7 @@ namespace TalnoTo.Modules.QueryExecutor
         {
             get
             {
-                try { return _services.Settings.Get<bool>(StringTable.GetString855(), (ConnectionRef)null); }
+                try { return _services.Settings.Get<bool>(StringTable.GetString855(), null); }
                 catch (Exception) { return true; }
             }
         }

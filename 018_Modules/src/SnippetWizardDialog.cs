@@ -148,7 +148,7 @@ namespace TalnoTo.Modules.QueryExecutor
 			ListView list = (ListView)sender;
 			bool selected = e.Item != null && e.Item.Selected;
 			Color back = selected ? (list.Focused ? ThemeColors.GetHighlightColor() : Blend(ThemeColors.GetWindowColor(), ThemeColors.GetHighlightColor(), 0.5f)) : ThemeColors.GetWindowColor();
-			Color fore = selected ? (((double)back.R * 0.299 + (double)back.G * 0.587 + (double)back.B * 0.114) < 140 ? Color.White : Color.Black) : (e.ColumnIndex == 0 ? ThemeColors.GetWindowTextColor() : ThemeColors.GetMutedTextColor());
+			Color fore = selected ? ((back.R * 0.299 + back.G * 0.587 + back.B * 0.114) < 140 ? Color.White : Color.Black) : (e.ColumnIndex == 0 ? ThemeColors.GetWindowTextColor() : ThemeColors.GetMutedTextColor());
 			using (SolidBrush brush = new SolidBrush(back)) { e.Graphics.FillRectangle(brush, e.Bounds); }
 			Rectangle textBounds = Rectangle.Inflate(e.Bounds, -4, 0);
 			TextRenderer.DrawText(e.Graphics, e.SubItem.Text, list.Font, textBounds, fore, TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter);
@@ -273,10 +273,10 @@ namespace TalnoTo.Modules.QueryExecutor
 			WizardStep current = this.model.Current;
 			foreach (WizardStep step in this.model.Steps)
 			{
-				bool done = this.model.IsDone(step) && (object)step != (object)current;
+				bool done = this.model.IsDone(step) && step != current;
 				chips.Add(new WizardChip {
 					Text = (done ? StringTable.GetString1744() : string.Empty) + this.model.ChipText(step),
-					State = (object)step == (object)current ? ChipState.Current : (done ? ChipState.Done : ChipState.Pending),
+					State = step == current ? ChipState.Current : (done ? ChipState.Done : ChipState.Pending),
 					Clickable = done
 				});
 			}

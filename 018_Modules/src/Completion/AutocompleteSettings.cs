@@ -92,7 +92,7 @@ namespace Completion
         {
             try
             {
-                return settings.Get<bool>(key, (ConnectionRef)null);
+                return settings.Get<bool>(key, null);
             }
             catch (Exception)
             {
@@ -104,7 +104,7 @@ namespace Completion
         {
             try
             {
-                return settings.Get<int>(key, (ConnectionRef)null);
+                return settings.Get<int>(key, null);
             }
             catch (Exception)
             {
@@ -116,7 +116,7 @@ namespace Completion
         {
             try
             {
-                return settings.Get<string>(key, (ConnectionRef)null) ?? standard;
+                return settings.Get<string>(key, null) ?? standard;
             }
             catch (Exception)
             {

@@ -37,16 +37,16 @@ namespace Completion
 
         public void Save(TalnoTo.Contracts.ISettingsService settings)
         {
-            settings.Set(StringTable.GetString1583(), (object)KeywordCase);
-            settings.Set(StringTable.GetString1584(), (object)Commas);
-            settings.Set(StringTable.GetString1586(), (object)BreakPerClause);
-            settings.Set(StringTable.GetString1585(), (object)this.IndentStyle);
-            settings.Set(StringTable.GetString1587(), (object)JoinOnOwnLine);
-            settings.Set(StringTable.GetString1588(), (object)KeepBlankLines);
-            settings.Set(StringTable.GetString1589(), (object)this.CompactLists);
-            settings.Set(StringTable.GetString1590(), (object)CompactMaxItems);
-            settings.Set(StringTable.GetString1591(), (object)CompactMaxChars);
-            settings.Set(StringTable.GetString1592(), (object)this.Generated);
+            settings.Set(StringTable.GetString1583(), KeywordCase);
+            settings.Set(StringTable.GetString1584(), Commas);
+            settings.Set(StringTable.GetString1586(), BreakPerClause);
+            settings.Set(StringTable.GetString1585(), this.IndentStyle);
+            settings.Set(StringTable.GetString1587(), JoinOnOwnLine);
+            settings.Set(StringTable.GetString1588(), KeepBlankLines);
+            settings.Set(StringTable.GetString1589(), this.CompactLists);
+            settings.Set(StringTable.GetString1590(), CompactMaxItems);
+            settings.Set(StringTable.GetString1591(), CompactMaxChars);
+            settings.Set(StringTable.GetString1592(), this.Generated);
         }
 
         public TalnoTo.Modules.QueryExecutor.Formatting.SqlFormatOptions ToFormatOptions(TalnoTo.Contracts.EditorOptions editor, string newLine)
