@@ -34,7 +34,7 @@ namespace TalnoTo.Modules.QueryExecutor
         private Action<DataTable> firstResultReady; // FirstResultReady
         private Action<ResultSetData> resultReady;  // ResultReady
         private string runDescription;              // RunDescription
-        private int maxRows = 50000;                // MaxRows
+        private int maxRows = QuerySettings.MaxRowsInGrid; // MaxRows
 
         public QueryRunner(IDatabaseService database, IScriptAnalysisService analysis, ConnectionRef connection)
         {

@@ -226,7 +226,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 tick++;
                 if ((tick & 127) == 0) req.Cancellation.ThrowIfCancellationRequested();
                 int tier = CompletionMatcher.Tier(matchText ?? item.Text, at.Prefix);
-                if (tier == -1) return false;
+                if (tier == CompletionMatcher.NoMatch) return false;
                 string key = item.Kind.ToString() + StringTable.GetString2775() + item.InsertText + StringTable.GetString2775() + item.Detail;
                 if (!seen.Add(key)) return false;
                 item.Tier = tier;
@@ -728,7 +728,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 {
                     foreach (DbColumn column in SchemaIndex.GetColumns(obj))
                     {
-                        if (CompletionMatcher.Tier(column.Name, at.Prefix) == -1) continue;
+                        if (CompletionMatcher.Tier(column.Name, at.Prefix) == CompletionMatcher.NoMatch) continue;
                         if (added >= limit)
                         {
                             truncated = true;
@@ -907,7 +907,7 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
                 HashSet<string> taken = SourceNames();
                 foreach (DbObject obj in index.Objects.Where(o => o is DbTable || o is DbView))
                 {
-                    if (CompletionMatcher.Tier(obj.Name, at.Prefix) == -1) continue;
+                    if (CompletionMatcher.Tier(obj.Name, at.Prefix) == CompletionMatcher.NoMatch) continue;
                     foreach (KeyValuePair<ScriptSource, DbObject> pair in resolved)
                     {
                         List<BindingSet> bindings = JoinBuilder.BuildJoinConditions(pair.Value, obj, req.VirtualKeys);

@@ -44,7 +44,7 @@ namespace Completion
                 return options;
             }
             string opening = Read(settings, StringTable.GetString942(), StringTable.GetString944());
-            options.Mode = (OpeningMode)(opening == StringTable.GetString945() ? 1 : opening == StringTable.GetString946() ? 2 : 0);
+            options.Mode = opening == StringTable.GetString945() ? OpeningMode.Automatic : opening == StringTable.GetString946() ? OpeningMode.Both : OpeningMode.Manual;
             options.MinLetters = Clamp(Read(settings, StringTable.GetString948(), 2), 1, 10);
             options.DebounceMs = Clamp(Read(settings, StringTable.GetString951(), 150), 50, 1000);
             options.BudgetMs = Clamp(Read(settings, StringTable.GetString954(), 100), 0, 2000);
@@ -53,7 +53,7 @@ namespace Completion
             options.CommitCharacters = Read(settings, StringTable.GetString965(), StringTable.GetString967()) ?? string.Empty;
             options.OverForWindowFunctions = Read(settings, StringTable.GetString969(), true);
             options.AutoParentheses = Read(settings, StringTable.GetString972(), true);
-            options.JoinOnOrder = (OnOrder)(Read(settings, StringTable.GetString975(), StringTable.GetString977()) == StringTable.GetString978() ? 1 : 0);
+            options.JoinOnOrder = Read(settings, StringTable.GetString975(), StringTable.GetString977()) == StringTable.GetString978() ? OnOrder.ExistingTableFirst : OnOrder.NewTableFirst;
             options.SuggestAlias = Read(settings, StringTable.GetString980(), true);
             options.AcceptWithoutArrows = Read(settings, StringTable.GetString983(), true);
             options.DocumentationDelayMs = Clamp(Read(settings, StringTable.GetString990(), 600), 0, 5000);

@@ -129,10 +129,10 @@ namespace Completion
                 if (filter.Length > 0 && item.ReplaceStart != null)
                     continue;
                 int tier = filter.Length == 0 ? item.Tier : CompletionMatcher.Tier(item.Text, filter);
-                if (tier == -1)
+                if (tier == CompletionMatcher.NoMatch)
                     continue;
                 //! Snippets list only behind a word already being typed, and only for close matches.
-                if (item.Kind == CompletionKind.Snippet && (filter.Length == 0 || tier > 1))
+                if (item.Kind == CompletionKind.Snippet && (filter.Length == 0 || tier > CompletionMatcher.Prefix))
                     continue;
                 item.Tier = tier;
                 item.Rank = filter.Length == 0 ? item.Rank : CompletionMatcher.Rank(item.Text, filter);
@@ -151,7 +151,7 @@ namespace Completion
             int snippets = 0;
             foreach (CompletionItem item in ranked)
             {
-                if (item.Kind == CompletionKind.Snippet && ++snippets > 5)
+                if (item.Kind == CompletionKind.Snippet && ++snippets > CompletionEngine.SnippetLimit)
                     continue;
                 m_filtered.Add(item);
             }

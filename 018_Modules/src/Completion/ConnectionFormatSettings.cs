@@ -15,8 +15,8 @@ namespace Completion
         public bool JoinOnOwnLine = true;
         public bool CompactLists;
         public bool KeepBlankLines = true;
-        public int CompactMaxItems = 5;
-        public int CompactMaxChars = 100;
+        public int CompactMaxItems = SettingReader.DefaultMaxItems;
+        public int CompactMaxChars = SettingReader.DefaultMaxChars;
         public bool Generated = true;
 
         public static FormatSettings Load(TalnoTo.Contracts.ISettingsService settings)
