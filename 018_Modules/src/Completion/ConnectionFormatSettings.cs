@@ -148,7 +148,7 @@ namespace Completion
         {
             public string Name { get; set; }
             public string Dialect { get; set; }
-            public string Description { get; set; }
+            public string Sql { get; set; }
 
             public override string ToString()
             {
@@ -162,37 +162,37 @@ namespace Completion
             {
                 Name = StringTable.SampleName1(),
                 Dialect = StringTable.GetString740(),
-                Description = StringTable.SampleDescription1()
+                Sql = StringTable.SampleDescription1()
             },
             new SampleQuery
             {
                 Name = StringTable.SampleName2(),
                 Dialect = StringTable.SampleDialect2(),
-                Description = StringTable.SampleDescription2()
+                Sql = StringTable.SampleDescription2()
             },
             new SampleQuery
             {
                 Name = StringTable.SampleName3(),
                 Dialect = StringTable.SampleDialect3(),
-                Description = StringTable.SampleDescription3()
+                Sql = StringTable.SampleDescription3()
             },
             new SampleQuery
             {
                 Name = StringTable.SampleName4(),
                 Dialect = StringTable.SampleDialect4(),
-                Description = StringTable.SampleDescription4()
+                Sql = StringTable.SampleDescription4()
             },
             new SampleQuery
             {
                 Name = StringTable.SampleName5(),
                 Dialect = StringTable.SampleDialect5(),
-                Description = StringTable.SampleDescription5()
+                Sql = StringTable.SampleDescription5()
             },
             new SampleQuery
             {
                 Name = StringTable.SampleName6(),
                 Dialect = StringTable.SampleDialect6(),
-                Description = StringTable.SampleDescription6()
+                Sql = StringTable.SampleDescription6()
             }
         };
     }

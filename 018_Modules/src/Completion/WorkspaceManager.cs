@@ -94,7 +94,7 @@ namespace Completion
             {
                 var query = sample.SelectedItem as SampleQueries.SampleQuery;
                 if (query == null) { preview.Text = string.Empty; return; }
-                SqlFormatResult result = SqlFormatter.Format(query.Description, query.Dialect, Current().ToFormatOptions(null, "\r\n"));
+                SqlFormatResult result = SqlFormatter.Format(query.Sql, query.Dialect, Current().ToFormatOptions(null, "\r\n"));
                 preview.Text = result.Text;
             }
             foreach (ComboBox combo in new[] { keywordCase, commas, indent, sample }) combo.SelectedIndexChanged += (s, e) => Refresh();
