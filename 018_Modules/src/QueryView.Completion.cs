@@ -234,7 +234,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 return;
             }
             completion = session;
-            ShowPopup(session.Items.Cast<object>().ToList(), caret, index => Accept(session, index, settings.Tab));
+            ShowPopup(session.Items.Cast<object>().ToList(), caret, index => Accept(session, index, settings.ReplaceWholeWord));
         }
 
         /// <summary>Inserts the item of the session's list and remembers it for the next lists.</summary>

@@ -48,7 +48,7 @@ namespace Completion
             options.MinLetters = Clamp(Read(settings, StringTable.GetString948(), 2), 1, 10);
             options.DebounceMs = Clamp(Read(settings, StringTable.GetString951(), 150), 50, 1000);
             options.BudgetMs = Clamp(Read(settings, StringTable.GetString954(), 100), 0, 2000);
-            options.Tab = Read(settings, StringTable.GetString957(), StringTable.GetString959()) != StringTable.GetString960();
+            options.ReplaceWholeWord = Read(settings, StringTable.GetString957(), StringTable.GetString959()) != StringTable.GetString960();
             options.SingleMatch = Read(settings, StringTable.GetString962(), true);
             options.CommitCharacters = Read(settings, StringTable.GetString965(), StringTable.GetString967()) ?? string.Empty;
             options.OverForWindowFunctions = Read(settings, StringTable.GetString969(), true);
@@ -127,7 +127,7 @@ namespace Completion
         public int MinLetters = 2;
         public int DebounceMs = 150;
         public int BudgetMs = 100;
-        public bool Tab = true;
+        public bool ReplaceWholeWord = true;
         public bool SingleMatch = true;
         public string CommitCharacters = StringTable.GetString967();
         public bool OverForWindowFunctions = true;
