@@ -23,7 +23,7 @@ namespace TalnoTo.Modules.QueryExecutor
         /// <summary>
         /// The SQL literal for one cell value. NULL/DBNull -> NULL; strings
         /// are quoted via the dialect; booleans use the engine's keywords
-        /// (Access has no TRUE - it is -1 / 0); date/time use the
+        /// (SQL Server has no TRUE - it is 1 / 0); date/time use the
         /// connection's own date-literal form; numbers are emitted via the
         /// invariant culture so a comma-decimal locale cannot break the
         /// script. Anything else falls back to quoting its string form.
