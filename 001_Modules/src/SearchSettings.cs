@@ -28,10 +28,10 @@ namespace TalnoTo.Modules.Search
         {
             const int minimumWaitMs = 200;
             const int maximumWaitMs = 3000;
-            const int minimumUsageMs = 100;
-            const int maximumUsageMs = 100000;
-            const int minimumDepth = 1;
-            const int maximumDepth = 16;
+            const int minimumResults = 100;
+            const int maximumResults = 100000;
+            const int minimumParallelReads = 1;
+            const int maximumParallelReads = 16;
             const int maximumDefinitionKb = 65536;
             const int maximumCacheMb = 1024;
             const int maximumRegexSeconds = 60;
@@ -52,7 +52,7 @@ namespace TalnoTo.Modules.Search
                     new SettingField
                     {
                         Key = MaxResultsKey, Label = "Cap results (rows)", Type = SettingFieldType.Number,
-                        Default = 5000, Min = minimumUsageMs, Max = maximumUsageMs, Group = GroupResults
+                        Default = 5000, Min = minimumResults, Max = maximumResults, Group = GroupResults
                     },
                     new SettingField
                     {
@@ -77,22 +77,22 @@ namespace TalnoTo.Modules.Search
                     new SettingField
                     {
                         Key = ParallelKey, Label = "Parallel metadata reads", Type = SettingFieldType.Number,
-                        Default = 4, Min = minimumDepth, Max = maximumDepth, Group = GroupCode
+                        Default = 4, Min = minimumParallelReads, Max = maximumParallelReads, Group = GroupCode
                     },
                     new SettingField
                     {
                         Key = MaxDefinitionKey, Label = "Definition-read limit (KB)", Type = SettingFieldType.Number,
-                        Default = 1024, Min = maximumDepth, Max = maximumDefinitionKb, Group = GroupCode
+                        Default = 1024, Min = 16, Max = maximumDefinitionKb, Group = GroupCode
                     },
                     new SettingField
                     {
                         Key = CacheKey, Label = "Definition cache (MB)", Type = SettingFieldType.Number,
-                        Default = 64, Min = minimumDepth, Max = maximumCacheMb, Group = GroupCode
+                        Default = 64, Min = 1, Max = maximumCacheMb, Group = GroupCode
                     },
                     new SettingField
                     {
                         Key = RegexSecondsKey, Label = "Regular-expression guard (s)", Type = SettingFieldType.Number,
-                        Default = 2, Min = minimumDepth, Max = maximumRegexSeconds, Group = GroupCode
+                        Default = 2, Min = 1, Max = maximumRegexSeconds, Group = GroupCode
                     }
                 }
             };
