@@ -254,27 +254,27 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets
                 return;
             }
 
-            var child2 = node as ChildNode;
-            if (child2 != null)
+            var childNode = node as ChildNode;
+            if (childNode != null)
             {
                 CycleBinding context = null;
                 for (int i = state.CycleStack.Count - 1; i >= 0; i--)
                 {
-                    if (string.Equals(state.CycleStack[i].SlotName, child2.Slot, StringComparison.OrdinalIgnoreCase))
+                    if (string.Equals(state.CycleStack[i].SlotName, childNode.Slot, StringComparison.OrdinalIgnoreCase))
                     {
                         context = state.CycleStack[i];
                         break;
                     }
                 }
-                if (context == null) { output.AppendText(child2.Raw); return; }
-                if (child2.Type) { output.AppendText(context.Child.TypeText ?? string.Empty); return; }
-                if (child2.PlainName) { output.AppendText(context.Child.Name); return; }
+                if (context == null) { output.AppendText(childNode.Raw); return; }
+                if (childNode.Type) { output.AppendText(context.Child.TypeText ?? string.Empty); return; }
+                if (childNode.PlainName) { output.AppendText(context.Child.Name); return; }
                 string ident = context.Child.IsParameter ? context.Child.Name
                     : DialectTraits.Quote(state.Input.Dialect, context.Child.Name);
-                if (state.AliasSlots.Contains(child2.Slot))
+                if (state.AliasSlots.Contains(childNode.Slot))
                 {
-                    SnippetObject slotObject = state.Input.Objects[child2.Slot];
-                    ident = AliasFor(state, child2.Slot, slotObject) + "." + ident;
+                    SnippetObject slotObject = state.Input.Objects[childNode.Slot];
+                    ident = AliasFor(state, childNode.Slot, slotObject) + "." + ident;
                 }
                 output.AppendText(ident);
             }

@@ -189,11 +189,11 @@ namespace TalnoTo.Modules.QueryExecutor.Snippets {
             }
 
             bool alias = target.EndsWith("?", StringComparison.Ordinal);
-            string name2 = alias ? target.Substring(0, target.Length - 1).Trim() : target;
-            if (!IsIdentifier(name2)) {
+            string slotName = alias ? target.Substring(0, target.Length - 1).Trim() : target;
+            if (!IsIdentifier(slotName)) {
                 return null;
             }
-            return new SlotNode { Kind = kind, Name = name2, Alias = alias };
+            return new SlotNode { Kind = kind, Name = slotName, Alias = alias };
         }
 
         /// <summary>Folds the flat tag stream into a tree, recording warnings for unbalanced blocks.</summary>
