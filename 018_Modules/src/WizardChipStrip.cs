@@ -51,15 +51,15 @@ namespace TalnoTo.Modules.QueryExecutor
         // Mono's WinForms has no Control.DeviceDpi (.NET 4.7): the DPI is read from the control's graphics.
         private new int DeviceDpi { get { using (Graphics g = CreateGraphics()) { return (int)Math.Round(g.DpiX); } } }
 
-        private int S(int size96) => (int)Math.Round(size96 * DeviceDpi / 96d);
+        private int Scaled(int size96) => (int)Math.Round(size96 * DeviceDpi / 96d);
 
         private void ComputeLayout()
         {
             bounds.Clear();
             var x = 0;
             var y = 0;
-            var h = S(ChipHeight96);
-            var gap = S(ChipGap96);
+            var h = Scaled(ChipHeight96);
+            var gap = Scaled(ChipGap96);
             using (var graphics = CreateGraphics())
             using (var boldFont = new Font(Font, FontStyle.Bold))
             {
@@ -67,7 +67,7 @@ namespace TalnoTo.Modules.QueryExecutor
                 {
                     var width = TextRenderer.MeasureText(graphics, chip.Text, boldFont,
                         new Size(int.MaxValue, h), TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding).Width
-                                + S(ChipPadding96) * 2;
+                                + Scaled(ChipPadding96) * 2;
                     if (x > 0 && x + width > Math.Max(Width, width))
                     {
                         x = 0;
@@ -77,7 +77,7 @@ namespace TalnoTo.Modules.QueryExecutor
                     x += width + gap;
                 }
             }
-            var desiredHeight = (bounds.Count == 0 ? 0 : y + h) + S(ChipGap96);
+            var desiredHeight = (bounds.Count == 0 ? 0 : y + h) + Scaled(ChipGap96);
             if (desiredHeight != Height)
             {
                 Height = desiredHeight;

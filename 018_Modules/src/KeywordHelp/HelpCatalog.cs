@@ -102,7 +102,7 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
                 f.Problems.Add("top-level value is not an object");
                 return f;
             }
-            f.Dialect = S(top, "dialect", f.Problems, "file");
+            f.Dialect = ReadString(top, "dialect", f.Problems, "file");
             object sv;
             if (top.TryGetValue("schemaVersion", out sv) && sv is int)
                 f.SchemaVersion = (int)sv;
@@ -143,29 +143,29 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
         {
             HelpEntry e = new HelpEntry();
             e.Dialect = dialect;
-            e.Word = S(o, "word", problems, where);
+            e.Word = ReadString(o, "word", problems, where);
             if (!string.IsNullOrEmpty(e.Word)) where = e.Word;
-            e.Context = S(o, "context", null, where);
-            e.Kind = S(o, "kind", problems, where);
-            e.Category = S(o, "category", null, where);
-            e.Since = S(o, "since", null, where);
-            e.SinceVersion = S(o, "sinceVersion", problems, where);
-            e.Until = S(o, "until", problems, where);
-            e.Deprecated = S(o, "deprecated", problems, where);
-            e.Platform = S(o, "platform", problems, where);
+            e.Context = ReadString(o, "context", null, where);
+            e.Kind = ReadString(o, "kind", problems, where);
+            e.Category = ReadString(o, "category", null, where);
+            e.Since = ReadString(o, "since", null, where);
+            e.SinceVersion = ReadString(o, "sinceVersion", problems, where);
+            e.Until = ReadString(o, "until", problems, where);
+            e.Deprecated = ReadString(o, "deprecated", problems, where);
+            e.Platform = ReadString(o, "platform", problems, where);
             object cl;
             if (o.TryGetValue("compatLevel", out cl) && cl != null)
             {
                 if (cl is int) e.CompatLevel = (int)cl;
                 else problems.Add(where + ": compatLevel is not an integer");
             }
-            e.Summary = S(o, "summary", problems, where);
-            e.Description = S(o, "description", problems, where);
-            e.Returns = S(o, "returns", null, where);
-            Arr(o, "syntax", e.Syntax, problems, where);
-            Arr(o, "notes", e.Notes, problems, where);
-            Arr(o, "seeAlso", e.SeeAlso, problems, where);
-            Arr(o, "sources", e.Sources, problems, where);
+            e.Summary = ReadString(o, "summary", problems, where);
+            e.Description = ReadString(o, "description", problems, where);
+            e.Returns = ReadString(o, "returns", null, where);
+            ReadArray(o, "syntax", e.Syntax, problems, where);
+            ReadArray(o, "notes", e.Notes, problems, where);
+            ReadArray(o, "seeAlso", e.SeeAlso, problems, where);
+            ReadArray(o, "sources", e.Sources, problems, where);
             object ps;
             if (o.TryGetValue("parameters", out ps) && ps != null)
             {
@@ -184,9 +184,9 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
                             continue;
                         }
                         HelpParameter p = new HelpParameter();
-                        p.Name = S(po, "name", problems, where + ".parameters");
-                        p.Type = S(po, "type", null, where);
-                        p.Text = S(po, "text", null, where);
+                        p.Name = ReadString(po, "name", problems, where + ".parameters");
+                        p.Type = ReadString(po, "type", null, where);
+                        p.Text = ReadString(po, "text", null, where);
                         object op;
                         p.Optional = po.TryGetValue("optional", out op)
                             && op is bool && (bool)op;
@@ -202,8 +202,8 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
                 return e;
             }
             e.Example = new HelpExample();
-            e.Example.Sql = S(exo, "sql", problems, where + ".example");
-            e.Example.Result = S(exo, "result", null, where);
+            e.Example.Sql = ReadString(exo, "sql", problems, where + ".example");
+            e.Example.Result = ReadString(exo, "result", null, where);
             object vo;
             Dictionary<string, object> obs = exo.TryGetValue("verified", out vo)
                 ? vo as Dictionary<string, object> : null;
@@ -212,15 +212,15 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
                     + "an example without a verification record is a guess");
             else
             {
-                e.Example.Status = S(obs, "status", problems, where + ".example");
-                e.Example.Server = S(obs, "server", null, where);
-                e.Example.Date = S(obs, "date", null, where);
-                e.Example.Reason = S(obs, "reason", null, where);
+                e.Example.Status = ReadString(obs, "status", problems, where + ".example");
+                e.Example.Server = ReadString(obs, "server", null, where);
+                e.Example.Date = ReadString(obs, "date", null, where);
+                e.Example.Reason = ReadString(obs, "reason", null, where);
             }
             return e;
         }
 
-        private static string S(Dictionary<string, object> o, string key,
+        private static string ReadString(Dictionary<string, object> o, string key,
             List<string> problems, string where)
         {
             object v;
@@ -231,7 +231,7 @@ namespace TalnoTo.Modules.QueryExecutor.KeywordHelp
             return s;
         }
 
-        private static void Arr(Dictionary<string, object> o, string key,
+        private static void ReadArray(Dictionary<string, object> o, string key,
             List<string> dst, List<string> problems, string where)
         {
             object v;
