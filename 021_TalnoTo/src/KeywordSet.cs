@@ -76,10 +76,10 @@ namespace TalnoTo.Editor
             _classTable     = new WordTable(entries);
             // Assigned ids, not the defaults.
             byte directiveId = registry.IdOf(ClassIds.Directive);
+            byte directiveValueId = registry.IdOf(ClassIds.DirectiveValue);
             byte flagId      = registry.IdOf(ClassIds.Flag);
-            byte oracleId    = registry.IdOf(ClassIds.Oracle);
-            _directiveTable  = new WordTable(Directives.Select(w => new WordEntry(w, directiveId, flagId)));
-            _flagTable       = new WordTable(Flags.Select(w => new WordEntry(w, oracleId, 0)));
+            _directiveTable  = new WordTable(Directives.Select(w => new WordEntry(w, directiveId, directiveValueId)));
+            _flagTable       = new WordTable(Flags.Select(w => new WordEntry(w, flagId, 0)));
         }
     }
 

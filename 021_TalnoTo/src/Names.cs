@@ -46,9 +46,9 @@ namespace TalnoTo.Editor
         /// <summary>The class of a directive (a comment tag).</summary>
         public const string Directive = TokenClassRegistry.DirectiveName;
         /// <summary>The class of a directive's value.</summary>
-        public const string Flag = TokenClassRegistry.DirectiveValue;
+        public const string DirectiveValue = TokenClassRegistry.DirectiveValue;
         /// <summary>The class of the keyword file's flags (words inside comments).</summary>
-        public const string Oracle = TokenClassRegistry.FlagUser;
+        public const string Flag = TokenClassRegistry.FlagUser;
 
         // The PL/SQL-only classes, which the derived standard set leaves out.
         public const string Purple = TokenClassRegistry.OptionSession;
