@@ -96,10 +96,10 @@ namespace TalnoTo.Editor
             new Dictionary<string, KeywordSet>(StringComparer.OrdinalIgnoreCase);
 
         // The PL/SQL-only classes. The derived standard set leaves them out.
-        private static readonly HashSet<string> _plsqlCore =
+        private static readonly HashSet<string> _plsqlOnlyClasses =
             new HashSet<string>
             {
-                ClassIds.Purple, ClassIds.Pink, ClassIds.DarkYellow,
+                ClassIds.OptionSession, ClassIds.KeywordDebug, ClassIds.ObjectSystem,
             };
 
         // The dialects that ship their own keywords file.
@@ -171,7 +171,7 @@ namespace TalnoTo.Editor
             var classes = new Dictionary<string, List<string>>();
             foreach (var kv in plsql.Classes)
             {
-                if (_plsqlCore.Contains(kv.Key)) continue;
+                if (_plsqlOnlyClasses.Contains(kv.Key)) continue;
                 classes[kv.Key] = kv.Value.Where(w => plsql.AnsiCore == null || plsql.AnsiCore.Contains(w))
                                           .ToList();
             }

@@ -51,9 +51,9 @@ namespace TalnoTo.Editor
         public const string Flag = TokenClassRegistry.FlagUser;
 
         // The PL/SQL-only classes, which the derived standard set leaves out.
-        public const string Purple = TokenClassRegistry.OptionSession;
-        public const string Pink = TokenClassRegistry.KeywordDebug;
-        public const string DarkYellow = TokenClassRegistry.ObjectSystem;
+        public const string OptionSession = TokenClassRegistry.OptionSession;
+        public const string KeywordDebug = TokenClassRegistry.KeywordDebug;
+        public const string ObjectSystem = TokenClassRegistry.ObjectSystem;
     }
 
     /// <summary>Class keys of a keywords file that the analysis reads.</summary>
