@@ -73,23 +73,23 @@ namespace TalnoTo.Editor
     public static class Cl
     {
         public const string Default = TokenClassRegistry.Default;
-        public const string SelectDefault = TokenClassRegistry.Identifier;
-        public const string PlainText = TokenClassRegistry.ObjectColumn;
-        public const string None = TokenClassRegistry.ObjectTable;
-        public const string NoteText = TokenClassRegistry.FlagUser;
+        public const string Identifier = TokenClassRegistry.Identifier;
+        public const string ObjectColumn = TokenClassRegistry.ObjectColumn;
+        public const string ObjectTable = TokenClassRegistry.ObjectTable;
+        public const string FlagUser = TokenClassRegistry.FlagUser;
 
         // Classes that no xshd color maps to, given a hue rotation of the default foreground.
-        public const string Admin = TokenClassRegistry.KeywordAction;
-        public const string Error = TokenClassRegistry.KeywordDestructive;
-        public const string Sarbanes = TokenClassRegistry.KeywordTransaction;
-        public const string Hover = TokenClassRegistry.KeywordJoin;
-        public const string SelDefault = TokenClassRegistry.KeywordAlias;
-        public const string Ezexportclob = TokenClassRegistry.KeywordObject;
-        public const string Html = TokenClassRegistry.KeywordFlowControl;
-        public const string Panels = TokenClassRegistry.KeywordDeclarative;
-        public const string Iframes = TokenClassRegistry.KeywordCursor;
-        public const string Functions = TokenClassRegistry.FunctionAggregate;
-        public const string Predefined = TokenClassRegistry.DataType;
+        public const string KeywordAction = TokenClassRegistry.KeywordAction;
+        public const string KeywordDestructive = TokenClassRegistry.KeywordDestructive;
+        public const string KeywordTransaction = TokenClassRegistry.KeywordTransaction;
+        public const string KeywordJoin = TokenClassRegistry.KeywordJoin;
+        public const string KeywordAlias = TokenClassRegistry.KeywordAlias;
+        public const string KeywordObject = TokenClassRegistry.KeywordObject;
+        public const string KeywordFlowControl = TokenClassRegistry.KeywordFlowControl;
+        public const string KeywordDeclarative = TokenClassRegistry.KeywordDeclarative;
+        public const string KeywordCursor = TokenClassRegistry.KeywordCursor;
+        public const string FunctionAggregate = TokenClassRegistry.FunctionAggregate;
+        public const string DataType = TokenClassRegistry.DataType;
     }
 
     /// <summary>The JSON keys of a theme file (see <see cref="EditorTheme.Parse"/>).</summary>

@@ -87,10 +87,10 @@ namespace TalnoTo.Editor
             theme.Chrome[EditorTheme.ColMarkText3] = Mix(Color.FromArgb(59, 130, 246), back, 0.22);
 
             theme.Classes[Cl.Default] = new ClassStyle { Fore = fore };
-            theme.Classes[Cl.SelectDefault] = new ClassStyle { Fore = fore };
-            theme.Classes[Cl.PlainText] = new ClassStyle { Fore = fore };
+            theme.Classes[Cl.Identifier] = new ClassStyle { Fore = fore };
+            theme.Classes[Cl.ObjectColumn] = new ClassStyle { Fore = fore };
             var none = root.Element("NONE");
-            if (none != null) theme.Classes[Cl.None] = ClassStyleFrom(none, fore, result, "NONE");
+            if (none != null) theme.Classes[Cl.ObjectTable] = ClassStyleFrom(none, fore, result, "NONE");
             foreach (var color in root.Descendants("RuleSet"))
             {
                 string path = (string)color.Attribute("name");
@@ -119,10 +119,10 @@ namespace TalnoTo.Editor
 
             // Derived classes: hue rotations of the default foreground.
             var base0 = fore;
-            foreach (var rot in new[] { Cl.Admin, Cl.Error, Cl.Sarbanes, Cl.Hover, Cl.SelDefault, Cl.Ezexportclob, Cl.Html, Cl.Panels, Cl.Iframes, Cl.Functions, Cl.Predefined })
-                theme.Classes[rot] = new ClassStyle { Fore = Rotated(base0, rot == Cl.Predefined ? 200 : rot == Cl.Ezexportclob ? -25 : rot == Cl.SelDefault ? 25 : rot == Cl.Hover ? 60 : rot == Cl.Error ? 110 : rot == Cl.Iframes ? 270 : rot == Cl.Panels ? 350 : rot == Cl.Html ? 305 : rot == Cl.Functions ? 175 : rot == Cl.Admin ? 150 : 330, back), Derived = true };
+            foreach (var rot in new[] { Cl.KeywordAction, Cl.KeywordDestructive, Cl.KeywordTransaction, Cl.KeywordJoin, Cl.KeywordAlias, Cl.KeywordObject, Cl.KeywordFlowControl, Cl.KeywordDeclarative, Cl.KeywordCursor, Cl.FunctionAggregate, Cl.DataType })
+                theme.Classes[rot] = new ClassStyle { Fore = Rotated(base0, rot == Cl.DataType ? 200 : rot == Cl.KeywordObject ? -25 : rot == Cl.KeywordAlias ? 25 : rot == Cl.KeywordJoin ? 60 : rot == Cl.KeywordDestructive ? 110 : rot == Cl.KeywordCursor ? 270 : rot == Cl.KeywordDeclarative ? 350 : rot == Cl.KeywordFlowControl ? 305 : rot == Cl.FunctionAggregate ? 175 : rot == Cl.KeywordAction ? 150 : 330, back), Derived = true };
             Color noteBase = theme.Classes.TryGetValue("Punctuation", out ClassStyle noteCs) && noteCs != null && noteCs.Fore.HasValue ? noteCs.Fore.Value : fore;
-            theme.Classes[Cl.NoteText] = new ClassStyle { Fore = noteBase, Italic = true, Derived = true };
+            theme.Classes[Cl.FlagUser] = new ClassStyle { Fore = noteBase, Italic = true, Derived = true };
 
             // Words whose keyword-database class is not among the classes that list them are reported as extra words.
             var db = KeywordRegistry.Get("Ezbldsql");
