@@ -60,24 +60,6 @@ public sealed class EditorTheme
     public const string AnnotationWarning = "annotationWarning";
     public const string AnnotationInfo = "annotationInfo";
 
-    // The chrome slots an imported (.xshd) theme fills, by the colors it derives for them.
-    public const string ColBackground = Background;
-    public const string ColText = Text;
-    public const string ColCurrentLine = CurrentLine;
-    public const string ColCaretLine = Selection;
-    public const string ColLineNumberBack = LineNumberBack;
-    public const string ColLineNumberFore = LineNumber;
-    public const string ColSelection = FoldMargin;
-    public const string ColSearchMarker = SearchHighlight;
-    public const string ColSelectionText = AnnotationText;
-    public const string ColMatch = BraceMatchBack;
-    public const string ColMatchText = BraceMatchFore;
-    public const string ColFold = BraceBadBack;
-    public const string ColCaret = Caret;
-    public const string ColMarkText1 = AnnotationError;
-    public const string ColMarkText2 = AnnotationWarning;
-    public const string ColMarkText3 = AnnotationInfo;
-
     /// <summary>The theme choice that stands when no other can be offered.</summary>
     public const string BuiltInName = BuiltInThemes.LightName;
 

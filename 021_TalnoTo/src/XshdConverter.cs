@@ -68,23 +68,23 @@ namespace TalnoTo.Editor
 
             var theme = new EditorTheme { Name = name, Author = "(converted from .xshd)", IsDark = isDark,
                 Description = "Converted from an AvalonEdit highlighting theme: " + name };
-            theme.Chrome[EditorTheme.ColBackground] = back;
-            theme.Chrome[EditorTheme.ColText] = fore;
-            theme.Chrome[EditorTheme.ColCurrentLine] = Mix(fore, back, 0.07);
-            theme.Chrome[EditorTheme.ColCaretLine] = caret;
-            theme.Chrome[EditorTheme.ColLineNumberBack] = selBack;
-            theme.Chrome[EditorTheme.ColLineNumberFore] = line;
-            theme.Chrome[EditorTheme.ColSelection] = selBack;
-            theme.Chrome[EditorTheme.ColSearchMarker] = markerBack;
-            theme.Chrome[EditorTheme.ColSelectionText] = isDark ? Color.White : Color.Black;
-            theme.Chrome[EditorTheme.ColMatch] = caret;
-            theme.Chrome[EditorTheme.ColMatchText] = Color.White;
-            theme.Chrome[EditorTheme.ColFold] = fold;
-            theme.Chrome[EditorTheme.ColCaret] = fore;
-            // Mark colours: red/orange/blue as a tint of this background.
-            theme.Chrome[EditorTheme.ColMarkText1] = Mix(Color.FromArgb(220, 38, 38), back, 0.22);
-            theme.Chrome[EditorTheme.ColMarkText2] = Mix(Color.FromArgb(217, 119, 6), back, 0.22);
-            theme.Chrome[EditorTheme.ColMarkText3] = Mix(Color.FromArgb(59, 130, 246), back, 0.22);
+            theme.Chrome[EditorTheme.Background] = back;
+            theme.Chrome[EditorTheme.Text] = fore;
+            theme.Chrome[EditorTheme.CurrentLine] = Mix(fore, back, 0.07);
+            theme.Chrome[EditorTheme.Selection] = caret;
+            theme.Chrome[EditorTheme.LineNumberBack] = selBack;
+            theme.Chrome[EditorTheme.LineNumber] = line;
+            theme.Chrome[EditorTheme.FoldMargin] = selBack;
+            theme.Chrome[EditorTheme.SearchHighlight] = markerBack;
+            theme.Chrome[EditorTheme.AnnotationText] = isDark ? Color.White : Color.Black;
+            theme.Chrome[EditorTheme.BraceMatchBack] = caret;
+            theme.Chrome[EditorTheme.BraceMatchFore] = Color.White;
+            theme.Chrome[EditorTheme.BraceBadBack] = fold;
+            theme.Chrome[EditorTheme.Caret] = fore;
+            // Annotation colours: red/orange/blue as a tint of this background.
+            theme.Chrome[EditorTheme.AnnotationError] = Mix(Color.FromArgb(220, 38, 38), back, 0.22);
+            theme.Chrome[EditorTheme.AnnotationWarning] = Mix(Color.FromArgb(217, 119, 6), back, 0.22);
+            theme.Chrome[EditorTheme.AnnotationInfo] = Mix(Color.FromArgb(59, 130, 246), back, 0.22);
 
             theme.Classes[Cl.Default] = new ClassStyle { Fore = fore };
             theme.Classes[Cl.Identifier] = new ClassStyle { Fore = fore };
