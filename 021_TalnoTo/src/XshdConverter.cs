@@ -61,7 +61,7 @@ namespace TalnoTo.Editor
             Color back = Hex(defaults.Element(Cl.Default), "bgcolor", Color.White, result, "Background");
             bool isDark = BuiltInThemes.IsDarkSurface(back);
             Color line = Hex(defaults.Element("LineNumbers"), "color", Mix(fore, back, 0.5), result, "LineNumbers/foreground");
-            Color selBack = Hex(defaults.Element("LineNumbers"), "bgcolor", back, result, "LineNumbers/background");
+            Color lineNumberBack = Hex(defaults.Element("LineNumbers"), "bgcolor", back, result, "LineNumbers/background");
             Color caret = Hex(defaults.Element("Caret"), "bgcolor", isDark ? Color.FromArgb(38, 79, 120) : Color.FromArgb(173, 216, 230), result, "Caret/color");
             Color markerBack = Hex(defaults.Element("SearchMarkers"), "color", Hex(defaults.Element("MatchedText"), "color", Color.Gray, result, "MatchedText/bgcolor"), result, "SearchMarkers/background");
             Color fold = Hex(defaults.Element("Folding"), "color", Color.FromArgb(208, 48, 48), result, "Folding/color");
@@ -72,9 +72,9 @@ namespace TalnoTo.Editor
             theme.Chrome[EditorTheme.Text] = fore;
             theme.Chrome[EditorTheme.CurrentLine] = Mix(fore, back, 0.07);
             theme.Chrome[EditorTheme.Selection] = caret;
-            theme.Chrome[EditorTheme.LineNumberBack] = selBack;
+            theme.Chrome[EditorTheme.LineNumberBack] = lineNumberBack;
             theme.Chrome[EditorTheme.LineNumber] = line;
-            theme.Chrome[EditorTheme.FoldMargin] = selBack;
+            theme.Chrome[EditorTheme.FoldMargin] = lineNumberBack;
             theme.Chrome[EditorTheme.SearchHighlight] = markerBack;
             theme.Chrome[EditorTheme.AnnotationText] = isDark ? Color.White : Color.Black;
             theme.Chrome[EditorTheme.BraceMatchBack] = caret;
