@@ -25,7 +25,7 @@ namespace TalnoTo.Editor
         public const string String = TokenClassRegistry.String;
         public const string Number = TokenClassRegistry.Number;
         /// <summary>A word that no keyword list knows: a plain identifier.</summary>
-        public const string Unsupported = TokenClassRegistry.Identifier;
+        public const string Identifier = TokenClassRegistry.Identifier;
         public const string QuotedIdentifier = TokenClassRegistry.IdentifierQuoted;
         public const string Variable = TokenClassRegistry.Variable;
         public const string TempObject = TokenClassRegistry.VariableTemp;

@@ -52,7 +52,7 @@ namespace TalnoTo.Editor
         private readonly byte CLASS_OPERATOR;
         private readonly byte CLASS_COMPARISON;
         private readonly byte CLASS_PUNCTUATION;
-        private readonly byte CLASS_UNSUPPORTED;
+        private readonly byte CLASS_IDENTIFIER;
         private readonly byte CLASS_COMMENTTAG;
         private readonly byte CLASS_COMMENTTAGVALUE;
         private readonly byte CLASS_COMMENTWORD;
@@ -89,7 +89,7 @@ namespace TalnoTo.Editor
             CLASS_COMMENT = reg.IdOf(Token.Comment);
             CLASS_STRING = reg.IdOf(Token.String);
             CLASS_NUMBER = reg.IdOf(Token.Number);
-            CLASS_UNSUPPORTED = reg.IdOf(Token.Unsupported);
+            CLASS_IDENTIFIER = reg.IdOf(Token.Identifier);
             CLASS_QUOTEDIDENTIFIER = reg.IdOf(Token.QuotedIdentifier);
             CLASS_VARIABLE = reg.IdOf(Token.Variable);
             CLASS_TEMPOBJECT = reg.IdOf(Token.TempObject);
@@ -314,7 +314,7 @@ namespace TalnoTo.Editor
                     {
                         cls = _keywords.Lookup(text + wordStart, wordLength);
                     }
-                    byte cls2 = cls == 0 ? CLASS_UNSUPPORTED : cls;
+                    byte cls2 = cls == 0 ? CLASS_IDENTIFIER : cls;
 
                     fill(styles, wordStart, i, cls2);
                     emit(ref lexer, wordStart, i, LexTokenKind.Identifier, cls2);
@@ -678,8 +678,8 @@ namespace TalnoTo.Editor
                 // SQL identifiers cannot begin with a digit; keep such a run
                 // together as one word.
                 while (i < length && isWordChar(text[i])) { i++; }
-                fill(lexer.Styles, start, i, CLASS_UNSUPPORTED);
-                emit(ref lexer, start, i, LexTokenKind.Identifier, CLASS_UNSUPPORTED);
+                fill(lexer.Styles, start, i, CLASS_IDENTIFIER);
+                emit(ref lexer, start, i, LexTokenKind.Identifier, CLASS_IDENTIFIER);
                 return i;
             }
 

@@ -17,7 +17,7 @@ namespace Batching
     /// </summary>
     internal sealed partial class ScriptParser
     {
-        private static readonly byte PlainWord = TokenClassRegistry.BuiltIn.IdOf(Token.Unsupported);
+        private static readonly byte PlainWord = TokenClassRegistry.BuiltIn.IdOf(Token.Identifier);
         private static readonly string[] NoStops = new string[0];
         private static readonly string[] EndStops = { "END" };
 
