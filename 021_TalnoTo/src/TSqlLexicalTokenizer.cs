@@ -314,10 +314,10 @@ namespace TalnoTo.Editor
                     {
                         cls = _keywords.Lookup(text + wordStart, wordLength);
                     }
-                    byte cls2 = cls == 0 ? CLASS_IDENTIFIER : cls;
+                    byte wordClass = cls == 0 ? CLASS_IDENTIFIER : cls;
 
-                    fill(styles, wordStart, i, cls2);
-                    emit(ref lexer, wordStart, i, LexTokenKind.Identifier, cls2);
+                    fill(styles, wordStart, i, wordClass);
+                    emit(ref lexer, wordStart, i, LexTokenKind.Identifier, wordClass);
                     continue;
                 }
 
