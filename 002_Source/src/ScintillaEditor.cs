@@ -1548,7 +1548,7 @@ namespace TalnoTo.Editor.Scintilla
         /// <summary>Shifts the semantic spans across an insertion and reports it.</summary>
         private void OnTextInserted(object sender, ModificationEventArgs e)
         {
-            ShiftMappingsForEdit(((BeforeModificationEventArgs)e).Position, ((BeforeModificationEventArgs)e).Text == null ? 0 : ((BeforeModificationEventArgs)e).Text.Length, 0, ((BeforeModificationEventArgs)e).Text == null ? 0 : Encoding.UTF8.GetByteCount(((BeforeModificationEventArgs)e).Text));
+            ShiftMappingsForEdit(e.Position, e.Text == null ? 0 : e.Text.Length, 0, e.Text == null ? 0 : Encoding.UTF8.GetByteCount(e.Text));
             if (TextChanged == null)
             {
                 return;
@@ -1556,8 +1556,8 @@ namespace TalnoTo.Editor.Scintilla
 
             TextChanged(this, new EditorTextChangedEventArgs
             {
-                Position = ((BeforeModificationEventArgs)e).Position,
-                InsertedLength = ((BeforeModificationEventArgs)e).Text == null ? 0 : ((BeforeModificationEventArgs)e).Text.Length,
+                Position = e.Position,
+                InsertedLength = e.Text == null ? 0 : e.Text.Length,
             });
         }
 
