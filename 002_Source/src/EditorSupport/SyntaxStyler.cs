@@ -39,7 +39,7 @@ namespace EditorSupport
         {
             this.editor = editor;
             this.tokenizer = tokenizer;
-            this.editor.AddLineListener(StyleToPosition);
+            this.editor.AddStyleNeededListener(StyleToPosition);
         }
 
         public ILexicalTokenizer Tokenizer
@@ -54,7 +54,7 @@ namespace EditorSupport
 
         public void DetachHandler()
         {
-            editor.RemoveLineListener(StyleToPosition);
+            editor.RemoveStyleNeededListener(StyleToPosition);
         }
 
         public void ResetCounters()
@@ -272,26 +272,26 @@ namespace EditorSupport
         const int MK_CONTROL = 8;
 
         public Func<Point, bool> ClickInterceptor;
-        Action<int> lineListeners;
+        Action<int> styleNeededListeners;
 
-        public void AddLineListener(Action<int> action)
+        public void AddStyleNeededListener(Action<int> action)
         {
             Action<int> oldValue, read;
             do
             {
-                oldValue = lineListeners;
+                oldValue = styleNeededListeners;
                 read = (Action<int>)Delegate.Combine(oldValue, action);
-            } while (oldValue != Interlocked.CompareExchange(ref lineListeners, read, oldValue));
+            } while (oldValue != Interlocked.CompareExchange(ref styleNeededListeners, read, oldValue));
         }
 
-        public void RemoveLineListener(Action<int> action)
+        public void RemoveStyleNeededListener(Action<int> action)
         {
             Action<int> oldValue, read;
             do
             {
-                oldValue = lineListeners;
+                oldValue = styleNeededListeners;
                 read = (Action<int>)Delegate.Remove(oldValue, action);
-            } while (oldValue != Interlocked.CompareExchange(ref lineListeners, read, oldValue));
+            } while (oldValue != Interlocked.CompareExchange(ref styleNeededListeners, read, oldValue));
         }
 
         protected override void WndProc(ref Message m)
@@ -303,11 +303,11 @@ namespace EditorSupport
                 if (ClickInterceptor(point))
                     return;
             }
-            if (m.Msg == WM_REFLECT + WM_NOTIFY && m.LParam != IntPtr.Zero && lineListeners != null &&
+            if (m.Msg == WM_REFLECT + WM_NOTIFY && m.LParam != IntPtr.Zero && styleNeededListeners != null &&
                 Marshal.ReadInt32(m.LParam, IntPtr.Size * 2) == SCN_STYLENEEDED)
             {
                 var notification = (LineNotification)Marshal.PtrToStructure(m.LParam, typeof(LineNotification));
-                lineListeners((int)notification.Line);
+                styleNeededListeners((int)notification.Position);
             }
             base.WndProc(ref m);
         }
@@ -322,7 +322,7 @@ namespace EditorSupport
         private struct LineNotification
         {
             public NotifyHeader Header;
-            public IntPtr Line;
+            public IntPtr Position;
         }
     }
 }
