@@ -1026,10 +1026,10 @@ namespace TalnoTo.Editor.Scintilla
             for (int index = 0; index < mappings.Count; index++)
             {
                 SemanticSpan m = mappings[index];
-                textBytePosition += BinaryBytesToUtf8Bytes(text, textCharPosition, Math.Max(textCharPosition, m.Start));
+                textBytePosition += CountUtf8Bytes(text, textCharPosition, Math.Max(textCharPosition, m.Start));
                 textCharPosition = Math.Max(textCharPosition, m.Start);
                 m.ByteStart = textBytePosition;
-                int utf8Length = BinaryBytesToUtf8Bytes(text, textCharPosition, m.Start + m.Length);
+                int utf8Length = CountUtf8Bytes(text, textCharPosition, m.Start + m.Length);
                 m.ByteLength = utf8Length;
                 mappings[index] = m;
                 textBytePosition += utf8Length;
@@ -1041,7 +1041,7 @@ namespace TalnoTo.Editor.Scintilla
         /// Counts the UTF-8 bytes encoding the text from <paramref name="start"/> to
         /// <paramref name="end"/>, with lone surrogates counted at U+FFFD's 3 bytes.
         /// </summary>
-        private static int BinaryBytesToUtf8Bytes(string text, int start, int end)
+        private static int CountUtf8Bytes(string text, int start, int end)
         {
             int utf8Length = 0;
             for (int i = start; i < end && i < text.Length; i++)
