@@ -74,7 +74,7 @@ namespace TalnoTo.CustomControls.Toast
 
         private Point _targetLocation;
         private Point _offscreenStart;
-        private int _remainingTime;
+        private int _elapsedTime;
         private ToastStyleConfig _currentStyle;
         private Rectangle _closeButton;
         private Rectangle _questionNoButton, _questionReplyButton;
@@ -440,7 +440,7 @@ namespace TalnoTo.CustomControls.Toast
                 Opacity = 1.0;
                 if (Duration > 0 && !Persistent)
                 {
-                    _remainingTime = 0;
+                    _elapsedTime = 0;
                     _progressTimer.Start();
                 }
             }
@@ -484,14 +484,14 @@ namespace TalnoTo.CustomControls.Toast
 
         private void ProgressTimer_Tick(object sender, EventArgs e)
         {
-            _remainingTime += _progressTimer.Interval;
-            ProgressValue = 100 - (_remainingTime * 100 / Duration);
-            if ((Duration - _remainingTime) < 500)
+            _elapsedTime += _progressTimer.Interval;
+            ProgressValue = 100 - (_elapsedTime * 100 / Duration);
+            if ((Duration - _elapsedTime) < 500)
             {
-                Opacity = (Duration - _remainingTime) / 500.0;
+                Opacity = (Duration - _elapsedTime) / 500.0;
             }
             Invalidate();
-            if (_remainingTime >= Duration)
+            if (_elapsedTime >= Duration)
             {
                 CloseToast();
             }
