@@ -731,7 +731,7 @@ namespace TalnoTo.CustomControls.Toast
         private void CalculatePosition(Form parentForm)
         {
             var screen = Screen.FromControl(parentForm);
-            _toastIdentifierKey = SanitizeInput(parentForm, screen);
+            _toastIdentifierKey = StackingKey(parentForm, screen);
             Point refRect;
             int refWidth, refHeight;
 
@@ -781,13 +781,13 @@ namespace TalnoTo.CustomControls.Toast
             _offscreenStart = GetOffscreenStart(screen.Bounds);
         }
 
-        private string SanitizeInput(Form parentForm, Screen screen)
+        private string StackingKey(Form parentForm, Screen screen)
         {
-            string inputToSanitize = ReferenceParentForPosition
+            string placeKey = ReferenceParentForPosition
                 ? A.r.dT() + parentForm.Handle.ToString()
                 : A.r.dU() + screen.DeviceName;
 
-            return inputToSanitize + A.r.dV() + PosH.ToString() + A.r.dV() + PosV.ToString();
+            return placeKey + A.r.dV() + PosH.ToString() + A.r.dV() + PosV.ToString();
         }
 
         private void AdjustPositionForStacking()
