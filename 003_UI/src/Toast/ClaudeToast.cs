@@ -732,18 +732,18 @@ namespace TalnoTo.CustomControls.Toast
         {
             var screen = Screen.FromControl(parentForm);
             _toastIdentifierKey = StackingKey(parentForm, screen);
-            Point refRect;
+            Point refLocation;
             int refWidth, refHeight;
 
             if (ReferenceParentForPosition)
             {
-                refRect = parentForm.Location;
+                refLocation = parentForm.Location;
                 refWidth = parentForm.Width;
                 refHeight = parentForm.Height;
             }
             else
             {
-                refRect = screen.WorkingArea.Location;
+                refLocation = screen.WorkingArea.Location;
                 refWidth = screen.WorkingArea.Width;
                 refHeight = screen.WorkingArea.Height;
             }
@@ -751,30 +751,30 @@ namespace TalnoTo.CustomControls.Toast
             switch (PosV)
             {
                 case VerticalPosition.Top:
-                    refRect.Y += MarginTop;
+                    refLocation.Y += MarginTop;
                     break;
                 case VerticalPosition.Center:
-                    refRect.Y += (refHeight - Height) / 2;
+                    refLocation.Y += (refHeight - Height) / 2;
                     break;
                 case VerticalPosition.Bottom:
-                    refRect.Y += refHeight - Height - MarginBottom;
+                    refLocation.Y += refHeight - Height - MarginBottom;
                     break;
             }
 
             switch (PosH)
             {
                 case HorizontalPosition.Left:
-                    refRect.X += MarginSide;
+                    refLocation.X += MarginSide;
                     break;
                 case HorizontalPosition.Center:
-                    refRect.X += (refWidth - Width) / 2;
+                    refLocation.X += (refWidth - Width) / 2;
                     break;
                 case HorizontalPosition.Right:
-                    refRect.X += refWidth - Width - MarginSide;
+                    refLocation.X += refWidth - Width - MarginSide;
                     break;
             }
 
-            _targetLocation = refRect;
+            _targetLocation = refLocation;
 
             AdjustPositionForStacking();
 
