@@ -586,7 +586,7 @@ namespace TalnoTo.Analysis
                 if (batch.Origin == null)
                 {
                     RangeWindow window = batch.Notes;
-                    batch.Origin = new ScriptParser(_text, batch.Start, batch.Tokens, DialectId, window).b();
+                    batch.Origin = new ScriptParser(_text, batch.Start, batch.Tokens, DialectId, window).Parse();
                     batch.Notes = null;
                     Stats.BatchesParsed++;
                     Stats.StatementsParsed += batch.Origin.StatementsParsed;

@@ -81,7 +81,7 @@ namespace Batching
             }
         }
 
-        public ParseState b()
+        public ParseState Parse()
         {
             var root = new ScriptNode { Kind = ScriptNodeKind.Root, Start = 0, End = tokenEnd, Children = new List<ScriptNode>() };
             Statements(root, NoStops);
