@@ -443,7 +443,7 @@ namespace TalnoTo.Analysis
                 End = batch.End + delta,
                 EndWithinLimit = batch.EndWithinLimit + delta,
                 Kind = batch.Kind,
-                Depth = batch.Depth,
+                RepeatCount = batch.RepeatCount,
                 CommandName = batch.CommandName,
                 IsTerminated = batch.IsTerminated,
                 PreviousDelimiter = batch.PreviousDelimiter,
@@ -900,7 +900,7 @@ namespace TalnoTo.Analysis
                 End = batch.EndWithinLimit,
                 FirstLine = firstLine,
                 LineCount = lineCount,
-                RepeatCount = batch.Depth,
+                RepeatCount = batch.RepeatCount,
                 IsEmpty = batch.IsEmpty,
                 Command = batch.CommandName
             };

@@ -22,7 +22,7 @@ namespace Batching
             copy.End = End;
             copy.EndWithinLimit = EndWithinLimit;
             copy.Kind = Kind;
-            copy.Depth = Depth;
+            copy.RepeatCount = RepeatCount;
             copy.IsEmpty = IsEmpty;
             copy.CommandName = CommandName;
             copy.IsTerminated = IsTerminated;
@@ -38,7 +38,7 @@ namespace Batching
         public int Start;
         public int End;
         public int EndWithinLimit;
-        public int Depth = 1;
+        public int RepeatCount = 1;
         public ScriptBatchKind Kind;
         public bool IsEmpty;
         public string CommandName;

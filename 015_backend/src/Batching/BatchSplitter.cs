@@ -201,7 +201,7 @@ namespace Batching
                     segment.End = commandStart;
                     segment.EndWithinLimit = System.Math.Min(nextStart, limit);
                     segment.Kind = ScriptBatchKind.GoSeparated;
-                    segment.Depth = count;
+                    segment.RepeatCount = count;
                     segment.IsTerminated = nextStart <= limit;
                     segment.Tokens = RebaseTokens(tokens, firstToken, index, segmentStart, baseOffset);
                     segment.IsEmpty = AllComments(segment.Tokens, 0, segment.Tokens.Length);
