@@ -190,7 +190,7 @@ namespace TalnoTo.Analysis
             }
             if (startIndex == endIndex && built.Count == 1 && built[0].Kind != ScriptBatchKind.Empty && !built[0].IsEmpty)
             {
-                built[0].Notes = CreateWindow(_batches[startIndex], offset - _batches[startIndex].Start, removedLength, inserted.Length);
+                built[0].Window = CreateWindow(_batches[startIndex], offset - _batches[startIndex].Start, removedLength, inserted.Length);
             }
             _batches.RemoveRange(startIndex, endIndex - startIndex + 1);
             _batches.InsertRange(startIndex, built);
@@ -221,9 +221,9 @@ namespace TalnoTo.Analysis
                 window.Delta = insertedLength - removedLength;
                 return window;
             }
-            if (batch.Notes != null)
+            if (batch.Window != null)
             {
-                return batch.Notes.Shift(relativeOffset, removedLength, insertedLength);
+                return batch.Window.Shift(relativeOffset, removedLength, insertedLength);
             }
             return null;
         }
@@ -460,7 +460,7 @@ namespace TalnoTo.Analysis
                     break;
                 }
             }
-            rebuilt.Notes = CreateWindow(batch, relative, removedLength, inserted.Length);
+            rebuilt.Window = CreateWindow(batch, relative, removedLength, inserted.Length);
             _batches[batchIndex] = rebuilt;
             Stats.BatchesRebuilt++;
             Stats.WindowLexes++;
@@ -585,9 +585,9 @@ namespace TalnoTo.Analysis
                 BatchSegment batch = _batches[index];
                 if (batch.Origin == null)
                 {
-                    RangeWindow window = batch.Notes;
+                    RangeWindow window = batch.Window;
                     batch.Origin = new ScriptParser(_text, batch.Start, batch.Tokens, DialectId, window).Parse();
-                    batch.Notes = null;
+                    batch.Window = null;
                     Stats.BatchesParsed++;
                     Stats.StatementsParsed += batch.Origin.StatementsParsed;
                     Stats.StatementsReused += batch.Origin.StatementsReused;

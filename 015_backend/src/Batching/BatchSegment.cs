@@ -32,7 +32,7 @@ namespace Batching
             copy.Diagnostics = Diagnostics;
             copy.Origin = Origin;
             copy.Output = Output;
-            copy.Notes = Notes;
+            copy.Window = Window;
             return copy;
         }
         public int Start;
@@ -60,7 +60,7 @@ namespace Batching
         /// </summary>
         public List<ScriptDiagnostic> Diagnostics;
         public ParseState Origin;
-        public RangeWindow Notes;
+        public RangeWindow Window;
         public ScriptBatch2 Output;
     }
 }
