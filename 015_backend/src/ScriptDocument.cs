@@ -146,12 +146,12 @@ namespace TalnoTo.Analysis
             _lines.ReplaceRange(old, offset, removedLength, inserted);
             _text = newText;
             Version++;
-            // step 1: locate overlapped batches.
+            // Locate the overlapped batches.
             int startIndex = FindBatchIndex(Math.Max(offset - 1, 0));
             int endIndex = Math.Max(
                 startIndex,
                 FindBatchIndex(Math.Min(offset + removedLength, Math.Max(old.Length - 1, 0))));
-            // step 2: fast path, re-lexing a window inside a single batch.
+            // Fast path: re-lex a window inside a single batch.
             if (!FileTrace.IsVerbose &&
                 startIndex == endIndex &&
                 TryRelexWindow(startIndex, offset, removedLength, inserted, delta,
@@ -170,7 +170,7 @@ namespace TalnoTo.Analysis
                 }
                 return;
             }
-            // step 3: widen to full-batch boundaries until the re-tokenized
+            // Otherwise widen to full-batch boundaries until the re-tokenized
             // range ends exactly at a lexical boundary.
             int newFrom;
             int newTo;
