@@ -8,12 +8,12 @@ namespace Batching
     {
         public ScriptSource Source;
         public DbObject Target;
-        public bool IsQualified;
-        public bool IsTemporary;
-        public bool IsAliased;
+        public bool IsUnknown;
+        public bool IsSystem;
+        public bool IsExternal;
         public IReadOnlyList<string> Names;
         public IReadOnlyList<DbColumn> Columns;
         public ScriptDeclaration Declaration;
-        public IReadOnlyList<DbObject> Dependents;
+        public IReadOnlyList<DbObject> Candidates;
     }
 }

@@ -179,22 +179,22 @@ namespace Batching
             if (!NameCatalog.IsLoaded) return;
             if (NameCatalog.IsSystemName(source.Parts))
             {
-                context.IsTemporary = true;
+                context.IsSystem = true;
                 return;
             }
             if (NameCatalog.IsExternalName(source.Parts))
             {
-                context.IsAliased = true;
+                context.IsExternal = true;
                 return;
             }
             var objects = NameCatalog.FindRelations(source.Parts);
             if (objects.Count == 0)
             {
-                context.IsQualified = true;
+                context.IsUnknown = true;
                 return;
             }
             context.Target = objects[0];
-            if (objects.Count > 1) context.Dependents = objects;
+            if (objects.Count > 1) context.Candidates = objects;
             var columns = NameCatalog.ColumnsOf(objects[0]);
             context.Columns = columns;
             context.Names = columns.Select(c => c.Name).ToList();
@@ -678,7 +678,7 @@ namespace Batching
                 case ScriptSourceKind.View: return ScriptResolutionKind.DeclaredView;
                 case ScriptSourceKind.FunctionSource: return ScriptResolutionKind.Relation;
                 default:
-                    if (sourceResult.IsTemporary) return ScriptResolutionKind.System;
+                    if (sourceResult.IsSystem) return ScriptResolutionKind.System;
                     if (sourceResult.Target is DbView) return ScriptResolutionKind.View;
                     if (sourceResult.Target == null) return ScriptResolutionKind.None;
                     return ScriptResolutionKind.Table;
