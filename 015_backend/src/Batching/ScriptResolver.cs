@@ -132,14 +132,14 @@ namespace Batching
 
                 case ScriptSourceKind.Cursor:
                     {
-                        var columns = ResolveColumnsOnly(batchIndex, source.Start);
-                        if (columns != null)
+                        var parts = CursorRelationParts(batchIndex, source.Start);
+                        if (parts != null)
                         {
                             var anonymous = new ScriptSource
                             {
                                 Kind = ScriptSourceKind.Named,
                                 Name = source.Name,
-                                Parts = columns,
+                                Parts = parts,
                                 Start = source.Start,
                                 End = source.End,
                                 NameStart = source.NameStart,
@@ -154,7 +154,7 @@ namespace Batching
             return cached;
         }
 
-        IReadOnlyList<string> ResolveColumnsOnly(int batchIndex, int from)
+        IReadOnlyList<string> CursorRelationParts(int batchIndex, int from)
         {
             var cursorNode = ResolveNode(document.GetTree(batchIndex), n => n.Kind == ScriptNodeKind.Cursor && n.Start <= from && from < n.End);
             if (cursorNode == null) return null;
