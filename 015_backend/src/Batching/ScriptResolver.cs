@@ -543,7 +543,7 @@ namespace Batching
                     BindSource(result, dataset.Source, dataset.Info);
                     return;
                 }
-                if (StartsWithCteWith(reference.Scope))
+                if (SourceColumnsUnknown(reference.Scope))
                 {
                     result.Kind = ScriptResolutionKind.None;
                     return;
@@ -576,7 +576,7 @@ namespace Batching
                     result.Message = "() is an aggregate.";
                     return;
                 }
-                if (qualifierDataset == null && cursor == qualifierParts.Count - 1 && !StartsWithCteWith(reference.Scope))
+                if (qualifierDataset == null && cursor == qualifierParts.Count - 1 && !SourceColumnsUnknown(reference.Scope))
                 {
                     result.Kind = ScriptResolutionKind.Unresolved;
                     result.Code = AnalyzerDiagnosticCodes.UnknownRelation;
@@ -601,7 +601,7 @@ namespace Batching
                     result.Kind = ScriptResolutionKind.None;
                     return;
                 }
-                if (StartsWithCteWith(reference.Scope))
+                if (SourceColumnsUnknown(reference.Scope))
                 {
                     result.Kind = ScriptResolutionKind.None;
                     return;
@@ -647,16 +647,16 @@ namespace Batching
             return false;
         }
 
-        bool StartsWithCteWith(ScriptNode node)
+        bool SourceColumnsUnknown(ScriptNode node)
         {
-            bool hasAmbiguousSource = false;
+            bool hasSource = false;
             foreach (var scope in EnclosingScopes(node))
                 foreach (var source in scope.Sources)
                 {
-                    hasAmbiguousSource = true;
+                    hasSource = true;
                     if (ResolveSource(source, node.BatchIndex).Names == null) return true;
                 }
-            return !hasAmbiguousSource;
+            return !hasSource;
         }
 
         void BindSource(ScriptResolution result, ScriptSource source, CompletionContext sourceResult)
