@@ -687,7 +687,7 @@ namespace Batching
 
         SourceMatch RoutineCallDataset(IReadOnlyList<string> qualifierParts, ScriptNode node, ScriptReference reference)
         {
-            bool visibleScope = false;
+            bool outerScope = false;
             foreach (var scope in EnclosingScopes(node))
             {
                 var candidates = new List<ScriptSource>();
@@ -699,9 +699,9 @@ namespace Batching
                 if (candidates.Count > 0)
                 {
                     var best = candidates.FirstOrDefault(c => !c.IsTarget) ?? candidates[0];
-                    return new SourceMatch { Source = best, Info = ResolveSource(best, node.BatchIndex), IsOuterScope = visibleScope };
+                    return new SourceMatch { Source = best, Info = ResolveSource(best, node.BatchIndex), IsOuterScope = outerScope };
                 }
-                visibleScope = true;
+                outerScope = true;
             }
             return null;
         }
@@ -770,7 +770,7 @@ namespace Batching
             var name = reference.Parts[0];
             var candidates = new List<SourceMatch>();
             bool unknownDataset = false;
-            bool exposedSelect = false;
+            bool outerScope = false;
             bool hasDatasets = false;
 
             foreach (var scope in EnclosingScopes(reference.Scope))
@@ -782,10 +782,10 @@ namespace Batching
                     var resolved = ResolveSource(source, reference.Scope.BatchIndex);
                     if (resolved.Names == null) unknownDataset = true;
                     else if (resolved.Names.Any(c => Same(c, name)))
-                        candidates.Add(new SourceMatch { Source = source, Info = resolved, IsOuterScope = exposedSelect });
+                        candidates.Add(new SourceMatch { Source = source, Info = resolved, IsOuterScope = outerScope });
                 }
                 if (candidates.Count > 0) break;
-                exposedSelect = true;
+                outerScope = true;
             }
 
             if (candidates.Count == 1)
