@@ -154,19 +154,19 @@ namespace Batching
             foreach (var child in parent.Children)
             {
                 if (!child.IsStatement || child.IsDefinition) continue;
-                int exactRows = ExactResultRowCount(child, text, batch, dialectId);
-                if (child.Kind == ScriptNodeKind.BlockStatement && exactRows != 0)
+                int resultSets = ResultSetCount(child, text, batch, dialectId);
+                if (child.Kind == ScriptNodeKind.BlockStatement && resultSets != 0)
                 {
                     CollectStatements(child, text, batch, dialectId, nameByNode, plans);
                 }
-                else if (exactRows != 0)
+                else if (resultSets != 0)
                 {
                     bool hasName = nameByNode.TryGetValue(child, out var dir);
                     plans.Add(new StatementResultPlan
                     {
                         Node = child,
-                        ResultSets = exactRows,
-                        Name = hasName && exactRows > 0 ? dir.UnitName : null,
+                        ResultSets = resultSets,
+                        Name = hasName && resultSets > 0 ? dir.UnitName : null,
                         DirectiveStart = hasName ? dir.StartOffset : -1,
                         DirectiveEnd = hasName ? dir.EndOffset : -1,
                     });
@@ -174,7 +174,7 @@ namespace Batching
             }
         }
 
-        private static int ExactResultRowCount(ScriptNode node, string text, BatchSegment batch, string dialectId)
+        private static int ResultSetCount(ScriptNode node, string text, BatchSegment batch, string dialectId)
         {
             switch (node.Kind)
             {
@@ -202,7 +202,7 @@ namespace Batching
                     foreach (var child in CollectStatementNodes(node))
                     {
                         if (!child.IsStatement || child.IsDefinition || child.IsCompound) continue;
-                        if (ExactResultRowCount(child, text, batch, dialectId) != 0)
+                        if (ResultSetCount(child, text, batch, dialectId) != 0)
                         {
                             hasResult = true;
                             break;
