@@ -12,7 +12,7 @@ namespace TalnoTo.Analysis
         public const string PostgreSqlDefaultSchema = SqlDialectIdentifiers.PgCatalog;
 
         /// <summary>Standard SQL: the qualifier of the standard's own views, which is never another database.</summary>
-        public const string AnsiQuotedIdentityName = "INFORMATION_SCHEMA";
+        public const string AnsiInformationSchema = "INFORMATION_SCHEMA";
 
         /// <summary>Standard SQL: the catalog a qualifier names when the snapshot lists none.</summary>
         public const string AnsiExternalFallbackCatalog = "PUBLIC";

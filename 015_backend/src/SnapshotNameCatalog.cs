@@ -171,7 +171,7 @@ namespace TalnoTo.Analysis
                     return parts.Count >= 3;
                 case DialectIds.Generic:
                     if (parts.Count >= 2 && !_catalogNames.Contains(parts[0]) &&
-                        !string.Equals(parts[0], DialectDefaults.AnsiQuotedIdentityName, System.StringComparison.OrdinalIgnoreCase))
+                        !string.Equals(parts[0], DialectDefaults.AnsiInformationSchema, System.StringComparison.OrdinalIgnoreCase))
                         return !string.Equals(parts[0], DialectDefaults.AnsiExternalFallbackCatalog, System.StringComparison.OrdinalIgnoreCase);
                     return false;
                 default:
