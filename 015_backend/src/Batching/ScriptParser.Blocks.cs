@@ -185,7 +185,7 @@ namespace Batching
             return node;
         }
 
-        /// <summary>Reads a condition up to <paramref name="word"/> (THEN, DO, LOOP) and steps over it.</summary>
+        /// <summary>Reads a condition up to one of <paramref name="words"/> (THEN, DO, LOOP) and steps over it.</summary>
         private void Condition(ScriptNode owner, params string[] words)
         {
             int e = p;
