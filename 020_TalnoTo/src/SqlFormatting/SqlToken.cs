@@ -7,7 +7,7 @@ namespace SqlFormatting
 {
 	internal sealed class SqlToken
 	{
-		public bool IsKeyword(string c) { return Kind == FKind.Word && string.Equals(Text, c, StringComparison.OrdinalIgnoreCase); }
+		public bool IsKeyword(string word) { return Kind == FKind.Word && string.Equals(Text, word, StringComparison.OrdinalIgnoreCase); }
 		public bool IsPunctuation(char c) { return Kind == FKind.Punct && Text.Length == 1 && Text[0] == c; }
 
 		/// <summary>Returns true if this token is a comment (line or block).</summary>
@@ -347,12 +347,12 @@ namespace SqlFormatting
 			return tokens;
 		}
 
-		static bool IsValueLike(SqlToken c) => c.Kind == FKind.Word || c.Kind == FKind.Number || c.Kind == FKind.String ||
-										   c.Kind == FKind.Quoted || c.Kind == FKind.Variable || c.IsPunctuation(')');
+		static bool IsValueLike(SqlToken token) => token.Kind == FKind.Word || token.Kind == FKind.Number || token.Kind == FKind.String ||
+										   token.Kind == FKind.Quoted || token.Kind == FKind.Variable || token.IsPunctuation(')');
 
-		static bool IsLiteralPrefix(string c)
+		static bool IsLiteralPrefix(string prefix)
 		{
-			string lower = c.ToLowerInvariant();
+			string lower = prefix.ToLowerInvariant();
 			switch (lower)
 			{
 				case "b":
@@ -368,83 +368,83 @@ namespace SqlFormatting
 			}
 		}
 
-		static void AddToken(List<SqlToken> tokens, FKind kind, string c, int newlines)
+		static void AddToken(List<SqlToken> tokens, FKind kind, string text, int newlines)
 		{
-			tokens.Add(new SqlToken { Kind = kind, Text = c, NewlinesBefore = newlines });
+			tokens.Add(new SqlToken { Kind = kind, Text = text, NewlinesBefore = newlines });
 		}
 
-		static int LineEnd(string c, int d)
+		static int LineEnd(string text, int start)
 		{
-			int e = d;
-			for (; e < c.Length && c[e] != '\n' && c[e] != '\r'; e++)
+			int end = start;
+			for (; end < text.Length && text[end] != '\n' && text[end] != '\r'; end++)
 			{
 			}
-			return e;
+			return end;
 		}
 
-		static bool IsBatchCommand(string c)
+		static bool IsBatchCommand(string line)
 		{
-			if (c.Length < 2 || !c.StartsWith(StringTable.Text25(), StringComparison.OrdinalIgnoreCase))
+			if (line.Length < 2 || !line.StartsWith(StringTable.Text25(), StringComparison.OrdinalIgnoreCase))
 				return false;
 
-			string rest = c.Substring(2).Trim();
+			string rest = line.Substring(2).Trim();
 			int count;
 			return rest.Length == 0 || int.TryParse(rest, out count);
 		}
 
-		/// <summary>Scan from <paramref name="d"/> (at <c>/*</c>) to the
+		/// <summary>Scan from <paramref name="start"/> (at <c>/*</c>) to the
 		/// matching close. Nest only when allowed. Returns the index just
 		/// past the close, or -1.</summary>
-		static int BlockCommentEnd(string c, int d, bool e)
+		static int BlockCommentEnd(string text, int start, bool nested)
 		{
 			int depth = 1;
-			int g = d + 2;
-			while (g < c.Length)
+			int i = start + 2;
+			while (i < text.Length)
 			{
-				if (e && c[g] == '/' && g + 1 < c.Length && c[g + 1] == '*') { depth++; g += 2; }
-				else if (c[g] == '*' && g + 1 < c.Length && c[g + 1] == '/') { depth--; g += 2; if (depth == 0) return g; }
-				else g++;
+				if (nested && text[i] == '/' && i + 1 < text.Length && text[i + 1] == '*') { depth++; i += 2; }
+				else if (text[i] == '*' && i + 1 < text.Length && text[i + 1] == '/') { depth--; i += 2; if (depth == 0) return i; }
+				else i++;
 			}
 			return -1;
 		}
 
 		/// <summary>Scan a quoted literal/identifier starting at the quote
 		/// char. Handles doubling escapes always; backslash escapes only when
-		/// <paramref name="f"/> is set. Returns past the close, or -1.</summary>
-		static int QuotedEnd(string c, int d, char e, bool f)
+		/// <paramref name="backslashEscapes"/> is set. Returns past the close, or -1.</summary>
+		static int QuotedEnd(string text, int start, char quote, bool backslashEscapes)
 		{
-			int g = d + 1;
-			while (g < c.Length)
+			int i = start + 1;
+			while (i < text.Length)
 			{
-				char h = c[g];
-				if (f && h == '\\' && g + 1 < c.Length) { g += 2; continue; }
-				if (h == e)
+				char ch = text[i];
+				if (backslashEscapes && ch == '\\' && i + 1 < text.Length) { i += 2; continue; }
+				if (ch == quote)
 				{
-					if (g + 1 < c.Length && c[g + 1] == e) { g += 2; continue; }
-					return g + 1;
+					if (i + 1 < text.Length && text[i + 1] == quote) { i += 2; continue; }
+					return i + 1;
 				}
-				g++;
+				i++;
 			}
 			return -1;
 		}
 
 		/// <summary>Index past an alternative-quote literal whose opening quote is at
-		/// <paramref name="d"/>, or -1. Bracket-like openers close with their partner.</summary>
-		static int AlternativeQuoteEnd(string c, int d)
+		/// <paramref name="start"/>, or -1. Bracket-like openers close with their partner.</summary>
+		static int AlternativeQuoteEnd(string text, int start)
 		{
-			if (d + 1 >= c.Length) return -1;
-			char e = c[d + 1];
-			char f;
-			switch (e)
+			if (start + 1 >= text.Length) return -1;
+			char open = text[start + 1];
+			char close;
+			switch (open)
 			{
-				case '[': f = ']'; break;
-				case '{': f = '}'; break;
-				case '(': f = ')'; break;
-				case '<': f = '>'; break;
-				default: f = e; break;
+				case '[': close = ']'; break;
+				case '{': close = '}'; break;
+				case '(': close = ')'; break;
+				case '<': close = '>'; break;
+				default: close = open; break;
 			}
-			int g = c.IndexOf(f.ToString() + StringTable.Text26(), d + 2, StringComparison.Ordinal);
-			return g >= 0 ? g + 2 : -1;
+			int end = text.IndexOf(close.ToString() + StringTable.Text26(), start + 2, StringComparison.Ordinal);
+			return end >= 0 ? end + 2 : -1;
 		}
 	}
 }
