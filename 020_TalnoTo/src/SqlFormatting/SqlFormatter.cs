@@ -55,7 +55,7 @@ namespace SqlFormatting
             writer = new SqlWriter(options, baseIndent);
         }
 
-        public bool Indenting { get; private set; }
+        public bool PartlyLeftAlone { get; private set; }
 
         public string Render()
         {
@@ -572,7 +572,7 @@ namespace SqlFormatting
 
         private void WriteRawBlock()
         {
-            Indenting = true;
+            PartlyLeftAlone = true;
             FlushComments();
             SqlToken raw = Current;
             writer.RequestNewLine(writer.PreviousIndent(), 0);

@@ -43,7 +43,7 @@ namespace TalnoTo.Modules.QueryExecutor.Formatting
 
 			global::SqlFormatting.SqlFormatter formatter = new global::SqlFormatting.SqlFormatter(text, dialect, options, baseLevel);
 			string formatted = formatter.Render();
-			SqlFormatResult result = new SqlFormatResult { Text = formatted, PartlyLeftAlone = formatter.Indenting };
+			SqlFormatResult result = new SqlFormatResult { Text = formatted, PartlyLeftAlone = formatter.PartlyLeftAlone };
 
 			// Keep the source's own final-line ending.
 			string ending = OriginalFinalLineEnding(text);
@@ -56,7 +56,7 @@ namespace TalnoTo.Modules.QueryExecutor.Formatting
 			// Safety: the lexed token streams must agree, case-insensitively
 			// for words. Anything else means the rewrite changed the SQL.
 			if (!TokensEqual(text, formatted, dialect))
-				return new SqlFormatResult { Text = text, Safe = false, PartlyLeftAlone = formatter.Indenting, Rejected = formatted };
+				return new SqlFormatResult { Text = text, Safe = false, PartlyLeftAlone = formatter.PartlyLeftAlone, Rejected = formatted };
 
 			return result;
 		}
