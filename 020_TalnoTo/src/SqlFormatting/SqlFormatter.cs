@@ -33,7 +33,7 @@ namespace SqlFormatting
         private static readonly HashSet<string> RoutineStopWords = Words(StringTable.Text239());
 
         private readonly List<SqlToken> tokens;
-        private readonly string sourceMode;
+        private readonly string dialect;
         private readonly SqlFormatOptions options;
         private readonly int baseIndent;
         private readonly SqlWriter writer;
@@ -46,10 +46,10 @@ namespace SqlFormatting
         private int nestedIndent = -1;
         private bool allowSet;
 
-        public SqlFormatter(string sql, string sourceMode, SqlFormatOptions options, int baseIndent)
+        public SqlFormatter(string sql, string dialect, SqlFormatOptions options, int baseIndent)
         {
-            tokens = SqlTokenizer.Tokenize(sql, sourceMode);
-            this.sourceMode = sourceMode;
+            tokens = SqlTokenizer.Tokenize(sql, dialect);
+            this.dialect = dialect;
             this.options = options;
             this.baseIndent = baseIndent;
             writer = new SqlWriter(options, baseIndent);
@@ -490,7 +490,7 @@ namespace SqlFormatting
             }
             else if (word == StringTable.Text94())
             {
-                if (sourceMode == StringTable.Text5() && (Peek(1) == null || Peek(1).Kind != FKind.Variable))
+                if (dialect == StringTable.Text5() && (Peek(1) == null || Peek(1).Kind != FKind.Variable))
                 {
                     FormatDeclareBlock(indent);
                     return;
@@ -1426,7 +1426,7 @@ namespace SqlFormatting
                     WriteNext();
                     return;
                 }
-                if (sourceMode == StringTable.Text5())
+                if (dialect == StringTable.Text5())
                 {
                     BreakLine(indent + 1);
                     FormatDeclarations(indent + 1, StringTable.Text91());
