@@ -69,13 +69,13 @@ public sealed class DefinitionCache
 		{
 			if (entries.TryGetValue(key, out var existing))
 			{
-				size -= existing.Value.Size2;
+				size -= existing.Value.Size;
 				
 				order.Remove(existing);
 				entries.Remove(key);
 			}
 			
-			var node = order.AddLast(new CacheEntry { Key = key, Text = text, Size2 = entrySize });
+			var node = order.AddLast(new CacheEntry { Key = key, Text = text, Size = entrySize });
 			entries[key] = node;
 			size += entrySize;
 			
@@ -85,7 +85,7 @@ public sealed class DefinitionCache
 				var oldest = order.First.Value;
 				order.RemoveFirst();
 				entries.Remove(oldest.Key);
-				size -= oldest.Size2;
+				size -= oldest.Size;
 			}
 		}
 	}
@@ -106,7 +106,7 @@ public sealed class DefinitionCache
 		
 		public string Text;
 		
-		public long Size2;
+		public long Size;
 	}
 
 	private readonly object sync = new();
