@@ -82,7 +82,7 @@ namespace TalnoTo.NavigatorModel
             }
         }
 
-        internal static SearchHit CreateHit(DbObject c, bool synthetic)
+        internal static SearchHit CreateHit(DbObject c, bool isSystem)
         {
             var kind = KindOf(c);
 
@@ -93,7 +93,7 @@ namespace TalnoTo.NavigatorModel
                 Kind = kind,
                 KindText = KindText(kind),
                 Display = Qualified(c),
-                IsSystem = synthetic,
+                IsSystem = isSystem,
             };
         }
 

@@ -76,7 +76,7 @@ namespace TalnoTo.NavigatorModel
         /// </remarks>
         public bool AddCode(DbObject o, System.Collections.Generic.IEnumerable<CodeLineHit> lines)
         {
-            var hit = FindOrAdd(o, create: true, make: () => MetadataSearch.CreateHit(o, synthetic: false));
+            var hit = FindOrAdd(o, create: true, make: () => MetadataSearch.CreateHit(o, isSystem: false));
             if (hit == null) return false;
 
             hit.Code.Clear();
