@@ -288,32 +288,32 @@ namespace TalnoTo.NavigatorModel
         /// Group nodes of one bucket (catalog and schema), plus the System Objects group at the
         /// top of the tree.
         /// </summary>
-        private IReadOnlyList<NavNode> BucketChildrenCore(NavNode parent, string catalog, string preferred)
+        private IReadOnlyList<NavNode> BucketChildrenCore(NavNode parent, string catalog, string schema)
         {
-            return BucketChildrenCore(parent, catalog, preferred, false);
+            return BucketChildrenCore(parent, catalog, schema, false);
         }
 
-        private IReadOnlyList<NavNode> BucketChildrenCore(NavNode parent, string catalog, string preferred, bool keepEmpty)
+        private IReadOnlyList<NavNode> BucketChildrenCore(NavNode parent, string catalog, string schema, bool keepEmpty)
         {
             var nodes = new List<NavNode>();
             Dictionary<NavGroup, List<DbObject>> groups;
-            _index.TryGetValue(BucketKey(_catalogGrouped ? catalog : null, preferred), out groups);
+            _index.TryGetValue(BucketKey(_catalogGrouped ? catalog : null, schema), out groups);
 
             foreach (var group in _engineGroups)
             {
-                if (_schemaGrouped && preferred == null && group != NavGroup.DatabaseTriggers) continue;
+                if (_schemaGrouped && schema == null && group != NavGroup.DatabaseTriggers) continue;
 
                 List<DbObject> list;
                 if (groups == null || !groups.TryGetValue(group, out list)) list = new List<DbObject>();
                 if (list.Count == 0 && (_options.HideEmptyGroups || !_filter.IsEmpty)) continue;
                 // An empty Database Triggers group shows only at the top of the tree, and not for MySQL.
                 if (group == NavGroup.DatabaseTriggers && list.Count == 0
-                    && (preferred != null || _engine == ConnectionType.MySql)) continue;
+                    && (schema != null || _engine == ConnectionType.MySql)) continue;
                 nodes.Add(BuildGroupNode(parent, group, list));
             }
 
             // System objects: a group, only at the top of the tree.
-            if (!_schemaGrouped || preferred == null)
+            if (!_schemaGrouped || schema == null)
             {
                 if (_options.ShowSystemObjects && _snapshot.SystemObjects != null
                     && (parent.Kind == NavKind.Root || (parent.Kind == NavKind.Catalog && nodes.Count >= 0)))
