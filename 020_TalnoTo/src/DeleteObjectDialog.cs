@@ -53,11 +53,11 @@ namespace TalnoTo.NavigatorModel
             this.info = info;
             gridPlan.DataSource = info.Rows;
             lblEngine.Text = info.EngineNote ?? string.Empty;
-            bool rt = !string.IsNullOrEmpty(info.RetypeName);
-            lblType.Visible = edtRetype.Visible = rt;
-            if (rt) lblType.Text = StringTable.Text251() + info.RetypeName;
+            bool retype = !string.IsNullOrEmpty(info.RetypeName);
+            lblType.Visible = edtRetype.Visible = retype;
+            if (retype) lblType.Text = StringTable.Text251() + info.RetypeName;
             // drop the type-the-name row entirely when no target name was supplied
-            if (!rt) HideRow(lblType, lblStatus);
+            if (!retype) HideRow(lblType, lblStatus);
             edtRetype.TextChanged += RetypeChanged;
             btnDelete.Click += DeleteClicked;
             btnScript.Click += ScriptClicked;
