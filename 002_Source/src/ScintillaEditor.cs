@@ -1511,9 +1511,7 @@ namespace TalnoTo.Editor.Scintilla
 
             string replacement = formatted.ToString();
             int lineCount = _scintilla.Lines.Count;
-            int firstLine = lineStart;
-            int lastLine = lineEnd;
-            List<int> bookmarkedLines = Bookmarks.Where(line => line >= firstLine && line <= lastLine).ToList();
+            List<int> bookmarkedLines = Bookmarks.Where(line => line >= lineStart && line <= lineEnd).ToList();
             _scintilla.BeginUndoAction();
             try
             {

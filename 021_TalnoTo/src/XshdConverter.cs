@@ -118,9 +118,8 @@ namespace TalnoTo.Editor
                 result.Unmapped.Add("Element ignored (RenleFen has no global word list outside its chars sets): " + unknown.Name.LocalName);
 
             // Derived classes: hue rotations of the default foreground.
-            var base0 = fore;
             foreach (var rot in new[] { Cl.KeywordAction, Cl.KeywordDestructive, Cl.KeywordTransaction, Cl.KeywordJoin, Cl.KeywordAlias, Cl.KeywordObject, Cl.KeywordFlowControl, Cl.KeywordDeclarative, Cl.KeywordCursor, Cl.FunctionAggregate, Cl.DataType })
-                theme.Classes[rot] = new ClassStyle { Fore = Rotated(base0, rot == Cl.DataType ? 200 : rot == Cl.KeywordObject ? -25 : rot == Cl.KeywordAlias ? 25 : rot == Cl.KeywordJoin ? 60 : rot == Cl.KeywordDestructive ? 110 : rot == Cl.KeywordCursor ? 270 : rot == Cl.KeywordDeclarative ? 350 : rot == Cl.KeywordFlowControl ? 305 : rot == Cl.FunctionAggregate ? 175 : rot == Cl.KeywordAction ? 150 : 330, back), Derived = true };
+                theme.Classes[rot] = new ClassStyle { Fore = Rotated(fore, rot == Cl.DataType ? 200 : rot == Cl.KeywordObject ? -25 : rot == Cl.KeywordAlias ? 25 : rot == Cl.KeywordJoin ? 60 : rot == Cl.KeywordDestructive ? 110 : rot == Cl.KeywordCursor ? 270 : rot == Cl.KeywordDeclarative ? 350 : rot == Cl.KeywordFlowControl ? 305 : rot == Cl.FunctionAggregate ? 175 : rot == Cl.KeywordAction ? 150 : 330, back), Derived = true };
             Color noteBase = theme.Classes.TryGetValue("Punctuation", out ClassStyle noteCs) && noteCs != null && noteCs.Fore.HasValue ? noteCs.Fore.Value : fore;
             theme.Classes[Cl.FlagUser] = new ClassStyle { Fore = noteBase, Italic = true, Derived = true };
 

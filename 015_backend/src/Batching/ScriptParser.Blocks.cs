@@ -447,8 +447,7 @@ namespace Batching
                     }
                     break;
             }
-            var node = Utility(ScriptNodeKind.Utility, parent, stops);
-            return node;
+            return Utility(ScriptNodeKind.Utility, parent, stops);
         }
 
         private int SkipDefiner(int at)
