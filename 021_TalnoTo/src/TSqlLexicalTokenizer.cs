@@ -10,15 +10,15 @@ namespace TalnoTo.Editor
     /// </summary>
     public sealed class TSqlLexicalTokenizer : ILexicalTokenizer
     {
-        private const int QUOTE_NONE = 0;
-        private const int QUOTE_SINGLE = 1;
-        private const int QUOTE_IDENTIFIER_DOUBLE = 2;
-        private const int QUOTE_IDENTIFIER_BRACKET = 3;
-        private const int QUOTE_IDENTIFIER_BACKTICK = 4;
-        private const int QUOTE_DOUBLE = 5;
-        private const int QUOTE_ESCAPE = 6;
-        private const int QUOTE_DOLLAR = 7;
-        private const int QUOTE_Q = 8;
+        private const int QUOTE_NONE = LexState.QuoteNone;
+        private const int QUOTE_SINGLE = LexState.QuoteString;
+        private const int QUOTE_IDENTIFIER_DOUBLE = LexState.QuoteDoubleIdent;
+        private const int QUOTE_IDENTIFIER_BRACKET = LexState.QuoteBracketIdent;
+        private const int QUOTE_IDENTIFIER_BACKTICK = LexState.QuoteBacktickIdent;
+        private const int QUOTE_DOUBLE = LexState.QuoteDoubleString;
+        private const int QUOTE_ESCAPE = LexState.QuoteEscString;
+        private const int QUOTE_DOLLAR = LexState.QuoteDollar;
+        private const int QUOTE_Q = LexState.QuoteQ;
 
         private struct LexerState
         {
