@@ -248,7 +248,7 @@ namespace EditorSupport
         public const int CaretBaseWidth = 2;
 
         public static int ScaleForDpi(int baseWidth, int dpi)
-            => (baseWidth * dpi + 48) / 96;
+            => (baseWidth * dpi + 48) / DefaultDpi;
 
         public static void ApplyMarginLayout(Scintilla scintilla, int dpi,
             bool showLineNumbers, bool showSymbols, bool showFolding, float fontSize = 0f)
