@@ -279,9 +279,9 @@ namespace TalnoTo.Contracts
         public const string Sqlite = "sqlite";
 
         /// <summary>The schema an unqualified name resolves to on SQL Server.</summary>
-        public const string DefaultDb = "dbo";
+        public const string SqlServerDefaultSchema = "dbo";
 
         /// <summary>The schema an unqualified name resolves to on PostgreSQL.</summary>
-        public const string PgCatalog = "public";
+        public const string PostgresDefaultSchema = "public";
     }
 }

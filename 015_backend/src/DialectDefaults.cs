@@ -9,7 +9,7 @@ namespace TalnoTo.Analysis
         public const string OracleDefaultSchema = "PUBLIC";
 
         /// <summary>PostgreSQL: the schema an unqualified name resolves to.</summary>
-        public const string PostgreSqlDefaultSchema = SqlDialectIdentifiers.PgCatalog;
+        public const string PostgreSqlDefaultSchema = SqlDialectIdentifiers.PostgresDefaultSchema;
 
         /// <summary>Standard SQL: the qualifier of the standard's own views, which is never another database.</summary>
         public const string AnsiInformationSchema = "INFORMATION_SCHEMA";

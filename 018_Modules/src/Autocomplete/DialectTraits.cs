@@ -30,8 +30,8 @@ namespace TalnoTo.Modules.QueryExecutor.Autocomplete
         /// <summary>Schema an unqualified name resolves to, for SQL Server and Postgres; null for the other dialects.</summary>
         public static string DefaultSchemaOf(string dialect)
         {
-            if (dialect == Contracts.SqlDialectIdentifiers.SqlServer) return Contracts.SqlDialectIdentifiers.DefaultDb;
-            if (dialect == Contracts.SqlDialectIdentifiers.Postgres) return Contracts.SqlDialectIdentifiers.PgCatalog;
+            if (dialect == Contracts.SqlDialectIdentifiers.SqlServer) return Contracts.SqlDialectIdentifiers.SqlServerDefaultSchema;
+            if (dialect == Contracts.SqlDialectIdentifiers.Postgres) return Contracts.SqlDialectIdentifiers.PostgresDefaultSchema;
             return null;
         }
 
