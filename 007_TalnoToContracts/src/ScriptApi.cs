@@ -123,9 +123,9 @@ namespace TalnoTo.Contracts
 
         public string NameOf(int ordinal)
         {
-            StatementResultPlan unused;
-            if (!TryStatementOf(ordinal, out unused)) return UnitNameOf(ordinal);
-            return unused.Name;
+            StatementResultPlan statement;
+            if (!TryStatementOf(ordinal, out statement)) return UnitNameOf(ordinal);
+            return statement.Name;
         }
 
         public bool TryStatementOf(int ordinal, out StatementResultPlan statement)
