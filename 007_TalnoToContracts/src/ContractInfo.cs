@@ -13,7 +13,7 @@ namespace TalnoTo.Contracts
         public const int Minor = 39;
 
         /// <summary>The contract the host presents.</summary>
-        public static readonly Version Current = new Version(1, 39);
+        public static readonly Version Current = new Version(Major, Minor);
 
         public static bool IsCompatible(Version moduleContract)
         {
