@@ -48,7 +48,7 @@ namespace TalnoTo.Contracts
                         }
                     }
                 }
-                return (IReadOnlyList<DbObject>)Build(rows);
+                return Build(rows);
             }, cancellation);
 
         /// <summary>
