@@ -26,8 +26,8 @@ namespace TalnoTo.Contracts
         /// </summary>
         public string HelpText { get; set; }
 
-        /// <summary>Where the value lives: one value per window, or one value for the
-        /// whole workspace.</summary>
+        /// <summary>Where the value lives: the application's settings, or the project of the
+        /// connection in context.</summary>
         public SettingScope Scope { get; set; }
 
         public IList<string> Choices { get; set; } = new List<string>();

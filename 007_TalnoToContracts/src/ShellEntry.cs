@@ -31,7 +31,7 @@ namespace TalnoTo.Contracts
         /// </summary>
         public System.Collections.Generic.IDictionary<string, object> OpenArguments { get; set; }
 
-        /// <summary>Kind == Command: the id of a registered ICommand.</summary>
+        /// <summary>Kind == Command: the id of a command the module registers (<see cref="ModuleCommand"/>).</summary>
         public string CommandId { get; set; }
 
         /// <summary>Kind == Intent: what to hand the dispatcher.</summary>
