@@ -125,7 +125,7 @@ namespace TalnoTo.History
                 var total = Stopwatch.StartNew();
                 byte[] data = ReadAll(_historyPath);
                 LoadReadMs = total.Elapsed.TotalMilliseconds;
-                _header = FileHeader.Read(data, "EZHIST1\0", HistoryFileName);
+                _header = FileHeader.Read(data, FileHeader.HistoryMagic, HistoryFileName);
                 _key = ProjectKey.Unwrap(_header.WrappedKey);
                 _readPos = _header.Length;
                 Absorb(data, _header.Length, 0, progress, cancellation);
@@ -416,7 +416,7 @@ namespace TalnoTo.History
                 return;
             }
             _key = ProjectKey.Create();
-            _header = new FileHeader { Magic = "EZHIST1\0", Id = Guid.NewGuid(), WrappedKey = _key.Wrap() };
+            _header = new FileHeader { Magic = FileHeader.HistoryMagic, Id = Guid.NewGuid(), WrappedKey = _key.Wrap() };
             var bytes = _header.ToBytes();
             using (var f = new FileStream(_historyPath, FileMode.CreateNew, FileAccess.Write, FileShare.Read))
             {
@@ -494,7 +494,7 @@ namespace TalnoTo.History
             {
                 if (!File.Exists(path))
                 {
-                    var header = new FileHeader { Magic = "EZSTOR1\0", Id = Guid.NewGuid(), WrappedKey = _header.WrappedKey };
+                    var header = new FileHeader { Magic = FileHeader.StoreMagic, Id = Guid.NewGuid(), WrappedKey = _header.WrappedKey };
                     var bytes = header.ToBytes();
                     using (var f = new FileStream(path, FileMode.CreateNew, FileAccess.Write, FileShare.Read))
                     {
@@ -777,7 +777,7 @@ namespace TalnoTo.History
                         int newStore = LatestStoreNumber() + 1;
                         int store = newStore;
                         string newHistory = _historyPath + ".new";
-                        var newHeader = new FileHeader { Magic = "EZHIST1\0", Id = Guid.NewGuid(), WrappedKey = _header.WrappedKey };
+                        var newHeader = new FileHeader { Magic = FileHeader.HistoryMagic, Id = Guid.NewGuid(), WrappedKey = _header.WrappedKey };
                         var sources = new Dictionary<int, FileStream>();
                         var keptList = new List<HistoryRecord>();
                         try

@@ -15,7 +15,7 @@ namespace TalnoTo.History;
 /// </summary>
 public static class ResultBlob
 {
-    private const string Magic = "RS1";
+    internal const string Magic = "RS1";
 
     public static byte[] Encode(DataTable table)
     {
@@ -135,7 +135,7 @@ public sealed class ResultSetReader
         _bytes = bytes;
         using (var r = new BinaryReader(new MemoryStream(bytes), Encoding.UTF8))
         {
-            if (Encoding.ASCII.GetString(r.ReadBytes(3)) != "RS1")
+            if (Encoding.ASCII.GetString(r.ReadBytes(3)) != ResultBlob.Magic)
                 throw new HistoryAccessException("The saved result set is not in a format this build knows.");
             var count = r.ReadInt32();
             ColumnNames = new List<string>(count);
