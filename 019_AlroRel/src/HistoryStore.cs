@@ -1015,8 +1015,8 @@ namespace TalnoTo.History
                 case HistorySortColumn.Duration: numbers = hits.Select(i => all[i].DurationMs).ToArray(); break;
                 case HistorySortColumn.SavedResults: numbers = hits.Select(i => (long)all[i].ResultsSaved).ToArray(); break;
                 case HistorySortColumn.Starred: numbers = hits.Select(i => (long)(all[i].Starred ? 1 : 0)).ToArray(); break;
-                case HistorySortColumn.RecordsRead: numbers = hits.Select(i => (long)all[i].RecordsRead).ToArray(); break;
-                case HistorySortColumn.RecordsAffected: numbers = hits.Select(i => (long)all[i].RecordsAffected).ToArray(); break;
+                case HistorySortColumn.RecordsRead: numbers = hits.Select(i => all[i].RecordsRead).ToArray(); break;
+                case HistorySortColumn.RecordsAffected: numbers = hits.Select(i => all[i].RecordsAffected).ToArray(); break;
                 case HistorySortColumn.GridCount: numbers = hits.Select(i => (long)all[i].GridCount).ToArray(); break;
                 case HistorySortColumn.Statements: numbers = hits.Select(i => (long)all[i].StatementCount).ToArray(); break;
                 case HistorySortColumn.Name: texts = Names(all, hits); break;
