@@ -768,9 +768,9 @@ namespace TalnoTo.History
                         EnsureFilesLocked();
                         RefreshLocked(); // pull another writer's concurrent appends first
                         var result = new CompactResult();
-                        int beforeStores;
-                        result.BytesBefore = TotalBytes(out beforeStores);
-                        result.StoresBefore = beforeStores;
+                        int storeCount;
+                        result.BytesBefore = TotalBytes(out storeCount);
+                        result.StoresBefore = storeCount;
 
                         // Store numbers must not collide with the stores being kept (a blob is read by
                         // its recorded store number), so new rolls continue above the existing ones.
@@ -866,8 +866,8 @@ namespace TalnoTo.History
                         }
                         Bump();
                         _readPos = new FileInfo(_historyPath).Length;
-                        result.BytesAfter = TotalBytes(out beforeStores);
-                        result.StoresAfter = beforeStores;
+                        result.BytesAfter = TotalBytes(out storeCount);
+                        result.StoresAfter = storeCount;
                         return result;
                     }
                     finally { writer.ReleaseMutex(); }
@@ -1147,13 +1147,13 @@ namespace TalnoTo.History
             // Contiguous day range: the selection's local days when present, the hits' otherwise.
             if (firstDay.HasValue)
             {
-                var b = query.FromUtc.HasValue ? day(query.FromUtc.Value) : firstDay.Value;
+                var start = query.FromUtc.HasValue ? day(query.FromUtc.Value) : firstDay.Value;
                 var end = query.ToUtc.HasValue ? day(query.ToUtc.Value.AddTicks(-1)) : lastDay.Value;
-                if (b > firstDay.Value) b = firstDay.Value;
+                if (start > firstDay.Value) start = firstDay.Value;
                 if (end < lastDay.Value) end = lastDay.Value;
-                if ((end - b).TotalDays >= SummaryMaxDays)
-                    b = end.AddDays(-(SummaryMaxDays - 1));
-                for (var d = b; d <= end; d = d.AddDays(1))
+                if ((end - start).TotalDays >= SummaryMaxDays)
+                    start = end.AddDays(-(SummaryMaxDays - 1));
+                for (var d = start; d <= end; d = d.AddDays(1))
                 {
                     DayCount dc;
                     summary.PerDay.Add(perDay.TryGetValue(d, out dc) ? dc : new DayCount { Day = d });
