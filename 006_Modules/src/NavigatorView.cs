@@ -302,7 +302,7 @@ public class NavigatorView : XtraUserControl
     protected override void Dispose(bool disposing)
     {
         if (disposing && components != null) components.Dispose();
-        if (disposing && _editor != null) { ((IDisposable)_editor).Dispose(); _editor = null; }
+        if (disposing && _editor != null) { _editor.Dispose(); _editor = null; }
         if (disposing && _systemFont != null) { _systemFont.Dispose(); _systemFont = null; }
         base.Dispose(disposing);
     }
