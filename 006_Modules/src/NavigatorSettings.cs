@@ -52,7 +52,7 @@ namespace TalnoTo.Modules.Navigator
 
         public static SettingsDefinition Definition()
         {
-            const int autoCountMax = 100000;
+            const int selectTopMax = 100000;
 
             SettingField schemaDisplay = new SettingField
             {
@@ -124,7 +124,7 @@ namespace TalnoTo.Modules.Navigator
                 Type = SettingFieldType.Integer,
                 Default = 1000,
                 Min = 1,
-                Max = autoCountMax,
+                Max = selectTopMax,
                 Group = GroupScripts
             });
             definition.Fields.Add(new SettingField

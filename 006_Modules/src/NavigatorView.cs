@@ -167,7 +167,7 @@ public class NavigatorView : XtraUserControl
     Font _systemFont;
     NavigatorState _state;
 
-    DatabaseSnapshot _filterSnapshot;          // the metadata the per-table counts belong to
+    DatabaseSnapshot _countsSnapshot;          // the metadata the per-table counts belong to
     readonly Dictionary<string, long> _counts = new Dictionary<string, long>(StringComparer.Ordinal);
     readonly HashSet<string> _countTried = new HashSet<string>(StringComparer.Ordinal);
     CancellationTokenSource _countCts;
@@ -474,7 +474,7 @@ public class NavigatorView : XtraUserControl
         StartLoad();
     }
 
-    void OnRetryRefresh(object sender, EventArgs e) { RefreshObjects(); }
+    void OnRefreshClick(object sender, EventArgs e) { RefreshObjects(); }
 
     void OnSystemToggle(object sender, EventArgs e)
     {
@@ -551,13 +551,13 @@ public class NavigatorView : XtraUserControl
         DatabaseSnapshot snapshot = _services.Metadata.GetLoaded(_conn);
         if (snapshot == null) return;
         _scripts.Clear();
-        if (!ReferenceEquals(_filterSnapshot, snapshot))
+        if (!ReferenceEquals(_countsSnapshot, snapshot))
         {
             // Fresh metadata: the counts and descriptions were read against the old pull.
             _counts.Clear();
             _countTried.Clear();
             ClearDescriptions();
-            _filterSnapshot = snapshot;
+            _countsSnapshot = snapshot;
         }
         _model = NavigatorTree.Build(snapshot, _conn.Type, _services.Metadata.GetCapabilities(_conn),
             Options(), _filter);
@@ -916,7 +916,7 @@ public class NavigatorView : XtraUserControl
                 .ConfigureAwait(true);
             long number = Convert.ToInt64(raw.Rows[0][0]);
             // Only into the snapshot and connection the count was asked for.
-            if (ReferenceEquals(snapshot, _filterSnapshot) && ReferenceEquals(conn, _conn))
+            if (ReferenceEquals(snapshot, _countsSnapshot) && ReferenceEquals(conn, _conn))
                 _counts[key] = number;
         }
         catch (OperationCanceledException)
@@ -1968,7 +1968,7 @@ public class NavigatorView : XtraUserControl
         _refresh.Size = new Size(28, 24);
         _refresh.TabIndex = 1;
         _refresh.ToolTip = Caption.RefreshTip[0];
-        _refresh.Click += OnRetryRefresh;
+        _refresh.Click += OnRefreshClick;
         //
         // _systemTick
         //
