@@ -1,8 +1,7 @@
 namespace TalnoTo.Modules.Navigator
 {
     /// <summary>The texts of the detail grids' rows (<see cref="NavigatorDetails"/>) and the
-    /// metadata property keys they read. (Called by the first commit, declared by none of its
-    /// files.)</summary>
+    /// metadata property keys they read.</summary>
     internal static class AT
     {
         internal static class data

@@ -1,10 +1,9 @@
 namespace TalnoTo.Modules.Navigator
 {
     /// <summary>
-    /// The navigator view's texts, control names and grid field names. The first commit calls
-    /// this holder without declaring it; the texts are written from their uses (a grid FieldName
-    /// is the property of the row class it shows, a tab name is the one NavDetailTabs lists, a
-    /// page name is TabPrefix + its tab name).
+    /// The navigator view's texts, control names and grid field names: a grid FieldName is the
+    /// property of the row class it shows, a tab name is the one NavDetailTabs lists, a page name
+    /// is TabPrefix + its tab name.
     /// </summary>
     internal static class Caption
     {

@@ -2,8 +2,7 @@ namespace TalnoTo.Modules.Navigator
 {
     /// <summary>
     /// The navigator's setting keys and choice values as the view reads them back: the keys and
-    /// choices its settings page (<see cref="NavigatorSettings"/>) declares. (Called by the first
-    /// commit, declared by none of its files.)
+    /// choices its settings page (<see cref="NavigatorSettings"/>) declares.
     /// </summary>
     internal static class NS
     {

@@ -1,8 +1,7 @@
 namespace TalnoTo.Modules.Navigator
 {
     /// <summary>Where the navigator stands: no connection, reading its first metadata,
-    /// showing a tree, showing a tree while a refresh reads, or a failed first read.
-    /// (Missing in the first commit; written from NavigatorView's use.)</summary>
+    /// showing a tree, showing a tree while a refresh reads, or a failed first read.</summary>
     public enum NavigatorState
     {
         NoConnection,

@@ -1,7 +1,6 @@
 namespace TalnoTo.Modules.Navigator
 {
-    /// <summary>The words of a column's one-line summary (<see cref="ColumnSummary"/>). (Called by
-    /// the first commit, declared by none of its files.)</summary>
+    /// <summary>The words of a column's one-line summary (<see cref="ColumnSummary"/>).</summary>
     internal static class NavigatorText
     {
         public static string UnknownType() { return "unknown type"; }

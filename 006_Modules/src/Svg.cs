@@ -1,7 +1,7 @@
 namespace TalnoTo.Modules.Navigator
 {
     /// <summary>The navigator's icons as SVG text, one per node kind (see
-    /// <see cref="NavigatorIcons"/>). (Called by the first commit, declared by none of its files.)</summary>
+    /// <see cref="NavigatorIcons"/>).</summary>
     internal static class Svg
     {
         private const string Open = "<svg xmlns='http://www.w3.org/2000/svg' viewBox='0 0 16 16'>";
