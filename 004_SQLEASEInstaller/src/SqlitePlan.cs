@@ -22,7 +22,7 @@ namespace TalnoTo.Providers.SQLite
 			task = Task.Run<ExecutionPlan>(delegate
 			{
 				cancellation.ThrowIfCancellationRequested();
-				List<SqlitePlan.Step> list = new List<SqlitePlan.Step>();
+				List<SqlitePlan.Step> steps = new List<SqlitePlan.Step>();
 				using (cancellation.Register(() => { if (connection is Microsoft.Data.Sqlite.SqliteConnection { Handle: not null } sqlite) SQLitePCL.raw.sqlite3_interrupt(sqlite.Handle); }))
 				using (IDbCommand dbCommand = connection.CreateCommand())
 				{
@@ -31,7 +31,7 @@ namespace TalnoTo.Providers.SQLite
 					{
 						while (dataReader.Read())
 						{
-							list.Add(new SqlitePlan.Step
+							steps.Add(new SqlitePlan.Step
 							{
 								Id = Convert.ToInt64(dataReader.GetValue(0), CultureInfo.InvariantCulture),
 								Parent = Convert.ToInt64(dataReader.GetValue(1), CultureInfo.InvariantCulture),
@@ -40,7 +40,7 @@ namespace TalnoTo.Providers.SQLite
 						}
 					}
 				}
-				return SqlitePlan.Build(list);
+				return SqlitePlan.Build(steps);
 			}, cancellation);
 			return task;
 		}
@@ -105,34 +105,34 @@ namespace TalnoTo.Providers.SQLite
 				RawFileExtension = StringTable.StringResources.GetString175(),
 				Note = StringTable.StringResources.GetString176()
 			};
-			PlanNode planNode = new PlanNode
+			PlanNode root = new PlanNode
 			{
 				Operator = StringTable.StringResources.GetString177()
 			};
-			Dictionary<long, PlanNode> dictionary = new Dictionary<long, PlanNode>();
-			StringBuilder stringBuilder = new StringBuilder();
+			Dictionary<long, PlanNode> nodes = new Dictionary<long, PlanNode>();
+			StringBuilder raw = new StringBuilder();
 			foreach (SqlitePlan.Step step in rows)
 			{
-				PlanNode planNode2 = SqlitePlan.Split(step.Detail);
-				dictionary[step.Id] = planNode2;
-				PlanNode item;
-				((step.Parent != 0L && dictionary.TryGetValue(step.Parent, out item)) ? item : planNode).Children.Add(planNode2);
-				planNode2.Properties.Add(new KeyValuePair<string, string>(StringTable.StringResources.GetString178(), step.Id.ToString(CultureInfo.InvariantCulture)));
-				planNode2.Properties.Add(new KeyValuePair<string, string>(StringTable.StringResources.GetString179(), step.Parent.ToString(CultureInfo.InvariantCulture)));
+				PlanNode node = SqlitePlan.Split(step.Detail);
+				nodes[step.Id] = node;
+				PlanNode parent;
+				((step.Parent != 0L && nodes.TryGetValue(step.Parent, out parent)) ? parent : root).Children.Add(node);
+				node.Properties.Add(new KeyValuePair<string, string>(StringTable.StringResources.GetString178(), step.Id.ToString(CultureInfo.InvariantCulture)));
+				node.Properties.Add(new KeyValuePair<string, string>(StringTable.StringResources.GetString179(), step.Parent.ToString(CultureInfo.InvariantCulture)));
 			}
-			foreach (SqlitePlan.Step step2 in rows)
+			foreach (SqlitePlan.Step step in rows)
 			{
-				stringBuilder.AppendLine(string.Concat(new string[]
+				raw.AppendLine(string.Concat(new string[]
 				{
-					step2.Id.ToString(),
+					step.Id.ToString(),
 					StringTable.StringResources.GetString180(),
-					step2.Parent.ToString(),
+					step.Parent.ToString(),
 					StringTable.StringResources.GetString180(),
-					step2.Detail
+					step.Detail
 				}));
 			}
-			executionPlan.Root = planNode;
-			executionPlan.Raw = stringBuilder.ToString().TrimEnd(new char[]
+			executionPlan.Root = root;
+			executionPlan.Raw = raw.ToString().TrimEnd(new char[]
 			{
 				'\r',
 				'\n'
@@ -145,14 +145,14 @@ namespace TalnoTo.Providers.SQLite
 		private static PlanNode Split(string detail)
 		{
 			detail = detail ?? string.Empty;
-			foreach (string text in SqlitePlan.Operators.OrderByDescending((string x) => x.Length))
+			foreach (string candidate in SqlitePlan.Operators.OrderByDescending((string x) => x.Length))
 			{
-				if (detail.StartsWith(text, StringComparison.OrdinalIgnoreCase) && (detail.Length == text.Length || detail[text.Length] == ' '))
+				if (detail.StartsWith(candidate, StringComparison.OrdinalIgnoreCase) && (detail.Length == candidate.Length || detail[candidate.Length] == ' '))
 				{
 					return new PlanNode
 					{
-						Operator = text,
-						Detail = detail.Substring(text.Length).Trim()
+						Operator = candidate,
+						Detail = detail.Substring(candidate.Length).Trim()
 					};
 				}
 			}

@@ -35,9 +35,9 @@ public sealed class SqliteProvider : IDatabaseProvider, IProviderLogo, IProvider
     {
         cancellation.ThrowIfCancellationRequested();
         SqliteConnectionStringBuilder sqliteConnectionStringBuilder = new SqliteConnectionStringBuilder(connection.ConnectionString);
-        bool flag = string.Equals(sqliteConnectionStringBuilder.DataSource, StringTable.StringResources.GetString159(), StringComparison.OrdinalIgnoreCase) || sqliteConnectionStringBuilder.Mode == SqliteOpenMode.Memory;
-        if (!flag && !connection.ConnectionString.ToLowerInvariant().Contains(StringTable.StringResources.GetString317()) && !File.Exists(sqliteConnectionStringBuilder.DataSource)) throw new FileNotFoundException(StringTable.StringResources.GetString318() + sqliteConnectionStringBuilder.DataSource + StringTable.StringResources.GetString319());
-        if (!flag && !connection.ConnectionString.ToLowerInvariant().Contains(StringTable.StringResources.GetString317())) sqliteConnectionStringBuilder.Mode = SqliteOpenMode.ReadWrite;
+        bool inMemory = string.Equals(sqliteConnectionStringBuilder.DataSource, StringTable.StringResources.GetString159(), StringComparison.OrdinalIgnoreCase) || sqliteConnectionStringBuilder.Mode == SqliteOpenMode.Memory;
+        if (!inMemory && !connection.ConnectionString.ToLowerInvariant().Contains(StringTable.StringResources.GetString317()) && !File.Exists(sqliteConnectionStringBuilder.DataSource)) throw new FileNotFoundException(StringTable.StringResources.GetString318() + sqliteConnectionStringBuilder.DataSource + StringTable.StringResources.GetString319());
+        if (!inMemory && !connection.ConnectionString.ToLowerInvariant().Contains(StringTable.StringResources.GetString317())) sqliteConnectionStringBuilder.Mode = SqliteOpenMode.ReadWrite;
         if (connection.CommandTimeoutSeconds > 0) sqliteConnectionStringBuilder.DefaultTimeout = connection.CommandTimeoutSeconds;
         if (!connection.ConnectionString.ToLowerInvariant().Contains(StringTable.StringResources.GetString320())) sqliteConnectionStringBuilder.Pooling = false;
         SqliteConnection sqliteConnection = new SqliteConnection(sqliteConnectionStringBuilder.ConnectionString);
@@ -81,38 +81,38 @@ public sealed class SqliteProvider : IDatabaseProvider, IProviderLogo, IProvider
     }
     public Task<IReadOnlyList<DbObject>> ReadSystemObjectsAsync(IDbConnection connection, CancellationToken cancellation)
     {
-        List<SystemColumnRow> list = new List<SystemColumnRow>();
-        string[] array = new string[4] { StringTable.StringResources.GetString194(), StringTable.StringResources.GetString195(), StringTable.StringResources.GetString196(), StringTable.StringResources.GetString197() };
-        foreach (string text in array)
+        List<SystemColumnRow> rows = new List<SystemColumnRow>();
+        string[] tables = new string[4] { StringTable.StringResources.GetString194(), StringTable.StringResources.GetString195(), StringTable.StringResources.GetString196(), StringTable.StringResources.GetString197() };
+        foreach (string table in tables)
         {
-            int num = 0;
-            string[] array2 = new string[5] { StringTable.StringResources.GetString198(), StringTable.StringResources.GetString0(), StringTable.StringResources.GetString199(), StringTable.StringResources.GetString200(), StringTable.StringResources.GetString201() };
-            foreach (string text2 in array2)
+            int ordinal = 0;
+            string[] columns = new string[5] { StringTable.StringResources.GetString198(), StringTable.StringResources.GetString0(), StringTable.StringResources.GetString199(), StringTable.StringResources.GetString200(), StringTable.StringResources.GetString201() };
+            foreach (string column in columns)
             {
-                list.Add(new SystemColumnRow
+                rows.Add(new SystemColumnRow
                 {
-                    Name = text,
-                    Column = text2,
-                    NativeType = ((!(text2 == StringTable.StringResources.GetString200())) ? StringTable.StringResources.GetString202() : StringTable.StringResources.GetString203()),
-                    Ordinal = ++num
+                    Name = table,
+                    Column = column,
+                    NativeType = ((!(column == StringTable.StringResources.GetString200())) ? StringTable.StringResources.GetString202() : StringTable.StringResources.GetString203()),
+                    Ordinal = ++ordinal
                 });
             }
         }
-        list.Add(new SystemColumnRow
+        rows.Add(new SystemColumnRow
         {
             Name = StringTable.StringResources.GetString204(),
             Column = StringTable.StringResources.GetString0(),
             NativeType = StringTable.StringResources.GetString202(),
             Ordinal = 1
         });
-        list.Add(new SystemColumnRow
+        rows.Add(new SystemColumnRow
         {
             Name = StringTable.StringResources.GetString204(),
             Column = StringTable.StringResources.GetString205(),
             NativeType = StringTable.StringResources.GetString203(),
             Ordinal = 2
         });
-        return Task.FromResult<IReadOnlyList<DbObject>>(SystemCatalog.Build(list));
+        return Task.FromResult<IReadOnlyList<DbObject>>(SystemCatalog.Build(rows));
     }
     public Task<ExecutionPlan> GetEstimatedPlanAsync(IDbConnection connection, string sql, CancellationToken cancellation) => SqlitePlan.GetAsync(connection, sql, cancellation);
     public ProviderError? DescribeError(Exception exception) => exception is not SqliteException ex ? null : new ProviderError

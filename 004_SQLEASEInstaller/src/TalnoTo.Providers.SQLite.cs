@@ -84,12 +84,12 @@ namespace TalnoTo.Providers.SQLite
 			{
 				throw new ArgumentNullException(StringTable.StringResources.GetString3());
 			}
-			string text = this.QuoteIdentifier(reference.Name);
+			string quotedName = this.QuoteIdentifier(reference.Name);
 			if (!string.IsNullOrEmpty(reference.Catalog))
 			{
-				return this.QuoteIdentifier(reference.Catalog) + StringTable.StringResources.GetString4() + text;
+				return this.QuoteIdentifier(reference.Catalog) + StringTable.StringResources.GetString4() + quotedName;
 			}
-			return text;
+			return quotedName;
 		}
 
 		public string StringLiteral(string value)
@@ -170,10 +170,10 @@ namespace TalnoTo.Providers.SQLite
 		{
 			get
 			{
-				string text = this.m_FilePath.Text.Trim();
-				if (text.Length != 0)
+				string path = this.m_FilePath.Text.Trim();
+				if (path.Length != 0)
 				{
-					return Path.GetFileNameWithoutExtension(text);
+					return Path.GetFileNameWithoutExtension(path);
 				}
 				return string.Empty;
 			}
@@ -189,11 +189,11 @@ namespace TalnoTo.Providers.SQLite
 
 		public override async Task<string> TestConnectionAsync()
 		{
-			string text = this.ValidateFields();
-			string text2;
-			if (text != null)
+			string problem = this.ValidateFields();
+			string result;
+			if (problem != null)
 			{
-				text2 = text;
+				result = problem;
 			}
 			else
 			{
@@ -205,10 +205,10 @@ namespace TalnoTo.Providers.SQLite
 				};
 				using (CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds((double)Math.Max(1, AppTimeouts.Connection))))
 				{
-					text2 = await new SqliteProvider().TestConnectionAsync(connection, cts.Token);
+					result = await new SqliteProvider().TestConnectionAsync(connection, cts.Token);
 				}
 			}
-			return text2;
+			return result;
 		}
 
 		/// <summary>Nom de base (fichier en SQLite).</summary>
@@ -216,10 +216,10 @@ namespace TalnoTo.Providers.SQLite
 		{
 			get
 			{
-				string text = this.m_FilePath.Text.Trim();
-				if (text.Length != 0)
+				string path = this.m_FilePath.Text.Trim();
+				if (path.Length != 0)
 				{
-					return Path.GetFileName(text);
+					return Path.GetFileName(path);
 				}
 				return string.Empty;
 			}
@@ -254,12 +254,12 @@ namespace TalnoTo.Providers.SQLite
 
 		public override string ValidateFields()
 		{
-			string text = this.m_FilePath.Text.Trim();
-			if (text.Length == 0)
+			string path = this.m_FilePath.Text.Trim();
+			if (path.Length == 0)
 			{
 				return StringTable.StringResources.GetString158();
 			}
-			if (text != StringTable.StringResources.GetString159() && !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(text))))
+			if (path != StringTable.StringResources.GetString159() && !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(path))))
 			{
 				return StringTable.StringResources.GetString160();
 			}

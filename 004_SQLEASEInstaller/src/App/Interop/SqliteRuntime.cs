@@ -19,24 +19,24 @@ namespace App.Interop
 			{
 				if (!SqliteRuntime.s_Loaded)
 				{
-					string path = Path.GetDirectoryName(typeof(SqliteRuntime).Assembly.Location);
-					string path2 = Environment.Is64BitProcess ? StringTable.StringResources.GetString167() : StringTable.StringResources.GetString166();
-					string[] array = new string[]
+					string folder = Path.GetDirectoryName(typeof(SqliteRuntime).Assembly.Location);
+					string runtime = Environment.Is64BitProcess ? StringTable.StringResources.GetString167() : StringTable.StringResources.GetString166();
+					string[] candidates = new string[]
 					{
 						Path.Combine(new string[]
 						{
-							path,
+							folder,
 							StringTable.StringResources.GetString168(),
-							path2,
+							runtime,
 							StringTable.StringResources.GetString169(),
 							StringTable.StringResources.GetString170()
 						}),
-						Path.Combine(path, Environment.Is64BitProcess ? StringTable.StringResources.GetString172() : StringTable.StringResources.GetString171(), StringTable.StringResources.GetString170()),
-						Path.Combine(path, StringTable.StringResources.GetString170())
+						Path.Combine(folder, Environment.Is64BitProcess ? StringTable.StringResources.GetString172() : StringTable.StringResources.GetString171(), StringTable.StringResources.GetString170()),
+						Path.Combine(folder, StringTable.StringResources.GetString170())
 					};
-					foreach (string text in array)
+					foreach (string candidate in candidates)
 					{
-						if (File.Exists(text) && SqliteRuntime.LoadLibrary(text) != IntPtr.Zero)
+						if (File.Exists(candidate) && SqliteRuntime.LoadLibrary(candidate) != IntPtr.Zero)
 						{
 							break;
 						}
