@@ -18,8 +18,7 @@ namespace TalnoTo.Providers.SQLite
 		/// déplace du côté ThreadPool pour ne pas bloquer l'interface.</summary>
 		public static Task<ExecutionPlan> GetAsync(IDbConnection connection, string sql, CancellationToken cancellation)
 		{
-			Task<ExecutionPlan> task;
-			task = Task.Run<ExecutionPlan>(delegate
+			return Task.Run<ExecutionPlan>(delegate
 			{
 				cancellation.ThrowIfCancellationRequested();
 				List<SqlitePlan.Step> steps = new List<SqlitePlan.Step>();
@@ -42,7 +41,6 @@ namespace TalnoTo.Providers.SQLite
 				}
 				return SqlitePlan.Build(steps);
 			}, cancellation);
-			return task;
 		}
 
 		/// <summary>Ligne d'EXPLAIN QUERY PLAN (quatre colonnes : id, parent, notused, detail).</summary>
