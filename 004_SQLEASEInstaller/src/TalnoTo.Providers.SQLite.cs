@@ -203,7 +203,7 @@ namespace TalnoTo.Providers.SQLite
 					ConnectTimeoutSeconds = AppTimeouts.Connection,
 					CommandTimeoutSeconds = AppTimeouts.Command
 				};
-				using (CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds((double)Math.Max(1, AppTimeouts.Connection))))
+				using (CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds(Math.Max(1, AppTimeouts.Connection))))
 				{
 					result = await new SqliteProvider().TestConnectionAsync(connection, cts.Token);
 				}
