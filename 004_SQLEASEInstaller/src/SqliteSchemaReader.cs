@@ -71,11 +71,11 @@ public sealed class SqliteSchemaReader : ISchemaReader
                 tables.Add(new SchemaEntry{ Catalog = catalog.Name, ObjectType = Convert.ToString(row[0])!, Name = Convert.ToString(row[1])!,
                     ParentName = Convert.ToString(row[2]), Definition = row[3] as string });
             }
-        List<SchemaEntry> base_ = tables.Where(table => table.ObjectType == Res.GetString256()).ToList();
-        for (int i = 0; i < base_.Count; i++)
+        List<SchemaEntry> baseTables = tables.Where(table => table.ObjectType == Res.GetString256()).ToList();
+        for (int i = 0; i < baseTables.Count; i++)
         {
             cancellation.ThrowIfCancellationRequested();
-            SchemaEntry current = base_[i];
+            SchemaEntry current = baseTables[i];
             var table = new DbTable { Catalog = current.Catalog, Name = current.Name, Id = Res.GetString213() + current.Catalog + Res.GetString4() + current.Name };
             AddColumns(connection, current, table.Columns, ObjectKind.Table, current.Definition, meta);
             Match match = current.Definition == null ? null : TableKeywordRx.Match(current.Definition);
@@ -86,7 +86,7 @@ public sealed class SqliteSchemaReader : ISchemaReader
             if (current.Definition != null && current.Definition.IndexOf(Res.GetString22(), StringComparison.OrdinalIgnoreCase) >= 0)
                 table.Properties[Res.GetString219()] = Res.GetString218();
             snapshot.Tables.Add(table);
-            clock.Report(1, (i + 1) / (double)Math.Max(1, base_.Count));
+            clock.Report(1, (i + 1) / (double)Math.Max(1, baseTables.Count));
         }
 
         foreach (DbCatalog catalog in snapshot.Catalogs)
@@ -114,19 +114,19 @@ public sealed class SqliteSchemaReader : ISchemaReader
             clock.Report(2, (i + 1) / (double)Math.Max(1, views.Count));
         }
 
-        var catalogByName = new Dictionary<string, SchemaEntry>(StringComparer.Ordinal);
-        foreach (SchemaEntry table in base_)
+        var baseTableByKey = new Dictionary<string, SchemaEntry>(StringComparer.Ordinal);
+        foreach (SchemaEntry table in baseTables)
         {
             string key = table.Catalog + Res.GetString225() + table.Name;
-            if (!catalogByName.ContainsKey(key))
-                catalogByName[key] = table;
+            if (!baseTableByKey.ContainsKey(key))
+                baseTableByKey[key] = table;
         }
 
         for (int i = 0; i < snapshot.Tables.Count; i++)
         {
             cancellation.ThrowIfCancellationRequested();
             DbTable table = snapshot.Tables[i];
-            var main = catalogByName[table.Catalog + Res.GetString225() + table.Name];
+            var main = baseTableByKey[table.Catalog + Res.GetString225() + table.Name];
             AddMetadata(connection, snapshot, main, table, tables, meta);
             clock.Report(3, (i + 1) / (double)Math.Max(1, snapshot.Tables.Count));
         }
@@ -357,16 +357,16 @@ public sealed class SqliteSchemaReader : ISchemaReader
         AddMetadata(connection, new DatabaseSnapshot(), entry, table, all);
         foreach (DbIndex index in table.Indexes)
         {
-            List<string> headers = Query(connection, Res.GetString231() + TableName(catalog) + Res.GetString259() + TableName(index.Name!) + Res.GetString233())
+            List<string> descending = Query(connection, Res.GetString231() + TableName(catalog) + Res.GetString259() + TableName(index.Name!) + Res.GetString233())
                 .Where(info => Convert.ToInt32(info[5]) == 1 && Convert.ToInt32(info[3]) == 1 && info[2] is not DBNull && info[2] != null).Select(info => Convert.ToString(info[2])!).ToList();
-            if (headers.Count > 0)
-                index.Properties[Res.GetString260()] = string.Join(Res.GetString244(), headers);
+            if (descending.Count > 0)
+                index.Properties[Res.GetString260()] = string.Join(Res.GetString244(), descending);
         }
         foreach (DbColumn column in table.Columns.Where(column => column.IsComputed))
         {
-            string marker = FindColumnExpression(entry.Definition, column.Name);
-            column.Properties[Res.GetString261()] = marker ?? string.Empty;
-            if (marker == null)
+            string expression = FindColumnExpression(entry.Definition, column.Name);
+            column.Properties[Res.GetString261()] = expression ?? string.Empty;
+            if (expression == null)
                 result.Notes.Add(Res.GetString262() + column.Name + Res.GetString263());
         }
         foreach (SchemaEntry raw in all.Where(info => info.ObjectType == Res.GetString340()))
@@ -377,13 +377,13 @@ public sealed class SqliteSchemaReader : ISchemaReader
         foreach (object[] row in Query(connection, Res.GetString264() + TableName(catalog) + Res.GetString265() + Literal(entry.Name) + Res.GetString266()))
         {
             cancellation.ThrowIfCancellationRequested();
-            string triggerName = Convert.ToString(row[0])!;
-            var groups = Query(connection, Res.GetString231() + TableName(catalog) + Res.GetString247() + TableName(triggerName) + Res.GetString233())
+            string childTable = Convert.ToString(row[0])!;
+            var groups = Query(connection, Res.GetString231() + TableName(catalog) + Res.GetString247() + TableName(childTable) + Res.GetString233())
                 .Where(info => string.Equals(Convert.ToString(info[2]), entry.Name, StringComparison.OrdinalIgnoreCase)).GroupBy(info => Convert.ToInt32(info[0]));
             foreach (IGrouping<int, object[]> referring in groups)
             {
                 object[] sample = referring.First();
-                var foreignKey = new TalnoTo.Contracts.ForeignKeyReference { Name = null, ChildTable = triggerName, OnUpdate = ToReferentialAction(Convert.ToString(sample[5])), OnDelete = ToReferentialAction(Convert.ToString(sample[6])) };
+                var foreignKey = new TalnoTo.Contracts.ForeignKeyReference { Name = null, ChildTable = childTable, OnUpdate = ToReferentialAction(Convert.ToString(sample[5])), OnDelete = ToReferentialAction(Convert.ToString(sample[6])) };
                 foreach (object[] column in referring.OrderBy(info => Convert.ToInt32(info[1])))
                 {
                     foreignKey.ChildColumns.Add(Convert.ToString(column[3])!);

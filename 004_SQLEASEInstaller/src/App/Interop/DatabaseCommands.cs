@@ -342,11 +342,11 @@ namespace App.Interop
         });
 
         public static Task<CountResult> CountFilteredRowsAsync(IDbConnection connection, ObjectRef target,
-            string filter, int timeoutSeconds, CancellationToken token) =>
+            string column, int timeoutSeconds, CancellationToken token) =>
             Task.Run(() =>
                 Count((SqliteConnection)connection, StringResources.GetString346() + QuoteName(target)
                                                     + StringResources.GetString347()
-                                                    + filter.Replace(StringResources.GetString1(),
+                                                    + column.Replace(StringResources.GetString1(),
                                                         StringResources.GetString2())
                                                     + StringResources.GetString348(), timeoutSeconds, token));
 
