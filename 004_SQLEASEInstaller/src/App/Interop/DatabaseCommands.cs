@@ -241,7 +241,7 @@ namespace App.Interop
                 {
                     timedOut = true;
                     Interrupt(connection);
-                }, null, options.CommandTimeoutSeconds * 1000, -1);
+                }, null, options.CommandTimeoutSeconds * 1000, Timeout.Infinite);
             }
 
             try
@@ -373,7 +373,7 @@ namespace App.Interop
                     {
                         timedOut = true;
                         Interrupt(connection);
-                    }, null, timeoutSeconds * 1000, -1);
+                    }, null, timeoutSeconds * 1000, Timeout.Infinite);
 
                 using (token.Register(() => Interrupt(connection)))
                 using (var command = connection.CreateCommand())
