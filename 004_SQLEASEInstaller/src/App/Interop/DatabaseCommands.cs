@@ -73,7 +73,7 @@ namespace App.Interop
 
                 index = -1;
             }
-            catch (SqliteException ex) when (token.IsCancellationRequested || ex.SqliteErrorCode == 9)
+            catch (SqliteException ex) when (token.IsCancellationRequested || ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_INTERRUPT)
             {
                 return Indeterminate(StringResources.GetString284(), result);
             }
@@ -81,7 +81,7 @@ namespace App.Interop
             {
                 result.ErrorNumber = ex.SqliteErrorCode;
                 result.StatementIndex = index;
-                if (ex.SqliteErrorCode == 5 || ex.SqliteErrorCode == 6)
+                if (ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_BUSY || ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_LOCKED)
                     return Indeterminate(ex.Message, result);
                 result.State = TableCheckState.Violations;
                 result.Message = ex.Message;
@@ -308,7 +308,7 @@ namespace App.Interop
             ApplyResult result)
         {
             if (token.IsCancellationRequested || error is OperationCanceledException ||
-                (error is SqliteException cancelled && cancelled.SqliteErrorCode == 9 &&
+                (error is SqliteException cancelled && cancelled.SqliteErrorCode == SQLitePCL.raw.SQLITE_INTERRUPT &&
                  !(error.InnerException is TimeoutException)))
             {
                 result.Cancelled = true;
@@ -391,7 +391,7 @@ namespace App.Interop
                         TimedOut = true,
                         Message = StringResources.GetString295() + timeoutSeconds + StringResources.GetString292()
                     };
-                if (token.IsCancellationRequested || ex.SqliteErrorCode == 9)
+                if (token.IsCancellationRequested || ex.SqliteErrorCode == SQLitePCL.raw.SQLITE_INTERRUPT)
                     return new CountResult { Message = StringResources.GetString296() };
                 return new CountResult { Message = ex.Message };
             }
