@@ -51,7 +51,7 @@ public sealed class MySqlProvider : IDatabaseProvider, IProviderLogo, IProviderM
     /// <inheritdoc />
     public ProviderCapabilities Capabilities => new ProviderCapabilities(true, false,
         Capability.TextGeneration | Capability.Validation | Capability.StatementAnalysis | Capability.StoredProcedures | Capability.ScalarFunctions
-            | (_type == ConnectionType.MariaDB ? Capability.XE : Capability.None));
+            | (_type == ConnectionType.MariaDB ? Capability.Sequences : Capability.None));
 
     /// <inheritdoc />
     public ConnectionType Type => _type;
