@@ -115,7 +115,7 @@ private bool discovering;
 
             _databaseCombo.Properties.Items.Clear();
             _databaseCombo.Properties.Items.AddRange(databases.ToArray());
-            _databaseCombo.Text = databases.Any(daababase => daababase.Equals(currentDatabase, StringComparison.OrdinalIgnoreCase))
+            _databaseCombo.Text = databases.Any(database => database.Equals(currentDatabase, StringComparison.OrdinalIgnoreCase))
                 ? currentDatabase : string.Empty;
 
             SetStatus(databases.Count == 0 ? StringTable.CachedString478() + ServerName + StringTable.CachedString5() : databases.Count + StringTable.CachedString477());

@@ -50,11 +50,11 @@ namespace TalnoTo.Providers.SqlServer
         {
             string schema = target.Schema ?? StringTable.CachedString316();
             string name = target.Name;
-            string lhsS = schema.Replace(StringTable.CachedString7(), StringTable.CachedString8());
-            string lhsN = name.Replace(StringTable.CachedString7(), StringTable.CachedString8());
+            string escapedSchema = schema.Replace(StringTable.CachedString7(), StringTable.CachedString8());
+            string escapedName = name.Replace(StringTable.CachedString7(), StringTable.CachedString8());
             if (target.Kind == ObjectKind.Sequence)
             {
-                List<object[]> rows = Query(connection, StringTable.CachedString317() + lhsS + StringTable.CachedString318() + lhsN + StringTable.CachedString7(), cancellation);
+                List<object[]> rows = Query(connection, StringTable.CachedString317() + escapedSchema + StringTable.CachedString318() + escapedName + StringTable.CachedString7(), cancellation);
                 if (rows.Count == 0)
                 {
                     return null!;
@@ -66,11 +66,11 @@ namespace TalnoTo.Providers.SqlServer
 
             if (target.Kind == ObjectKind.Synonym)
             {
-                List<object[]> rows = Query(connection, StringTable.CachedString331() + lhsS + StringTable.CachedString332() + lhsN + StringTable.CachedString7(), cancellation);
+                List<object[]> rows = Query(connection, StringTable.CachedString331() + escapedSchema + StringTable.CachedString332() + escapedName + StringTable.CachedString7(), cancellation);
                 return rows.Count == 0 ? null! : StringTable.CachedString333() + QuoteIdentifier(schema) + StringTable.CachedString5() + QuoteIdentifier(name) + StringTable.CachedString334() + Convert.ToString(rows[0][0]) + StringTable.CachedString330();
             }
 
-            List<object[]> typeRows = Query(connection, StringTable.CachedString335() + lhsS + StringTable.CachedString336() + lhsN + StringTable.CachedString7(), cancellation);
+            List<object[]> typeRows = Query(connection, StringTable.CachedString335() + escapedSchema + StringTable.CachedString336() + escapedName + StringTable.CachedString7(), cancellation);
             if (typeRows.Count == 0)
             {
                 return null!;

@@ -214,9 +214,9 @@ namespace TalnoTo.Providers.SqlServer
                 {
                     view.Definition = source;
                 }
-                else if (owner is DbRoutine routine2)
+                else if (owner is DbRoutine routine)
                 {
-                    routine2.Definition = source;
+                    routine.Definition = source;
                 }
             }
 
