@@ -282,11 +282,11 @@ private bool discovering;
 
     private void UpdateAuthenticationControls()
     {
-        bool haveControlsSql = !UsesWindowsAuthentication;
-        _loginEdit.Enabled = haveControlsSql;
-        _passwordEdit.Enabled = haveControlsSql;
-        _loginLabel.Enabled = haveControlsSql;
-        _passwordLabel.Enabled = haveControlsSql;
+        bool usesSqlLogin = !UsesWindowsAuthentication;
+        _loginEdit.Enabled = usesSqlLogin;
+        _passwordEdit.Enabled = usesSqlLogin;
+        _loginLabel.Enabled = usesSqlLogin;
+        _passwordLabel.Enabled = usesSqlLogin;
     }
 
     /// <summary>Releases the designer components.</summary>

@@ -361,12 +361,12 @@ namespace TalnoTo.Providers.SqlServer
                 if (Convert.ToBoolean(row[8]))
                 {
                     userType.TypeKind = UserTypeKind.TableType;
-                    List<object[]> constraints;
-                    if (componentsByType.TryGetValue(Convert.ToInt32(row[0]), out constraints))
+                    List<object[]> columns;
+                    if (componentsByType.TryGetValue(Convert.ToInt32(row[0]), out columns))
                     {
-                        foreach (object[] constraint in constraints)
+                        foreach (object[] column in columns)
                         {
-                            userType.Members.Add(Convert.ToString(constraint[1])! + StringTable.CachedString309() + SqlServerTypeMapper.Native(Convert.ToString(constraint[2])!, Convert.ToInt32(constraint[3]), Convert.ToInt32(constraint[4]), Convert.ToInt32(constraint[5])) + (Convert.ToBoolean(constraint[6]) ? StringTable.CachedString340() : StringTable.CachedString339()));
+                            userType.Members.Add(Convert.ToString(column[1])! + StringTable.CachedString309() + SqlServerTypeMapper.Native(Convert.ToString(column[2])!, Convert.ToInt32(column[3]), Convert.ToInt32(column[4]), Convert.ToInt32(column[5])) + (Convert.ToBoolean(column[6]) ? StringTable.CachedString340() : StringTable.CachedString339()));
                         }
                     }
                 }

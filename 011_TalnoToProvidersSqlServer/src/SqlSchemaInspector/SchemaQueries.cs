@@ -149,9 +149,9 @@ namespace SqlSchemaInspector
                     DefaultValue = Text(values[10]),
                 };
                 column.Id = table.Id + StringTable.CachedString370() + column.Name;
-                if (Text(values[9]) is string columnComment)
+                if (Text(values[9]) is string collation)
                 {
-                    column.Properties[StringTable.CachedString415()] = columnComment;
+                    column.Properties[StringTable.CachedString415()] = collation;
                 }
 
                 if (column.IsComputed)
@@ -173,9 +173,9 @@ namespace SqlSchemaInspector
                     }
                 }
 
-                if (Text(values[15]) is string identityComment)
+                if (Text(values[15]) is string description)
                 {
-                    column.Properties[StringTable.CachedString412()] = identityComment;
+                    column.Properties[StringTable.CachedString412()] = description;
                 }
 
                 table.Columns.Add(column);
@@ -232,11 +232,11 @@ namespace SqlSchemaInspector
                     index.Columns.AddRange(keys);
                     index.IncludedColumns.AddRange(keyParts.Where(part => Boolean(part[1])).Select(part => Text(part[2])));
                     index.Properties[StringTable.CachedString423()] = isDisabled ? StringTable.CachedString374() : StringTable.CachedString418();
-                    var options = string.Join(StringTable.CachedString207(), keyParts.Where(part => !Boolean(part[1]) && Boolean(part[3]))
+                    var descending = string.Join(StringTable.CachedString207(), keyParts.Where(part => !Boolean(part[1]) && Boolean(part[3]))
                         .Select(part => Text(part[2])));
-                    if (options.Length > 0)
+                    if (descending.Length > 0)
                     {
-                        index.Properties[StringTable.CachedString424()] = options;
+                        index.Properties[StringTable.CachedString424()] = descending;
                     }
 
                     table.Indexes.Add(index);
@@ -359,11 +359,11 @@ namespace SqlSchemaInspector
                     return Unavailable(StringTable.CachedString430(), result);
                 }
 
-                var database = exception.Errors.Cast<SqlError>().FirstOrDefault(error => error.Class >= 11)
+                var reported = exception.Errors.Cast<SqlError>().FirstOrDefault(error => error.Class >= 11)
                     ?? exception.Errors.Cast<SqlError>().FirstOrDefault();
                 result.ErrorNumber = exception.Number;
                 result.StatementIndex = currentIndex;
-                result.LineNumber = database?.LineNumber ?? 0;
+                result.LineNumber = reported?.LineNumber ?? 0;
                 if (exception.Number == -2)
                 {
                     return Unavailable(StringTable.CachedString431() + commandTimeoutSeconds + StringTable.CachedString432(), result);
@@ -371,7 +371,7 @@ namespace SqlSchemaInspector
 
                 if (SetupErrorNumbers.Contains(exception.Number))
                 {
-                    return Unavailable(database?.Message ?? exception.Message, result);
+                    return Unavailable(reported?.Message ?? exception.Message, result);
                 }
 
                 if (connection.State != ConnectionState.Open)
@@ -380,7 +380,7 @@ namespace SqlSchemaInspector
                 }
 
                 result.State = TableCheckState.Failed;
-                result.Message = database?.Message ?? exception.Message;
+                result.Message = reported?.Message ?? exception.Message;
             }
             catch (OperationCanceledException)
             {
@@ -545,10 +545,10 @@ namespace SqlSchemaInspector
 
             if (sqlException != null)
             {
-                var database = sqlException.Errors.Cast<SqlError>().FirstOrDefault(error => error.Class >= 11)
+                var reported = sqlException.Errors.Cast<SqlError>().FirstOrDefault(error => error.Class >= 11)
                     ?? sqlException.Errors.Cast<SqlError>().FirstOrDefault();
                 result.ErrorNumber = sqlException.Number;
-                result.ErrorLine = database?.LineNumber ?? 0;
+                result.ErrorLine = reported?.LineNumber ?? 0;
                 if (sqlException.Number == -2)
                 {
                     result.TimedOut = true;
@@ -556,7 +556,7 @@ namespace SqlSchemaInspector
                     return;
                 }
 
-                result.ErrorMessage = database?.Message ?? sqlException.Message;
+                result.ErrorMessage = reported?.Message ?? sqlException.Message;
                 return;
             }
 
@@ -580,9 +580,9 @@ namespace SqlSchemaInspector
         }
 
         public static Task<CountResult> CountFilteredRowsAsync(IDbConnection connection, Models.ObjectRef reference,
-            string where, int commandTimeoutSeconds, CancellationToken cancellationToken)
+            string column, int commandTimeoutSeconds, CancellationToken cancellationToken)
         {
-            return Task.Run(() => ExecuteCount((SqlConnection)connection, StringTable.CachedString496() + QualifiedName(reference) + StringTable.CachedString499() + where.Replace(StringTable.CachedString2(), StringTable.CachedString3()) + StringTable.CachedString500(),
+            return Task.Run(() => ExecuteCount((SqlConnection)connection, StringTable.CachedString496() + QualifiedName(reference) + StringTable.CachedString499() + column.Replace(StringTable.CachedString2(), StringTable.CachedString3()) + StringTable.CachedString500(),
                 commandTimeoutSeconds, cancellationToken));
         }
 
