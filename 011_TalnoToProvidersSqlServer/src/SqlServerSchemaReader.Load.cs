@@ -183,7 +183,7 @@ namespace TalnoTo.Providers.SqlServer
                     Name = parameterId == 0 ? null : Convert.ToString(parameterRow[2])!,
                     RoutineName = routine.Name,
                     Position = parameterId,
-                    Direction = parameterId == 0 ? ParameterMode.Unknown : (Convert.ToBoolean(parameterRow[7]) ? ParameterMode.Out : ParameterMode.In),
+                    Direction = parameterId == 0 ? ParameterMode.ReturnValue : (Convert.ToBoolean(parameterRow[7]) ? ParameterMode.Out : ParameterMode.In),
                     NativeType = SqlServerTypeMapper.Native(rawType, Convert.ToInt32(parameterRow[4]), Convert.ToInt32(parameterRow[5]), Convert.ToInt32(parameterRow[6])),
                     TypeCategory = SqlServerTypeMapper.Category(rawType),
                     Length = SqlServerTypeMapper.Length(rawType, Convert.ToInt32(parameterRow[4])),
