@@ -18,7 +18,7 @@ namespace TalnoTo.Providers.SqlServer
     /// </summary>
     public static class SqlServerPlan
     {
-        static readonly XNamespace NS = (XNamespace)StringTable.CachedString310();
+        static readonly XNamespace NS = StringTable.CachedString310();
 
         public static Task<ExecutionPlan> GetAsync(IDbConnection connection, string sql, CancellationToken cancellation)
         {
