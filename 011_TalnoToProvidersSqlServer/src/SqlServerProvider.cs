@@ -132,7 +132,7 @@ namespace TalnoTo.Providers.SqlServer
             if (command is SqlCommand sql) sql.Cancel();
         }
 
-        /// <summary>Lists user tables, views, procedures, and functions.</summary>
+        /// <summary>Lists the engine's own tables and views (sys.system_objects) with their columns.</summary>
         public Task<IReadOnlyList<DbObject>> ReadSystemObjectsAsync(IDbConnection connection,
             CancellationToken cancellation)
         {
