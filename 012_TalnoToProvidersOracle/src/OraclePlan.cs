@@ -22,7 +22,7 @@ namespace TalnoTo.Providers.Oracle
                 var planId = "EZP" + Guid.NewGuid().ToString("N").Substring(0, 20).ToUpperInvariant();
                 try
                 {
-                    ExecutionNonQuery(connection, "EXPLAIN PLAN SET STATEMENT_ID = '" + planId + "' FOR " + sql, cancellation);
+                    ExecuteNonQuery(connection, "EXPLAIN PLAN SET STATEMENT_ID = '" + planId + "' FOR " + sql, cancellation);
 
                     var rows = new List<Row>();
                     using (var cmd = connection.CreateCommand())
@@ -58,13 +58,13 @@ namespace TalnoTo.Providers.Oracle
                 }
                 finally
                 {
-                    try { ExecutionNonQuery(connection, "DELETE FROM PLAN_TABLE WHERE STATEMENT_ID = '" + planId + "'", CancellationToken.None); }
+                    try { ExecuteNonQuery(connection, "DELETE FROM PLAN_TABLE WHERE STATEMENT_ID = '" + planId + "'", CancellationToken.None); }
                     catch (Exception) { }
                 }
             });
         }
 
-        private static void ExecutionNonQuery(IDbConnection connection, string sql, CancellationToken cancellation)
+        private static void ExecuteNonQuery(IDbConnection connection, string sql, CancellationToken cancellation)
         {
             using (var command = connection.CreateCommand())
             {

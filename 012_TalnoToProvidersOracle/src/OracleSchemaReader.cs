@@ -27,7 +27,7 @@ namespace TalnoTo.Providers.Oracle
         };
         public IReadOnlyList<SchemaStep> Steps { get { return s_steps; } }
 
-        private static readonly HashSet<string> s_characterPlsTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        private static readonly HashSet<string> s_integerPlsTypes = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
             Messages.ac(),
             Messages.DE(),
@@ -93,25 +93,25 @@ namespace TalnoTo.Providers.Oracle
                         return AnnotateOracleDefinition(ddlObjectUnit.Select(r => Convert.ToString(r[0])));
                     return null;
                 case ObjectKind.Sequence:
-                    List<object[]> def = ExecuteQuery(connection, Messages.bX(), cancellation, binds);
-                    if (def.Count == 0){return null;}
-                    object[] t = def[0];
+                    List<object[]> sequenceRows = ExecuteQuery(connection, Messages.bX(), cancellation, binds);
+                    if (sequenceRows.Count == 0){return null;}
+                    object[] row = sequenceRows[0];
                     return Messages.bx() + schema + Messages.bt() + target.Name
-                        + Messages.bY() + Convert.ToString(t[2]) + Messages.by() + Convert.ToString(t[0])
-                        + Messages.bZ() + Convert.ToString(t[1]) + Messages.bz()
-                        + (Convert.ToString(t[3]) == Messages.CA() ? Messages.CB() : Messages.Ca())
-                        + Messages.bz() + (Convert.ToDecimal(t[4]) > 1m ? Messages.CC() + Convert.ToString(t[4]) : Messages.Cb())
-                        + Messages.Cc() + Convert.ToString(t[5]) + Messages.D();
+                        + Messages.bY() + Convert.ToString(row[2]) + Messages.by() + Convert.ToString(row[0])
+                        + Messages.bZ() + Convert.ToString(row[1]) + Messages.bz()
+                        + (Convert.ToString(row[3]) == Messages.CA() ? Messages.CB() : Messages.Ca())
+                        + Messages.bz() + (Convert.ToDecimal(row[4]) > 1m ? Messages.CC() + Convert.ToString(row[4]) : Messages.Cb())
+                        + Messages.Cc() + Convert.ToString(row[5]) + Messages.D();
                 case ObjectKind.Synonym:
-                    List<object[]> pkg = ExecuteQuery(connection, Messages.CD(), cancellation, binds);
-                    if (pkg.Count == 0){return null;}
+                    List<object[]> synonymRows = ExecuteQuery(connection, Messages.CD(), cancellation, binds);
+                    if (synonymRows.Count == 0){return null;}
                     return Messages.Cd() + schema + Messages.bt() + target.Name
-                        + Messages.CE() + (pkg[0][0] is DBNull ? string.Empty : Messages.C() + Convert.ToString(pkg[0][0]) + Messages.Ce())
-                        + Messages.C() + Convert.ToString(pkg[0][1]) + Messages.C() + (pkg[0][2] is DBNull ? string.Empty : Messages.CF() + Convert.ToString(pkg[0][2]))
+                        + Messages.CE() + (synonymRows[0][0] is DBNull ? string.Empty : Messages.C() + Convert.ToString(synonymRows[0][0]) + Messages.Ce())
+                        + Messages.C() + Convert.ToString(synonymRows[0][1]) + Messages.C() + (synonymRows[0][2] is DBNull ? string.Empty : Messages.CF() + Convert.ToString(synonymRows[0][2]))
                         + Messages.Cf();
                 case ObjectKind.UserType:
-                    List<object[]> mod = ExecuteQuery(connection, Messages.CG(), cancellation, binds);
-                    if (mod.Count > 0){return AnnotateOracleDefinition(mod.Select(r => Convert.ToString(r[0])));}
+                    List<object[]> typeSource = ExecuteQuery(connection, Messages.CG(), cancellation, binds);
+                    if (typeSource.Count > 0){return AnnotateOracleDefinition(typeSource.Select(r => Convert.ToString(r[0])));}
                     return null;
                 default: return null;
             }
@@ -546,7 +546,7 @@ namespace TalnoTo.Providers.Oracle
                     Name = objectType == Messages.cq() ? Convert.ToString(r[2]) : Convert.ToString(r[1]),
                     PackageName = objectType == Messages.cq() ? Convert.ToString(r[1]) : null,
                     Overload = r[5] as string,
-                    IsComputed = Convert.ToString(r[7]) == Messages.CW()
+                    IsPipelined = Convert.ToString(r[7]) == Messages.CW()
                 };
                 groupsByKey[group.ObjectId.ToString() + Messages.Bi() + group.SubprogramId.ToString()] = group;
                 groups.Add(group);
@@ -655,7 +655,7 @@ namespace TalnoTo.Providers.Oracle
 
         private static bool IsTableFunction(RoutineGroup group)
         {
-            if (group.IsComputed)
+            if (group.IsPipelined)
                 return true;
             object[] returnRow = group.Arguments.FirstOrDefault(a => Convert.ToInt32(a[3]) == 0);
             string returnType = returnRow == null ? null : Convert.ToString(returnRow[4]);
@@ -709,7 +709,7 @@ namespace TalnoTo.Providers.Oracle
         {
             string dataType = Convert.ToString(argument[4]);
             string plsType = argument[10] as string;
-            TypeCategory category = plsType != null && s_characterPlsTypes.Contains(plsType) ? TypeCategory.Integer
+            TypeCategory category = plsType != null && s_integerPlsTypes.Contains(plsType) ? TypeCategory.Integer
                 : plsType != null && plsType.Equals(Messages.cx(), StringComparison.OrdinalIgnoreCase) ? TypeCategory.Boolean
                 : OracleTypeMapper.Category(dataType, ToNullableInt(argument[6]), ToNullableInt(argument[7]));
             return new DbParameter
@@ -813,7 +813,7 @@ namespace TalnoTo.Providers.Oracle
             public string PackageName;
             public string Overload;
             public string ObjectType;
-            public bool IsComputed;
+            public bool IsPipelined;
             public long ObjectId;
             public long SubprogramId;
             public readonly List<object[]> Arguments = new List<object[]>();

@@ -381,8 +381,8 @@ namespace OracleCatalog
                 string deferrability = Text(cr[4]) == Messages.da()
                     ? (Text(cr[5]) == Messages.dB() ? Messages.db() : Messages.cB())
                     : null;
-                bool statusFlag = Text(cr[6]) == Messages.CY();
-                bool validationFlag = Text(cr[6]) == Messages.dC() && Text(cr[7]) == Messages.dc();
+                bool disabled = Text(cr[6]) == Messages.CY();
+                bool notValidated = Text(cr[6]) == Messages.dC() && Text(cr[7]) == Messages.dc();
 
                 DbConstraint constraint;
                 if (constraintType == Messages.ch() || constraintType == Messages.cI())
@@ -473,11 +473,11 @@ namespace OracleCatalog
                 {
                     constraint.Properties[Messages.dH()] = deferrability;
                 }
-                if (statusFlag)
+                if (disabled)
                 {
                     constraint.Properties[Messages.dh()] = Messages.cB();
                 }
-                if (validationFlag)
+                if (notValidated)
                 {
                     constraint.Properties[Messages.dI()] = Messages.cB();
                 }
@@ -709,7 +709,7 @@ namespace OracleCatalog
             {
                 if (ct.IsCancellationRequested)
                 {
-                    return Fail(Messages.dW(), result);
+                    return Inconclusive(Messages.dW(), result);
                 }
 
                 ClearOrphanedCheckTables(connection);
@@ -742,7 +742,7 @@ namespace OracleCatalog
             {
                 if (ct.IsCancellationRequested)
                 {
-                    return Fail(Messages.dW(), result);
+                    return Inconclusive(Messages.dW(), result);
                 }
                 result.ErrorNumber = ex.Number;
                 result.StatementIndex = statementIndex;
@@ -752,26 +752,26 @@ namespace OracleCatalog
                 }
                 if (ex.Number == CancelledError)
                 {
-                    return Fail(Messages.dw() + timeoutSeconds + Messages.dX(), result);
+                    return Inconclusive(Messages.dw() + timeoutSeconds + Messages.dX(), result);
                 }
                 if (PermissionErrorNumbers.Contains(ex.Number))
                 {
-                    return Fail(NormalizeSqlText(ex.Message), result);
+                    return Inconclusive(NormalizeSqlText(ex.Message), result);
                 }
                 if (SessionErrorNumbers.Contains(ex.Number) || connection.State != ConnectionState.Open)
                 {
-                    return Fail(Messages.dx() + NormalizeSqlText(ex.Message), result);
+                    return Inconclusive(Messages.dx() + NormalizeSqlText(ex.Message), result);
                 }
                 result.State = TableCheckState.Fail;
                 result.Message = NormalizeSqlText(ex.Message);
             }
             catch (OperationCanceledException)
             {
-                return Fail(Messages.dW(), result);
+                return Inconclusive(Messages.dW(), result);
             }
             catch (InvalidOperationException ex)
             {
-                return Fail(ex.Message, result);
+                return Inconclusive(ex.Message, result);
             }
             finally
             {
@@ -819,7 +819,7 @@ namespace OracleCatalog
             }
         }
 
-        private static TableCheckResult Fail(string message, TableCheckResult result)
+        private static TableCheckResult Inconclusive(string message, TableCheckResult result)
         {
             result.State = TableCheckState.Inconclusive;
             result.Message = message;
@@ -999,9 +999,9 @@ namespace OracleCatalog
         }
 
         /// <summary>Counts rows with a condition on the given identifier, which is quoted.</summary>
-        public static Task<CountResult> CountRowsWhereAsync(IDbConnection connection, ObjectRef table, string filter, int timeoutSeconds, CancellationToken ct)
+        public static Task<CountResult> CountRowsWhereAsync(IDbConnection connection, ObjectRef table, string column, int timeoutSeconds, CancellationToken ct)
         {
-            return Task.Run(() => RunCount((OracleConnection)connection, Messages.ek() + Qualify(table) + Messages.eN() + Quote(filter) + Messages.en(), timeoutSeconds, ct));
+            return Task.Run(() => RunCount((OracleConnection)connection, Messages.ek() + Qualify(table) + Messages.eN() + Quote(column) + Messages.en(), timeoutSeconds, ct));
         }
 
         private static CountResult RunCount(OracleConnection connection, string sql, int timeoutSeconds, CancellationToken ct)
