@@ -53,7 +53,7 @@ namespace TalnoTo.Providers.PostgreSql
             this.txtHost.Properties.NullValuePromptShowForEmptyValue = true;
             this.txtHost.Size = new System.Drawing.Size(340, 20);
             this.txtHost.TabIndex = 0;
-            this.txtHost.EditValueChanged += new System.EventHandler(this.OnDatabaseEdited);
+            this.txtHost.EditValueChanged += new System.EventHandler(this.OnServerFieldEdited);
             // 
             // lblPort
             // 
@@ -72,7 +72,7 @@ namespace TalnoTo.Providers.PostgreSql
             this.spnPort.Properties.MaxValue = new decimal(new int[] { 65535, 0, 0, 0 });
             this.spnPort.Size = new System.Drawing.Size(110, 20);
             this.spnPort.TabIndex = 1;
-            this.spnPort.EditValueChanged += new System.EventHandler(this.OnDatabaseEdited);
+            this.spnPort.EditValueChanged += new System.EventHandler(this.OnServerFieldEdited);
             // 
             // lblDatabase
             // 
@@ -102,7 +102,7 @@ namespace TalnoTo.Providers.PostgreSql
             this.txtUser.Name = "txtUser";
             this.txtUser.Size = new System.Drawing.Size(340, 20);
             this.txtUser.TabIndex = 4;
-            this.txtUser.EditValueChanged += new System.EventHandler(this.OnDatabaseEdited);
+            this.txtUser.EditValueChanged += new System.EventHandler(this.OnServerFieldEdited);
             // 
             // lblPassword
             // 
@@ -117,7 +117,7 @@ namespace TalnoTo.Providers.PostgreSql
             this.txtPassword.Properties.UseSystemPasswordChar = true;
             this.txtPassword.Size = new System.Drawing.Size(340, 20);
             this.txtPassword.TabIndex = 5;
-            this.txtPassword.EditValueChanged += new System.EventHandler(this.OnDatabaseEdited);
+            this.txtPassword.EditValueChanged += new System.EventHandler(this.OnServerFieldEdited);
             // 
             // btnRefreshDb
             // 

@@ -35,7 +35,7 @@ namespace TalnoTo.Providers.PostgreSql
             RaiseFieldsEdited();
         }
 
-        private void OnDatabaseEdited(object sender, EventArgs e)
+        private void OnServerFieldEdited(object sender, EventArgs e)
         {
             if (!suppressClear)
             {

@@ -268,7 +268,7 @@ namespace TalnoTo.Providers.PostgreSql
             }
             tracker.Report(3, 1d);
 
-            var primaryKeyOids = new HashSet<long>();
+            var constraintIndexOids = new HashSet<long>();
             foreach (var row in Rows(connection, StringTable.StringResource218(), cancellation))
             {
                 DbObject parent;
@@ -281,14 +281,14 @@ namespace TalnoTo.Providers.PostgreSql
                 var indexOid = row[10] is DBNull ? 0 : Convert.ToInt64(row[10]);
                 if (type == StringTable.StringResource219() || type == StringTable.StringResource220())
                 {
-                    primaryKeyOids.Add(indexOid);
+                    constraintIndexOids.Add(indexOid);
                 }
                 var constraint = new DbConstraint { Catalog = database, Schema = table.Schema, Name = Convert.ToString(row[1]), TableName = table.Name, Id = table.Id + StringTable.StringResource221() + Convert.ToString(row[1]) };
                 Dictionary<short, string> byOrdinal;
                 columnsByOid.TryGetValue(Convert.ToInt64(row[3]), out byOrdinal);
-                foreach (var ordinal in Ordinals(row[7] as short[], byOrdinal))
+                foreach (var columnName in ColumnNames(row[7] as short[], byOrdinal))
                 {
-                    constraint.Columns.Add(ordinal);
+                    constraint.Columns.Add(columnName);
                 }
                 if (type == StringTable.StringResource219())
                 {
@@ -306,9 +306,9 @@ namespace TalnoTo.Providers.PostgreSql
                     constraint.ReferencedTable = referenced == null ? null : referenced.Name;
                     Dictionary<short, string> referencedColumns;
                     columnsByOid.TryGetValue(Convert.ToInt64(row[4]), out referencedColumns);
-                    foreach (var ordinal in Ordinals(row[8] as short[], referencedColumns))
+                    foreach (var columnName in ColumnNames(row[8] as short[], referencedColumns))
                     {
-                        constraint.ReferencedColumns.Add(ordinal);
+                        constraint.ReferencedColumns.Add(columnName);
                     }
                     constraint.OnDelete = ParseReferentialAction(Convert.ToString(row[5]));
                     constraint.OnUpdate = ParseReferentialAction(Convert.ToString(row[6]));
@@ -338,7 +338,7 @@ namespace TalnoTo.Providers.PostgreSql
                 StringTable.StringResource225() + amNameColumn + StringTable.StringResource226(), cancellation))
             {
                 var indexOid = Convert.ToInt64(row[0]);
-                if (Convert.ToBoolean(row[4]) || primaryKeyOids.Contains(indexOid))
+                if (Convert.ToBoolean(row[4]) || constraintIndexOids.Contains(indexOid))
                 {
                     continue; // primary-key and unique-constraint indexes are surfaced as constraints
                 }
@@ -593,7 +593,7 @@ namespace TalnoTo.Providers.PostgreSql
                 : string.Empty) + StringTable.StringResource276() + function + StringTable.StringResource277(), StringTable.StringResource211());
         }
 
-        private static IEnumerable<string> Ordinals(short[] ordinals, Dictionary<short, string> names)
+        private static IEnumerable<string> ColumnNames(short[] ordinals, Dictionary<short, string> names)
         {
             if (ordinals == null)
             {

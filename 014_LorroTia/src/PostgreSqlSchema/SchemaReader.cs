@@ -218,14 +218,14 @@ namespace PostgreSqlSchema
                 ? new Version(number / 10000, number % 10000)
                 : new Version(number / 10000, (number / 100) % 100);
 
-            var defaults = new Dictionary<int, object[]>();
+            var ownedSequences = new Dictionary<int, object[]>();
             if (number >= 100000)
             {
                 string identitySql = StringTable.StringResource326() +
                     oid + StringTable.StringResource327();
                 foreach (object[] identityRow in Query(connection, null, identitySql, cancellationToken))
                 {
-                    defaults[Convert.ToInt32(identityRow[0])] = identityRow;
+                    ownedSequences[Convert.ToInt32(identityRow[0])] = identityRow;
                 }
             }
 
@@ -282,7 +282,7 @@ namespace PostgreSqlSchema
                     column.Properties[StringTable.StringResource338()] =
                         identity == StringTable.StringResource339() ? StringTable.StringResource341() : StringTable.StringResource340();
 
-                    if (defaults.TryGetValue(ordinal, out object[]? identityRow))
+                    if (ownedSequences.TryGetValue(ordinal, out object[]? identityRow))
                     {
                         column.Properties[StringTable.StringResource342()] = Text(identityRow[4]);
                         column.Properties[StringTable.StringResource343()] = Text(identityRow[5]);
@@ -293,7 +293,7 @@ namespace PostgreSqlSchema
                 else if (defaultExpression != null &&
                     defaultExpression.StartsWith(StringTable.StringResource216(),
                         StringComparison.OrdinalIgnoreCase) &&
-                    defaults.TryGetValue(ordinal, out object[]? serialRow) &&
+                    ownedSequences.TryGetValue(ordinal, out object[]? serialRow) &&
                     Text(serialRow[1]) == StringTable.StringResource339())
                 {
                     column.IsIdentity = true;
@@ -330,7 +330,7 @@ namespace PostgreSqlSchema
                 string? code = Text(row[2]);
                 string? name = Text(row[1])!;
                 bool owned = Long(row[5]) == oid;
-                string? deferred = Bool(row[3])
+                string? deferrable = Bool(row[3])
                     ? (Bool(row[4]) ? StringTable.StringResource350()
                                    : StringTable.StringResource334())
                     : null;
@@ -370,9 +370,9 @@ namespace PostgreSqlSchema
 
                     key.Columns.AddRange(Names(row[13]));
 
-                    if (deferred != null)
+                    if (deferrable != null)
                     {
-                        key.Properties[StringTable.StringResource354()] = deferred;
+                        key.Properties[StringTable.StringResource354()] = deferrable;
                     }
 
                     result.Table.Constraints.Add(key);
@@ -409,9 +409,9 @@ namespace PostgreSqlSchema
                     foreignKey.Columns.AddRange(Names(row[13]));
                     foreignKey.ReferencedColumns.AddRange(Names(row[14]));
 
-                    if (deferred != null)
+                    if (deferrable != null)
                     {
-                        foreignKey.Properties[StringTable.StringResource354()] = deferred;
+                        foreignKey.Properties[StringTable.StringResource354()] = deferrable;
                     }
 
                     result.Table.Constraints.Add(foreignKey);
@@ -501,8 +501,8 @@ namespace PostgreSqlSchema
                     index.Properties[StringTable.StringResource369()] = accessMethod;
                 }
 
-                bool durable = Bool(row[8]);
-                if (durable)
+                bool nullsNotDistinct = Bool(row[8]);
+                if (nullsNotDistinct)
                 {
                     index.Properties[StringTable.StringResource370()] = StringTable.StringResource334();
                 }
@@ -522,7 +522,7 @@ namespace PostgreSqlSchema
 
                 result.Table.Indexes.Add(index);
 
-                if (durable && constraintName != null)
+                if (nullsNotDistinct && constraintName != null)
                 {
                     var host = result.Table.Constraints.FirstOrDefault(constraint =>
                         constraint.Name == constraintName);
@@ -1051,12 +1051,12 @@ namespace PostgreSqlSchema
 
 
         public static Task<CountResult> CountFilteredRowsAsync(IDbConnection connection,
-            ObjectRef reference, string filter, int commandTimeoutSeconds,
+            ObjectRef reference, string column, int commandTimeoutSeconds,
             CancellationToken cancellationToken)
         {
             return Task.Run((() => ExecuteScalar((Npgsql.NpgsqlConnection)connection,
                 StringTable.StringResource459() + Qualified(reference) +
-                StringTable.StringResource463() + Quote(filter) +
+                StringTable.StringResource463() + Quote(column) +
                 StringTable.StringResource464(), commandTimeoutSeconds,
                 cancellationToken)));
         }
