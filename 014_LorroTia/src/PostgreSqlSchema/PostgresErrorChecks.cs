@@ -11,7 +11,7 @@ namespace PostgreSqlSchema
             for (Exception ex = exception; ex != null; ex = ex.InnerException)
             {
                 PostgresException postgresException = ex as PostgresException;
-                if (postgresException != null && postgresException.SqlState == "3D000")
+                if (postgresException != null && postgresException.SqlState == PostgresErrorCodes.InvalidCatalogName)
                 {
                     return true;
                 }
