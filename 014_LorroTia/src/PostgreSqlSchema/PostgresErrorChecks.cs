@@ -3,10 +3,10 @@ using Npgsql;
 
 namespace PostgreSqlSchema
 {
-    // Walks an exception chain looking for a PostgreSQL server error with a given SQLSTATE.
+    // Walks an exception chain looking for the PostgreSQL server error that says the database does not exist.
     internal static class PostgresErrorChecks
     {
-        public static bool ContainsPostgresError(Exception exception)
+        public static bool ContainsMissingDatabaseError(Exception exception)
         {
             for (Exception ex = exception; ex != null; ex = ex.InnerException)
             {
