@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using Npgsql;
 using TalnoTo.CommonCode;
 using TalnoTo.Contracts;
 using TalnoTo.Models;
@@ -129,7 +130,7 @@ namespace TalnoTo.Providers.PostgreSql
         {
             DbConnectionStringBuilder builder = Parse(connectionString);
             txtHost.Text = Get(builder, ConnKey.Host, ConnKeyAlias.Server);
-            spnPort.Value = GetInt(builder, 5432, ConnKey.Port);
+            spnPort.Value = GetInt(builder, NpgsqlConnection.DefaultPort, ConnKey.Port);
             cboDatabase.Text = Get(builder, ConnKey.Database, ConnKeyAlias.Initial);
             txtUser.Text = Get(builder, ConnKey.User, ConnKeyAlias.UserId, ConnKeyAlias.UserIdSpaced, ConnKeyAlias.Uid, ConnKeyAlias.Username, ConnKeyAlias.UserNameSpaced);
             txtPassword.Text = Get(builder, ConnKey.Password, ConnKeyAlias.Pwd, ConnKeyAlias.Pass);
@@ -147,7 +148,7 @@ namespace TalnoTo.Providers.PostgreSql
 
         public override void ApplyDefaults()
         {
-            spnPort.Value = 5432;
+            spnPort.Value = NpgsqlConnection.DefaultPort;
             cboAccess.SelectedIndex = 0;
         }
     }
