@@ -737,7 +737,7 @@ public class NavigatorView : XtraUserControl
     public IEnumerable<string> SaveExpansion()
     {
         bool restore = Setting(NS.RestoreExpansion, true);
-        return restore ? (IEnumerable<string>)_expansion.Save() : new string[0];
+        return restore ? _expansion.Save() : new string[0];
     }
 
     /// <summary>Restores the expansion saved by SaveExpansion; applied on the next build.</summary>
