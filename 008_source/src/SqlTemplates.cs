@@ -324,7 +324,7 @@ namespace TalnoTo.Models
         /// </summary>
         public static string SelectColumns(DbObject source, Func<ObjectRef, string> quoteName, Func<string, string> quoteIdentifier)
         {
-            var columns = (source as DbTable != null ? (IEnumerable<DbColumn>)((DbTable)source).Columns :
+            var columns = (source as DbTable != null ? ((DbTable)source).Columns :
                         source as DbView  != null ? ((DbView)source).Columns : Enumerable.Empty<DbColumn>())
                           .OrderBy(c => c.Ordinal).ToList();
             var name = quoteName(source.ToRef());
