@@ -238,7 +238,7 @@ namespace TalnoTo.Providers.Oracle
                     Precision = OracleTypeMapper.Precision(nativeType, precision),
                     Scale = OracleTypeMapper.Scale(nativeType, precision, scale),
                     IsNullable = Convert.ToString(r[10]) == Messages.CA(),
-                    DefaultValue = defaultValue == null ? (string)null : defaultValue.Trim(),
+                    DefaultValue = defaultValue == null ? null : defaultValue.Trim(),
                     IsComputed = Convert.ToString(r[12]) == Messages.CW(),
                     IsIdentity = identityColumns.Contains(Key(parent.Schema, parent.Name, Convert.ToString(r[2])))
                 };
@@ -341,8 +341,8 @@ namespace TalnoTo.Providers.Oracle
                 foreach (object[] r in ExecuteQuery(connection, Messages.eA() + ownerList + Messages.ea(), cancellation))
                 {
                     DbSynonym sy = new DbSynonym { Schema = Convert.ToString(r[0]), Name = Convert.ToString(r[1]),
-                        TargetSchema = r[2] is DBNull ? (string)null : Convert.ToString(r[2]), TargetName = Convert.ToString(r[3]),
-                        TargetServer = r[4] is DBNull ? (string)null : Convert.ToString(r[4]) };
+                        TargetSchema = r[2] is DBNull ? null : Convert.ToString(r[2]), TargetName = Convert.ToString(r[3]),
+                        TargetServer = r[4] is DBNull ? null : Convert.ToString(r[4]) };
                     sy.Id = Messages.eB() + sy.Schema + Messages.D() + sy.Name;
                     snapshot.Synonyms.Add(sy);
                 }
