@@ -130,7 +130,7 @@ namespace TalnoTo.App.Modules
         }
 
         /// <summary>The ordered, projected shell surface: explicit launcher entries for loaded modules that declare them,
-        /// otherwise one launcher button per module without capabilities or with the launcher capability.</summary>
+        /// otherwise one launcher button per module without capabilities or with the documents capability.</summary>
         public IEnumerable<LauncherItem> GetLauncherItems()
         {
             EnsureLoadedWithCapability(ModuleManifest.ShellEntries);
