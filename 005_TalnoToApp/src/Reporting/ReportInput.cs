@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace TalnoTo.App.Reporting
 {
-    /// <summary>v1.1.0 T3-2: bug report 입력 — 사용자 UI 선택 + 조립된 컨텍스트.</summary>
+    /// <summary>Bug report 입력 — 사용자 UI 선택 + 조립된 컨텍스트.</summary>
     public sealed class ReportInput
     {
         public ReportKind Kind { get; set; }

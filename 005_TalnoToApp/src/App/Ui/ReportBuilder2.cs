@@ -15,7 +15,7 @@ using TalnoTo.Models;
 
 namespace App.Ui
 {
-    /// <summary>v1.1.0 T3-2: 현재 환경 컨텍스트 수집기. 수집 실패 시 해당 필드는 기본값으로 둔다.</summary>
+    /// <summary>현재 환경 컨텍스트 수집기. 수집 실패 시 해당 필드는 기본값으로 둔다.</summary>
     internal static class ReportBuilder2
     {
         public static ReportContext CreateContext(bool includeModules)
