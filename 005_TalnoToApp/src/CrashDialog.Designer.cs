@@ -14,10 +14,10 @@ namespace TalnoTo.App
         private DevExpress.XtraEditors.LabelControl summaryLabel;
         private DevExpress.XtraEditors.MemoEdit summaryMemo;
         private DevExpress.XtraEditors.LabelControl reportStatusLabel;
-        private DevExpress.XtraEditors.SimpleButton viewDetailsButton;
+        private DevExpress.XtraEditors.SimpleButton copyButton;
         private DevExpress.XtraEditors.SimpleButton reportViewButton;
-        private DevExpress.XtraEditors.SimpleButton exitButton;
-        private DevExpress.XtraEditors.SimpleButton exitButtonBottom;
+        private DevExpress.XtraEditors.SimpleButton continueButton;
+        private DevExpress.XtraEditors.SimpleButton closeButton;
 
         /// <summary>
         /// Clean up any resources being used.
@@ -44,10 +44,10 @@ namespace TalnoTo.App
             summaryLabel = new DevExpress.XtraEditors.LabelControl();
             summaryMemo = new DevExpress.XtraEditors.MemoEdit();
             reportStatusLabel = new DevExpress.XtraEditors.LabelControl();
-            viewDetailsButton = new DevExpress.XtraEditors.SimpleButton();
+            copyButton = new DevExpress.XtraEditors.SimpleButton();
             reportViewButton = new DevExpress.XtraEditors.SimpleButton();
-            exitButton = new DevExpress.XtraEditors.SimpleButton();
-            exitButtonBottom = new DevExpress.XtraEditors.SimpleButton();
+            continueButton = new DevExpress.XtraEditors.SimpleButton();
+            closeButton = new DevExpress.XtraEditors.SimpleButton();
             ((System.ComponentModel.ISupportInitialize)summaryMemo.Properties).BeginInit();
             SuspendLayout();
             // 
@@ -103,16 +103,16 @@ namespace TalnoTo.App
             reportStatusLabel.Size = new System.Drawing.Size(0, 13);
             reportStatusLabel.TabIndex = 7;
             // 
-            // viewDetailsButton
+            // copyButton
             // 
-            viewDetailsButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
-            viewDetailsButton.Location = new System.Drawing.Point(16, 354);
-            viewDetailsButton.Name = StringTable.Text61();
-            viewDetailsButton.Size = new System.Drawing.Size(102, 26);
-            viewDetailsButton.TabIndex = 4;
-            viewDetailsButton.Text = StringTable.Text62();
-            viewDetailsButton.ToolTip = StringTable.Text63();
-            viewDetailsButton.Click += new System.EventHandler(viewDetails_Click);
+            copyButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+            copyButton.Location = new System.Drawing.Point(16, 354);
+            copyButton.Name = StringTable.Text61();
+            copyButton.Size = new System.Drawing.Size(102, 26);
+            copyButton.TabIndex = 4;
+            copyButton.Text = StringTable.Text62();
+            copyButton.ToolTip = StringTable.Text63();
+            copyButton.Click += new System.EventHandler(copyButton_Click);
             // 
             // reportViewButton
             // 
@@ -126,40 +126,40 @@ namespace TalnoTo.App
             reportViewButton.Visible = false;
             reportViewButton.Click += new System.EventHandler(viewReport_Click);
             // 
-            // exitButton
+            // continueButton
             // 
-            exitButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-            exitButton.DialogResult = System.Windows.Forms.DialogResult.OK;
-            exitButton.Location = new System.Drawing.Point(436, 354);
-            exitButton.Name = StringTable.Text67();
-            exitButton.Size = new System.Drawing.Size(80, 26);
-            exitButton.TabIndex = 6;
-            exitButton.Text = StringTable.Text68();
-            exitButton.ToolTip = StringTable.Text69();
+            continueButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+            continueButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            continueButton.Location = new System.Drawing.Point(436, 354);
+            continueButton.Name = StringTable.Text67();
+            continueButton.Size = new System.Drawing.Size(80, 26);
+            continueButton.TabIndex = 6;
+            continueButton.Text = StringTable.Text68();
+            continueButton.ToolTip = StringTable.Text69();
             // 
-            // exitButtonBottom
+            // closeButton
             // 
-            exitButtonBottom.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
-            exitButtonBottom.Location = new System.Drawing.Point(524, 354);
-            exitButtonBottom.Name = StringTable.Text70();
-            exitButtonBottom.Size = new System.Drawing.Size(80, 26);
-            exitButtonBottom.TabIndex = 7;
-            exitButtonBottom.Text = StringTable.Text71();
-            exitButtonBottom.ToolTip = StringTable.Text72();
-            exitButtonBottom.Click += new System.EventHandler(ExitClick);
+            closeButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+            closeButton.Location = new System.Drawing.Point(524, 354);
+            closeButton.Name = StringTable.Text70();
+            closeButton.Size = new System.Drawing.Size(80, 26);
+            closeButton.TabIndex = 7;
+            closeButton.Text = StringTable.Text71();
+            closeButton.ToolTip = StringTable.Text72();
+            closeButton.Click += new System.EventHandler(ExitClick);
             // 
             // CrashDialog
             // 
-            AcceptButton = exitButton;
+            AcceptButton = continueButton;
             AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            CancelButton = exitButton;
+            CancelButton = continueButton;
             ClientSize = new System.Drawing.Size(620, 394);
             Controls.Add(reportStatusLabel);
-            Controls.Add(exitButtonBottom);
-            Controls.Add(exitButton);
+            Controls.Add(closeButton);
+            Controls.Add(continueButton);
             Controls.Add(reportViewButton);
-            Controls.Add(viewDetailsButton);
+            Controls.Add(copyButton);
             Controls.Add(summaryMemo);
             Controls.Add(summaryLabel);
             Controls.Add(whenLabel);

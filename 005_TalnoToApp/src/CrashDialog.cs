@@ -40,7 +40,7 @@ namespace TalnoTo.App
             _info = info;
 
             // --- Button row visibility ---
-            exitButton.Visible = info.CanContinue;  // The continue button only shows when the app may keep running.
+            continueButton.Visible = info.CanContinue;  // The continue button only shows when the app may keep running.
             reportViewButton.Visible = info.ReportOffered && info.Exception != null;  // Report button needs a real Exception instance.
 
             Choice = info.CanContinue ? CrashChoice.Continue : CrashChoice.Exit;
@@ -49,7 +49,7 @@ namespace TalnoTo.App
             // Without a continue path, Escape goes to the exit button.
             if (!info.CanContinue)
             {
-                CancelButton = exitButtonBottom;
+                CancelButton = closeButton;
             }
         }
 
@@ -60,7 +60,7 @@ namespace TalnoTo.App
 
         internal bool IsContinueVisible()
         {
-            return exitButton.Visible;
+            return continueButton.Visible;
         }
 
         internal bool IsReportVisible()
@@ -80,7 +80,7 @@ namespace TalnoTo.App
 
         internal void RequestCopy()
         {
-            viewDetails_Click(this, EventArgs.Empty);
+            copyButton_Click(this, EventArgs.Empty);
         }
 
         internal void RequestExit()
@@ -108,7 +108,7 @@ namespace TalnoTo.App
             }
         }
 
-        private void viewDetails_Click(object sender, EventArgs e)
+        private void copyButton_Click(object sender, EventArgs e)
         {
             // Copy just the text shown in read-only memo, not any auto-built report
             // (readers want the same content they see on screen).
