@@ -67,7 +67,7 @@ namespace TalnoTo.App.Reporting
 
             string note = input.Kind == ReportKind.Feedback && string.IsNullOrWhiteSpace(input.Note)
                 ? null : TextRedactor.ScrubShortText(input.Note, extra, scrub, 2000);
-            string email = TextRedactor.ValidateIdentifier(input.Email);
+            string email = TextRedactor.ValidateEmail(input.Email);
             JArray logArr = input.LogLines == null ? null : BuildLogLines(input.LogLines, extra, scrub);
 
             bool shortened = false;

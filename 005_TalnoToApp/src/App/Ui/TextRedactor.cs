@@ -18,41 +18,41 @@ namespace App.Ui
             return !string.IsNullOrEmpty(message) && FileLineRx.IsMatch(message);
         }
 
-        public static string ScrubText(string d, IList<string> s, Func<string, string> es, int val)
+        public static string ScrubText(string text, IList<string> sensitiveTexts, Func<string, string> scrub, int maxLength)
         {
-            if (string.IsNullOrEmpty(d)) return string.Empty;
-            d = es == null ? d : es(d);
-            d = JsonRunIdRx.Replace(d, RemovedMarker);
-            d = WinUserPathRx.Replace(d, StringTable.CachedString898());
-            d = AppVersionWithQualifierRx.Replace(d, StringTable.CachedString899());
-            d = UserPathRx.Replace(d, StringTable.CachedString900());
-            d = MethodFileLineRx.Replace(d, StringTable.CachedString901());
-            d = DotnetFileLineRx.Replace(d, StringTable.CachedString901());
-            d = UserBackslashPathRx.Replace(d, StringTable.CachedString902());
-            d = DriveLetterRx.Replace(d, StringTable.CachedString903());
-            d = UncPathRx.Replace(d, StringTable.CachedString904());
-            d = EmailRx.Replace(d, StringTable.CachedString904());
-            d = TokenLikeRx.Replace(d, StringTable.CachedString904());
-            d = ApplyKeywords(d, s);
-            d = SemverRx.Replace(d, StringTable.Text26());
-            return Truncate(d, val);
+            if (string.IsNullOrEmpty(text)) return string.Empty;
+            text = scrub == null ? text : scrub(text);
+            text = JsonRunIdRx.Replace(text, RemovedMarker);
+            text = WinUserPathRx.Replace(text, StringTable.CachedString898());
+            text = AppVersionWithQualifierRx.Replace(text, StringTable.CachedString899());
+            text = UserPathRx.Replace(text, StringTable.CachedString900());
+            text = MethodFileLineRx.Replace(text, StringTable.CachedString901());
+            text = DotnetFileLineRx.Replace(text, StringTable.CachedString901());
+            text = UserBackslashPathRx.Replace(text, StringTable.CachedString902());
+            text = DriveLetterRx.Replace(text, StringTable.CachedString903());
+            text = UncPathRx.Replace(text, StringTable.CachedString904());
+            text = EmailRx.Replace(text, StringTable.CachedString904());
+            text = TokenLikeRx.Replace(text, StringTable.CachedString904());
+            text = ApplyKeywords(text, sensitiveTexts);
+            text = SemverRx.Replace(text, StringTable.Text26());
+            return Truncate(text, maxLength);
         }
 
         /// <summary>Ausnahmemeldung: Anfang meldungstextfest, Anhang wird entfernt.</summary>
-        public static string ScrubMessage(string d, string s, IList<string> es, Func<string, string> val)
+        public static string ScrubMessage(string typeName, string message, IList<string> sensitiveTexts, Func<string, string> scrub)
         {
-            if (string.IsNullOrWhiteSpace(s)) return string.Empty;
-            if (!IsSensitive(d, s)) return ScrubText(s, es, val, 400);
+            if (string.IsNullOrWhiteSpace(message)) return string.Empty;
+            if (!IsSensitive(typeName, message)) return ScrubText(message, sensitiveTexts, scrub, 400);
 
-            Match m = FileLineRx.Match(s);
-            string headPrefix = m.Success ? ScrubText(m.Value, es, val, 40) : string.Empty;
-            string remainder = m.Success ? s.Substring(m.Index + m.Length) : s;
+            Match m = FileLineRx.Match(message);
+            string headPrefix = m.Success ? ScrubText(m.Value, sensitiveTexts, scrub, 40) : string.Empty;
+            string remainder = m.Success ? message.Substring(m.Index + m.Length) : message;
             remainder = remainder.TrimStart(' ', ':', '-', '\t');
-            int boundary = FindIpBoundary(remainder);
+            int boundary = FindSentenceEnd(remainder);
             string sig = boundary >= 0 ? remainder.Substring(0, boundary) : remainder;
             sig = InterpolatedRx.Replace(sig, StringTable.CachedString904());
             sig = AngleMarkRx.Replace(sig, StringTable.CachedString904());
-            sig = ScrubText(sig, es, val, 160);
+            sig = ScrubText(sig, sensitiveTexts, scrub, 160);
 
             bool metMarker = sig.IndexOf(StringTable.CachedString901(), StringComparison.Ordinal) >= 0 || sig.IndexOf(StringTable.CachedString900(), StringComparison.Ordinal) >= 0;
             if (sig.Length == 0 || metMarker)
@@ -63,55 +63,55 @@ namespace App.Ui
         }
 
         /// <summary>Für Nicht-Ausnahme-Felder.</summary>
-        public static string ScrubShortText(string d, IList<string> s, Func<string, string> es, int val)
+        public static string ScrubShortText(string text, IList<string> sensitiveTexts, Func<string, string> scrub, int maxLength)
         {
-            if (string.IsNullOrWhiteSpace(d)) return string.Empty;
-            d = es == null ? d : es(d);
-            d = JsonRunIdRx.Replace(d, RemovedMarker);
-            d = ApplyKeywords(d, s);
-            d = SemverRx.Replace(d, StringTable.Text26());
-            return Truncate(d.Trim(), val);
+            if (string.IsNullOrWhiteSpace(text)) return string.Empty;
+            text = scrub == null ? text : scrub(text);
+            text = JsonRunIdRx.Replace(text, RemovedMarker);
+            text = ApplyKeywords(text, sensitiveTexts);
+            text = SemverRx.Replace(text, StringTable.Text26());
+            return Truncate(text.Trim(), maxLength);
         }
 
         /// <summary>Absender-E-Mail: nur wenn gültig, sonst null.</summary>
-        public static string ValidateIdentifier(string d)
+        public static string ValidateEmail(string email)
         {
-            string s = (d ?? string.Empty).Trim();
-            if (s.Length > 254 || !FullEmailRx.IsMatch(s)) return null;
-            return s;
+            string trimmed = (email ?? string.Empty).Trim();
+            if (trimmed.Length > 254 || !FullEmailRx.IsMatch(trimmed)) return null;
+            return trimmed;
         }
 
-        private static int FindIpBoundary(string s)
+        private static int FindSentenceEnd(string text)
         {
-            for (int i = 0; i < s.Length; i++)
+            for (int i = 0; i < text.Length; i++)
             {
-                char c = s[i];
+                char c = text[i];
                 if (c == '\r' || c == '\n') return i;
-                if (c == '.' && (i + 1 >= s.Length || char.IsWhiteSpace(s[i + 1]))) return i;
+                if (c == '.' && (i + 1 >= text.Length || char.IsWhiteSpace(text[i + 1]))) return i;
             }
             return -1;
         }
 
-        private static string ApplyKeywords(string de, IList<string> es)
+        private static string ApplyKeywords(string text, IList<string> sensitiveTexts)
         {
-            if (es == null) return de;
-            foreach (string token in es
+            if (sensitiveTexts == null) return text;
+            foreach (string token in sensitiveTexts
                 .Where(t => !string.IsNullOrWhiteSpace(t) && t.Trim().Length >= 3)
                 .Select(t => t.Trim())
                 .Distinct(StringComparer.OrdinalIgnoreCase)
                 .OrderByDescending(t => t.Length))
             {
-                de = Regex.Replace(de, Regex.Escape(token), StringTable.CachedString906(),
+                text = Regex.Replace(text, Regex.Escape(token), StringTable.CachedString906(),
                     RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
             }
-            return de;
+            return text;
         }
 
-        public static string Truncate(string d, int val)
+        public static string Truncate(string text, int maxLength)
         {
-            if (d == null) return string.Empty;
-            if (d.Length > val) return d.Substring(0, Math.Max(0, val - 3)) + "...";
-            return d;
+            if (text == null) return string.Empty;
+            if (text.Length > maxLength) return text.Substring(0, Math.Max(0, maxLength - 3)) + "...";
+            return text;
         }
 
         private static readonly Regex JsonRunIdRx = new Regex(@"\\?""(?:[A-Za-z0-9_]+)\\?"": \\?""\d{8}T[0-9a-f]{6}\\?""", RegexOptions.IgnoreCase | Rx);
