@@ -17,13 +17,13 @@ namespace App.Ui
     internal sealed class ChatControl : UserControl
     {
         // A step's line: running, done, failed (see ToggleLabel).
-        public const string BasePrefix = "\u2026 ";
-        public const string AssistantPrefix = "\u2713 ";
-        public const string UserPrefix = "\u2717 ";
-        public const string UserSuffix = " (failed)";
-        public const string BaseAccessible = "Running: ";
-        public const string AssistantAccessible = "Done: ";
-        public const string UserAccessible = "Failed: ";
+        public const string RunningPrefix = "\u2026 ";
+        public const string DonePrefix = "\u2713 ";
+        public const string FailedPrefix = "\u2717 ";
+        public const string FailedSuffix = " (failed)";
+        public const string RunningAccessible = "Running: ";
+        public const string DoneAccessible = "Done: ";
+        public const string FailedAccessible = "Failed: ";
 
         private readonly FlowLayoutPanel column;
         private readonly Dictionary<string, ToggleLabel> steps = new Dictionary<string, ToggleLabel>(StringComparer.Ordinal);

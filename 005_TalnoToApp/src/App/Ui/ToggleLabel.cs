@@ -11,13 +11,13 @@ namespace App.Ui
     /// state with its own text and colour.</summary>
     internal sealed class ToggleLabel : Label
     {
-        private readonly string role;
+        private readonly string baseText;
         private bool expanded;
         private bool highlighted;
 
-        public ToggleLabel(string role, Font font = null)
+        public ToggleLabel(string text, Font font = null)
         {
-            this.role = role;
+            baseText = text;
 
             AutoSize = false;
             Margin = new Padding(0, 0, 0, 3);
@@ -28,7 +28,7 @@ namespace App.Ui
             RefreshText();
         }
 
-        public string GetBaseText() => role;
+        public string GetBaseText() => baseText;
 
         public bool IsExpanded() => expanded;
 
@@ -42,19 +42,19 @@ namespace App.Ui
 
         public void RefreshText()
         {
-            Text = ChatControl.BasePrefix + role;
-            AccessibleName = ChatControl.BaseAccessible + role;
+            Text = ChatControl.RunningPrefix + baseText;
+            AccessibleName = ChatControl.RunningAccessible + baseText;
         }
 
         /// <summary>Switches the label into its highlighted or plain state.</summary>
-        public void ApplyState(bool user)
+        public void ApplyState(bool failed)
         {
             expanded = true;
-            highlighted = user;
+            highlighted = failed;
             ApplyColors();
-            Text = (user ? ChatControl.UserPrefix : ChatControl.AssistantPrefix) + role
-                   + (user ? ChatControl.UserSuffix : string.Empty);
-            AccessibleName = (user ? ChatControl.UserAccessible : ChatControl.AssistantAccessible) + role;
+            Text = (failed ? ChatControl.FailedPrefix : ChatControl.DonePrefix) + baseText
+                   + (failed ? ChatControl.FailedSuffix : string.Empty);
+            AccessibleName = (failed ? ChatControl.FailedAccessible : ChatControl.DoneAccessible) + baseText;
         }
 
         public void ApplyFont()
