@@ -102,19 +102,19 @@ namespace TalnoTo.App.Assistant
             return approvals.Resolve(id, approved);
         }
 
-        private void NotifySink(Action<ApprovalCardModel> e, ApprovalCardModel f)
+        private void NotifySink(Action<ApprovalCardModel> handler, ApprovalCardModel card)
         {
-            if (e == null)
+            if (handler == null)
             {
                 return;
             }
             try
             {
-                e.Invoke(f);
+                handler.Invoke(card);
             }
-            catch (Exception g)
+            catch (Exception ex)
             {
-                AppLog.Error(StringTable.Text360(), StringTable.GetString1410(), g);
+                AppLog.Error(StringTable.Text360(), StringTable.GetString1410(), ex);
             }
         }
 
@@ -194,27 +194,27 @@ namespace TalnoTo.App.Assistant
                 });
         }
 
-        private void ApplyCheck(int e, ClaudeStatus f)
+        private void ApplyCheck(int token, ClaudeStatus status)
         {
-            if (disposing || e != refreshToken || State != AssistantState.Checking)
+            if (disposing || token != refreshToken || State != AssistantState.Checking)
             {
                 return;
             }
 
-            lastCheck = f;
-            switch (f.State)
+            lastCheck = status;
+            switch (status.State)
             {
                 case ClaudeState.NotInstalled:
-                    MoveTo(AssistantState.NotInstalled, f.Message);
+                    MoveTo(AssistantState.NotInstalled, status.Message);
                     break;
                 case ClaudeState.NotSignedIn:
-                    MoveTo(AssistantState.NotSignedIn, f.Message);
+                    MoveTo(AssistantState.NotSignedIn, status.Message);
                     break;
                 case ClaudeState.Unknown:
-                    MoveTo(AssistantState.Unknown, f.Message);
+                    MoveTo(AssistantState.Unknown, status.Message);
                     break;
                 default:
-                    MoveTo(AssistantState.Ready, f.Message);
+                    MoveTo(AssistantState.Ready, status.Message);
                     break;
             }
         }
@@ -433,82 +433,82 @@ namespace TalnoTo.App.Assistant
             }
         }
 
-        private void OnSessionState(AssistantSession e, AssistantState f, string g)
+        private void OnSessionState(AssistantSession source, AssistantState state, string message)
         {
-            if (disposing || !ReferenceEquals(e, session))
+            if (disposing || !ReferenceEquals(source, session))
             {
                 // Late event from a dispose that raced a send - never reanimate the panel.
                 return;
             }
-            if (f == AssistantState.Off)
+            if (state == AssistantState.Off)
             {
                 return;
             }
 
             // An Ended / Error while a turn is in flight means the turn did not survive.
-            if (f == AssistantState.Ended || f == AssistantState.Error)
+            if (state == AssistantState.Ended || state == AssistantState.Error)
             {
                 if (turnInFlight)
                 {
                     turnInFlight = false;
-                    SetState(f, g);
+                    SetState(state, message);
                     Raise(TurnLost, pendingPrompt);
                     return;
                 }
             }
 
-            SetState(f, g);
-            if (f == AssistantState.Idle && projectChangedWhileBusy)
+            SetState(state, message);
+            if (state == AssistantState.Idle && projectChangedWhileBusy)
             {
                 DropSessionLocked();
             }
         }
 
-        private void OnSessionEvent(AssistantSession e, AssistantEvent f)
+        private void OnSessionEvent(AssistantSession source, AssistantEvent ev)
         {
-            if (disposing || !ReferenceEquals(e, session))
+            if (disposing || !ReferenceEquals(source, session))
             {
                 return;
             }
-            switch (f.Kind)
+            switch (ev.Kind)
             {
                 case AssistantEventKind.Init:
-                    if (!string.IsNullOrEmpty(f.SessionId))
+                    if (!string.IsNullOrEmpty(ev.SessionId))
                     {
-                        sessions.Set(sessionProject, f.SessionId);
+                        sessions.Set(sessionProject, ev.SessionId);
                     }
                     break;
                 case AssistantEventKind.TextDelta:
-                    Raise(TextDelta, f.Text);
+                    Raise(TextDelta, ev.Text);
                     break;
                 case AssistantEventKind.AssistantMessage:
-                    if (!string.IsNullOrEmpty(f.Text))
+                    if (!string.IsNullOrEmpty(ev.Text))
                     {
-                        Raise(AssistantMessageCompleted, f.Text);
+                        Raise(AssistantMessageCompleted, ev.Text);
                     }
                     break;
                 case AssistantEventKind.ToolUse:
                     if (StepStarted != null)
                     {
-                        StepStarted(f.ToolUseId, StepLabels.For(f.ToolName, f.ToolInput));
+                        StepStarted(ev.ToolUseId, StepLabels.For(ev.ToolName, ev.ToolInput));
                     }
                     break;
                 case AssistantEventKind.ToolResult:
                     if (StepFinished != null)
                     {
-                        StepFinished(f.ToolUseId, f.IsError);
+                        StepFinished(ev.ToolUseId, ev.IsError);
                     }
                     break;
                 case AssistantEventKind.TurnResult:
                     turnInFlight = false;
-                    if (f.IsError)
+                    if (ev.IsError)
                     {
                         Raise(NoteAdded,
-                            f.Subtype == StringTable.GetString1586()
+                            ev.Subtype == StringTable.GetString1586()
                                 ? StringTable.GetString1588()
-                                : StringTable.GetString1587() + (string.IsNullOrWhiteSpace(f.Text)
+                                : StringTable.GetString1587() + (string.IsNullOrWhiteSpace(ev.Text)
                                     ? StringTable.Text306()
-                                    : StringTable.Text9() + Shorten(f.Text)));
+                                    : StringTable.Text9() + Shorten(ev.Text)));
                     }
                     break;
 
@@ -532,44 +532,44 @@ namespace TalnoTo.App.Assistant
             return text.Length <= 200 ? text : text.Substring(0, 200) + StringTable.StringEntry647();
         }
 
-        private void MoveTo(AssistantState e, string f)
+        private void MoveTo(AssistantState state, string message)
         {
-            if (!machine.TryMove(e))
+            if (!machine.TryMove(state))
             {
                 return;
             }
-            StateMessage = f;
-            Raise(StateChanged, e, f);
+            StateMessage = message;
+            Raise(StateChanged, state, message);
         }
 
-        private void SetState(AssistantState e, string f)
+        private void SetState(AssistantState state, string message)
         {
-            machine.Set(e);
-            StateMessage = f;
-            Raise(StateChanged, machine.State, f);
+            machine.Set(state);
+            StateMessage = message;
+            Raise(StateChanged, machine.State, message);
         }
 
-        private void Raise(Action e)
+        private void Raise(Action handler)
         {
-            if (e != null)
+            if (handler != null)
             {
-                e();
+                handler();
             }
         }
 
-        private void Raise<T>(Action<T> e, T f)
+        private void Raise<T>(Action<T> handler, T value)
         {
-            if (e != null)
+            if (handler != null)
             {
-                e(f);
+                handler(value);
             }
         }
 
-        private void Raise(Action<AssistantState, string> e, AssistantState f, string g)
+        private void Raise(Action<AssistantState, string> handler, AssistantState state, string message)
         {
-            if (e != null)
+            if (handler != null)
             {
-                e(f, g);
+                handler(state, message);
             }
         }
 
@@ -589,14 +589,14 @@ namespace TalnoTo.App.Assistant
                 activeConnectionSubscription.Dispose();
             }
         }
-        private void OnCardAdded(ApprovalCardModel e)
+        private void OnCardAdded(ApprovalCardModel card)
         {
-            post(() => NotifySink(ApprovalRequested, e));
+            post(() => NotifySink(ApprovalRequested, card));
         }
 
-        private void OnCardResolved(ApprovalCardModel e)
+        private void OnCardResolved(ApprovalCardModel card)
         {
-            post(() => NotifySink(ApprovalResolved, e));
+            post(() => NotifySink(ApprovalResolved, card));
         }
 
         private void OnActiveConnectionChanged(TalnoTo.Contracts.ActiveConnectionChangedEvent e)
