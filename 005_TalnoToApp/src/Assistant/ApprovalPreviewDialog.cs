@@ -16,10 +16,10 @@ namespace TalnoTo.App.Assistant
     /// </summary>
     public class ApprovalPreviewDialog : XtraForm
     {
-        private IEditor scEditor;
-        private Action<Size> scSizeSaver;
-        private PreviewChoice scChoice;
-        private bool scIsRed;
+        private IEditor previewEditor;
+        private Action<Size> saveSize;
+        private PreviewChoice choice;
+        private bool bannerShown;
 
         private System.ComponentModel.IContainer components;
         private Panel pnlEditorHost;
@@ -41,7 +41,7 @@ namespace TalnoTo.App.Assistant
             Disposed += OnDisposedReleaseEditor;
         }
 
-        public PreviewChoice Choice => scChoice;
+        public PreviewChoice Choice => choice;
 
         internal string GetTitleText()
         {
@@ -55,7 +55,7 @@ namespace TalnoTo.App.Assistant
 
         internal bool IsBannerVisible()
         {
-            return scIsRed;
+            return bannerShown;
         }
 
         internal string GetBannerText()
@@ -65,12 +65,12 @@ namespace TalnoTo.App.Assistant
 
         internal string GetEditorText()
         {
-            return scEditor != null ? scEditor.Text : null;
+            return previewEditor != null ? previewEditor.Text : null;
         }
 
         internal IEditor GetEditor()
         {
-            return scEditor;
+            return previewEditor;
         }
 
         internal SimpleButton GetAcceptButton()
@@ -90,7 +90,7 @@ namespace TalnoTo.App.Assistant
 
         public void Setup(ApprovalCardModel model, IEditor editor)
         {
-            bool isRed = model.Environment == EnvironmentType.Prod;
+            bool isProduction = model.Environment == EnvironmentType.Prod;
             Text = (model.IsFile ? StringTable.WindowTitleWrite() : model.IsSelect ? StringTable.WindowTitleRead() : StringTable.WindowTitleExec()) + StringTable.EmDashSeparator() + model.ConnectionText;
             lblTitle.Text = Text;
 
@@ -106,11 +106,11 @@ namespace TalnoTo.App.Assistant
             }
 
             lblWarning.Text = model.IsFile ? StringTable.PrefixReadAccentSpaced() : StringTable.PrefixProductionEnvironment();
-            pnlWarning.Visible = isRed;
-            scIsRed = isRed;
+            pnlWarning.Visible = isProduction;
+            bannerShown = isProduction;
 
             string text = model.IsFile ? (model.Content ?? string.Empty) : (model.Script ?? model.Details ?? string.Empty);
-            scEditor = editor;
+            previewEditor = editor;
             if (editor != null)
             {
                 editor.ReadOnly = false;
@@ -130,7 +130,7 @@ namespace TalnoTo.App.Assistant
 
         public void RememberSizeWith(Action<Size> save, Size? saved)
         {
-            scSizeSaver = save;
+            saveSize = save;
             if (saved.HasValue && saved.Value.Width >= MinimumSize.Width && saved.Value.Height >= MinimumSize.Height && saved.Value.Width <= 4000 && saved.Value.Height <= 3000)
                 ClientSize = saved.Value;
         }
@@ -138,24 +138,24 @@ namespace TalnoTo.App.Assistant
         protected override void OnResizeEnd(EventArgs e)
         {
             base.OnResizeEnd(e);
-            if (scSizeSaver != null && WindowState == FormWindowState.Normal) scSizeSaver(ClientSize);
+            if (saveSize != null && WindowState == FormWindowState.Normal) saveSize(ClientSize);
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             base.OnFormClosing(e);
-            if (scSizeSaver != null && WindowState == FormWindowState.Normal) scSizeSaver(ClientSize);
+            if (saveSize != null && WindowState == FormWindowState.Normal) saveSize(ClientSize);
         }
 
         private void OnAcceptClick(object sender, EventArgs e)
         {
-            scChoice = PreviewChoice.Accept;
+            choice = PreviewChoice.Accept;
             DialogResult = DialogResult.OK;
         }
 
         private void OnRejectClick(object sender, EventArgs e)
         {
-            scChoice = PreviewChoice.Reject;
+            choice = PreviewChoice.Reject;
             DialogResult = DialogResult.No;
         }
 
@@ -320,9 +320,9 @@ namespace TalnoTo.App.Assistant
 
         private void OnDisposedReleaseEditor(object sender, EventArgs e)
         {
-            if (scEditor == null) return;
-            try { ((IDisposable)scEditor).Dispose(); } catch (Exception) { }
-            scEditor = null;
+            if (previewEditor == null) return;
+            try { ((IDisposable)previewEditor).Dispose(); } catch (Exception) { }
+            previewEditor = null;
         }
     }
 }
