@@ -446,7 +446,7 @@ namespace TalnoTo.App
 			ModuleSettingsService settingsService = AssistantSettings.ServiceFor(AppHost.Hub);
 			try {
 				int unit = settingsService.Get<int>(StringTable.Text354(), null);
-				Theme.SetFontSize((float)(unit > 0 ? unit : 10));
+				Theme.SetFontSize(unit > 0 ? unit : 10);
 			}
 			catch(Exception) {
 			}
@@ -1579,7 +1579,7 @@ namespace TalnoTo.App
 			managed.Remove(document);
 			document.Content.StatusChanged -= document.StatusHandler;
 			try {
-				((IDisposable)document.Content).Dispose();
+				document.Content.Dispose();
 			}
 			catch(Exception error_0) {
 				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2438() + document.Module.Id + StringTable.StringEntry603(), error_0);
@@ -1692,7 +1692,7 @@ namespace TalnoTo.App
 			keyTimeout.Stop();
 			foreach(OpenDocumentEntry entry in managed.ToList()) {
 				try {
-					((IDisposable)entry.Content).Dispose();
+					entry.Content.Dispose();
 				}
 				catch(Exception error_0) {
 					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2442(), error_0);

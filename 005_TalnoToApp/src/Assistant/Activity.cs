@@ -97,7 +97,7 @@ namespace TalnoTo.App.Assistant
                     Connection = notes.TryGetValue(McpAuditKey.Connection, out var conn) ? conn : "-",
                     Outcome = notes.TryGetValue(McpAuditKey.Outcome, out var outcome) ? outcome : record.Outcome,
                     Approval = notes.TryGetValue(McpAuditKey.Approval, out var approval) ? approval : "-",
-                    DurationMs = (long)record.Milliseconds,
+                    DurationMs = record.Milliseconds,
                     Detail = notes.TryGetValue(McpAuditKey.Detail, out var detail) ? detail : null,
                 };
 

@@ -439,7 +439,7 @@ namespace TalnoTo.App.Assistant
         {
             Exception error = null;
             ToolResult result = null;
-            hub.Shell.Invoke((Action)(() =>
+            hub.Shell.Invoke(() =>
             {
                 try
                 {
@@ -449,7 +449,7 @@ namespace TalnoTo.App.Assistant
                 {
                     error = ex;
                 }
-            }));
+            });
             return error != null
                 ? Task.FromResult(ToolResult.Error("Error al ejecutar la herramienta en el hilo principal: " + error.Message))
                 : Task.FromResult(result);

@@ -321,7 +321,7 @@ namespace TalnoTo.App.Assistant
         private void OnDisposedReleaseEditor(object sender, EventArgs e)
         {
             if (previewEditor == null) return;
-            try { ((IDisposable)previewEditor).Dispose(); } catch (Exception) { }
+            try { previewEditor.Dispose(); } catch (Exception) { }
             previewEditor = null;
         }
     }

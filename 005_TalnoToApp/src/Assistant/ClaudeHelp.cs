@@ -27,7 +27,7 @@ namespace TalnoTo.App.Assistant
         {
             try
             {
-                AssistantSettings.ServiceFor(hub).AppStore.Set(StringTable.uV(), (object)on);
+                AssistantSettings.ServiceFor(hub).AppStore.Set(StringTable.uV(), on);
             }
             catch (Exception e)
             {

@@ -148,7 +148,7 @@ namespace TalnoTo.App.Projects
             IDatabaseProvider p = AppHost.ProviderCatalog == null
                 ? null
                 : AppHost.ProviderCatalog.Find(t);
-            return p == null ? (ConnectionEditor)new UnavailableEditor(t) : p.CreateConnectionEditor();
+            return p == null ? new UnavailableEditor(t) : p.CreateConnectionEditor();
         }
 
         /// <summary>Troca de tipo: ícone, painel, nome sugerido e URI.</summary>

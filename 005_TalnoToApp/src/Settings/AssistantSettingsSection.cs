@@ -362,7 +362,7 @@ namespace TalnoTo.App.Settings
             {
                 return;
             }
-            _settings.Set(StringTable.Text343(), (object) _chkAutoFix.Checked);
+            _settings.Set(StringTable.Text343(), _chkAutoFix.Checked);
             try
             {
                 if (_service != null)

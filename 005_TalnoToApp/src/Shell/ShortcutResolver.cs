@@ -201,7 +201,7 @@ namespace TalnoTo.App.Shell
                 return true;
             }
 
-            return (stored & Keys.Modifiers) == Keys.None && (int) pressed == (int) (stored | Keys.Control);
+            return (stored & Keys.Modifiers) == Keys.None && pressed == (stored | Keys.Control);
         }
 
         private static bool IsModifierOnly(Keys key)

@@ -208,7 +208,7 @@ namespace App.Ui
             Hub.Metadata = new MetadataService(providerCatalog, connectionResolver.Resolve, delegate(Action action) { if (Hub.Shell != null) { Hub.Shell.Post(action); } else { action.Invoke(); } });
             Hub.Metadata.ShowDefiner = () => TalnoTo.App.Settings.HostSettings.ShowDefiner(Hub);
             Hub.Database = new DatabaseService(providerCatalog, connectionResolver.Resolve, Hub.Metadata);
-            Hub.Analysis = new TalnoTo.Analysis.ScriptAnalysisService((IMetadataService)Hub.Metadata);
+            Hub.Analysis = new TalnoTo.Analysis.ScriptAnalysisService(Hub.Metadata);
             ProviderCatalog = providerCatalog;
             EngineLogos.UseCatalog(providerCatalog);
             SettingsApplier = new HostSettingsApplier(Hub);

@@ -81,8 +81,8 @@ return System.Math.Min(lineCount, ExpandedLineLimit);
 public void ApplyExpandState(bool expand)
 {
 SetExpanded(expand || !IsLongBody());
-((System.Windows.Forms.Control)toggleLink).Visible = IsLongBody();
-((System.Windows.Forms.Control)toggleLink).Text = IsExpanded() ? StringTable.Th() : StringTable.Tg() + lineCount.ToString() + StringTable.TH();
+toggleLink.Visible = IsLongBody();
+toggleLink.Text = IsExpanded() ? StringTable.Th() : StringTable.Tg() + lineCount.ToString() + StringTable.TH();
 bodyBox.ScrollBars = IsExpanded() && lineCount > ExpandedLineLimit
 ? System.Windows.Forms.RichTextBoxScrollBars.Vertical
 : System.Windows.Forms.RichTextBoxScrollBars.None;
@@ -108,7 +108,7 @@ leftMargin = value;
 public void ApplyFonts()
 {
 titleLabel.Font = Theme.GetSmallBoldFont();
-((System.Windows.Forms.Control)toggleLink).Font = Theme.GetSmallFont();
+toggleLink.Font = Theme.GetSmallFont();
 bodyBox.Font = Theme.GetCodeFont();
 Margin = new System.Windows.Forms.Padding(
 HasLeftMargin() ? Theme.GetItemHeight() : 0,
@@ -120,7 +120,7 @@ Theme.Scale(6),
 Theme.Scale(4)
 );
 titleLabel.Height = Theme.GetLineHeight(titleLabel.Font) + Theme.Scale(4);
-((System.Windows.Forms.Control)toggleLink).Height = Theme.GetLineHeight(((System.Windows.Forms.Control)toggleLink).Font) + Theme.Scale(4);
+toggleLink.Height = Theme.GetLineHeight(toggleLink.Font) + Theme.Scale(4);
 SetWidth(messageWidth);
 }
 public void ApplyColors()
@@ -134,7 +134,7 @@ titleLabel.ForeColor = IsDarkTheme() ? ThemeColors.MakeErrorReadable(surface) : 
 .FindContrastingBlend(surface, foreground);
 bodyBox.BackColor = surface;
 bodyBox.ForeColor = ThemeColors.ContrastRatio(foreground, surface) >= 4.5 ? foreground : ThemeColors.ContrastTextFor(surface);
-((System.Windows.Forms.Control)toggleLink).BackColor = surface;
+toggleLink.BackColor = surface;
 System.Drawing.Color linkColor = ThemeColors.MakeAccentReadable(accent);
 if (ThemeColors.ContrastRatio(linkColor, surface) < 4.5)
 {
@@ -149,12 +149,12 @@ public void SetWidth(int value)
 {
 messageWidth = System.Math.Max(120, value);
 titleLabel.Height = Theme.GetLineHeight(titleLabel.Font) + Theme.Scale(4);
-((System.Windows.Forms.Control)toggleLink).Height = Theme.GetLineHeight(((System.Windows.Forms.Control)toggleLink).Font) + Theme.Scale(4);
+toggleLink.Height = Theme.GetLineHeight(toggleLink.Font) + Theme.Scale(4);
 int lineHeight = Theme.GetLineHeight(bodyBox.Font);
 int height = Padding.Vertical
 + titleLabel.Height
 + GetVisibleLineCount() * lineHeight + Theme.Scale(4)
-+ (((System.Windows.Forms.Control)toggleLink).Visible ? ((System.Windows.Forms.Control)toggleLink).Height : 0);
++ (toggleLink.Visible ? toggleLink.Height : 0);
 Size = new System.Drawing.Size(System.Math.Max(100, messageWidth - Margin.Left), height);
 }
 protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
@@ -205,16 +205,16 @@ bodyBox.TabIndex = 1;
 bodyBox.TabStop = false;
 bodyBox.Text = StringTable.kp();
 bodyBox.WordWrap = false;
-((System.Windows.Forms.Control)toggleLink).AccessibleName = StringTable.Tj();
-((System.Windows.Forms.Control)toggleLink).Dock = System.Windows.Forms.DockStyle.Bottom;
-((System.Windows.Forms.Control)toggleLink).Font = new System.Drawing.Font(StringTable.Text136(), 8.5f);
-((System.Windows.Forms.Control)toggleLink).Location = new System.Drawing.Point(12, 70);
-((System.Windows.Forms.Control)toggleLink).Name = StringTable.TK();
-((System.Windows.Forms.Control)toggleLink).Size = new System.Drawing.Size(282, 18);
-((System.Windows.Forms.Control)toggleLink).TabIndex = 2;
-((System.Windows.Forms.Label)toggleLink).TabStop = true;
-((System.Windows.Forms.Control)toggleLink).Text = StringTable.Tk();
-((System.Windows.Forms.Label)toggleLink).TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+toggleLink.AccessibleName = StringTable.Tj();
+toggleLink.Dock = System.Windows.Forms.DockStyle.Bottom;
+toggleLink.Font = new System.Drawing.Font(StringTable.Text136(), 8.5f);
+toggleLink.Location = new System.Drawing.Point(12, 70);
+toggleLink.Name = StringTable.TK();
+toggleLink.Size = new System.Drawing.Size(282, 18);
+toggleLink.TabIndex = 2;
+toggleLink.TabStop = true;
+toggleLink.Text = StringTable.Tk();
+toggleLink.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 toggleLink.LinkClicked += new System.EventHandler(ExpandClicked);
 AccessibleName = StringTable.TL();
 AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);

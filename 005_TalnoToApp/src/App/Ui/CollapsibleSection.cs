@@ -49,7 +49,7 @@ internal sealed class CollapsibleSection : UserControl
             {
                 return null;
             }
-            return ((Control)headerLink).Text;
+            return headerLink.Text;
         }
     }
 
@@ -67,7 +67,7 @@ internal sealed class CollapsibleSection : UserControl
         Name = StringTable.Rv();
         AccessibleName = StringTable.sO();
         Margin = new Padding(0);
-        ((Control)headerLink).Font = Theme.GetSmallFont();
+        headerLink.Font = Theme.GetSmallFont();
         ApplyColors();
     }
 
@@ -104,8 +104,8 @@ internal sealed class CollapsibleSection : UserControl
 
     private void UpdateHeader()
     {
-        ((Control)headerLink).Visible = headerShown;
-        ((Control)headerLink).Text = StringTable.so() + items.Count + ((items.Count == 1) ? StringTable.sp() : StringTable.sP()) + (IsExpanded ? StringTable.sq() : StringTable.sQ());
+        headerLink.Visible = headerShown;
+        headerLink.Text = StringTable.so() + items.Count + ((items.Count == 1) ? StringTable.sp() : StringTable.sP()) + (IsExpanded ? StringTable.sq() : StringTable.sQ());
         itemsPanel.Visible = IsExpanded;
     }
 
@@ -120,8 +120,8 @@ internal sealed class CollapsibleSection : UserControl
 
     public void ApplyFontToItems()
     {
-        ((Control)headerLink).Font = Theme.GetSmallFont();
-        ((Control)headerLink).Height = Theme.GetLineHeight(((Control)headerLink).Font) + Theme.Scale(4);
+        headerLink.Font = Theme.GetSmallFont();
+        headerLink.Height = Theme.GetLineHeight(headerLink.Font) + Theme.Scale(4);
         foreach (ToggleLabel item in items)
         {
             item.ApplyFont();
@@ -137,7 +137,7 @@ internal sealed class CollapsibleSection : UserControl
         ThemeColors.LoadBaseColors(out background, out foreground, out highlight);
         BackColor = background;
         itemsPanel.BackColor = background;
-        ((Control)headerLink).BackColor = background;
+        headerLink.BackColor = background;
         Color linkColor = ThemeColors.FindContrastingBlend(background, foreground);
         headerLink.LinkColor = linkColor;
         headerLink.ActiveLinkColor = foreground;
@@ -152,7 +152,7 @@ internal sealed class CollapsibleSection : UserControl
     {
         sectionWidth = Math.Max(160, width);
         Padding = new Padding(Theme.GetItemHeight(), 0, 0, Theme.Scale(2));
-        ((Control)headerLink).Height = Theme.GetLineHeight(((Control)headerLink).Font) + Theme.Scale(4);
+        headerLink.Height = Theme.GetLineHeight(headerLink.Font) + Theme.Scale(4);
         int itemWidth = sectionWidth - Padding.Horizontal;
         foreach (ToggleLabel item in items)
         {
@@ -161,7 +161,7 @@ internal sealed class CollapsibleSection : UserControl
         int height = Padding.Bottom;
         if (headerShown)
         {
-            height += ((Control)headerLink).Height;
+            height += headerLink.Height;
         }
         if (IsExpanded)
         {
@@ -184,17 +184,17 @@ internal sealed class CollapsibleSection : UserControl
         headerLink = new LinkText();
         itemsPanel = new FlowLayoutPanel();
         SuspendLayout();
-        ((Control)headerLink).AccessibleName = StringTable.sR();
-        ((Control)headerLink).Dock = DockStyle.Top;
-        ((Control)headerLink).Font = new Font(StringTable.Text136(), 8.5f);
-        ((Control)headerLink).Location = new Point(38, 0);
-        ((Control)headerLink).Name = StringTable.sr();
-        ((Control)headerLink).Size = new Size(262, 18);
-        ((Control)headerLink).TabIndex = 0;
-        ((Label)headerLink).TabStop = true;
-        ((Control)headerLink).Text = StringTable.sS();
-        ((Label)headerLink).TextAlign = ContentAlignment.MiddleLeft;
-        ((Control)headerLink).Visible = false;
+        headerLink.AccessibleName = StringTable.sR();
+        headerLink.Dock = DockStyle.Top;
+        headerLink.Font = new Font(StringTable.Text136(), 8.5f);
+        headerLink.Location = new Point(38, 0);
+        headerLink.Name = StringTable.sr();
+        headerLink.Size = new Size(262, 18);
+        headerLink.TabIndex = 0;
+        headerLink.TabStop = true;
+        headerLink.Text = StringTable.sS();
+        headerLink.TextAlign = ContentAlignment.MiddleLeft;
+        headerLink.Visible = false;
         headerLink.LinkClicked += OnHeaderLinkClicked;
         itemsPanel.Dock = DockStyle.Fill;
         itemsPanel.FlowDirection = FlowDirection.TopDown;

@@ -107,7 +107,7 @@ namespace App.Ui
             }
 
             int lineHeight = _editor != null
-                ? (int)Math.Ceiling((double)((Theme.GetFontSize() - 0.5f) * 1.9f * Theme.GetScale()))
+                ? (int)Math.Ceiling((Theme.GetFontSize() - 0.5f) * 1.9f * Theme.GetScale())
                 : Theme.GetLineHeight(Theme.GetCodeFont());
             Height = _titleLabel.Height + _visibleLines * lineHeight + Theme.Scale(14) + _buttonPanel.Height;
         }

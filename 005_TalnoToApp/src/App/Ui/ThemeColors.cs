@@ -100,7 +100,7 @@ internal static class ThemeColors
             red = chroma;
             blue = secondary;
         }
-        return Color.FromArgb((int)Math.Round((double)((red + offset) * 255f)), (int)Math.Round((double)((green + offset) * 255f)), (int)Math.Round((double)((blue + offset) * 255f)));
+        return Color.FromArgb((int)Math.Round((red + offset) * 255f), (int)Math.Round((green + offset) * 255f), (int)Math.Round((blue + offset) * 255f));
     }
 
     public static void GetBubbleColors(BubbleKind kind, out Color back, out Color fore)
@@ -288,7 +288,7 @@ internal static class ThemeColors
 
     public static Color Blend(Color from, Color to, double amount)
     {
-        return Color.FromArgb((int)Math.Round((double)from.R + (double)(to.R - from.R) * amount), (int)Math.Round((double)from.G + (double)(to.G - from.G) * amount), (int)Math.Round((double)from.B + (double)(to.B - from.B) * amount));
+        return Color.FromArgb((int)Math.Round(from.R + (to.R - from.R) * amount), (int)Math.Round(from.G + (to.G - from.G) * amount), (int)Math.Round(from.B + (to.B - from.B) * amount));
     }
 
     public static double ContrastRatio(Color first, Color second)
@@ -307,7 +307,7 @@ internal static class ThemeColors
 
     private static double Linearize(int channel)
     {
-        double value = (double)channel / 255.0;
+        double value = channel / 255.0;
         if (!(value <= 0.03928))
         {
             return Math.Pow((value + 0.055) / 1.055, 2.4);
