@@ -1036,9 +1036,8 @@ namespace TalnoTo.App
 				if(target == null) {
 					target = managed.Where(item => item.TabId == session.ActiveTabId).Select(item => item.Tab).FirstOrDefault();
 				}
-				BaseDocument doc = target;
-				if(doc != null && tabbed.Documents.Contains(doc))
-					tabbed.Controller.Activate(doc);
+				if(target != null && tabbed.Documents.Contains(target))
+					tabbed.Controller.Activate(target);
 			}
 		}
 
@@ -1080,16 +1079,14 @@ namespace TalnoTo.App
 			List<PaletteItem> items = new List<PaletteItem>();
 			OpenDocumentEntry frame = ActiveEntry;
 			foreach(LauncherEntry launcher in LauncherEntry.Flatten(AppHost.ModuleManager.GetLauncherItems().Where(item => item.Module.Manifest.ShowInPalette))) {
-				LauncherEntry module = launcher;
-				items.Add(new PaletteItem{Group = StringTable.Text80(), Text = StringTable.GetString2368() + (module.GroupText != null ? module.GroupText + StringTable.Text164() : string.Empty) + module.Text, Detail = module.Module.DisplayName, Icon = module.Icon, Execute = () => RunEntryAction(module.Module, module.Action)});
+				items.Add(new PaletteItem{Group = StringTable.Text80(), Text = StringTable.GetString2368() + (launcher.GroupText != null ? launcher.GroupText + StringTable.Text164() : string.Empty) + launcher.Text, Detail = launcher.Module.DisplayName, Icon = launcher.Icon, Execute = () => RunEntryAction(launcher.Module, launcher.Action)});
 			}
 			ProjectService projectService = AppHost.Projects;
 			foreach(LoadedProject project in projectService.Projects.Where(item => item.IsAvailable)) {
 				foreach(ConnectionInfo connection in project.Info.Connections) {
 					ProjectInfo info = project.Info;
-					ConnectionInfo target = connection;
 					bool active = projectService.ActiveConnection == connection;
-					items.Add(new PaletteItem{Group = StringTable.Text135(), Text = info.Name + StringTable.Text164() + connection.Name + (active ? StringTable.GetString2416() : string.Empty), Detail = ConnectionTypeNames.Short(connection.Type) + StringTable.Text139() + ConnectionTypeNames.Badge(connection.Environment), Icon = SvgIcons.ColorSwatch(EnvironmentColors.Parse(connection.Color, AccentColor)), Execute = () => projectService.SetActive(info, target)});
+					items.Add(new PaletteItem{Group = StringTable.Text135(), Text = info.Name + StringTable.Text164() + connection.Name + (active ? StringTable.GetString2416() : string.Empty), Detail = ConnectionTypeNames.Short(connection.Type) + StringTable.Text139() + ConnectionTypeNames.Badge(connection.Environment), Icon = SvgIcons.ColorSwatch(EnvironmentColors.Parse(connection.Color, AccentColor)), Execute = () => projectService.SetActive(info, connection)});
 				}
 			}
 			items.Add(new PaletteItem{Group = StringTable.CachedString1049(), Text = StringTable.GetString2417(), Detail = StringTable.GetString1417(), Icon = SvgIcons.EmptyStatus(), Execute = OpenSpeedDial});
@@ -1115,8 +1112,7 @@ namespace TalnoTo.App
 					continue;
 				if(!CommandAvailable(command))
 					continue;
-				HostCommand runnable = command;
-				items.Add(new PaletteItem{Group = StringTable.CachedString1049(), Text = command.Command.Text, Detail = command.Module.DisplayName, Shortcut = GetShortcutText(command), Icon = command.Command.Icon ?? command.Module.Icon, Execute = () => AppHost.CommandRunner.Execute(runnable, CommandFor(runnable.Module))});
+				items.Add(new PaletteItem{Group = StringTable.CachedString1049(), Text = command.Command.Text, Detail = command.Module.DisplayName, Shortcut = GetShortcutText(command), Icon = command.Command.Icon ?? command.Module.Icon, Execute = () => AppHost.CommandRunner.Execute(command, CommandFor(command.Module))});
 			}
 			return items;
 		}
@@ -1172,16 +1168,15 @@ namespace TalnoTo.App
 					bindings.Add(new ShortcutBinding{Id = preset[0], Sequence = sequence, Tag = BuiltinAction(preset[0])});
 			}
 			foreach(HostCommand command in AppHost.ModuleManager.GetCommands()) {
-				HostCommand preserve = command;
-				string trigger = GetShortcutText(preserve);
+				string trigger = GetShortcutText(command);
 				if(string.IsNullOrWhiteSpace(trigger))
 					continue;
 				Keys[] keys;
 				if(!ShortcutParser.TryParseChord(trigger, out keys)) {
-					AppLog.Warn(StringTable.CachedString1055(), StringTable.GetString2360() + preserve.FullId + StringTable.GetString2428() + trigger + StringTable.CachedString1081());
+					AppLog.Warn(StringTable.CachedString1055(), StringTable.GetString2360() + command.FullId + StringTable.GetString2428() + trigger + StringTable.CachedString1081());
 					continue;
 				}
-				bindings.Add(new ShortcutBinding{Id = preserve.FullId, Sequence = keys, Tag = preserve, ScopeKey = preserve.Command.Scope == CommandScope.Global ? null : preserve.Module.Id, IsAvailable = () => CanRunInActiveTab(preserve)});
+				bindings.Add(new ShortcutBinding{Id = command.FullId, Sequence = keys, Tag = command, ScopeKey = command.Command.Scope == CommandScope.Global ? null : command.Module.Id, IsAvailable = () => CanRunInActiveTab(command)});
 			}
 			resolver.SetBindings(bindings);
 			foreach(string problem in resolver.Warnings)

@@ -205,10 +205,9 @@ namespace TalnoTo.App.Settings
 
             foreach (KeyBindingConflict conflict in _store.FindConflicts(_provideCommands()))
             {
-                KeyBindingConflict capture = conflict;
                 foreach (KeyboardRow row in _rows.Where(r => !r.Fixed &&
-                    (string.Equals(r.FullId, capture.FirstId, StringComparison.OrdinalIgnoreCase) ||
-                     string.Equals(r.FullId, capture.SecondId, StringComparison.OrdinalIgnoreCase))))
+                    (string.Equals(r.FullId, conflict.FirstId, StringComparison.OrdinalIgnoreCase) ||
+                     string.Equals(r.FullId, conflict.SecondId, StringComparison.OrdinalIgnoreCase))))
                 {
                     row.State = StringTable.StringEntry510();
                 }

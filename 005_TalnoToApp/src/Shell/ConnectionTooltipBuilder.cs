@@ -36,7 +36,6 @@ namespace TalnoTo.App.Shell
 				AllowHtmlText = DefaultBoolean.True
 			};
 			superToolTip.MaxWidth = 420;
-			SuperToolTip superToolTip2 = superToolTip;
 			Color color = EnvironmentColors.Parse(connectionInfo.Color, Color.Gray);
 			ToolTipTitleItem toolTipTitleItem = new ToolTipTitleItem
 			{
@@ -54,62 +53,62 @@ namespace TalnoTo.App.Shell
 			{
 				toolTipTitleItem.ImageOptions.Image = new Bitmap(image, new Size(20, 20));
 			}
-			superToolTip2.Items.Add(toolTipTitleItem);
+			superToolTip.Items.Add(toolTipTitleItem);
 			if (!string.IsNullOrEmpty(moduleLine))
 			{
-				superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(moduleLine));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(moduleLine));
 			}
-			superToolTip2.Items.AddSeparator();
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1011(), ConnectionTooltipBuilder.Esc(loadedProject.Info.Name) + StringTable.Text164() + ConnectionTooltipBuilder.Esc(connectionInfo.Name), true));
-			superToolTip2.Items.AddSeparator();
+			superToolTip.Items.AddSeparator();
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1011(), ConnectionTooltipBuilder.Esc(loadedProject.Info.Name) + StringTable.Text164() + ConnectionTooltipBuilder.Esc(connectionInfo.Name), true));
+			superToolTip.Items.AddSeparator();
 			ToolTipItem toolTipItem = new ToolTipItem
 			{
 				Text = StringTable.Text26()
 			};
 			toolTipItem.ImageOptions.Image = new Bitmap(EngineLogos.Get(connectionInfo.Type, 32, ConnectionTooltipBuilder.HintBackground()));
-			superToolTip2.Items.Add(toolTipItem);
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1012(), ConnectionTooltipBuilder.Esc(ConnectionTypeNames.Display(connectionInfo.Type)), true));
+			superToolTip.Items.Add(toolTipItem);
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1012(), ConnectionTooltipBuilder.Esc(ConnectionTypeNames.Display(connectionInfo.Type)), true));
 			if (!string.IsNullOrEmpty(reference.ServerName))
 			{
-				superToolTip2.Items.Add(ConnectionTooltipBuilder.Item((connectionInfo.Type == ConnectionType.Oracle) ? StringTable.CachedString1014() : StringTable.CachedString1013(), ConnectionTooltipBuilder.Esc(reference.ServerName), true));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item((connectionInfo.Type == ConnectionType.Oracle) ? StringTable.CachedString1014() : StringTable.CachedString1013(), ConnectionTooltipBuilder.Esc(reference.ServerName), true));
 			}
 			if (!string.IsNullOrEmpty(reference.DatabaseName) && connectionInfo.Type != ConnectionType.Oracle)
 			{
-				superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1015(), ConnectionTooltipBuilder.Esc(reference.DatabaseName), true));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1015(), ConnectionTooltipBuilder.Esc(reference.DatabaseName), true));
 			}
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1016(), StringTable.CachedString1017() + ConnectionTooltipBuilder.Css(EnvironmentColors.Suggested(connectionInfo.Environment)) + StringTable.CachedString1018() + ConnectionTypeNames.Badge(connectionInfo.Environment) + StringTable.CachedString1019(), false));
-			superToolTip2.Items.AddSeparator();
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1020(), ConnectionTooltipBuilder.Esc(connectionInfo.Name), true));
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1021(), StringTable.CachedString1022() + ConnectionTooltipBuilder.Css(color) + StringTable.CachedString1023(), false));
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1024(), connectionInfo.IsDefault ? StringTable.CachedString1026() : StringTable.CachedString1025(), false));
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1016(), StringTable.CachedString1017() + ConnectionTooltipBuilder.Css(EnvironmentColors.Suggested(connectionInfo.Environment)) + StringTable.CachedString1018() + ConnectionTypeNames.Badge(connectionInfo.Environment) + StringTable.CachedString1019(), false));
+			superToolTip.Items.AddSeparator();
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1020(), ConnectionTooltipBuilder.Esc(connectionInfo.Name), true));
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1021(), StringTable.CachedString1022() + ConnectionTooltipBuilder.Css(color) + StringTable.CachedString1023(), false));
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1024(), connectionInfo.IsDefault ? StringTable.CachedString1026() : StringTable.CachedString1025(), false));
 			string text = ConnectionTooltipBuilder.LastWork(service, loadedProject.Info, connectionInfo.Name);
 			if (text.Length > 0)
 			{
-				superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text198(), ConnectionTooltipBuilder.Esc(text), false));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text198(), ConnectionTooltipBuilder.Esc(text), false));
 			}
-			superToolTip2.Items.AddSeparator();
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text190(), ConnectionTooltipBuilder.Esc(loadedProject.Info.Name) + (loadedProject.Info.IsFavorite ? StringTable.CachedString1027() : string.Empty), true));
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1028(), loadedProject.Info.IsFavorite ? StringTable.CachedString1026() : StringTable.CachedString1025(), false));
+			superToolTip.Items.AddSeparator();
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text190(), ConnectionTooltipBuilder.Esc(loadedProject.Info.Name) + (loadedProject.Info.IsFavorite ? StringTable.CachedString1027() : string.Empty), true));
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1028(), loadedProject.Info.IsFavorite ? StringTable.CachedString1026() : StringTable.CachedString1025(), false));
 			if (!string.IsNullOrWhiteSpace(loadedProject.Info.Description))
 			{
-				superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text194(), ConnectionTooltipBuilder.Esc(ConnectionTooltipBuilder.Truncate(loadedProject.Info.Description.Trim(), 200)), false));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text194(), ConnectionTooltipBuilder.Esc(ConnectionTooltipBuilder.Truncate(loadedProject.Info.Description.Trim(), 200)), false));
 			}
-			superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text196(), ConnectionTooltipBuilder.Esc(loadedProject.Info.FolderPath), false));
+			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text196(), ConnectionTooltipBuilder.Esc(loadedProject.Info.FolderPath), false));
 			string text2 = ConnectionTooltipBuilder.LastWork(service, loadedProject.Info, null);
 			if (text2.Length > 0)
 			{
-				superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text157(), ConnectionTooltipBuilder.Esc(text2), false));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text157(), ConnectionTooltipBuilder.Esc(text2), false));
 			}
 			List<string> list2 = (extraLines == null) ? new List<string>() : extraLines.Where((string l) => !string.IsNullOrWhiteSpace(l)).ToList<string>();
 			if (list2.Count > 0)
 			{
-				superToolTip2.Items.AddSeparator();
+				superToolTip.Items.AddSeparator();
 				foreach (string text3 in list2)
 				{
-					superToolTip2.Items.Add(ConnectionTooltipBuilder.Item(ConnectionTooltipBuilder.Esc(text3)));
+					superToolTip.Items.Add(ConnectionTooltipBuilder.Item(ConnectionTooltipBuilder.Esc(text3)));
 				}
 			}
-			return superToolTip2;
+			return superToolTip;
 		}
 
 		public static SuperToolTip BuildEmpty(string text)
