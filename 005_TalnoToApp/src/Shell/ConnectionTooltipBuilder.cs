@@ -81,10 +81,10 @@ namespace TalnoTo.App.Shell
 			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1020(), ConnectionTooltipBuilder.Esc(connectionInfo.Name), true));
 			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1021(), StringTable.CachedString1022() + ConnectionTooltipBuilder.Css(color) + StringTable.CachedString1023(), false));
 			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.CachedString1024(), connectionInfo.IsDefault ? StringTable.CachedString1026() : StringTable.CachedString1025(), false));
-			string text = ConnectionTooltipBuilder.LastWork(service, loadedProject.Info, connectionInfo.Name);
-			if (text.Length > 0)
+			string connectionNotes = ConnectionTooltipBuilder.LastWork(service, loadedProject.Info, connectionInfo.Name);
+			if (connectionNotes.Length > 0)
 			{
-				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text198(), ConnectionTooltipBuilder.Esc(text), false));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text198(), ConnectionTooltipBuilder.Esc(connectionNotes), false));
 			}
 			superToolTip.Items.AddSeparator();
 			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text190(), ConnectionTooltipBuilder.Esc(loadedProject.Info.Name) + (loadedProject.Info.IsFavorite ? StringTable.CachedString1027() : string.Empty), true));
@@ -94,18 +94,18 @@ namespace TalnoTo.App.Shell
 				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text194(), ConnectionTooltipBuilder.Esc(ConnectionTooltipBuilder.Truncate(loadedProject.Info.Description.Trim(), 200)), false));
 			}
 			superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text196(), ConnectionTooltipBuilder.Esc(loadedProject.Info.FolderPath), false));
-			string text2 = ConnectionTooltipBuilder.LastWork(service, loadedProject.Info, null);
-			if (text2.Length > 0)
+			string projectNotes = ConnectionTooltipBuilder.LastWork(service, loadedProject.Info, null);
+			if (projectNotes.Length > 0)
 			{
-				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text157(), ConnectionTooltipBuilder.Esc(text2), false));
+				superToolTip.Items.Add(ConnectionTooltipBuilder.Item(StringTable.Text157(), ConnectionTooltipBuilder.Esc(projectNotes), false));
 			}
-			List<string> list2 = (extraLines == null) ? new List<string>() : extraLines.Where((string l) => !string.IsNullOrWhiteSpace(l)).ToList<string>();
-			if (list2.Count > 0)
+			List<string> extras = (extraLines == null) ? new List<string>() : extraLines.Where((string l) => !string.IsNullOrWhiteSpace(l)).ToList<string>();
+			if (extras.Count > 0)
 			{
 				superToolTip.Items.AddSeparator();
-				foreach (string text3 in list2)
+				foreach (string line in extras)
 				{
-					superToolTip.Items.Add(ConnectionTooltipBuilder.Item(ConnectionTooltipBuilder.Esc(text3)));
+					superToolTip.Items.Add(ConnectionTooltipBuilder.Item(ConnectionTooltipBuilder.Esc(line)));
 				}
 			}
 			return superToolTip;

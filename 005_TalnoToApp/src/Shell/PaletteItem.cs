@@ -13,28 +13,28 @@ namespace TalnoTo.App.Shell
 				return 0;
 			}
 			string text = (this.Text ?? string.Empty).ToLowerInvariant();
-			string text2 = (this.Text + StringTable.Text26() + this.Detail + StringTable.Text26() + this.Group).ToLowerInvariant();
-			int num = 0;
-			foreach (string text3 in query.ToLowerInvariant().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+			string searchable = (this.Text + StringTable.Text26() + this.Detail + StringTable.Text26() + this.Group).ToLowerInvariant();
+			int score = 0;
+			foreach (string word in query.ToLowerInvariant().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				if (!text2.Contains(text3))
+				if (!searchable.Contains(word))
 				{
 					return -1;
 				}
-				if (text.StartsWith(text3))
+				if (text.StartsWith(word))
 				{
-					num += 3;
+					score += 3;
 				}
-				else if (text.Contains(StringTable.Text26() + text3) || text.Contains(StringTable.CachedString1018() + text3) || text.Contains(StringTable.Text171() + text3))
+				else if (text.Contains(StringTable.Text26() + word) || text.Contains(StringTable.CachedString1018() + word) || text.Contains(StringTable.Text171() + word))
 				{
-					num += 2;
+					score += 2;
 				}
-				else if (text.Contains(text3))
+				else if (text.Contains(word))
 				{
-					num++;
+					score++;
 				}
 			}
-			return num;
+			return score;
 		}
 
 		public string Group { get; set; }

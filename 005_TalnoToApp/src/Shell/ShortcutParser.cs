@@ -15,16 +15,16 @@ namespace TalnoTo.App.Shell
 			{
 				return false;
 			}
-			string[] array = text.Split(new char[] { ',' });
-			if (array.Length > 2)
+			string[] parts = text.Split(new char[] { ',' });
+			if (parts.Length > 2)
 			{
 				return false;
 			}
 			List<Keys> list = new List<Keys>();
-			foreach (string text2 in array)
+			foreach (string part in parts)
 			{
 				Keys keys;
-				if (!ShortcutParser.TryParse(text2, out keys))
+				if (!ShortcutParser.TryParse(part, out keys))
 				{
 					return false;
 				}
@@ -41,45 +41,45 @@ namespace TalnoTo.App.Shell
 
 		public static string Format(Keys keys)
 		{
-			List<string> list = new List<string>();
+			List<string> parts = new List<string>();
 			if ((keys & Keys.Control) == Keys.Control)
 			{
-				list.Add(StringTable.CachedString1035());
+				parts.Add(StringTable.CachedString1035());
 			}
 			if ((keys & Keys.Alt) == Keys.Alt)
 			{
-				list.Add(StringTable.CachedString1036());
+				parts.Add(StringTable.CachedString1036());
 			}
 			if ((keys & Keys.Shift) == Keys.Shift)
 			{
-				list.Add(StringTable.CachedString1037());
+				parts.Add(StringTable.CachedString1037());
 			}
-			Keys keys2 = keys & Keys.KeyCode;
-			string text = null;
-			foreach (KeyValuePair<string, Keys> keyValuePair in ShortcutParser.Display)
+			Keys code = keys & Keys.KeyCode;
+			string name = null;
+			foreach (KeyValuePair<string, Keys> pair in ShortcutParser.Display)
 			{
-				if (keyValuePair.Value == keys2)
+				if (pair.Value == code)
 				{
-					text = keyValuePair.Key;
+					name = pair.Key;
 				}
 			}
-			if (text == null)
+			if (name == null)
 			{
-				if ((int)keys2 >= 48 && (int)keys2 <= 57)
+				if ((int)code >= 48 && (int)code <= 57)
 				{
-					text = ((int)keys2 - 48).ToString();
+					name = ((int)code - 48).ToString();
 				}
-				else if (keys2 == Keys.Return)
+				else if (code == Keys.Return)
 				{
-					text = StringTable.CachedString1038();
+					name = StringTable.CachedString1038();
 				}
 				else
 				{
-					text = keys2.ToString();
+					name = code.ToString();
 				}
 			}
-			list.Add(text);
-			return string.Join(StringTable.CachedString1039(), list);
+			parts.Add(name);
+			return string.Join(StringTable.CachedString1039(), parts);
 		}
 
 		public static bool TryParse(string text, out Keys keys)
@@ -89,56 +89,56 @@ namespace TalnoTo.App.Shell
 			{
 				return false;
 			}
-			Keys keys2 = Keys.None;
-			bool flag = false;
-			string[] array = text.Split(new char[] { '+' });
-			foreach (string text2 in array)
+			Keys result = Keys.None;
+			bool hasKey = false;
+			string[] parts = text.Split(new char[] { '+' });
+			foreach (string part in parts)
 			{
-				string text3 = text2.Trim();
-				if (text3.Length == 0)
+				string token = part.Trim();
+				if (token.Length == 0)
 				{
 					return false;
 				}
-				string text4 = text3.ToLowerInvariant();
-				if (text4 == StringTable.CachedString1040() || text4 == StringTable.CachedString1041())
+				string lower = token.ToLowerInvariant();
+				if (lower == StringTable.CachedString1040() || lower == StringTable.CachedString1041())
 				{
-					keys2 |= Keys.Control;
+					result |= Keys.Control;
 					continue;
 				}
-				if (text4 == StringTable.CachedString1042())
+				if (lower == StringTable.CachedString1042())
 				{
-					keys2 |= Keys.Alt;
+					result |= Keys.Alt;
 					continue;
 				}
-				if (text4 == StringTable.CachedString1043())
+				if (lower == StringTable.CachedString1043())
 				{
-					keys2 |= Keys.Shift;
+					result |= Keys.Shift;
 					continue;
 				}
-				if (flag)
+				if (hasKey)
 				{
 					return false;
 				}
-				if (text3.Length == 1 && char.IsDigit(text3[0]))
+				if (token.Length == 1 && char.IsDigit(token[0]))
 				{
-					text3 = StringTable.CachedString854() + text3;
+					token = StringTable.CachedString854() + token;
 				}
-				Keys keys3;
-				if (!ShortcutParser.Display.TryGetValue(text3, out keys3))
+				Keys key;
+				if (!ShortcutParser.Display.TryGetValue(token, out key))
 				{
-					if (!Enum.TryParse<Keys>(text3, true, out keys3) || keys3 == Keys.None)
+					if (!Enum.TryParse<Keys>(token, true, out key) || key == Keys.None)
 					{
 						return false;
 					}
 				}
-				keys2 |= keys3;
-				flag = true;
+				result |= key;
+				hasKey = true;
 			}
-			if (!flag)
+			if (!hasKey)
 			{
 				return false;
 			}
-			keys = keys2;
+			keys = result;
 			return true;
 		}
 
