@@ -445,8 +445,8 @@ namespace TalnoTo.App
 			};
 			ModuleSettingsService settingsService = AssistantSettings.ServiceFor(AppHost.Hub);
 			try {
-				int unit = settingsService.Get<int>(StringTable.Text354(), null);
-				Theme.SetFontSize(unit > 0 ? unit : 10);
+				int fontSize = settingsService.Get<int>(StringTable.Text354(), null);
+				Theme.SetFontSize(fontSize > 0 ? fontSize : 10);
 			}
 			catch(Exception) {
 			}
@@ -463,18 +463,18 @@ namespace TalnoTo.App
 				catch(Exception) {
 				}
 			}, loadedInput);
-			assistantPanel.TextSizeChangedByUser += delegate(int unit) {
+			assistantPanel.TextSizeChangedByUser += delegate(int fontSize) {
 				try {
-					settingsService.Set(StringTable.Text354(), unit, null);
+					settingsService.Set(StringTable.Text354(), fontSize, null);
 				}
 				catch(Exception) {
 				}
 			};
-			int width = 0;
-			int height_0 = 0;
+			int previewWidth = 0;
+			int previewHeight = 0;
 			try {
-				width = settingsService.AppStore.Get<int>(StringTable.GetString2389(), 0);
-				height_0 = settingsService.AppStore.Get<int>(StringTable.GetString2390(), 0);
+				previewWidth = settingsService.AppStore.Get<int>(StringTable.GetString2389(), 0);
+				previewHeight = settingsService.AppStore.Get<int>(StringTable.GetString2390(), 0);
 			}
 			catch(Exception) {
 			}
@@ -485,7 +485,7 @@ namespace TalnoTo.App
 				}
 				catch(Exception) {
 				}
-			}, width <= 0 || height_0 <= 0 ? new Nullable<Size>() : new Nullable<Size>(new Size(width, height_0)));
+			}, previewWidth <= 0 || previewHeight <= 0 ? new Nullable<Size>() : new Nullable<Size>(new Size(previewWidth, previewHeight)));
 			assistantPanel.ApprovalNeedsAttention += Notice;
 			assistant.StateChanged += OnAssistantStateChanged;
 			AppHost.Projects.ActiveChanged += ActiveConnectionChanged;
@@ -516,8 +516,8 @@ namespace TalnoTo.App
 			try {
 				AppHost.Hub.ActivityLog.Cleanup(AppHost.Hub.ActivityLog.RetentionMonths(), DateTime.Now);
 			}
-			catch(Exception error_0) {
-				AppLog.Warn(StringTable.Text360(), StringTable.GetString2392() + error_0.Message);
+			catch(Exception error) {
+				AppLog.Warn(StringTable.Text360(), StringTable.GetString2392() + error.Message);
 			}
 			assistantPanel.SetContextSource(BuildChatContext);
 			assistantPanel.SetActionHandler(SubmitAction);
@@ -619,17 +619,17 @@ namespace TalnoTo.App
 			try {
 				OpenDocument(AppHost.ModuleManager.EnsureLoaded(StringTable.GetString2396()), new OpenRequest{Connection = connection, OpenedBy = OpenedBy.Claude, Arguments = new Dictionary<string, object>{{StringTable.GetString2397(), sql}}});
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.Text360(), StringTable.GetString2398(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.Text360(), StringTable.GetString2398(), error);
 				ShowToast(StringTable.GetString2399());
 			}
 		}
 
-		private void Notice(ApprovalCardModel item) {
+		private void Notice(ApprovalCardModel card) {
 			if(!IsAssistantExpanded)
 				ToggleAssistant();
-			ShowToast(StringTable.GetString2400() + item.Title + StringTable.GetString2401() + item.ConnectionText + StringTable.Text306());
-			assistantActionForSession = item.Title;
+			ShowToast(StringTable.GetString2400() + card.Title + StringTable.GetString2401() + card.ConnectionText + StringTable.Text306());
+			assistantActionForSession = card.Title;
 			if(Form.ActiveForm != this && IsHandleCreated)
 				WindowFlasher.Flash(Handle);
 		}
@@ -697,48 +697,48 @@ namespace TalnoTo.App
 		private Tuple<List<ActivityLine>, List<string>> ReadActivity() {
 			ActivityLog log = AppHost.Hub.ActivityLog;
 			ProjectInfo active = AppHost.Projects.ActiveProject;
-			LoadedProject tools = AppHost.Projects.Projects.FirstOrDefault(item => item.Info == active);
-			string folder = tools == null ? null : Path.Combine(tools.Folder, StringTable.Text360());
+			LoadedProject loaded = AppHost.Projects.Projects.FirstOrDefault(item => item.Info == active);
+			string folder = loaded == null ? null : Path.Combine(loaded.Folder, StringTable.Text360());
 			List<KeyValuePair<string, string>> scopes = log.Sources().Where(pair => pair.Key == StringTable.GetString1733() || folder != null && string.Equals(pair.Value, folder, StringComparison.OrdinalIgnoreCase)).ToList();
 			return Tuple.Create(log.Read(scopes, DateTime.Now, 2000), scopes.Select(pair => pair.Key).ToList());
 		}
 
 		// What the assistant panel shows about the active document and its connection.
 		private AssistantContextInfo BuildChatContext() {
-			AssistantContextInfo orDefault = new AssistantContextInfo();
+			AssistantContextInfo info = new AssistantContextInfo();
 			try {
 				OpenDocumentEntry active = ActiveEntry;
 				ConnectionRef connection = active != null && active.Content.Connection != null ? active.Content.Connection : new ProjectsAdapter(AppHost.Hub).ActiveConnection;
 				if(connection != null) {
-					orDefault.HasConnection = true;
-					orDefault.ConnectionName = connection.ConnectionName;
-					orDefault.ConnectionText = connection.ConnectionName + StringTable.Text123() + ConnectionTypeNames.Badge(connection.Environment) + StringTable.Text124();
-					orDefault.IsProduction = connection.Environment == EnvironmentType.Prod;
-					orDefault.EnvironmentColor = EnvironmentColors.Suggested(connection.Environment);
+					info.HasConnection = true;
+					info.ConnectionName = connection.ConnectionName;
+					info.ConnectionText = connection.ConnectionName + StringTable.Text123() + ConnectionTypeNames.Badge(connection.Environment) + StringTable.Text124();
+					info.IsProduction = connection.Environment == EnvironmentType.Prod;
+					info.EnvironmentColor = EnvironmentColors.Suggested(connection.Environment);
 				}
 				IAssistantContext scripts = active != null ? active.Content as IAssistantContext : null;
 				if(scripts != null) {
-					orDefault.ScriptTitle = scripts.ScriptTitle;
-					orDefault.Selection = scripts.GetSelection();
-					orDefault.Statement = scripts.GetStatementAtCaret();
+					info.ScriptTitle = scripts.ScriptTitle;
+					info.Selection = scripts.GetSelection();
+					info.Statement = scripts.GetStatementAtCaret();
 				}
 				IAssistantLink link = active != null ? active.Content as IAssistantLink : null;
-				orDefault.HasError = link != null && link.HasError;
+				info.HasError = link != null && link.HasError;
 			}
-			catch(Exception error_0) {
-				AppLog.Warn(StringTable.Text360(), StringTable.GetString2404() + error_0.Message);
+			catch(Exception error) {
+				AppLog.Warn(StringTable.Text360(), StringTable.GetString2404() + error.Message);
 			}
-			return orDefault;
+			return info;
 		}
 
-		private bool SubmitAction(AssistantAction item) {
+		private bool SubmitAction(AssistantAction action) {
 			OpenDocumentEntry active = ActiveEntry;
 			IAssistantLink link = active != null ? active.Content as IAssistantLink : null;
 			if(link == null) {
 				ShowToast(StringTable.GetString2405());
 				return false;
 			}
-			return link.Ask(item);
+			return link.Ask(action);
 		}
 
 		internal void RefreshAssistantLinkBinding() {
@@ -939,8 +939,8 @@ namespace TalnoTo.App
 								if(state != null && state.Length > 0)
 									tab.State = Convert.ToBase64String(state);
 							}
-							catch(Exception error_0) {
-								AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2407() + module.Module.Id + StringTable.GetString2408(), error_0);
+							catch(Exception error) {
+								AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2407() + module.Module.Id + StringTable.GetString2408(), error);
 							}
 							session.Tabs.Add(tab);
 						}
@@ -957,8 +957,8 @@ namespace TalnoTo.App
 					session.LayoutXml = Encoding.UTF8.GetString(stream.ToArray());
 				}
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2409(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2409(), error);
 			}
 			SessionStore.Save(AppHost.SessionFile, session);
 		}
@@ -1012,13 +1012,13 @@ namespace TalnoTo.App
 						try {
 							document.RestoreState(Convert.FromBase64String(tab.State));
 						}
-						catch(Exception error_0) {
-							AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2410() + info.Id + StringTable.StringEntry603(), error_0);
+						catch(Exception error) {
+							AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2410() + info.Id + StringTable.StringEntry603(), error);
 						}
 					}
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2411(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2411(), error);
 				}
 			}
 			if(opened > 0 && !string.IsNullOrEmpty(session.LayoutXml)) {
@@ -1027,8 +1027,8 @@ namespace TalnoTo.App
 						tabbed.RestoreLayoutFromXml(stream);
 					}
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2412(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1008(), StringTable.GetString2412(), error);
 				}
 			}
 			if(!string.IsNullOrEmpty(session.ActiveTabId)) {
@@ -1064,8 +1064,8 @@ namespace TalnoTo.App
 					if(reset != null)
 						reset.Invoke(controller, null);
 				}
-				catch(Exception error_0) {
-					AppLog.Warn(StringTable.CachedString1055(), StringTable.GetString2415() + method + StringTable.GetString2294() + error_0.Message);
+				catch(Exception error) {
+					AppLog.Warn(StringTable.CachedString1055(), StringTable.GetString2415() + method + StringTable.GetString2294() + error.Message);
 				}
 			}
 		}
@@ -1132,9 +1132,9 @@ namespace TalnoTo.App
 						if(chosen.Execute != null)
 							chosen.Execute();
 					}
-					catch(Exception error_0) {
-						AppLog.Error(StringTable.CachedString1055(), string.Concat(StringTable.GetString2630(), chosen.Text, StringTable.GetString2631()), error_0);
-						ShowMessage(string.Concat(StringTable.GetString2632(), (error_0.InnerException ?? error_0).Message), MessageKind.Error);
+					catch(Exception error) {
+						AppLog.Error(StringTable.CachedString1055(), string.Concat(StringTable.GetString2630(), chosen.Text, StringTable.GetString2631()), error);
+						ShowMessage(string.Concat(StringTable.GetString2632(), (error.InnerException ?? error).Message), MessageKind.Error);
 					}
 				});
 			}
@@ -1299,8 +1299,8 @@ namespace TalnoTo.App
 			try {
 				return command.Command.IsAvailable == null || command.Command.IsAvailable(CommandFor(command.Module));
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2429() + command.FullId + StringTable.StringEntry603(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2429() + command.FullId + StringTable.StringEntry603(), error);
 				return false;
 			}
 		}
@@ -1485,9 +1485,9 @@ namespace TalnoTo.App
 				if(!result.Handled && !string.IsNullOrEmpty(result.Message))
 					ShowMessage(result.Message, MessageKind.Info);
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2634(), error_0);
-				ShowMessage(string.Concat(StringTable.StringEntry604(), (error_0.InnerException ?? error_0).Message), MessageKind.Error);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2634(), error);
+				ShowMessage(string.Concat(StringTable.StringEntry604(), (error.InnerException ?? error).Message), MessageKind.Error);
 			}
 		}
 
@@ -1516,9 +1516,9 @@ namespace TalnoTo.App
 					dialog.ShowDialog(this);
 				}
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2435(), error_0);
-				ShowMessage(StringTable.Text52() + error_0.Message, MessageKind.Error);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2435(), error);
+				ShowMessage(StringTable.Text52() + error.Message, MessageKind.Error);
 			}
 		}
 
@@ -1559,8 +1559,8 @@ namespace TalnoTo.App
 			try {
 				outcome = document.Content.CanClose(closeReason);
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2436() + document.Module.Id + StringTable.GetString2437(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2436() + document.Module.Id + StringTable.GetString2437(), error);
 			}
 			if(!outcome)
 				e.Cancel = true;
@@ -1576,8 +1576,8 @@ namespace TalnoTo.App
 			try {
 				document.Content.Dispose();
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2438() + document.Module.Id + StringTable.StringEntry603(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2438() + document.Module.Id + StringTable.StringEntry603(), error);
 			}
 			Post(RefreshStatusAndEntries);
 		}
@@ -1642,8 +1642,8 @@ namespace TalnoTo.App
 					return;
 				control.Focus();
 			}
-			catch(Exception error_0) {
-				AppLog.Warn(StringTable.CachedString1055(), StringTable.GetString2440() + error_0.Message);
+			catch(Exception error) {
+				AppLog.Warn(StringTable.CachedString1055(), StringTable.GetString2440() + error.Message);
 			}
 		}
 
@@ -1665,8 +1665,8 @@ namespace TalnoTo.App
 				try {
 					canClose = entry.Content.CanClose(DocumentCloseReason.AppClosing);
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2436() + entry.Module.Id + StringTable.StringEntry603(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2436() + entry.Module.Id + StringTable.StringEntry603(), error);
 				}
 				if(!canClose) {
 					e.Cancel = true;
@@ -1689,8 +1689,8 @@ namespace TalnoTo.App
 				try {
 					entry.Content.Dispose();
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2442(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2442(), error);
 				}
 			}
 			managed.Clear();
@@ -1744,8 +1744,8 @@ namespace TalnoTo.App
 						try {
 							handled = handler.HandleRequest(request);
 						}
-						catch(Exception error_0) {
-							AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2445() + module.Id + StringTable.StringEntry603(), error_0);
+						catch(Exception error) {
+							AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2445() + module.Id + StringTable.StringEntry603(), error);
 						}
 						if(handled) {
 							tabbed.Controller.Activate(candidate.Tab);
@@ -1759,9 +1759,9 @@ namespace TalnoTo.App
 			try {
 				document = module.Module.CreateDocument(request);
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + module.Id + StringTable.GetString2446(), error_0);
-				ShowMessage(StringTable.GetString2332() + module.DisplayName + StringTable.GetString2447() + (error_0.InnerException ?? error_0).Message, MessageKind.Error);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + module.Id + StringTable.GetString2446(), error);
+				ShowMessage(StringTable.GetString2332() + module.DisplayName + StringTable.GetString2447() + (error.InnerException ?? error).Message, MessageKind.Error);
 				return null;
 			}
 			if(document == null || document.View == null)
@@ -1909,8 +1909,8 @@ namespace TalnoTo.App
 			try {
 				action();
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.Text26() + what + StringTable.StringEntry603(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.Text26() + what + StringTable.StringEntry603(), error);
 			}
 		}
 
@@ -1923,8 +1923,8 @@ namespace TalnoTo.App
 				caption = connection == null ? entry.Content.Title ?? entry.Module.DisplayName : connection.ProjectName;
 				details = (entry.Content.GetTooltipDetails() ?? Enumerable.Empty<string>()).ToList();
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.GetString2457(), error_0);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.GetString2457(), error);
 			}
 			if(entry.OpenedByAssistant)
 				details = new string[]{StringTable.GetString2458()}.Concat(details).ToList();
@@ -2019,8 +2019,8 @@ namespace TalnoTo.App
 				try {
 					tip = ConnectionTooltipBuilder.Build(AppHost.Projects, connection, entry.Module.DisplayName + (entry.OpenedByAssistant ? StringTable.GetString2460() : string.Empty), null, details);
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2461(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2461(), error);
 				}
 			}
 			tab.SuperTip = tip;
@@ -2038,8 +2038,8 @@ namespace TalnoTo.App
 						continue;
 					ApplyTooltip(entry, connection, (entry.Content.GetTooltipDetails() ?? Enumerable.Empty<string>()).ToList());
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.GetString2462(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.GetString2462(), error);
 				}
 			}
 		}
@@ -2083,8 +2083,8 @@ namespace TalnoTo.App
 				try {
 					text = document.Content.StatusText ?? string.Empty;
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + document.Module.Id + StringTable.GetString2464(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + document.Module.Id + StringTable.GetString2464(), error);
 				}
 			}
 			documentStatusItem.Caption = text;
@@ -2211,8 +2211,8 @@ namespace TalnoTo.App
 					if(entry.Entry.Presentation == EntryPresentation.Label && entry.Entry.GetLabelText != null)
 						item.Caption = entry.Entry.GetLabelText() ?? string.Empty;
 				}
-				catch(Exception error_0) {
-					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.GetString2466() + entry.Entry.Id + StringTable.GetString2467(), error_0);
+				catch(Exception error) {
+					AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2261() + entry.Module.Id + StringTable.GetString2466() + entry.Entry.Id + StringTable.GetString2467(), error);
 				}
 				item.Visibility = visible ? BarItemVisibility.Always : BarItemVisibility.Never;
 				item.Enabled = enabled;
@@ -2239,9 +2239,9 @@ namespace TalnoTo.App
 						break;
 				}
 			}
-			catch(Exception error_0) {
-				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2469() + module.Id + StringTable.StringEntry603(), error_0);
-				ShowMessage(StringTable.StringEntry604() + (error_0.InnerException ?? error_0).Message, MessageKind.Error);
+			catch(Exception error) {
+				AppLog.Error(StringTable.CachedString1055(), StringTable.GetString2469() + module.Id + StringTable.StringEntry603(), error);
+				ShowMessage(StringTable.StringEntry604() + (error.InnerException ?? error).Message, MessageKind.Error);
 			}
 		}
 
