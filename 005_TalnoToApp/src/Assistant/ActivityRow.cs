@@ -31,8 +31,8 @@ namespace TalnoTo.App.Assistant
             this.Outcome = line.Outcome;
             this.Approval = line.Approval;
 
-            long g;
-            this.DurationMs = long.TryParse(Regex.Match(line.Duration ?? string.Empty, StringTable.rp()).Value, out g) ? g : 0;
+            long milliseconds;
+            this.DurationMs = long.TryParse(Regex.Match(line.Duration ?? string.Empty, StringTable.rp()).Value, out milliseconds) ? milliseconds : 0;
             this.FullSql = line.Detail ?? string.Empty;
             this.Sql = this.FullSql.Length > 160 ? this.FullSql.Substring(0, 160) + StringTable.StringEntry647() : this.FullSql;
             this.Project = line.Source == StringTable.qi() ? StringTable.CachedString1047() : line.Source;

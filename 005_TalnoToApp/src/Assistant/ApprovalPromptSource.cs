@@ -85,8 +85,8 @@ namespace TalnoTo.App.Assistant
                 return Envelope(argsObject);
             }
 
-            var call2 = new McpCall { Name = actualName, Arguments = argsObject };
-            var invoked = ModuleToolSource.ToCall(call2);
+            var actualCall = new McpCall { Name = actualName, Arguments = argsObject };
+            var invoked = ModuleToolSource.ToCall(actualCall);
             invoked.ToolName = tool.Tool.Name;
             var connection = _invoker.ResolveConnectionFor(invoked);
             var preparation = _invoker.PrepareTool(tool, invoked);

@@ -177,13 +177,13 @@ namespace TalnoTo.App.Modules
         private ApprovalOutcome BuildFallbackApproval(TalnoTo.Contracts.ApprovalRequest request, TalnoTo.Analysis.RiskVerdict verdict)
         {
             string conn = request.Connection != null ? AssistantText.Get("APPROVAL_OUTCOME_0073") + request.Connection.ToString() + AssistantText.Get("APPROVAL_OUTCOME_0074") + request.Connection.Environment.ToString().ToUpperInvariant() + AssistantText.Get("APPROVAL_OUTCOME_0075") : string.Empty;
-            string details2 = request.TargetPath != null
+            string details = request.TargetPath != null
                 ? BuildDetails(request) + AssistantText.Get("APPROVAL_OUTCOME_0076") + request.Content
                 : (request.Script ?? request.Details) + (verdict != null ? AssistantText.Get("APPROVAL_OUTCOME_0076") + verdict.Reason : string.Empty) + conn;
             bool approved = false;
             _hub.Shell.Invoke(delegate
             {
-                approved = _hub.Shell.ConfirmChange(request.Title, details2, request.Risk == RiskLevel.High);
+                approved = _hub.Shell.ConfirmChange(request.Title, details, request.Risk == RiskLevel.High);
             });
             return approved
                 ? ApprovalOutcome.Yes(verdict).Because(AssistantText.Get("APPROVAL_OUTCOME_0055"))

@@ -66,12 +66,12 @@ namespace TalnoTo.App.Projects
 
         internal bool ValidateInput()
         {
-            string c = NotesEditSession.Validate(txtTitle.Text, txtText.Text);
-            lblError.Text = c ?? string.Empty;
-            return c == null;
+            string error = NotesEditSession.Validate(txtTitle.Text, txtText.Text);
+            lblError.Text = error ?? string.Empty;
+            return error == null;
         }
 
-        private void btnOK_Click(object c, EventArgs d)
+        private void btnOK_Click(object sender, EventArgs e)
         {
             if (ValidateInput())
             {

@@ -433,16 +433,16 @@ public sealed class SettingsFieldBuilder
             DataSource = table
         };
 
-        var view2 = new GridView(grid);
-        grid.MainView = view2;
-        grid.ViewCollection.Add(view2);
-        view2.OptionsView.ShowGroupPanel = false;
-        view2.OptionsView.ColumnAutoWidth = true;
-        view2.OptionsBehavior.Editable = !field.ListReadOnly;
+        var gridView = new GridView(grid);
+        grid.MainView = gridView;
+        grid.ViewCollection.Add(gridView);
+        gridView.OptionsView.ShowGroupPanel = false;
+        gridView.OptionsView.ColumnAutoWidth = true;
+        gridView.OptionsBehavior.Editable = !field.ListReadOnly;
 
         for (int i = 0; i < columnCount; i++)
         {
-            var column = view2.Columns.AddField("C" + i);
+            var column = gridView.Columns.AddField("C" + i);
             column.Caption = table.Columns[i].Caption;
             column.Visible = true;
             column.VisibleIndex = i;
@@ -495,15 +495,15 @@ public sealed class SettingsFieldBuilder
 
         addButton.Click += (object? sender, EventArgs e) =>
         {
-            view2.CloseEditor();
+            gridView.CloseEditor();
             table.Rows.Add([.. new object[columnCount].Select(_ => (object)string.Empty)]);
-            view2.FocusedRowHandle = view2.RowCount - 1;
+            gridView.FocusedRowHandle = gridView.RowCount - 1;
         };
 
         removeButton.Click += (object? sender, EventArgs e) =>
         {
-            view2.CloseEditor();
-            var focused = view2.GetFocusedDataRow();
+            gridView.CloseEditor();
+            var focused = gridView.GetFocusedDataRow();
             if (focused is not null)
             {
                 focused.Delete();

@@ -460,14 +460,14 @@ namespace App.Ui
             this.emptyNote.Font = font;
 
             // The spacing scales with the font's own line height.
-            int onPixels = Theme.GetLineHeight(font) + Theme.Scale(8);
+            int rowHeight = Theme.GetLineHeight(font) + Theme.Scale(8);
 
             // The label cells follow the grid's font and are forced to the same
             // fixed height as their neighbours.
             foreach (Label label in new [] { this.lblWhen, this.lblSource, this.lblKind, this.lblOutcome, this.lblApproval, this.lblDuration, this.lblConnection, this.lblProjectLabel, this.lblToolLabel }) {
                 label.Font = font;
                 label.AutoSize = false;
-                label.Height = onPixels;
+                label.Height = rowHeight;
                 label.Dock = DockStyle.Fill;
             }
 
@@ -478,14 +478,14 @@ namespace App.Ui
 
             for (int i = 0; i < this.gridTable.RowStyles.Count; i ++) {
                 this.gridTable.RowStyles[i].SizeType = SizeType.Absolute;
-                this.gridTable.RowStyles[i].Height = onPixels;
+                this.gridTable.RowStyles[i].Height = rowHeight;
             }
 
-            this.gridTable.Height = this.gridTable.RowStyles.Count * onPixels + this.gridTable.Padding.Vertical;
+            this.gridTable.Height = this.gridTable.RowStyles.Count * rowHeight + this.gridTable.Padding.Vertical;
 
             // The find box and the source picker beside it share one height.
-            this.txtFind.Height = onPixels;
-            this.cmbSource.Height = onPixels;
+            this.txtFind.Height = rowHeight;
+            this.cmbSource.Height = rowHeight;
 
             // Lined up, not left at their designed offsets; the count sits under
             // the find row and the filter panel wraps both.
