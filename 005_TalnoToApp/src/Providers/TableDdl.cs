@@ -50,7 +50,7 @@ namespace TalnoTo.App.Providers
             var stmts = new List<string>();
             var body = new StringBuilder();
             string qual = QualifiedTargetTable(dialect, type, table.Catalog, targetSchema ?? table.Schema,
-                table.Name, preFound: targetSchema != null);
+                table.Name, schemaGiven: targetSchema != null);
             var bodyLines = new List<string>();
             var notes = new List<string>();
 
@@ -80,11 +80,11 @@ namespace TalnoTo.App.Providers
             }
 
             if (pkCols.Count > 0 && inlineIdentity == null)
-                bodyLines.Add(PkDdl(pk, type, table, dialect) + " PRIMARY KEY ("
+                bodyLines.Add(ConstraintNameClause(pk, type, table, dialect) + " PRIMARY KEY ("
                               + ColumnList(dialect, pkCols) + ")");
 
             foreach (DbConstraint con in table.Constraints.Where(c => c.Type == ConstraintType.Unique))
-                bodyLines.Add(PkDdl(con, type, table, dialect) + " UNIQUE ("
+                bodyLines.Add(ConstraintNameClause(con, type, table, dialect) + " UNIQUE ("
                               + ColumnList(dialect, con.Columns) + ")");
 
             foreach (DbConstraint fk in table.Constraints.Where(c => c.Type == ConstraintType.ForeignKey))
@@ -92,12 +92,12 @@ namespace TalnoTo.App.Providers
                 // When the table is re-homed, its references follow it into targetSchema;
                 // otherwise the schema recorded on the constraint is used.
                 string refSchema = targetSchema ?? NullIfEmpty(fk.ReferencedSchema);
-                string refRef = refSchema == null
+                string referencedTable = refSchema == null
                     ? dialect.QuoteIdentifier(fk.ReferencedTable)
-                    : QualifiedTargetTable(dialect, type, null, refSchema, fk.ReferencedTable, preFound: true);
+                    : QualifiedTargetTable(dialect, type, null, refSchema, fk.ReferencedTable, schemaGiven: true);
 
-                string fkDef = PkDdl(fk, type, table, dialect) + " FOREIGN KEY ("
-                               + ColumnList(dialect, fk.Columns) + ") REFERENCES " + refRef + " ("
+                string fkDef = ConstraintNameClause(fk, type, table, dialect) + " FOREIGN KEY ("
+                               + ColumnList(dialect, fk.Columns) + ") REFERENCES " + referencedTable + " ("
                                + ColumnList(dialect, fk.ReferencedColumns) + ")";
                 fkDef += ReferentialClause("DELETE", fk.OnDelete, type) + ReferentialClause("UPDATE", fk.OnUpdate, type);
                 bodyLines.Add(fkDef);
@@ -161,10 +161,10 @@ namespace TalnoTo.App.Providers
         /// was given explicitly; other targets leave the naming to the dialect.
         /// </summary>
         private static string QualifiedTargetTable(ISqlDialect dialect, ConnectionType type,
-            string catalog, string schema, string table, bool preFound)
+            string catalog, string schema, string table, bool schemaGiven)
         {
             if (type == ConnectionType.MySql || type == ConnectionType.MariaDb)
-                return !preFound || string.IsNullOrEmpty(schema)
+                return !schemaGiven || string.IsNullOrEmpty(schema)
                     ? dialect.QuoteIdentifier(table)
                     : dialect.QuoteIdentifier(schema) + "." + dialect.QuoteIdentifier(table);
             return dialect.QuoteName(new ObjectRef
@@ -227,25 +227,25 @@ namespace TalnoTo.App.Providers
 
         /// <summary>
         /// Inline-constraint name clause ("CONSTRAINT name "), or empty when there's no name or
-        /// the name matches <see cref="K_generatedNameRegex"/>, so the target assigns its own.
+        /// the name matches <see cref="GeneratedNameRegex"/>, so the target assigns its own.
         /// </summary>
-        private static string PkDdl(DbConstraint c, ConnectionType type, DbTable table, ISqlDialect d)
+        private static string ConstraintNameClause(DbConstraint c, ConnectionType type, DbTable table, ISqlDialect dialect)
         {
-            if (c == null || string.IsNullOrWhiteSpace(c.Name) || K_generatedNameRegex.IsMatch(c.Name))
+            if (c == null || string.IsNullOrWhiteSpace(c.Name) || GeneratedNameRegex.IsMatch(c.Name))
                 return string.Empty;
-            return "CONSTRAINT " + d.QuoteIdentifier(c.Name) + " ";
+            return "CONSTRAINT " + dialect.QuoteIdentifier(c.Name) + " ";
         }
 
         /// <summary>Check constraints emit the same name clause as key constraints, except on MariaDB.</summary>
-        private static string CheckNameClause(DbConstraint c, ConnectionType type, DbTable table, ISqlDialect d)
+        private static string CheckNameClause(DbConstraint c, ConnectionType type, DbTable table, ISqlDialect dialect)
         {
             if (type == ConnectionType.MariaDb)
                 return string.Empty;
-            return PkDdl(c, type, table, d);
+            return ConstraintNameClause(c, type, table, dialect);
         }
 
-        private static string IndexName(DbIndex ix, ConnectionType type, ISqlDialect d)
-            => d.QuoteIdentifier(string.IsNullOrWhiteSpace(ix.Name)
+        private static string IndexName(DbIndex ix, ConnectionType type, ISqlDialect dialect)
+            => dialect.QuoteIdentifier(string.IsNullOrWhiteSpace(ix.Name)
                 ? "IX_" + string.Join("_", ix.Columns)
                 : ix.Name);
 
@@ -253,33 +253,33 @@ namespace TalnoTo.App.Providers
         /// The ON DELETE / ON UPDATE clause for a referential action, or empty where the target
         /// type doesn't take it.
         /// </summary>
-        private static string ReferentialClause(string d, ReferentialAction r, ConnectionType t)
+        private static string ReferentialClause(string operation, ReferentialAction action, ConnectionType type)
         {
-            switch (r)
+            switch (action)
             {
-                case ReferentialAction.Cascade: return t != ConnectionType.Oracle || d != "UPDATE" ? " ON " + d + " CASCADE" : string.Empty;
-                case ReferentialAction.SetNull: return t != ConnectionType.Oracle || d != "UPDATE" ? " ON " + d + " SET NULL" : string.Empty;
+                case ReferentialAction.Cascade: return type != ConnectionType.Oracle || operation != "UPDATE" ? " ON " + operation + " CASCADE" : string.Empty;
+                case ReferentialAction.SetNull: return type != ConnectionType.Oracle || operation != "UPDATE" ? " ON " + operation + " SET NULL" : string.Empty;
                 case ReferentialAction.SetDefault:
-                    switch (t)
+                    switch (type)
                     {
                         case ConnectionType.SqlServer:
                         case ConnectionType.PostgreSql:
-                            return " ON " + d + " SET DEFAULT";
+                            return " ON " + operation + " SET DEFAULT";
                         default: return string.Empty;
                     }
                 case ReferentialAction.Restrict:
-                    switch (t)
+                    switch (type)
                     {
                         case ConnectionType.MySql:
                         case ConnectionType.PostgreSql:
-                            return " ON " + d + " RESTRICT";
+                            return " ON " + operation + " RESTRICT";
                         default: return string.Empty;
                     }
                 default: return string.Empty;
             }
         }
 
-        private static readonly Regex K_generatedNameRegex =
+        private static readonly Regex GeneratedNameRegex =
             new Regex(@"^SYS_\w+$", RegexOptions.IgnoreCase);
 
         /// <summary>
