@@ -43,13 +43,13 @@ namespace TalnoTo.App
 		// Fields
 		//------------------------------------------------------------------
 		private bool metadataHooked;
-		private int keysResolved;
+		private int refreshesCompleted;
 		internal AssistantController assistant;
 		internal const int ResizeZoneLogicalSize = 10;
 		private AssistantRequest pendingMessage;
 		private DateTime pendingActionUtc;
-		private string assistantActionForSession;
-		private IAssistantLink chromeListener;
+		private string approvalTitle;
+		private IAssistantLink assistantLink;
 		private bool licenseMonitorStarted;
 
 		// Shell-level preset tabs.
@@ -247,7 +247,7 @@ namespace TalnoTo.App
 		}
 
 		internal int GetCompletedRefreshCount() {
-			return keysResolved;
+			return refreshesCompleted;
 		}
 
 		internal string MetadataStatusCaption {
@@ -301,7 +301,7 @@ namespace TalnoTo.App
 					SyncDataToolsIndicator(null);
 					break;
 				case MetadataEventKind.RefreshCompleted:
-					keysResolved++;
+					refreshesCompleted++;
 					runs.Remove(e.ConnectionId);
 					string title = e.ConnectionName ?? string.Empty;
 					string hint = e.Success ? StringTable.Text168() + title + StringTable.GetString2383() + e.Message : StringTable.Text168() + title + StringTable.GetString2382() + e.Message;
@@ -629,14 +629,14 @@ namespace TalnoTo.App
 			if(!IsAssistantExpanded)
 				ToggleAssistant();
 			ShowToast(StringTable.GetString2400() + card.Title + StringTable.GetString2401() + card.ConnectionText + StringTable.Text306());
-			assistantActionForSession = card.Title;
+			approvalTitle = card.Title;
 			if(Form.ActiveForm != this && IsHandleCreated)
 				WindowFlasher.Flash(Handle);
 		}
 
 		// The approval card the assistant is currently waiting on.
 		internal string GetApprovalTitle() {
-			return assistantActionForSession;
+			return approvalTitle;
 		}
 
 		private void ActiveConnectionChanged(object sender, EventArgs e) {
@@ -747,13 +747,13 @@ namespace TalnoTo.App
 				OpenDocumentEntry active = ActiveEntry;
 				desired = active != null ? active.Content as IAssistantLink : null;
 			}
-			if(chromeListener == desired)
+			if(assistantLink == desired)
 				return;
-			if(chromeListener != null)
-				chromeListener.ContextChanged -= OnAssistantLinkContextChanged;
-			chromeListener = desired;
-			if(chromeListener != null)
-				chromeListener.ContextChanged += OnAssistantLinkContextChanged;
+			if(assistantLink != null)
+				assistantLink.ContextChanged -= OnAssistantLinkContextChanged;
+			assistantLink = desired;
+			if(assistantLink != null)
+				assistantLink.ContextChanged += OnAssistantLinkContextChanged;
 		}
 
 		private void OnAssistantLinkContextChanged() {
@@ -1218,7 +1218,7 @@ namespace TalnoTo.App
 					return true;
 				case KeyOutcome.Run:
 					keyTimeout.Stop();
-					if(IsPaletteFocused() && ScopesToModule(result.Binding))
+					if(IsAssistantPanelFocused() && ScopesToModule(result.Binding))
 						return false;
 					FireBinding(result.Binding);
 					return true;
@@ -1257,7 +1257,7 @@ namespace TalnoTo.App
 
 		// Whether keyboard focus is inside the assistant panel. The walk follows ActiveControl:
 		// ContainsFocus alone can miss a textbox nested inside.
-		internal bool IsPaletteFocused() {
+		internal bool IsAssistantPanelFocused() {
 			if(assistantPanel == null || !assistantPanel.Visible)
 				return false;
 			if(assistantPanel.ContainsFocus)
@@ -1522,7 +1522,7 @@ namespace TalnoTo.App
 			}
 		}
 
-		internal BarItem ManageButton {
+		internal BarItem HelpButtonAccess {
 			get { return helpButton; }
 		}
 
