@@ -157,7 +157,7 @@ namespace TalnoTo.App.Shell
             }
 
             Save();
-            Changed_();
+            RaiseChanged();
             return null;
         }
 
@@ -170,7 +170,7 @@ namespace TalnoTo.App.Shell
             }
 
             Save();
-            Changed_();
+            RaiseChanged();
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace TalnoTo.App.Shell
             }
 
             Save();
-            Changed_();
+            RaiseChanged();
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace TalnoTo.App.Shell
 
             _overrides.Clear();
             Save();
-            Changed_();
+            RaiseChanged();
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace TalnoTo.App.Shell
             }
         }
 
-        private void Changed_()
+        private void RaiseChanged()
         {
             EventHandler handler = Changed;
             if (handler != null)
