@@ -463,7 +463,7 @@ namespace TalnoTo.App.Projects
             this.copyUriMaskedButton.Name = "copyUriMaskedButton";
             this.copyUriMaskedButton.Size = new System.Drawing.Size(198, 26);
             this.copyUriMaskedButton.TabIndex = 10;
-            this.copyUriMaskedButton.Text = UiStrings.ProjCopyURICopyURI;
+            this.copyUriMaskedButton.Text = UiStrings.ProjCopyURIMasked;
             this.copyUriMaskedButton.Click += new System.EventHandler(this.CopyURINotPassword_Click);
 
             this.notesLabel.Location = new System.Drawing.Point(20, 452);

@@ -24,7 +24,7 @@ namespace TalnoTo.App.Projects
         public const string ProjShowURI = "Show";
         public const string ProjHideURI = "Hide";
         public const string ProjCopyURI = "Copy";
-        public const string ProjCopyURICopyURI = "Copy without the password";
+        public const string ProjCopyURIMasked = "Copy without the password";
         public const string ProjCopiedURI = "Connection string copied.";
         public const string ProjCopiedURIMasked = "Connection string copied; the password was left out.";
         public const string ProjClipboardCleanSuffix = " The clipboard is cleared after ";
