@@ -443,11 +443,11 @@ namespace TalnoTo.App.Settings
         /// Applies a key to the store and refreshes the grid.
         /// </summary>
         /// <param name="row">The view row presented in the UI.</param>
-        /// <param name="splitKeys">The chosen key for the shortcut; empty clears it.</param>
-        /// <param name="clearedText">The wording used in the message when a key is set.</param>
-        private void Assign(KeyboardRow row, string splitKeys, string clearedText)
+        /// <param name="keys">The chosen key for the shortcut; empty clears it.</param>
+        /// <param name="assignedText">The wording used in the message when a key is set.</param>
+        private void Assign(KeyboardRow row, string keys, string assignedText)
         {
-            string conflict = _store.Set(row.FullId, splitKeys, _provideCommands());
+            string conflict = _store.Set(row.FullId, keys, _provideCommands());
 
             if (conflict != null)
             {
@@ -458,7 +458,7 @@ namespace TalnoTo.App.Settings
             ReloadRows();
 
             KeyboardRow after = _rows.FirstOrDefault(r => string.Equals(r.FullId, row.FullId, StringComparison.OrdinalIgnoreCase));
-            ShowMessage(row.Command + (splitKeys.Length == 0 ? StringTable.StringEntry513() : StringTable.Text26() + clearedText + StringTable.Text26() + (after != null ? after.CurrentKey : splitKeys) + StringTable.Text306()), false);
+            ShowMessage(row.Command + (keys.Length == 0 ? StringTable.StringEntry513() : StringTable.Text26() + assignedText + StringTable.Text26() + (after != null ? after.CurrentKey : keys) + StringTable.Text306()), false);
         }
 
         /// <summary>
