@@ -15,7 +15,7 @@ using TalnoTo.Models;
 namespace TalnoTo.App.Settings
 {
     // Assistant settings for the Ask-AI integration: Claude CLI location and readiness check,
-    // permission auto-fix, per-environment statement approvals, per-connection row reading, log
+    // the switch that lets Claude Code work with the application, per-environment statement approvals, per-connection row reading, log
     // size and font, and the MCP client configuration. Checkboxes and spin editors persist through
     // the module's settings service; the approval combos are edited through AssistantPolicy.
     public class AssistantSettingsSection : UserControl
@@ -47,11 +47,11 @@ namespace TalnoTo.App.Settings
 
         private System.ComponentModel.IContainer components;
         private DevExpress.XtraEditors.GroupControl _grpDetect;
-        private DevExpress.XtraEditors.CheckEdit _chkAutoFix;
+        private DevExpress.XtraEditors.CheckEdit _chkEnabled;
         private DevExpress.XtraEditors.CheckEdit _chkReminder;
         private DevExpress.XtraEditors.SimpleButton _btnHowToInstall;
-        private SettingHelpButton _helpAutoFix;
-        private DevExpress.XtraEditors.LabelControl _lblAutoFix;
+        private SettingHelpButton _helpEnabled;
+        private DevExpress.XtraEditors.LabelControl _lblIntro;
         private DevExpress.XtraEditors.GroupControl _grpPaths;
         private DevExpress.XtraEditors.LabelControl _lblClaudePath;
         private DevExpress.XtraEditors.ButtonEdit _txtClaudePath;
@@ -90,7 +90,7 @@ namespace TalnoTo.App.Settings
         private DevExpress.XtraEditors.SpinEdit _numLogFont;
         private SettingHelpButton _helpLogFont;
         private DevExpress.XtraEditors.LabelControl _lblCapCaption;
-        private DevExpress.XtraEditors.SpinEdit _numRowReading;
+        private DevExpress.XtraEditors.SpinEdit _numRetentionMonths;
         private SettingHelpButton _helpLogCap;
         private DevExpress.XtraEditors.GroupControl _grpMcp;
         private DevExpress.XtraEditors.SimpleButton _btnRevealMcpConfig;
@@ -139,7 +139,7 @@ namespace TalnoTo.App.Settings
         {
             return new Dictionary<string, SettingHelpButton>
             {
-                { StringTable.Text343(), _helpAutoFix },
+                { StringTable.Text343(), _helpEnabled },
                 { StringTable.Text344(), _helpClaudePath },
                 { StringTable.Text345(), _helpReminder },
                 { StringTable.Text346(), _helpReadGlobal },
@@ -160,7 +160,7 @@ namespace TalnoTo.App.Settings
             _loading = true;
             try
             {
-                _chkAutoFix.Checked = _settings.Get<bool>(StringTable.Text343());
+                _chkEnabled.Checked = _settings.Get<bool>(StringTable.Text343());
                 _chkReminder.Checked = ClaudeHelp.ReminderOn(_hub);
                 _txtClaudePath.Text = _settings.Get<string>(StringTable.Text344()) ?? string.Empty;
                 _cboReadGlobal.SelectedItem = ModeText(_policy.Select(EnvironmentType.Global) == StatementPolicy.Ask);
@@ -169,7 +169,7 @@ namespace TalnoTo.App.Settings
                 _cboDmlGlobal.SelectedItem = ModeText(_policy.Change(EnvironmentType.Global) == StatementPolicy.Ask);
                 _cboDmlProd.SelectedItem = ModeText(_policy.Change(EnvironmentType.QA) == StatementPolicy.Ask);
                 _cboDmlTest.SelectedItem = ModeText(_policy.Change(EnvironmentType.Dev) == StatementPolicy.Ask);
-                _numRowReading.Value = Math.Max(1, Math.Min(36, _settings.Get<int>(StringTable.Text353())));
+                _numRetentionMonths.Value = Math.Max(1, Math.Min(36, _settings.Get<int>(StringTable.Text353())));
                 _numLogFont.Value = Math.Max(8, Math.Min(20, LogFontSize()));
                 LoadRows();
             }
@@ -356,18 +356,18 @@ namespace TalnoTo.App.Settings
             CheckClaude();
         }
 
-        private void OnAutoFixChanged(object sender, EventArgs e)
+        private void OnEnabledChanged(object sender, EventArgs e)
         {
             if (_loading || _settings == null)
             {
                 return;
             }
-            _settings.Set(StringTable.Text343(), _chkAutoFix.Checked);
+            _settings.Set(StringTable.Text343(), _chkEnabled.Checked);
             try
             {
                 if (_service != null)
                 {
-                    _service.Apply(_chkAutoFix.Checked);
+                    _service.Apply(_chkEnabled.Checked);
                 }
             }
             catch (Exception ex)
@@ -492,7 +492,7 @@ namespace TalnoTo.App.Settings
             {
                 return;
             }
-            _settings.Set(StringTable.Text353(), (int) _numRowReading.Value);
+            _settings.Set(StringTable.Text353(), (int) _numRetentionMonths.Value);
         }
 
         // The MCP facts block stays hidden until the reveal button is pressed.
@@ -556,11 +556,11 @@ namespace TalnoTo.App.Settings
         private void InitializeComponent()
         {
             this._grpDetect = new DevExpress.XtraEditors.GroupControl();
-            this._chkAutoFix = new DevExpress.XtraEditors.CheckEdit();
+            this._chkEnabled = new DevExpress.XtraEditors.CheckEdit();
             this._chkReminder = new DevExpress.XtraEditors.CheckEdit();
             this._btnHowToInstall = new DevExpress.XtraEditors.SimpleButton();
-            this._helpAutoFix = new SettingHelpButton();
-            this._lblAutoFix = new DevExpress.XtraEditors.LabelControl();
+            this._helpEnabled = new SettingHelpButton();
+            this._lblIntro = new DevExpress.XtraEditors.LabelControl();
             this._grpPaths = new DevExpress.XtraEditors.GroupControl();
             this._lblClaudePath = new DevExpress.XtraEditors.LabelControl();
             this._txtClaudePath = new DevExpress.XtraEditors.ButtonEdit();
@@ -595,7 +595,7 @@ namespace TalnoTo.App.Settings
             this._helpRowReading = new SettingHelpButton();
             this._grpLog = new DevExpress.XtraEditors.GroupControl();
             this._lblCapCaption = new DevExpress.XtraEditors.LabelControl();
-            this._numRowReading = new DevExpress.XtraEditors.SpinEdit();
+            this._numRetentionMonths = new DevExpress.XtraEditors.SpinEdit();
             this._helpLogCap = new SettingHelpButton();
             this._grpMcp = new DevExpress.XtraEditors.GroupControl();
             this._grpFont = new DevExpress.XtraEditors.GroupControl();
@@ -608,7 +608,7 @@ namespace TalnoTo.App.Settings
             this._btnCopyMcpConfig = new DevExpress.XtraEditors.SimpleButton();
             ((System.ComponentModel.ISupportInitialize)(this._grpDetect)).BeginInit();
             this._grpDetect.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this._chkAutoFix.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this._chkEnabled.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this._chkReminder.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this._grpPaths)).BeginInit();
             this._grpPaths.SuspendLayout();
@@ -626,7 +626,7 @@ namespace TalnoTo.App.Settings
             ((System.ComponentModel.ISupportInitialize)(this._lstRows)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this._grpLog)).BeginInit();
             this._grpLog.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this._numRowReading.Properties)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this._numRetentionMonths.Properties)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this._grpMcp)).BeginInit();
             this._grpMcp.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this._txtMcpFacts.Properties)).BeginInit();
@@ -636,9 +636,9 @@ namespace TalnoTo.App.Settings
             // 
             this._grpDetect.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left
                         | System.Windows.Forms.AnchorStyles.Right;
-            this._grpDetect.Controls.Add(this._chkAutoFix);
-            this._grpDetect.Controls.Add(this._helpAutoFix);
-            this._grpDetect.Controls.Add(this._lblAutoFix);
+            this._grpDetect.Controls.Add(this._chkEnabled);
+            this._grpDetect.Controls.Add(this._helpEnabled);
+            this._grpDetect.Controls.Add(this._lblIntro);
             this._grpDetect.Controls.Add(this._chkReminder);
             this._grpDetect.Controls.Add(this._btnHowToInstall);
             this._grpDetect.Location = new System.Drawing.Point(12, 12);
@@ -647,35 +647,35 @@ namespace TalnoTo.App.Settings
             this._grpDetect.TabIndex = 0;
             this._grpDetect.Text = StringTable.StringEntry372();
             // 
-            // _chkAutoFix
+            // _chkEnabled
             // 
-            this._chkAutoFix.Location = new System.Drawing.Point(12, 35);
-            this._chkAutoFix.Name = "_chkAutoFix";
-            this._chkAutoFix.Properties.Caption = StringTable.StringEntry390();
-            this._chkAutoFix.Size = new System.Drawing.Size(500, 20);
-            this._chkAutoFix.TabIndex = 0;
-            this._chkAutoFix.ToolTip = StringTable.StringEntry391();
-            this._chkAutoFix.CheckedChanged += new System.EventHandler(this.OnAutoFixChanged);
+            this._chkEnabled.Location = new System.Drawing.Point(12, 35);
+            this._chkEnabled.Name = "_chkAutoFix";
+            this._chkEnabled.Properties.Caption = StringTable.StringEntry390();
+            this._chkEnabled.Size = new System.Drawing.Size(500, 20);
+            this._chkEnabled.TabIndex = 0;
+            this._chkEnabled.ToolTip = StringTable.StringEntry391();
+            this._chkEnabled.CheckedChanged += new System.EventHandler(this.OnEnabledChanged);
             // 
-            // _helpAutoFix
+            // _helpEnabled
             // 
-            this._helpAutoFix.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
-            this._helpAutoFix.Location = new System.Drawing.Point(812, 31);
-            this._helpAutoFix.Name = "_helpAutoFix";
-            this._helpAutoFix.Size = new System.Drawing.Size(24, 24);
-            this._helpAutoFix.TabIndex = 1;
-            this._helpAutoFix.TabStop = false;
-            this._helpAutoFix.Text = StringTable.StringEntry399();
+            this._helpEnabled.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+            this._helpEnabled.Location = new System.Drawing.Point(812, 31);
+            this._helpEnabled.Name = "_helpAutoFix";
+            this._helpEnabled.Size = new System.Drawing.Size(24, 24);
+            this._helpEnabled.TabIndex = 1;
+            this._helpEnabled.TabStop = false;
+            this._helpEnabled.Text = StringTable.StringEntry399();
             // 
-            // _lblAutoFix
+            // _lblIntro
             // 
-            this._lblAutoFix.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
-            this._lblAutoFix.Appearance.TextOptions.WordWrap = DevExpress.Utils.WordWrap.Wrap;
-            this._lblAutoFix.Location = new System.Drawing.Point(12, 62);
-            this._lblAutoFix.Name = "_lblAutoFix";
-            this._lblAutoFix.Size = new System.Drawing.Size(820, 30);
-            this._lblAutoFix.TabIndex = 2;
-            this._lblAutoFix.Text = StringTable.StringEntry401();
+            this._lblIntro.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+            this._lblIntro.Appearance.TextOptions.WordWrap = DevExpress.Utils.WordWrap.Wrap;
+            this._lblIntro.Location = new System.Drawing.Point(12, 62);
+            this._lblIntro.Name = "_lblAutoFix";
+            this._lblIntro.Size = new System.Drawing.Size(820, 30);
+            this._lblIntro.TabIndex = 2;
+            this._lblIntro.Text = StringTable.StringEntry401();
             // 
             // _chkReminder
             // 
@@ -1038,7 +1038,7 @@ namespace TalnoTo.App.Settings
             this._grpLog.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left
                         | System.Windows.Forms.AnchorStyles.Right;
             this._grpLog.Controls.Add(this._lblCapCaption);
-            this._grpLog.Controls.Add(this._numRowReading);
+            this._grpLog.Controls.Add(this._numRetentionMonths);
             this._grpLog.Controls.Add(this._helpLogCap);
             this._grpLog.Location = new System.Drawing.Point(12, 788);
             this._grpLog.Name = "_grpLog";
@@ -1053,31 +1053,31 @@ namespace TalnoTo.App.Settings
             this._lblCapCaption.TabIndex = 0;
             this._lblCapCaption.Text = StringTable.StringEntry460();
             // 
-            // _numRowReading
+            // _numRetentionMonths
             // 
-            this._numRowReading.EditValue = new decimal(new int[] {
+            this._numRetentionMonths.EditValue = new decimal(new int[] {
             12,
             0,
             0,
             0});
-            this._numRowReading.Location = new System.Drawing.Point(230, 37);
-            this._numRowReading.Name = "_numRowReading";
-            this._numRowReading.Properties.IsFloatValue = false;
-            this._numRowReading.Properties.Mask.EditMask = "N0";
-            this._numRowReading.Properties.MaxValue = new decimal(new int[] {
+            this._numRetentionMonths.Location = new System.Drawing.Point(230, 37);
+            this._numRetentionMonths.Name = "_numRowReading";
+            this._numRetentionMonths.Properties.IsFloatValue = false;
+            this._numRetentionMonths.Properties.Mask.EditMask = "N0";
+            this._numRetentionMonths.Properties.MaxValue = new decimal(new int[] {
             36,
             0,
             0,
             0});
-            this._numRowReading.Properties.MinValue = new decimal(new int[] {
+            this._numRetentionMonths.Properties.MinValue = new decimal(new int[] {
             1,
             0,
             0,
             0});
-            this._numRowReading.Size = new System.Drawing.Size(80, 20);
-            this._numRowReading.TabIndex = 1;
-            this._numRowReading.ToolTip = StringTable.StringEntry463();
-            this._numRowReading.EditValueChanged += new System.EventHandler(this.OnLogCapChanged);
+            this._numRetentionMonths.Size = new System.Drawing.Size(80, 20);
+            this._numRetentionMonths.TabIndex = 1;
+            this._numRetentionMonths.ToolTip = StringTable.StringEntry463();
+            this._numRetentionMonths.EditValueChanged += new System.EventHandler(this.OnLogCapChanged);
             // 
             // _helpLogCap
             // 
@@ -1219,7 +1219,7 @@ namespace TalnoTo.App.Settings
             this.Size = new System.Drawing.Size(870, 1176);
             ((System.ComponentModel.ISupportInitialize)(this._grpDetect)).EndInit();
             this._grpDetect.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this._chkAutoFix.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this._chkEnabled.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this._chkReminder.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this._grpPaths)).EndInit();
             this._grpPaths.ResumeLayout(false);
@@ -1237,7 +1237,7 @@ namespace TalnoTo.App.Settings
             ((System.ComponentModel.ISupportInitialize)(this._lstRows)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this._grpLog)).EndInit();
             this._grpLog.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this._numRowReading.Properties)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this._numRetentionMonths.Properties)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this._grpMcp)).EndInit();
             this._grpMcp.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this._txtMcpFacts.Properties)).EndInit();
