@@ -2723,7 +2723,7 @@ namespace TalnoTo.App
 			//
 			// keyTimeout
 			//
-			keyTimeout.Interval = 1000;
+			keyTimeout.Interval = ShortcutResolver.ChordTimeoutMilliseconds;
 			keyTimeout.Tick += KeyTimedOut;
 			//
 			// connectionPopup

@@ -109,7 +109,7 @@ namespace TalnoTo.App.Projects
             this.txtTitle.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.txtTitle.Location = new Point(100, 15);
             this.txtTitle.Name = "txtTitle";
-            this.txtTitle.Properties.MaxLength = 120;
+            this.txtTitle.Properties.MaxLength = NotesEditSession.MaxTitleLength;
             this.txtTitle.Size = new Size(404, 20);
             this.txtTitle.TabIndex = 0;
             this.lblType.Location = new Point(16, 50);

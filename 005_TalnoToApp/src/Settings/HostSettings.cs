@@ -245,7 +245,7 @@ namespace TalnoTo.App.Settings
             definition.Fields.Add(new SettingField
             {
                 Key = ProjectManager.ClipboardSeconds, Label = StringTable.StringEntry713(),
-                Type = SettingFieldType.Integer, Group = StringTable.StringEntry711(), Default = 30,
+                Type = SettingFieldType.Integer, Group = StringTable.StringEntry711(), Default = Projects.ProjectManagerDefaults.ClipboardClearSeconds,
                 Min = clipboardMinimum, Max = clipboardMaximum
             });
             definition.Fields.Add(new SettingField

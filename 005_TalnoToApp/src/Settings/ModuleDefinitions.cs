@@ -79,7 +79,7 @@ namespace TalnoTo.App.Settings
         }
 
         public bool ClearClipboard { get { return Read(HostSettings.ProjectManager.ClipboardClear, true); } }
-        public int ClipboardSeconds { get { return Math.Max(5, Math.Min(600, Read(HostSettings.ProjectManager.ClipboardSeconds, 30))); } }
+        public int ClipboardSeconds { get { return Math.Max(5, Math.Min(600, Read(HostSettings.ProjectManager.ClipboardSeconds, Projects.ProjectManagerDefaults.ClipboardClearSeconds))); } }
         public bool CopyWithPasswordByDefault { get { return Read<string>(HostSettings.ProjectManager.CopyMode, null) == HostSettings.ProjectManager.CopyWithPassword; } }
         public bool ExportIncludesConnectionStrings { get { return Read<string>(HostSettings.ProjectManager.ExportConnectionStrings, null) == HostSettings.ProjectManager.ExportInclude; } }
         public bool ExportIncludesFiles { get { return Read(HostSettings.ProjectManager.ExportFiles, true); } }

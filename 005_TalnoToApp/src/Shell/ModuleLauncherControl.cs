@@ -136,16 +136,16 @@ namespace TalnoTo.App.Shell
             // 
             this.tileControl.AllowDrag = false;
             this.tileControl.AllowSelectedItem = false;
-            this.tileControl.ColumnCount = 3;
+            this.tileControl.ColumnCount = Columns;
             this.tileControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tileControl.IndentBetweenGroups = 14;
-            this.tileControl.IndentBetweenItems = 8;
-            this.tileControl.ItemSize = 100;
+            this.tileControl.IndentBetweenItems = TileGap;
+            this.tileControl.ItemSize = TileSize;
             this.tileControl.Location = new System.Drawing.Point(0, 0);
             this.tileControl.MaxId = 0;
             this.tileControl.Name = "__tiles";
             this.tileControl.Orientation = System.Windows.Forms.Orientation.Vertical;
-            this.tileControl.Padding = new System.Windows.Forms.Padding(12);
+            this.tileControl.Padding = new System.Windows.Forms.Padding(Pad);
             this.tileControl.ScrollMode = DevExpress.XtraEditors.TileControlScrollMode.ScrollButtons;
             this.tileControl.ShowGroupText = true;
             this.tileControl.Size = new System.Drawing.Size(360, 300);

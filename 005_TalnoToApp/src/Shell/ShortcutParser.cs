@@ -65,9 +65,9 @@ namespace TalnoTo.App.Shell
 			}
 			if (name == null)
 			{
-				if ((int)code >= 48 && (int)code <= 57)
+				if ((int)code >= (int)Keys.D0 && (int)code <= (int)Keys.D9)
 				{
-					name = ((int)code - 48).ToString();
+					name = ((int)code - (int)Keys.D0).ToString();
 				}
 				else if (code == Keys.Return)
 				{
