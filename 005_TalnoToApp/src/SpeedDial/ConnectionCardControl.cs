@@ -43,11 +43,11 @@ namespace TalnoTo.App.SpeedDial
         public bool IsRefreshing => refreshPercent >= 0;
         // Mono's WinForms has no Control.DeviceDpi (.NET 4.7): the DPI is read from the control's graphics.
         private new int DeviceDpi { get { using (Graphics g = CreateGraphics()) { return (int)Math.Round(g.DpiX); } } }
-        private float Scale { get { return DeviceDpi / 96f; } }
-        public int PreferredCardHeight { get { return (int)((compact ? 38 : 100) * Scale); } }
+        private float DpiScale { get { return DeviceDpi / 96f; } }
+        public int PreferredCardHeight { get { return (int)((compact ? 38 : 100) * DpiScale); } }
         public Rectangle RefreshButtonBounds
         {
-            get { int c = (int)(26 * Scale); return new Rectangle(Width - c - (int)(10 * Scale), (int)((compact ? 6 : 10) * Scale), c, c); }
+            get { int c = (int)(26 * DpiScale); return new Rectangle(Width - c - (int)(10 * DpiScale), (int)((compact ? 6 : 10) * DpiScale), c, c); }
         }
 
         private void EnsureFonts()
@@ -65,7 +65,7 @@ namespace TalnoTo.App.SpeedDial
         {
             EnsureFonts();
             Graphics g = e.Graphics;
-            float scale = Scale;
+            float scale = DpiScale;
             g.Clear(ColorPalette.ControlBackground);
             g.SmoothingMode = SmoothingMode.AntiAlias;
             Rectangle card = new Rectangle(0, 0, Width - 1, Height - 1);

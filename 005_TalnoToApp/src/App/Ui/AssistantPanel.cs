@@ -515,11 +515,11 @@ namespace App.Ui
             AssistantRange range = proposalRange;
             return CodePanel(code,
                 () => document as IAssistantActions ?? (actionsSource == null ? null : actionsSource()),
-                () => range ?? Capture(document as IAssistantActions ?? (actionsSource == null ? null : actionsSource())),
+                () => range ?? CaptureRange(document as IAssistantActions ?? (actionsSource == null ? null : actionsSource())),
                 null);
         }
 
-        private static AssistantRange Capture(IAssistantActions actions)
+        private static AssistantRange CaptureRange(IAssistantActions actions)
         {
             try
             {

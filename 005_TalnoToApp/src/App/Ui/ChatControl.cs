@@ -209,7 +209,7 @@ namespace App.Ui
         private void CloseSteps()
         {
             if (stepSection == null) return;
-            stepSection.Show();
+            stepSection.ShowHeader();
             stepSection = null;
             column.PerformLayout();
         }

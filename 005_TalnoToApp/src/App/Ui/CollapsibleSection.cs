@@ -81,7 +81,7 @@ internal sealed class CollapsibleSection : UserControl
         return item;
     }
 
-    public void Show()
+    public void ShowHeader()
     {
         if (!headerShown)
         {
