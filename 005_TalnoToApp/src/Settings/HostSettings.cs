@@ -128,8 +128,6 @@ namespace TalnoTo.App.Settings
         /// of the speed dial's own.</summary>
         public static SettingsDefinition SpeedDialDefinition()
         {
-            const int minimumRecents = 10, maximumRecents = 30, defaultRecents = 15;
-            const int refreshMinimum = 15, refreshMaximum = 30, refreshDefault = 30;
             var definition = new SettingsDefinition
             {
                 Fields =
@@ -142,8 +140,8 @@ namespace TalnoTo.App.Settings
                     new SettingField
                     {
                         Key = SpeedDial.RecentsCap, Label = "Recent connections to show",
-                        Type = SettingFieldType.Integer, Group = "Start", Default = defaultRecents,
-                        Min = minimumRecents, Max = maximumRecents,
+                        Type = SettingFieldType.Integer, Group = "Start", Default = SpeedDial.DefaultRecents,
+                        Min = SpeedDial.MinRecents, Max = SpeedDial.MaxRecents,
                         HelpText = "How many of the dial's recent connections are listed; the rest are one Show more away. Your last ten connections are in the list beside the dial either way."
                     },
                     new SettingField
@@ -190,8 +188,8 @@ namespace TalnoTo.App.Settings
             definition.Fields.Add(new SettingField
             {
                 Key = SpeedDial.WeatherRefreshMinutes, Label = "Update the weather every",
-                Type = SettingFieldType.Integer, Group = "Weather", Default = refreshDefault,
-                Min = refreshMinimum, Max = refreshMaximum,
+                Type = SettingFieldType.Integer, Group = "Weather", Default = SpeedDial.DefaultRefresh,
+                Min = SpeedDial.MinRefresh, Max = SpeedDial.MaxRefresh,
                 HelpText = "Minutes between the weather services being asked. And once after a wake-up, if that is overdue."
             });
             SettingHelp.Apply(definition, SettingHelpCatalog.Texts);
