@@ -54,7 +54,7 @@ namespace RenleFen.Tests
                     Assert.Equal("kept", Rows(connection));
 
                     ((Button)panel.Controls.Find("activityButton", true).Single()).PerformClick();
-                    var activity = (ActivityBrowser)panel.Controls.Find(AssistantLocalization.ActivityViewAccessibleName, true).Single();
+                    var activity = (ActivityBrowser)panel.Controls.Find(AssistantLocalization.ActivityViewName, true).Single();
                     var listed = activity.GetGridRows().Select(r => r.Approval + ": " + r.Sql).ToList();
                     Assert.Contains("approved: INSERT INTO notes VALUES ('kept')", listed);
                     Assert.Contains("rejected: INSERT INTO notes VALUES ('refused')", listed);

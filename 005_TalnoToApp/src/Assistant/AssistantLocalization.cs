@@ -4,7 +4,7 @@ namespace TalnoTo.App.Assistant;
 /// field names, so they are the names of <see cref="ActivityRow"/>'s properties.</summary>
 internal static class AssistantLocalization
 {
-    public const string ActivityViewAccessibleName = "activityBrowser";
+    public const string ActivityViewName = "activityBrowser";
     public const string ActivityTabText = "ActivityBrowser";
     public const string ActivityTitle = "Activity";
 
@@ -57,6 +57,6 @@ internal static class AssistantLocalization
     public const string ActivityDurationMsFormat = "#,0";
     public const string DurationMsSuffix = " ms";
     public const string ActivityAnalysisKind = "analysis";
-    public const string ActivityHeadingIdPrefix = ActivityRow.ExportHeader;
+    public const string ActivityExportHeader = ActivityRow.ExportHeader;
     public const string DefaultFixedFont = "Consolas";
 }

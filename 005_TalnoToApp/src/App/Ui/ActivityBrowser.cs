@@ -43,7 +43,7 @@ namespace App.Ui
             InitializeComponent();
             this.txtFind.TextWaitEnded += new OnTextWaitEnded(this.WaitTextBox_TextWaitEnded);
             this.txtFind.TextSecured += new OnTextSecured(this.WaitTextBox_TextSecured);
-            this.Name = AssistantLocalization.ActivityViewAccessibleName;
+            this.Name = AssistantLocalization.ActivityViewName;
             this.gridTable.SetColumnSpan(this.txtConnection, 3);
             this.gridTable.SetColumnSpan(this.txtProject, 3);
             this.gridTable.SetColumnSpan(this.txtTool, 3);
@@ -294,7 +294,7 @@ namespace App.Ui
                 return string.Empty;
             }
 
-            return AssistantLocalization.ActivityHeadingIdPrefix + Environment.NewLine + string.Join(Environment.NewLine, rows.Select(row => row.ToExportLine()));
+            return AssistantLocalization.ActivityExportHeader + Environment.NewLine + string.Join(Environment.NewLine, rows.Select(row => row.ToExportLine()));
         }
 
         // The focused row, or null when nothing is selected.
