@@ -314,7 +314,7 @@ namespace RenleFen.Tests
         {
             UiThread.Run(() =>
             {
-                ModuleSettingsService general = HostSettings.ServiceFor(AppHost.Hub, StartWithModule.TabOnce, HostSettings.GeneralDefinition());
+                ModuleSettingsService general = HostSettings.ServiceFor(AppHost.Hub, StartWithModule.TabGeneral, HostSettings.GeneralDefinition());
                 var speedDial = new SpeedDialSettings(AppHost.Hub);
                 try
                 {

@@ -112,7 +112,7 @@ namespace TalnoTo.App.Settings
         /// <summary>Whether the Definer tab is wanted now.</summary>
         public static bool ShowDefiner(HostServiceHub hub)
         {
-            try { return ServiceFor(hub, StartWithModule.TabOnce, GeneralDefinition()).Get<bool>(General.ShowDefiner); } catch (Exception) { return false; }
+            try { return ServiceFor(hub, StartWithModule.TabGeneral, GeneralDefinition()).Get<bool>(General.ShowDefiner); } catch (Exception) { return false; }
         }
 
         /// <summary>Whether a report is to be offered when an unexpected error happens; on when
@@ -120,7 +120,7 @@ namespace TalnoTo.App.Settings
         public static bool OfferCrashReport(HostServiceHub hub)
         {
             if (hub == null) return true;
-            try { return ServiceFor(hub, StartWithModule.TabOnce, GeneralDefinition()).Get<bool>(General.OfferCrashReport); }
+            try { return ServiceFor(hub, StartWithModule.TabGeneral, GeneralDefinition()).Get<bool>(General.OfferCrashReport); }
             catch (Exception) { return true; }
         }
 
@@ -277,7 +277,7 @@ namespace TalnoTo.App.Settings
         public static bool RememberOpenWith(HostServiceHub hub)
         {
             if (hub == null) return true;
-            try { return ServiceFor(hub, StartWithModule.TabOnce, GeneralDefinition()).Get<bool>(General.RememberOpenWith); }
+            try { return ServiceFor(hub, StartWithModule.TabGeneral, GeneralDefinition()).Get<bool>(General.RememberOpenWith); }
             catch (Exception) { return true; }
         }
 
@@ -285,7 +285,7 @@ namespace TalnoTo.App.Settings
         public static bool StartWithNoConnection(HostServiceHub hub)
         {
             if (hub == null) return false;
-            try { return ServiceFor(hub, StartWithModule.TabOnce, GeneralDefinition()).Get<string>(General.OnStartConnection) == General.StartNoConnection; }
+            try { return ServiceFor(hub, StartWithModule.TabGeneral, GeneralDefinition()).Get<string>(General.OnStartConnection) == General.StartNoConnection; }
             catch (Exception) { return false; }
         }
 

@@ -23,7 +23,7 @@ namespace TalnoTo.App.Settings
         public HostSettingsApplier(HostServiceHub hub)
         {
             this.hub = hub;
-            general = HostSettings.ServiceFor(hub, StartWithModule.TabOnce, HostSettings.GeneralDefinition());
+            general = HostSettings.ServiceFor(hub, StartWithModule.TabGeneral, HostSettings.GeneralDefinition());
             speedDial = new SpeedDialSettings(hub);
             general.Changed += (sender, key) => Apply(key);
             speedDial.Service.Changed += (sender, key) => ApplyRecentsCap();

@@ -7,7 +7,7 @@ namespace TalnoTo.App.Workspace
     public static class StartWithModule
     {
         /// <summary>The host's general settings (read once at starting and wherever they apply).</summary>
-        public const string TabOnce = "app.general";
+        public const string TabGeneral = "app.general";
 
         /// <summary>The speed dial's settings.</summary>
         public const string TabSpeedDial = "app.speeddial";
