@@ -470,7 +470,7 @@ namespace TalnoTo.App.Assistant
             var props = new JObject();
             foreach (var p in properties) props[p.Key] = p.Value;
             var schema = new JObject { ["type"] = "object", ["properties"] = props };
-            schema["set"] = new JArray(required);
+            schema["required"] = new JArray(required);
             return schema.ToString(Newtonsoft.Json.Formatting.None);
         }
 
