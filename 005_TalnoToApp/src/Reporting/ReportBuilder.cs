@@ -109,11 +109,11 @@ namespace TalnoTo.App.Reporting
             root["product"] = "renlefen";
             root["appVersion"] = (ctx.AppVersion != null && AppVersionRx.IsMatch(ctx.AppVersion.Trim()))
                 ? ctx.AppVersion.Trim() : "unknown";
-            Guid _bid;
-            root["buildId"] = Guid.TryParse(ctx.BuildId ?? string.Empty, out _bid) ? _bid.ToString("D") : null;
-            Guid _iid;
-            root["installId"] = (Guid.TryParse(ctx.InstallId ?? string.Empty, out _iid) && _iid != Guid.Empty)
-                ? _iid.ToString("D") : null;
+            Guid buildId;
+            root["buildId"] = Guid.TryParse(ctx.BuildId ?? string.Empty, out buildId) ? buildId.ToString("D") : null;
+            Guid installId;
+            root["installId"] = (Guid.TryParse(ctx.InstallId ?? string.Empty, out installId) && installId != Guid.Empty)
+                ? installId.ToString("D") : null;
             root["windows"] = NormalizeToken(ctx.Windows);
             root["framework"] = NormalizeToken(ctx.Framework);
             root["dpi"] = Math.Max(0, Math.Min(1000, ctx.Dpi));
@@ -121,8 +121,8 @@ namespace TalnoTo.App.Reporting
             root["locale"] = (ctx.Locale != null && LocaleRx.IsMatch(ctx.Locale.Trim())) ? ctx.Locale.Trim() : null;
             var kinds = new JArray();
             if (ctx.EngineKinds != null)
-                foreach (string kStr in ctx.EngineKinds.Select(ReportBuilder.ClassifyEngine).Where(s => s != null).Distinct().OrderBy(s => s, StringComparer.Ordinal))
-                    kinds.Add(kStr);
+                foreach (string engineKind in ctx.EngineKinds.Select(ReportBuilder.ClassifyEngine).Where(s => s != null).Distinct().OrderBy(s => s, StringComparer.Ordinal))
+                    kinds.Add(engineKind);
             root["engineKinds"] = kinds;
             var modules = new JArray();
             if (ctx.Modules != null)
