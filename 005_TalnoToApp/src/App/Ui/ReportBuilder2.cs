@@ -117,7 +117,7 @@ namespace App.Ui
 
         internal static string GetConnectionKindName(ConnectionType type)
         {
-            // 엔진 종류 명칭은 enum 상수 — Oracle/Sybase/PostgreSQL/MySQL/MSSQL/ODBC
+            // 엔진 종류 명칭은 enum 상수 — Oracle/SQLite/PostgreSQL/MySQL/MSSQL/MariaDB
             switch (type)
             {
                 case ConnectionType.Oracle: return StringTable.CachedString888();
