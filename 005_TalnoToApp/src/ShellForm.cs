@@ -871,7 +871,7 @@ namespace TalnoTo.App
 		//------------------------------------------------------------------
 
 		// Places the window on the monitor chosen from the saved session, with a default size
-		// inside its working area, then applies the saved window state.
+		// inside its working area, then maximizes it (a placement's state is always maximized).
 		private void RestorePlacement() {
 			WindowPlacement placement = SessionStore.Place(SessionStore.Load(AppHost.SessionFile), SessionStore.CurrentMonitors());
 			StartPosition = FormStartPosition.Manual;
