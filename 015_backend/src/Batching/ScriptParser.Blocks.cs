@@ -521,7 +521,7 @@ namespace Batching
                 int depth = 0;
                 while (p < t.Count && !(depth == 0 && W(p, "AS")) && !W(p, "RETURNS"))
                 {
-                    if (W(p, "EXECUTE") && W(p + 1, "AS"))
+                    if (ExecuteAs(p))
                     {
                         p += 3;
                         continue;
@@ -543,7 +543,7 @@ namespace Batching
                     }
                     p++;
                 }
-                while (p < t.Count && !W(p, "AS")) p += W(p, "EXECUTE") && W(p + 1, "AS") ? 3 : 1;
+                while (p < t.Count && !W(p, "AS")) p += ExecuteAs(p) ? 3 : 1;
                 p++;
                 Statements(node, NoStops);
                 return;
@@ -635,7 +635,7 @@ namespace Batching
                     if (p < t.Count) Statement(node, stops);
                     return;
                 }
-                if (tsql && W(p, "EXECUTE") && W(p + 1, "AS"))
+                if (tsql && ExecuteAs(p))
                 {
                     p += 3;
                     continue;

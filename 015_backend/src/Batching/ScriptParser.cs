@@ -106,6 +106,9 @@ namespace Batching
 
         private bool W(int i, string word) { return Word(i) == word; }
 
+        /// <summary>A T-SQL EXECUTE AS clause (its third word is the principal) starts at <paramref name="i"/>.</summary>
+        private bool ExecuteAs(int i) { return W(i, "EXECUTE") && W(i + 1, "AS"); }
+
         private bool Is(int i, string s) { return i < t.Count && t[i].K != LexTokenKind.Identifier && t[i].U == s; }
 
         private bool Nameish(int i)
