@@ -103,6 +103,18 @@ namespace RenleFen.Tests
                         settings.Service.Reset(HostSettings.SpeedDial.WeatherApiKey);
                         settings.Service.Reset(HostSettings.SpeedDial.Location);
                     }
+
+                    // A closed speed dial is let go: the settings keep no handler of it.
+                    WeakReference closed = null;
+                    var other = new System.Threading.Thread(() => { using (var dial = new SpeedDialControl(AppHost.Projects, AppHost.Hub)) closed = new WeakReference(dial); });
+                    other.Start();
+                    other.Join();
+                    for (int round = 0; round < 2; round++)
+                    {
+                        GC.Collect();
+                        GC.WaitForPendingFinalizers();
+                    }
+                    Assert.False(closed.IsAlive);
                 });
             }
         }

@@ -87,10 +87,12 @@ namespace TalnoTo.App.SpeedDial
             {
                 weather = new WeatherService(new WeatherApiProvider(), settings);
                 weather.Updated += (sender, e) => ShowWeather();
-                settings.Service.Changed += (sender, key) => { weather.RebuildDisplay(); weather.Tick(); if (!IsDisposed) { TickClock(); Rebuild(); } };
+                settings.Service.Changed += SettingChanged;
                 weather.SetVisible(true);
             }
         }
+
+        private void SettingChanged(object sender, string key) { weather.RebuildDisplay(); weather.Tick(); if (!IsDisposed) { TickClock(); Rebuild(); } }
 
         /// <summary>The rows on show, after the filter and the collapsed sections.</summary>
         internal List<SpeedDialRow> Rows { get; private set; } = new List<SpeedDialRow>();
@@ -252,6 +254,7 @@ namespace TalnoTo.App.SpeedDial
                 clock.Dispose();
                 if (weather != null)
                 {
+                    settings.Service.Changed -= SettingChanged;
                     weather.Dispose();
                 }
                 if (projects != null)
