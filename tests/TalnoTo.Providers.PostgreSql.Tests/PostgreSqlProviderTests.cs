@@ -360,6 +360,10 @@ ANALYZE {0}.child;";
                 Assert.Equal(2, progress.Count);
                 string hasExtra = "SELECT count(*) FROM information_schema.columns WHERE table_schema = '" + db.Name + "' AND table_name = 'parent' AND column_name = 'extra'";
                 Assert.Equal(0L, SampleSchema.Scalar(connection, hasExtra));
+                var outside = new List<ProviderStatement> { new ProviderStatement { Text = "CREATE TABLE " + db.Name + ".outside (a int)", OutsideTransaction = true } };
+                outside.AddRange(statements);
+                Assert.True((await db.Provider.ApplyAsync(connection, outside, new ApplyOptions { RollBack = true }, null, CancellationToken.None)).RolledBack);
+                Assert.Equal(0L, SampleSchema.Scalar(connection, "SELECT count(*) FROM information_schema.tables WHERE table_schema = '" + db.Name + "' AND table_name = 'outside'"));
 
                 var real = await db.Provider.ApplyAsync(connection, statements, new ApplyOptions(), null, CancellationToken.None);
                 Assert.True(real.Success);

@@ -422,13 +422,13 @@ namespace SqlSchemaInspector
         {
             var result = new ApplyResult();
             int outsidePrefix = 0;
-            while (outsidePrefix < statements.Count && statements[outsidePrefix].OutsideTransaction)
+            while (!options.RollBack && outsidePrefix < statements.Count && statements[outsidePrefix].OutsideTransaction)
             {
                 outsidePrefix++;
             }
 
             int outsideSuffix = statements.Count;
-            while (outsideSuffix > outsidePrefix && statements[outsideSuffix - 1].OutsideTransaction)
+            while (!options.RollBack && outsideSuffix > outsidePrefix && statements[outsideSuffix - 1].OutsideTransaction)
             {
                 outsideSuffix--;
             }

@@ -867,15 +867,16 @@ namespace PostgreSqlSchema
             var result = new ApplyResult();
 
             // Leading and trailing statements marked OutsideTransaction run without a transaction;
-            // the statements between them run in one explicit transaction.
+            // the statements between them run in one explicit transaction. A run that is rolled
+            // back runs them all in the transaction, so that none of them stays.
             int leadIndex = 0;
-            while (leadIndex < statements.Count && statements[leadIndex].OutsideTransaction)
+            while (!options.RollBack && leadIndex < statements.Count && statements[leadIndex].OutsideTransaction)
             {
                 leadIndex++;
             }
 
             int coreEndIndex = statements.Count;
-            while (coreEndIndex > leadIndex && statements[coreEndIndex - 1].OutsideTransaction)
+            while (!options.RollBack && coreEndIndex > leadIndex && statements[coreEndIndex - 1].OutsideTransaction)
             {
                 coreEndIndex--;
             }
