@@ -22,7 +22,7 @@ namespace TalnoTo.SchemaModel
         };
 
         private static readonly System.Text.RegularExpressions.Regex SimpleIdentifierRegex =
-            new System.Text.RegularExpressions.Regex(@"^[a-zA-Z][a-zA-Z0-9_$#]*$", System.Text.RegularExpressions.RegexOptions.Compiled);
+            new System.Text.RegularExpressions.Regex(@"^[A-Z][A-Z0-9_$#]*$", System.Text.RegularExpressions.RegexOptions.Compiled);
 
         public override ConnectionType Engine => ConnectionType.Oracle;
         public override bool ChecksForeignKeysOnTheDatabase => false;

@@ -493,6 +493,8 @@ INSERT INTO plain (name, note) VALUES ('one', 'n1');");
                 "    CREATED TIMESTAMP(3) WITH TIME ZONE,",
                 "    CONSTRAINT PK_ITEMS PRIMARY KEY (ID)",
                 ")"), create.Single().Text);
+            // A name in lower case keeps it: Oracle folds an unquoted one to upper case.
+            Assert.StartsWith("CREATE TABLE APP.\"Items\" (", DdlGenerator.For(ConnectionType.Oracle).Create(Design.Table(ConnectionType.Oracle, "APP", "Items", Design.Column("ID", "NUMBER"))).Single().Text);
 
             var edited = table.Clone();
             Design.Col(edited, "NAME").IsNullable = false;
