@@ -224,7 +224,12 @@ namespace TalnoTo.SchemaModel
                 if (column.ComputedExpression != null) dbColumn.Properties[ColumnPropertyKeys.ComputedExpression.AsIs()] = column.ComputedExpression;
                 if (column.Description != null) dbColumn.Properties[ColumnPropertyKeys.Description.AsIs()] = column.Description;
                 if (column.DefaultConstraintName != null) dbColumn.Properties[ColumnPropertyKeys.DefaultConstraintName.AsIs()] = column.DefaultConstraintName;
-                table.Columns.Add(dbColumn);
+                if (column.IsIdentity)
+                {
+                    dbColumn.Properties[ColumnPropertyKeys.IdentitySeed.AsIs()] = column.IdentitySeed.ToString(CultureInfo.InvariantCulture);
+                    dbColumn.Properties[ColumnPropertyKeys.IdentityIncrement.AsIs()] = column.IdentityIncrement.ToString(CultureInfo.InvariantCulture);
+                }
+                table.Columns.Add(WithOptions(dbColumn, column.Options));
             }
 
             Func<IEnumerable<Guid>, IEnumerable<string>> names = refs => refs.Select(design.ColumnName);
@@ -232,13 +237,13 @@ namespace TalnoTo.SchemaModel
             {
                 var pk = new DbConstraint { Name = design.PrimaryKey.Name, Type = ConstraintType.PrimaryKey, TableName = design.Name, Schema = design.Schema, Catalog = design.Catalog };
                 pk.Columns.AddRange(names(design.PrimaryKey.ColumnIds));
-                table.Constraints.Add(pk);
+                table.Constraints.Add(WithOptions(pk, design.PrimaryKey.Options));
             }
             foreach (var unique in design.Uniques)
             {
                 var u = new DbConstraint { Name = unique.Name, Type = ConstraintType.Unique, TableName = design.Name, Schema = design.Schema, Catalog = design.Catalog };
                 u.Columns.AddRange(names(unique.ColumnIds));
-                table.Constraints.Add(u);
+                table.Constraints.Add(WithOptions(u, unique.Options));
             }
             foreach (var foreignKey in design.ForeignKeys)
             {
@@ -251,10 +256,10 @@ namespace TalnoTo.SchemaModel
                 };
                 fk.Columns.AddRange(names(foreignKey.ColumnIds));
                 fk.ReferencedColumns.AddRange(foreignKey.ReferencedColumns);
-                table.Constraints.Add(fk);
+                table.Constraints.Add(WithOptions(fk, foreignKey.Options));
             }
             foreach (var check in design.Checks)
-                table.Constraints.Add(new DbConstraint { Name = check.Name, Type = ConstraintType.Check, TableName = design.Name, Schema = design.Schema, Catalog = design.Catalog, Expression = check.Expression });
+                table.Constraints.Add(WithOptions(new DbConstraint { Name = check.Name, Type = ConstraintType.Check, TableName = design.Name, Schema = design.Schema, Catalog = design.Catalog, Expression = check.Expression }, check.Options));
 
             foreach (var index in design.Indexes)
             {
@@ -263,9 +268,14 @@ namespace TalnoTo.SchemaModel
                 var descending = string.Join(StringCons.MGRRPW(), index.Columns.Where(c => c.Descending)
                     .Select(c => design.ColumnName(c.ColumnId)));
                 if (descending.Length > 0) dbIndex.Properties[ColumnPropertyKeys.DescendingColumns.AsIs()] = descending;
+                var prefixes = string.Join(StringCons.MGRRPW(), index.Columns.Where(c => c.Prefix.HasValue)
+                    .Select(c => design.ColumnName(c.ColumnId) + "=" + c.Prefix.Value.ToString(CultureInfo.InvariantCulture)));
+                if (prefixes.Length > 0) dbIndex.Properties[ColumnPropertyKeys.IndexPrefixes.AsIs()] = prefixes;
                 dbIndex.IncludedColumns.AddRange(names(index.IncludedColumnIds));
-                table.Indexes.Add(dbIndex);
+                table.Indexes.Add(WithOptions(dbIndex, index.Options));
             }
+            foreach (var raw in design.RawObjects.Where(r => r.Kind == StringCons.MGRRPV()))
+                table.Triggers.Add(new DbTrigger { Name = raw.Name, Schema = design.Schema, Catalog = design.Catalog, ParentName = design.Name, Definition = raw.Sql });
             return table;
         }
 
@@ -275,6 +285,20 @@ namespace TalnoTo.SchemaModel
                 if (pair.Key.StartsWith(ColumnPropertyKeys.ProviderPrefix.AsIs(), StringComparison.Ordinal))
                     options.Set(pair.Key.Substring(7), pair.Value);
         }
+
+        /// <summary>The way back of CopyProperties and CopyCapabilityProperties: a neutral key as it is, an engine option under the provider prefix.</summary>
+        private static T WithOptions<T>(T target, OptionBag options) where T : DbObject
+        {
+            foreach (var pair in options)
+                target.Properties[NeutralKeys.Contains(pair.Key) ? pair.Key : ColumnPropertyKeys.ProviderPrefix.AsIs() + pair.Key] = pair.Value;
+            return target;
+        }
+
+        private static readonly HashSet<string> NeutralKeys = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            ColumnPropertyKeys.ComputedStored, ColumnPropertyKeys.IdentityMode, ColumnPropertyKeys.IdentitySequence, ColumnPropertyKeys.RowidAlias, ColumnPropertyKeys.Collation,
+            ColumnPropertyKeys.GeneratedColumnKind, ColumnPropertyKeys.OperatorClass, ColumnPropertyKeys.IndexMethod, ColumnPropertyKeys.IndexFillFactor
+        };
 
         /// <summary>True for names a database generates on its own.</summary>
         private static bool IsAutoGeneratedConstraintName(string name)

@@ -178,6 +178,7 @@ namespace TalnoTo.SchemaModel.Tests
             var price = new DbColumn { Name = "price", NativeType = "varchar(max)", Ordinal = 2, DefaultValue = "((0))" };
             price.Properties["default_constraint_name"] = "DF_t_price";
             price.Properties["option.sparse"] = "true";
+            price.Properties["collation"] = "Latin1_General_CI_AS";
             var total = new DbColumn { Name = "total", NativeType = "int", Ordinal = 3, IsComputed = true };
             table.Columns.AddRange(new[] { id, price, total });
             var unique = new DbConstraint { Name = "UQ_t_price", Type = ConstraintType.Unique };
@@ -189,7 +190,9 @@ namespace TalnoTo.SchemaModel.Tests
             index.Columns.AddRange(new[] { "price", "id" });
             index.Properties["descending_columns"] = "id";
             index.Properties["index_prefixes"] = "price=10";
+            index.Properties["option.data_compression"] = "PAGE";
             table.Indexes.AddRange(new[] { backing, index });
+            table.Triggers.Add(new DbTrigger { Name = "tr_t", Definition = "CREATE TRIGGER tr_t ON dbo.t AFTER INSERT AS SELECT 1" });
 
             var design = DesignMapper.FromDbTable(table, ConnectionType.SqlServer);
             Assert.Equal("The table", design.Description);
@@ -211,6 +214,11 @@ namespace TalnoTo.SchemaModel.Tests
 
             var back = DesignMapper.ToDbTable(design);
             Assert.Equal("id", back.Indexes.Single().Properties["descending_columns"]);
+            // The way back keeps what the way there read.
+            Assert.Equal(("10", "5"), (back.Columns[0].Properties["identity_seed"], back.Columns[0].Properties["identity_increment"]));
+            Assert.Equal(("true", "Latin1_General_CI_AS"), (back.Columns[1].Properties["option.sparse"], back.Columns[1].Properties["collation"]));
+            Assert.Equal(("price=10", "PAGE"), (back.Indexes.Single().Properties["index_prefixes"], back.Indexes.Single().Properties["option.data_compression"]));
+            Assert.Equal("tr_t", back.Triggers.Single().Name);
             Assert.Equal(new[] { "id" }, back.Constraints.Single(c => c.Type == ConstraintType.PrimaryKey).Columns);
         }
 
