@@ -62,6 +62,13 @@ namespace RenleFen.Tests
             }
         }
 
+        [Fact]
+        public void Every_kind_the_object_tool_names_is_a_filter()
+        {
+            foreach (string kind in "table,view,procedure,function,sequence,trigger,synonym,package".Split(','))
+                Assert.NotEqual(TalnoTo.Models.ObjectKinds.None, AppToolSource.ParseObjectKinds(kind));
+        }
+
         /// <summary>A hub with one project, the assistant on and pointed at the stand-in.</summary>
         private static HostServiceHub NewHub()
         {

@@ -252,7 +252,7 @@ namespace TalnoTo.App.Assistant
             var schema = call.GetString("schema");
             var kindFilter = (call.GetString("kind") ?? string.Empty).ToLowerInvariant();
 
-            var all = await metaSvc.GetObjectsAsync(conn, ObjectKinds.All, name).ConfigureAwait(false);
+            var all = await metaSvc.GetObjectsAsync(conn, ObjectKinds.AllWithExtra, name).ConfigureAwait(false);
             var match = all.Where(o => string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase)
                 && (string.IsNullOrEmpty(schema) || string.Equals(o.Schema, schema, StringComparison.OrdinalIgnoreCase))
                 && (kindFilter.Length == 0 || ObjectKindText(o) == kindFilter))
@@ -388,6 +388,8 @@ namespace TalnoTo.App.Assistant
             {
                 case ObjectKind.Table: return "table";
                 case ObjectKind.View: return "view";
+                case ObjectKind.StoredProcedure: return "procedure";
+                case ObjectKind.ScalarFunction: case ObjectKind.TableFunction: return "function";
                 case ObjectKind.Trigger: return "trigger";
                 case ObjectKind.Package: return "package";
                 case ObjectKind.PackageBody: return "cuerpo_de_paquete";
@@ -407,6 +409,10 @@ namespace TalnoTo.App.Assistant
                     case "table": case "tabla": kinds |= ObjectKinds.Tables; break;
                     case "view": case "vista": kinds |= ObjectKinds.Views; break;
                     case "procedure": case "procedimiento": case "function": case "funcion": kinds |= ObjectKinds.Routines; break;
+                    case "sequence": kinds |= ObjectKinds.Sequences; break;
+                    case "trigger": kinds |= ObjectKinds.Trigger; break;
+                    case "synonym": kinds |= ObjectKinds.Synonyms; break;
+                    case "package": kinds |= ObjectKinds.Package; break;
                     default: break;
                 }
             }
