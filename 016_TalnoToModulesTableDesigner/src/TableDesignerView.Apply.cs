@@ -101,7 +101,7 @@ namespace TalnoTo.Modules.TableDesigner
         public Boolean ColumnCellEnabled(int rowIndex, String fieldName)
         {
             GridColumn column = columnsView.Columns.ColumnByFieldName(fieldName);
-            return HasIssueOnColumn(columnRows[rowIndex], column);
+            return IsColumnEditable(columnsView.GetRow(columnsView.GetRowHandle(rowIndex)) as ColumnRow, column);
         }
 
         // the reason the identity setting is blocked for a row; null when nothing's off

@@ -99,6 +99,8 @@ INSERT INTO parent (id, code, amount) VALUES (1, 'a', 2.5), (2, 'b', NULL);";
                 Assert.Single(model.Edited.ForeignKeys);
                 UiThread.Until(() => document.ActiveView.GridRowCount == 3, "the column rows");
                 Assert.Equal(1, document.ActiveView.ForeignKeyRowCount);
+                // A key column's Nullable cell is locked; another column's is open.
+                Assert.Equal((false, true), (document.ActiveView.ColumnCellEnabled(0, "Nullable"), document.ActiveView.ColumnCellEnabled(2, "Nullable")));
                 Assert.Equal("Foreign Keys (1)", document.ActiveView.ForeignKeysTabText);
                 Assert.Equal("child", document.ActiveTab.Title);
                 Assert.False(model.Script.HasStatements);
