@@ -29,7 +29,7 @@ namespace TalnoTo.Analysis
             List<DbObject> hits = named
                 .Where(o => match(o)
                     && (schema == null || SameName(o.Schema, schema))
-                    && (catalog == null || (o.Catalog != null ? SameName(o.Catalog, catalog) : CatalogExists(catalog))))
+                    && (catalog == null || (o.Catalog != null ? SameName(o.Catalog, catalog) : _currentDatabase != null ? SameName(_currentDatabase, catalog) : CatalogExists(catalog))))
                 .Cast<DbObject>()
                 .ToList();
 

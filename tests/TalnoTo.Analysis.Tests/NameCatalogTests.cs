@@ -24,13 +24,17 @@ namespace TalnoTo.Analysis.Tests
         [Fact]
         public void FindRelations_ResolvesSchemaQualifiedAndDefaultSchemaNames()
         {
-            var catalog = new SnapshotNameCatalog(PostgresSnapshot(), new ProviderCapabilities(true, true, Capability.None), DialectIds.PostgreSql, "shop");
+            var snapshot = PostgresSnapshot();
+            snapshot.Catalogs.Add(new DbCatalog { Name = "other" });
+            var catalog = new SnapshotNameCatalog(snapshot, new ProviderCapabilities(true, true, Capability.None), DialectIds.PostgreSql, "shop");
 
             DbObject unqualified = Assert.Single(catalog.FindRelations(new[] { "ORDERS" }));
             Assert.Equal("public", unqualified.Schema);
             Assert.Equal("sales", Assert.Single(catalog.FindRelations(new[] { "sales", "orders" })).Schema);
             Assert.IsType<DbView>(Assert.Single(catalog.FindRelations(new[] { "totals" })));
             Assert.Empty(catalog.FindRelations(new[] { "nowhere", "orders" }));
+            Assert.Single(catalog.FindRelations(new[] { "shop", "sales", "orders" }));
+            Assert.Empty(catalog.FindRelations(new[] { "other", "sales", "orders" }));
             Assert.Equal("id", Assert.Single(catalog.ColumnsOf(unqualified)).Name);
             Assert.True(catalog.SchemaExists("sales"));
             Assert.True(catalog.SchemaExists("pg_catalog"));
