@@ -194,7 +194,7 @@ namespace TalnoTo.Providers.MySql
                     IsNullable = string.Equals(Text(row[7]), "YES", StringComparison.OrdinalIgnoreCase),
                     DefaultValue = Text(row[8]),
                     IsIdentity = extra.Contains("auto_increment"),
-                    IsComputed = extra.Contains("generated"),
+                    IsComputed = extra.Contains("generated") && !extra.Contains("default_generated"),
                     IsPrimaryKey = string.Equals(Text(row[10]), "PRI", StringComparison.OrdinalIgnoreCase)
                 };
                 column.Id = table.Id + StringTable.Text380() + column.Name;
